@@ -1,0 +1,9 @@
+namespace Zaldato.ZalteLio
+{
+    /// <summary>
+    /// Holds no members here.
+    /// </summary>
+    public class CrashReportUtil
+    {
+    }
+}

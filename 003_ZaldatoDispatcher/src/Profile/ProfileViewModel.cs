@@ -1,0 +1,450 @@
+using Zaldato.CommonHelper;
+using Zaldato.DataCommon;
+using Zaldato.DataModel.Enums;
+using Zaldato.DataModel.Structs;
+using Zaldato.Dispatcher.Base;
+using Zaldato.Dispatcher.Command;
+using Zaldato.Dispatcher.Windows;
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Zaldato.DataModel.Models;
+using Zaldato.ZalteLio;
+using Zaldato.ZalteLio.Modules;
+
+namespace Zaldato.Dispatcher.Profile
+{
+    public class ProfileViewModel : BaseViewModel
+    {
+        /// <summary>
+        /// Lazy&lt;T&gt; in its default mode creates the single instance once, even when Instance
+        /// is first read from several threads. The private constructor prevents other instances.
+        /// </summary>
+        private static readonly Lazy<ProfileViewModel> lazy = new Lazy<ProfileViewModel>(() => new ProfileViewModel());
+        public static ProfileViewModel Instance { get { return lazy.Value; } }
+        private ProfileViewModel() { }
+
+        private UserModel user;
+        public UserModel User
+        {
+            get { return user; }
+            private set
+            {
+                user = value;
+                if (user != null)
+                {
+                    // IsMe is recomputed only for a non-null user. Assigning null keeps the
+                    // previous IsMe.
+                    IsMe = (user.KeyID.Equals(ZALDATO.Instance.User.Uid));
+                }
+                OnPropertyChanged(v => User);
+            }
+        }
+
+        public bool ShowRemarkEditor
+        {
+            get
+            {
+                // The own-profile check runs before the null check, so the user's own profile
+                // never shows the editor.
+                if (IsMe) { return false; }
+                if (User == null) { return false; }
+                return User.IsBuddy;
+            }
+        }
+
+        private bool showMoreMenu;
+        public bool ShowMoreMenu
+        {
+            get { return showMoreMenu; }
+            set
+            {
+                showMoreMenu = value;
+                OnPropertyChanged(v => ShowMoreMenu);
+            }
+        }
+
+        private bool isMe;
+        public bool IsMe
+        {
+            get { return isMe; }
+            set { isMe = value; OnPropertyChanged(v => IsMe); }
+        }
+
+        private int fromType;
+        private int sceneType;
+
+        public ICommand ShowMoreMenuCommand
+        {
+            get
+            {
+                // Each read of a command property builds a new VMCommand. The action reads User,
+                // fromType and sceneType when it runs, not when the command was created.
+                return new VMCommand(o =>
+                {
+                    // The menu is opened before the click is reported.
+                    ShowMoreMenu = true;
+                    var model = new ProfileModule
+                    {
+                        Opt = ProfileModule.OptType.CLICK,
+                        Buid = User.KeyID,
+                        Item = ProfileModule.ItemType.ELSE,
+                        CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                        From = (ProfileModule.FromType)fromType,
+                    };
+                    if (sceneType > -1)
+                    {
+                        model.Scene = (ProfileModule.SceneType)sceneType;
+                    }
+                    ZalteLioManager.Instance.ReadyReport(model);
+                }
+                );
+            }
+        }
+
+        public ICommand OpenContactIconCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    // The viewer opens only when a photo id exists. The 2560 size is requested
+                    // from FileHelper.
+                    if (User != null && !String.IsNullOrEmpty(User.Icon))
+                    {
+                        PhotoViewerWindow.View(FileHelper.GetPhotoUrlFromId(User.Icon, PictureSize.SIZE_2560), 0, 2560, 1440);
+                    }
+                });
+            }
+        }
+
+        public ICommand OpenChatCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENCHATBOX, new HandleParamer { Str0 = User.KeyID, BoolValue0 = true });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.OPENCHATBOX,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public ICommand AVPhoneCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        // The AVPHONE handle is started before the call chat box opens for this
+                        // contact, and video uses the same order.
+                        Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENCALLCHATBOX, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.AUDIOCALL,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public ICommand AVVideoCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENVIDEOCHATBOX, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.VIDEOCALL,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public ICommand AddContactCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        // The contact id is passed as a one-element list.
+                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_ADD_CONTACT_FROM_PROFILE, new ActionParamer { Models = new List<string> { User.KeyID } });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.BIG_R,
+                            CanChat = ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+        public ICommand AddToFavoritesCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        // Adding and removing favorites use the same action and differ only in
+                        // BoolValue0, which is true here.
+                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_SET_CHAT_FAVORITE_STATUS, new ActionParamer { Str0 = User.KeyID, BoolValue0 = true });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.ADD_FAVORITE,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public ICommand RemoveFromFavoritesCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_SET_CHAT_FAVORITE_STATUS, new ActionParamer { Str0 = User.KeyID, BoolValue0 = false });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.CANCEL_FAVORITE,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public ICommand RemoveContactCommand
+        {
+            get
+            {
+                return new VMCommand(o =>
+                {
+                    if (User != null)
+                    {
+                        // The more menu is closed before deletion is started, then AVPHONE is
+                        // handled, then the delete action runs.
+                        ShowMoreMenu = false;
+                        Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true});
+                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_DELETE_BUDDY_BY_PROFILE, new ActionParamer { Str0 = User.KeyID });
+                        var model = new ProfileModule
+                        {
+                            Opt = ProfileModule.OptType.CLICK,
+                            Buid = User.KeyID,
+                            Item = ProfileModule.ItemType.DELETE_CONTACT,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            From = (ProfileModule.FromType)fromType,
+                            Status = ProfileModule.StatuType.CLOSE,
+                        };
+                        if (sceneType > -1)
+                        {
+                            model.Scene = (ProfileModule.SceneType)sceneType;
+                        }
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    }
+                });
+            }
+        }
+
+        public void UpdateRemark(string newValue)
+        {
+            // newValue must not be null, because Trim throws on null. Whitespace-only input such
+            // as "   " becomes empty and counts as clearing the remark, while "  Bob  " is
+            // compared and sent as "Bob".
+            newValue = newValue.Trim();
+            if (User != null)
+            {
+                RemarkModule.ModifyEnum modify = RemarkModule.ModifyEnum.ADD;
+                // Both values are empty, so nothing is sent to the dispatcher and NOT_CHANGE is
+                // reported at once.
+                if (string.IsNullOrEmpty(newValue) && string.IsNullOrEmpty(User.Remark))
+                {
+                    modify = RemarkModule.ModifyEnum.NOT_CHANGE;
+                    var model = new RemarkModule()
+                    {
+                        Buid = User.KeyID,
+                        Action = RemarkModule.ActionEnum.UPDATE,
+                        Source = RemarkModule.SourceEnum.INIT,
+                        Modify = modify,
+                    };
+                    ZalteLioManager.Instance.ReadyReport(model);
+                    return;
+                }
+                // At least one side is non-empty here, so the three branches below cover every
+                // case and the ADD default never survives unassigned.
+                if (newValue != User.Remark)
+                {
+                    //改备注
+                    if (String.IsNullOrEmpty(User.Remark) && !String.IsNullOrEmpty(newValue))
+                    {
+                        modify = RemarkModule.ModifyEnum.ADD;
+                    }
+                    else if (!string.IsNullOrEmpty(User.Remark) && !String.IsNullOrEmpty(newValue))
+                    {
+                        modify = RemarkModule.ModifyEnum.UPDATE;
+                    }
+                    else if (!string.IsNullOrEmpty(User.Remark) && String.IsNullOrEmpty(newValue))
+                    {
+                        // Clearing a remark that equals the alias is reported as NOT_CHANGE, but
+                        // the update is still sent below.
+                        modify = (User.Remark == User.Alias) ? RemarkModule.ModifyEnum.NOT_CHANGE : RemarkModule.ModifyEnum.DELETE;
+                    }
+                    // The acknowledgement callback reads User when the ack arrives, not when the
+                    // edit was made. If UpdateUser switches the singleton to another profile
+                    // first, the report carries that profile's KeyID.
+                    Action callback = () =>
+                    {
+                        // modify is captured by the closure with the value set in the branches
+                        // above.
+                        var model = new RemarkModule()
+                        {
+                            Buid = User.KeyID,
+                            Action = RemarkModule.ActionEnum.UPDATE,
+                            Source = RemarkModule.SourceEnum.INIT,
+                            Modify = modify,
+                        };
+                        ZalteLioManager.Instance.ReadyReport(model);
+                    };
+                    // Only this path changes the remark. The statistics report waits for the
+                    // dispatcher acknowledgement rather than being sent directly.
+                    Manager.Instance.Plug.StartAction(ActionTypes.ACTION_UPDATE_REMARKS_BY_BID, new ActionParamer { Str0 = User.KeyID, Str1 = newValue, onDispatcherAckCallback = callback });
+                    return;
+                }
+                // The trimmed value equals the stored remark and is non-empty, so no update is
+                // sent and only NOT_CHANGE is reported.
+                modify = RemarkModule.ModifyEnum.NOT_CHANGE;
+                {
+                    var model = new RemarkModule()
+                    {
+                        Buid = User.KeyID,
+                        Action = RemarkModule.ActionEnum.UPDATE,
+                        Source = RemarkModule.SourceEnum.INIT,
+                        Modify = modify,
+                    };
+                    ZalteLioManager.Instance.ReadyReport(model);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 更新数据
+        /// </summary>
+        /// <param name="target">资料模型</param>
+        /// <param name="from">来源</param>
+        /// <param name="scene">场景</param>
+        public void UpdateUser(UserModel target, int from = -1, int scene = -1)
+        {
+            // User must be assigned first, since its setter recomputes IsMe and ShowRemarkEditor
+            // below depends on it. target must be non-null because target.KeyID is read without a
+            // check.
+            User = target;
+            // fromType and sceneType stay in effect for every command report until the next
+            // UpdateUser call. The default of -1 means none was given.
+            fromType = from;
+            sceneType = scene;
+            //首屏
+            {
+                // The first-screen report has Opt SHOW and no Item, unlike the click reports.
+                var model = new ProfileModule
+                {
+                    Opt = ProfileModule.OptType.SHOW,
+                    Buid = target.KeyID,
+                    CanChat = target.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                    From = (ProfileModule.FromType)fromType,
+                };
+                // A negative scene leaves Scene unset on the report. For example, scene -1 is
+                // omitted, while scene 0 is cast and included.
+                if (sceneType > -1)
+                {
+                    model.Scene = (ProfileModule.SceneType)sceneType;
+                }
+                ZalteLioManager.Instance.ReadyReport(model);
+            }
+
+            //备注图标
+            if (ShowRemarkEditor)
+            {
+                var model = new RemarkModule()
+                {
+                    Buid = User.KeyID,
+                    Action = RemarkModule.ActionEnum.SHOW,
+                    Page = RemarkModule.PageEnum.PROFILE,
+                    HasRemark = string.IsNullOrEmpty(User.Remark) ? RemarkModule.HasRemarkEnum.NO : RemarkModule.HasRemarkEnum.YES
+                };
+                ZalteLioManager.Instance.ReadyReport(model);
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Zaldato.DataModel.Enums;
+using Zaldato.DataModel.Models;
+using System;
+
+namespace Zaldato.DataModel.Structs
+{
+    /// <summary>
+    /// A struct, so changes made to a copy, such as setting result, don't reach the caller.
+    /// </summary>
+    public struct HandleParamer
+    {
+        private BaseModel contact;
+        private string primaryKey;
+        private string id;
+        private string select;
+        private object data;
+        private object result;
+        private bool isSuccessed;
+        private bool isNewStatus;
+        private bool isStatusRecovered;
+        private int requestType;
+        private int primaryStatus;
+        private int newStatus;
+        private long version;
+        private BaseModel baseEntiry;
+        private Action firstAction;
+    }
+}

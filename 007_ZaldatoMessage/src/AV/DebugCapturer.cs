@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.InteropServices;
+using Zaldato.Common.Utils;
+using Zaldato.Message.AV.Utils;
+
+namespace Zaldato.Message.AV
+{
+    /// <summary>
+    /// Same layout as AudioSamplesCallBack plus a label for the capture stage, and it returns
+    /// nothing.
+    /// </summary>
+    [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+    public delegate void DebugSamplesCallBack(IntPtr samples, int amt, string stage);
+}

@@ -1,0 +1,21 @@
+using Zaldato.CommonLog;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using cppcli_titancpp = global::TitanCpp;
+
+namespace Zaldato.DataCore.Downloader.AVSignal
+{
+    internal class MediaAddressImpl : cppcli_titancpp.MediaAddressProvider
+    {
+        private readonly object _lock = new object();
+        /// <summary>
+        /// Request ids start at 11111 and key the address lists kept in addrs.
+        /// </summary>
+        private int requestId = 11111;
+        private int gotAddrTimes = 0;
+        /// <summary>
+        /// Concurrent map because address results can arrive on native callback threads.
+        /// </summary>
+        private ConcurrentDictionary<int, List<cppcli_titancpp.MediaAddress>> addrs;
+    }
+}

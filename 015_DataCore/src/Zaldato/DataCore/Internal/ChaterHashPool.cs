@@ -1,0 +1,107 @@
+using Zaldato.DataModel.Models;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Zaldato.DataModel.Enums;
+using Zaldato.DataModel.Attributes;
+
+namespace Zaldato.DataCore.Internal
+{
+    internal static class ChaterHashPool
+    {
+        static ConcurrentDictionary<string, ChaterModel> _chaterDatas = new ConcurrentDictionary<string, ChaterModel>();
+
+        internal static ChaterModel GetModel(string keyID)
+        {
+            ChaterModel m = null;
+            if (!string.IsNullOrEmpty(keyID))
+                _chaterDatas.TryGetValue(keyID, out m);
+            return m;
+        }
+
+        internal static ChaterModel PullModel(string keyID, out bool isCreate)
+        {
+            isCreate = false;
+            if (string.IsNullOrEmpty(keyID))
+                return null;
+
+            ChaterModel m = null;
+            if (!_chaterDatas.TryGetValue(keyID, out m))
+            {
+                ChaterModel cm = new ChaterModel();
+                cm.KeyID = keyID;
+                m = cm;
+                // If another thread adds this key after the lookup above, this record replaces it
+                // and isCreate is still true.
+                _chaterDatas.AddOrUpdate(keyID, m, (k, v) =>
+                {
+                    return m;
+                });
+                isCreate = true;
+            }
+            return m;
+        }
+
+
+
+        /// <summary>
+        /// When the key already exists, the stored instance is returned instead of m, so callers
+        /// should keep the result.
+        /// </summary>
+        internal static ChaterModel PushModel(ChaterModel m, bool update = false)
+        {
+            if (m != null && !string.IsNullOrEmpty(m.KeyID))
+            {
+                ChaterModel m_old;
+                if (_chaterDatas.TryGetValue(m.KeyID, out m_old))
+                {
+                    if (update)
+                        Update(m_old, m);
+                    m = m_old;
+                }
+                else
+                    _chaterDatas.AddOrUpdate(m.KeyID, m, (k, v) =>
+                     {
+                         return m;
+                     });
+            }
+            return m;
+        }
+
+        private static void Update(ChaterModel m0, ChaterModel m1)
+        {
+            if (m0 != null && m1 != null)
+            {
+                Type t = typeof(ChaterModel);
+                var propertys = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
+                foreach (var property in propertys)
+                {
+                    // Only values that are not null are copied. Boxed value types are never null,
+                    // so a default such as 0 or false always overwrites.
+                    if (property.GetCustomAttributes(typeof(UpdateIgnoreAttribute), false).Length == 0 && property.CanWrite)
+                    {
+                        object v = t.GetProperty(property.Name).GetValue(m1, null);
+                        if (v != null)
+                            property.SetValue(m0, v, null);
+                    }
+                }
+            }
+        }
+
+        internal static bool Remove(string keyID)
+        {
+            ChaterModel m = null;
+            // A null keyID makes TryRemove throw ArgumentNullException, unlike the lookups above.
+            return _chaterDatas.TryRemove(keyID, out m);
+        }
+
+        internal static IList<ChaterModel> GetAllChaterModels()
+        {
+            // The list is a snapshot of the dictionary, but it holds the stored instances
+            // themselves.
+            return _chaterDatas.Values.ToList();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json.Linq;
+
+namespace setting
+{
+    public class SettingResponse
+    {
+        public bool success;
+        public SettingsData settingsData;
+        public JObject vidInfo;
+    }
+}
