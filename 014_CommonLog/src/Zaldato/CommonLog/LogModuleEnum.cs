@@ -13,5 +13,9 @@ namespace Zaldato.CommonLog
         Default = 0,
         NLog = 1,
         XLog = 1 << 1,
+        // The names the A/B log switch in 003 uses: 0 none, 1 xlog, 2 plain (NLog) files, 3 both.
+        NoLogger = Default,
+        XLogger = XLog,
+        FtpLogger = NLog,
     }
 }
