@@ -124,7 +124,7 @@ namespace Zaldato.Dispatcher
             {
                 // Plug-ins never receive app_get_account_info; only subscribers to ReceivedData
                 // see that action type.
-                if (acitonType != ActionTypes.app_get_account_info)
+                if (acitonType != ActionTypes.GetAccountData)
                     this._plugs.ForEach(p =>
                     {
                         // Each plug-in is wrapped on its own so that one throwing does not stop

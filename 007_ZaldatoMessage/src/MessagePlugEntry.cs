@@ -41,7 +41,7 @@ namespace Zaldato.Message
 
         public override void OnAction(ActionTypes actionType, TaskResult e) {
             switch (actionType) {
-                case ActionTypes.GetChats:
+                case ActionTypes.GetChaters:
                     // Flag 0 means the chats came from the local store; any other value means they
                     // came from the network.
                     if (e.Flag == 0) {//本地
@@ -54,7 +54,7 @@ namespace Zaldato.Message
                     Zaldato.CommonLog.LogHelper.Info("Message receive SignedOn");
                     Message.ViewModels.ChatsListViewModel.Instance.HandleSignedOn();
                     break;
-                case ActionTypes.Disconnectedd:
+                case ActionTypes.Disconnected:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleDisconnectedd();
                     break;
                 case ActionTypes.ResetConnected://重新连接成功
@@ -100,7 +100,7 @@ namespace Zaldato.Message
                 case ActionTypes.MarkDeliveredMessages:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMarkDeliveredMessages(e.AsyncKey, e.TimeStamp);
                     break;
-                case ActionTypes.GoToMessage:
+                case ActionTypes.GotoMessage:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleGotoMessage(e);
                     break;
                 case ActionTypes.MessageSeen:
@@ -116,7 +116,7 @@ namespace Zaldato.Message
                 case ActionTypes.ObjectsDeleted://删除user,group,chater的处理
                     Message.ViewModels.ChatsListViewModel.Instance.HandleObjectsDeleted(e);
                     break;
-                case ActionTypes.GetBlockedContacts:
+                case ActionTypes.GetBlockedBuddies:
                     BlockedContactsViewModel.Instance.HandleGetGetBlockedContacts(e);
                     break;
                 case ActionTypes.SyncStories:
@@ -170,7 +170,7 @@ namespace Zaldato.Message
 
         public override void OnHandle(HandleTypes handleType, HandleParamer para) {
             switch (handleType) {
-                case HandleTypes.WindowActivated: {
+                case HandleTypes.Activated: {
                         ChatsListViewModel.Instance.HandleMainWindowActivated(true);
                         // Every activation asks for HandleIDS; the file helper report runs only
                         // while this plug is active.
@@ -181,7 +181,7 @@ namespace Zaldato.Message
                         }
                         break;
                     }
-                case HandleTypes.WindowDeactivated: {
+                case HandleTypes.Deactivated: {
                         Message.ViewModels.ChatsListViewModel.Instance.HandleMainWindowActivated(false);
                         break;
                     }
@@ -198,7 +198,7 @@ namespace Zaldato.Message
                 case HandleTypes.OpenStory:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleOpenStory(para.Str0);
                     break;
-                case HandleTypes.NavigateToContent:
+                case HandleTypes.NavigateTo:
                     // Int0 is converted to text so Enum.TryParse can turn it into a ContentType.
                     // Numbers without a named member still parse, and only a failed parse skips
                     // navigation.
@@ -206,13 +206,13 @@ namespace Zaldato.Message
                         ContentNavigator.Instance.NavigateToContent<string>(contentType, para.Str0);
                     }
                     break;
-                case HandleTypes.UpdateActiveDay:
+                case HandleTypes.UpdateNewDayActivity:
                     Message.ViewModels.ChatsListViewModel.Instance.UpdateNewDayActivity();
                     break;
                 case HandleTypes.NavigateToNextConversation:
                     Message.ViewModels.ChatsListViewModel.Instance.NavigateToNextConversation(para.BoolValue0, para.BoolValue1);
                     break;
-                case HandleTypes.StartPrivateCall:
+                case HandleTypes.StartAudioCall:
                     // Int0 is cast straight to CallFromEnum without checking that the value is
                     // defined.
                     AVCenter.Instance.StartAudioCall(para.Str0, (AvCallModuleBase.CallFromEnum)para.Int0);

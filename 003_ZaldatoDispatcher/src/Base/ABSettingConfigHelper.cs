@@ -712,7 +712,7 @@ namespace Zaldato.Dispatcher.Base
                 // The body built by createBody is sent as Str0 and is used as the header JSON of
                 // the action. The response arrives asynchronously through SuccessCallback, so this
                 // method returns before the callback runs.
-                Manager.Instance.Plug.StartAction(ActionTypes.GetAbConfig, new ActionParamer
+                Manager.Instance.Plug.StartAction(ActionTypes.GetClientSettingConfigs, new ActionParamer
                 {
                     // 入参作为HeaderJson使用
                     Str0 = request,

@@ -286,7 +286,7 @@ namespace Zaldato.Dispatcher.Controls
             if (IsNeedFileHelper)
             {
                 //添加最近转发的助手，临时方案，助手固定ID是1000000000
-                var helper = mger.Plug.StartAction(ActionTypes.GetFileHelper, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
+                var helper = mger.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
                 if (helper != null)
                 {
                     datas.Insert(0, helper);

@@ -20,7 +20,7 @@ namespace Zaldato.Dispatcher.Converters
             {
                 return Visibility.Visible;
             }
-            else if (param == "Progress" && (status == FileStatusEnum.InProgDownload || status == FileStatusEnum.InProgUpload))
+            else if (param == "Progress" && (status == FileStatusEnum.Downloading || status == FileStatusEnum.Uploading))
             {
                 return Visibility.Visible;
             }

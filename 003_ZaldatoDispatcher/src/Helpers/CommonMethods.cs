@@ -30,7 +30,7 @@ namespace Zaldato.Dispatcher.Helpers
             }
 
             //删除CH_135_REMOVE_CONTACT
-            Manager.Instance.Plug.StartAction(ActionTypes.CH_135_REMOVE_CONTACT,
+            Manager.Instance.Plug.StartAction(ActionTypes.DeleteBuddy,
                 new ActionParamer { Str0 = target.KeyID });
             return true;
         }
@@ -41,7 +41,7 @@ namespace Zaldato.Dispatcher.Helpers
         /// </summary>
         public static void AddContact(List<string> buids, System.Action<JToken> callback = null)
         {
-            Manager.Instance.Plug.StartAction(ActionTypes.CH_136_ADD_CONTACT, new ActionParamer { Models = buids, SuccessCallback = callback });
+            Manager.Instance.Plug.StartAction(ActionTypes.AddBuddy, new ActionParamer { Models = buids, SuccessCallback = callback });
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Zaldato.Dispatcher.Helpers
             }
 
             //离开群 ActionTypes.CH_128_LEAVE_GROUP
-            Manager.Instance.Plug.StartAction(ActionTypes.CH_128_LEAVE_GROUP,
+            Manager.Instance.Plug.StartAction(ActionTypes.LeaveGroup,
                 new ActionParamer { Str0 = @group.KeyID });
             return true;
         }
@@ -81,7 +81,7 @@ namespace Zaldato.Dispatcher.Helpers
             if (result.HasValue && !result.Value) return false;
 
             //踢出群成员 ActionTypes.CH_134_KICKING_OUT_GROUP_MEMBERS
-            Manager.Instance.Plug.StartAction(ActionTypes.CH_134_KICKING_OUT_GROUP_MEMBERS,
+            Manager.Instance.Plug.StartAction(ActionTypes.KickGroupMember,
                 new ActionParamer { Str0 = group.Gid, Str1 = target.KeyID });
             return true;
         }

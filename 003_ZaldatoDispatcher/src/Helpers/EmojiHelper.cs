@@ -202,7 +202,7 @@ namespace Zaldato.Dispatcher.Helpers
         {
             if (Interlocked.Exchange(ref hasQueryEmojis, 1) == 0)
             {
-                Manager.Instance.Plug.StartAction(DataModel.Enums.ActionTypes.GetEmojiItems, new DataModel.Structs.ActionParamer());
+                Manager.Instance.Plug.StartAction(DataModel.Enums.ActionTypes.GetEmojis, new DataModel.Structs.ActionParamer());
             }
         }
 

@@ -126,7 +126,7 @@ namespace Zaldato.Dispatcher.Profile
                 {
                     if (User != null)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENCHATBOX, new HandleParamer { Str0 = User.KeyID, BoolValue0 = true });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.OpenChatById, new HandleParamer { Str0 = User.KeyID, BoolValue0 = true });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -156,7 +156,7 @@ namespace Zaldato.Dispatcher.Profile
                         // The AVPHONE handle is started before the call chat box opens for this
                         // contact, and video uses the same order.
                         Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true });
-                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENCALLCHATBOX, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.StartAudioCall, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -184,7 +184,7 @@ namespace Zaldato.Dispatcher.Profile
                     if (User != null)
                     {
                         Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true });
-                        Manager.Instance.Plug.StartHandle(HandleTypes.OPENVIDEOCHATBOX, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.StartVideoCall, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -212,7 +212,7 @@ namespace Zaldato.Dispatcher.Profile
                     if (User != null)
                     {
                         // The contact id is passed as a one-element list.
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_ADD_CONTACT_FROM_PROFILE, new ActionParamer { Models = new List<string> { User.KeyID } });
+                        Manager.Instance.Plug.StartAction(ActionTypes.AddBuddy, new ActionParamer { Models = new List<string> { User.KeyID } });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -240,7 +240,7 @@ namespace Zaldato.Dispatcher.Profile
                     {
                         // Adding and removing favorites use the same action and differ only in
                         // BoolValue0, which is true here.
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_SET_CHAT_FAVORITE_STATUS, new ActionParamer { Str0 = User.KeyID, BoolValue0 = true });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new ActionParamer { Str0 = User.KeyID, BoolValue0 = true });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -267,7 +267,7 @@ namespace Zaldato.Dispatcher.Profile
                 {
                     if (User != null)
                     {
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_SET_CHAT_FAVORITE_STATUS, new ActionParamer { Str0 = User.KeyID, BoolValue0 = false });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new ActionParamer { Str0 = User.KeyID, BoolValue0 = false });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -298,7 +298,7 @@ namespace Zaldato.Dispatcher.Profile
                         // handled, then the delete action runs.
                         ShowMoreMenu = false;
                         Manager.Instance.Plug.StartHandle(HandleTypes.AVPHONE, new HandleParamer { BoolValue0 = true});
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_DELETE_BUDDY_BY_PROFILE, new ActionParamer { Str0 = User.KeyID });
+                        Manager.Instance.Plug.StartAction(ActionTypes.DeleteBuddy, new ActionParamer { Str0 = User.KeyID });
                         var model = new ProfileModule
                         {
                             Opt = ProfileModule.OptType.CLICK,
@@ -379,7 +379,7 @@ namespace Zaldato.Dispatcher.Profile
                     };
                     // Only this path changes the remark. The statistics report waits for the
                     // dispatcher acknowledgement rather than being sent directly.
-                    Manager.Instance.Plug.StartAction(ActionTypes.ACTION_UPDATE_REMARKS_BY_BID, new ActionParamer { Str0 = User.KeyID, Str1 = newValue, onDispatcherAckCallback = callback });
+                    Manager.Instance.Plug.StartAction(ActionTypes.SetRemarkName, new ActionParamer { Str0 = User.KeyID, Str1 = newValue, onDispatcherAckCallback = callback });
                     return;
                 }
                 // The trimmed value equals the stored remark and is non-empty, so no update is

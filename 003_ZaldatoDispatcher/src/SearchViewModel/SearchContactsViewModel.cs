@@ -179,7 +179,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.HANDLE_AUDIOCALL, new HandleParamer() { Str0 = model.Contact.KeyID, Int0 = 5 });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.StartAudioCall, new HandleParamer() { Str0 = model.Contact.KeyID, Int0 = 5 });
                     }
                 });
             }
@@ -196,7 +196,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.HANDLE_VIDEOCALL, new HandleParamer() { Str0 = model.Contact.KeyID, Int0 = 5 });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.StartVideoCall, new HandleParamer() { Str0 = model.Contact.KeyID, Int0 = 5 });
                     }
                 });
             }
@@ -211,7 +211,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_FAVORITE, new  ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = true });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new  ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = true });
                     }
                 });
             }
@@ -226,7 +226,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_FAVORITE, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = false });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = false });
                     }
                 });
             }
@@ -262,7 +262,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_MUTE, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = true });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Muted, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = true });
                     }
                 });
             }
@@ -277,7 +277,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     SearchModel model = o as SearchModel;
                     if (model != null)
                     {
-                        Manager.Instance.Plug.StartAction(ActionTypes.ACTION_MUTE, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = false });
+                        Manager.Instance.Plug.StartAction(ActionTypes.Muted, new ActionParamer() { Str0 = model.Contact.KeyID, BoolValue0 = false });
                     }
                 });
             }
@@ -415,7 +415,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
             //  取好友以及文件助手的数据
             if (0 == allBuddies.Count)
             {
-                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.ACTION_GETCONTACTS, new ActionParamer() { Models = (System.Collections.IList)ids }) as List<HeadModel>;
+                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.GetAllBuddies, new ActionParamer() { Models = (System.Collections.IList)ids }) as List<HeadModel>;
             }
 
             if (allBuddies.Count > 0)

@@ -43,7 +43,7 @@ namespace Zaldato.Dispatcher.Windows
 
             public string Content { get; set; }
 
-            public ButtonTypeEnum ButtonType { get; set; } = ButtonTypeEnum.OK;
+            public ButtonTypeEnum ButtonType { get; set; } = ButtonTypeEnum.Ok;
 
             public bool IsCheck { get; set; }
 
@@ -55,7 +55,7 @@ namespace Zaldato.Dispatcher.Windows
                 {
                     // Two columns only when a confirm button is shown and CANCEL is also among the
                     // flags.
-                    if (IsShowComfirmButton && ButtonType.HasFlag(ButtonTypeEnum.CANCEL))
+                    if (IsShowComfirmButton && ButtonType.HasFlag(ButtonTypeEnum.Cancel))
                     {
                         return 2;
                     }
@@ -87,7 +87,7 @@ namespace Zaldato.Dispatcher.Windows
         {
             var btn = sender as Button;
             // A button without a ButtonTypeEnum Tag is reported as OK.
-            this.ClickButtonType = btn.Tag is ButtonTypeEnum ? (ButtonTypeEnum)btn.Tag : ButtonTypeEnum.OK;
+            this.ClickButtonType = btn.Tag is ButtonTypeEnum ? (ButtonTypeEnum)btn.Tag : ButtonTypeEnum.Ok;
             // The callback runs before DialogResult is set, and setting DialogResult is what
             // closes the dialog.
             ClickCallback?.Invoke(ClickButtonType);
@@ -95,7 +95,7 @@ namespace Zaldato.Dispatcher.Windows
         }
         protected void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            this.ClickButtonType = ButtonTypeEnum.CANCEL;
+            this.ClickButtonType = ButtonTypeEnum.Cancel;
             ClickCallback?.Invoke(ClickButtonType);
             this.DialogResult = false;
         }
@@ -154,23 +154,23 @@ namespace Zaldato.Dispatcher.Windows
             // TRYAGAIN combined with OK shows the TryAgain text.
             var btn = (ButtonTypeEnum)value;
             //根据BtnType决定按钮内容
-            if (btn.HasFlag(ButtonTypeEnum.TRYAGAIN))
+            if (btn.HasFlag(ButtonTypeEnum.TryAgain))
             {
                 return Resources.TryAgain;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.OK))
+            else if (btn.HasFlag(ButtonTypeEnum.Ok))
             {
                 return Resources.Ok;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.DOWNLOAD))
+            else if (btn.HasFlag(ButtonTypeEnum.Download))
             {
                 return Resources.Download;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.DELETE))
+            else if (btn.HasFlag(ButtonTypeEnum.Delete))
             {
                 return Resources.Delete;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.END))
+            else if (btn.HasFlag(ButtonTypeEnum.End))
             {
                 return Resources.End;
             }
@@ -178,7 +178,7 @@ namespace Zaldato.Dispatcher.Windows
             {
                 return Resources.UpdateNow;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.CANCEL))
+            else if (btn.HasFlag(ButtonTypeEnum.Cancel))
             {
                 return Resources.Cancel;
             }

@@ -177,7 +177,7 @@ namespace Zaldato.Dispatcher.Windows
         {
             this.PlayVideo(new Uri(story.LocalFilePath));
             // The story is marked read when playback starts, not when it ends.
-            Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+            Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
         }
 
         private void PlayImageStory(Story story)
@@ -198,7 +198,7 @@ namespace Zaldato.Dispatcher.Windows
             }
             else
             {
-                Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
             }
         }
 
@@ -218,7 +218,7 @@ namespace Zaldato.Dispatcher.Windows
             }
             else
             {
-                Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
             }
         }
 
@@ -312,7 +312,7 @@ namespace Zaldato.Dispatcher.Windows
             Utils.OpenUrl(Story.Link);
             Manager.Instance.Plug.Log(LogTypes.Operation, new ActionParamer { Str0 = "stories", Str1 = "clicked_link" });
             // Opening the link also counts as reading the story.
-            Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = Story });
+            Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = Story });
             this.HideWindow();
             e.Handled = true;
         }
@@ -339,9 +339,9 @@ namespace Zaldato.Dispatcher.Windows
                 // still intact.
                 HideWindow();
                 var message = messageTextBox.Text;
-                Manager.Instance.Plug.StartHandle(HandleTypes.StoryReply, new HandleParamer { Str0 = message, Model = Story, BoolValue0 = true });
+                Manager.Instance.Plug.StartHandle(HandleTypes.SendStoryReply, new HandleParamer { Str0 = message, Model = Story, BoolValue0 = true });
                 Manager.Instance.Plug.Log(LogTypes.Operation, new ActionParamer { Str0 = "stories", Str1 = "sent_reply" });
-                Manager.Instance.Plug.StartAction(ActionTypes.SendStoryReplyEmoji, new ActionParamer { Str0 = message, Target = Story });
+                Manager.Instance.Plug.StartAction(ActionTypes.CommentStory, new ActionParamer { Str0 = message, Target = Story });
             }
         }
 
@@ -351,12 +351,12 @@ namespace Zaldato.Dispatcher.Windows
             // The heart goes through the same StoryReply path as a text reply. It is also logged
             // with sent_emoji and love_emoji both set to 1.
             var message = char.Parse("❤").ToString();
-            Manager.Instance.Plug.StartHandle(HandleTypes.StoryReply, new HandleParamer { Str0 = message, Model = Story, BoolValue0 = true });
+            Manager.Instance.Plug.StartHandle(HandleTypes.SendStoryReply, new HandleParamer { Str0 = message, Model = Story, BoolValue0 = true });
             JObject jObject = new JObject();
             jObject.Add("sent_emoji", 1);
             jObject.Add("love_emoji", 1);
             Manager.Instance.Plug.Log(LogTypes.Operation, new ActionParamer { Str0 = "stories", obj0 = jObject});
-            Manager.Instance.Plug.StartAction(ActionTypes.SendStoryReplyEmoji, new ActionParamer { Str0 = message, Target = Story });
+            Manager.Instance.Plug.StartAction(ActionTypes.CommentStory, new ActionParamer { Str0 = message, Target = Story });
         }
     }
 }

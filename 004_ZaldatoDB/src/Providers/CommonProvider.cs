@@ -25,7 +25,7 @@ namespace Zaldato.DB.Providers
                 default:
                     return new TaskResult()
                     {
-                        ResultType = TaskResultTypes.Error
+                        ResultType = TaskResultTypes.Fail
                     };
             }
         }

@@ -220,7 +220,7 @@ namespace Zaldato.Message.AV
             AVReportData._convid = convId;
             // Throws if abVector is null.
             AVReportData._ab_str = Convert.ToBase64String(abVector);
-            var me = MessagePlugEntry.Instance.StartAction(Zaldato.DataModel.Enums.ActionTypes.GetContactInfo, new Zaldato.DataModel.Structs.ActionParamer { Str0 = ZALDATO.Instance.User.Uid }) as UserModel;
+            var me = MessagePlugEntry.Instance.StartAction(Zaldato.DataModel.Enums.ActionTypes.GetHeadModelById, new Zaldato.DataModel.Structs.ActionParamer { Str0 = ZALDATO.Instance.User.Uid }) as UserModel;
             if (me != null)
                 me.IsCameraMuted = false;
             Utils.InvokeOnUI(() =>

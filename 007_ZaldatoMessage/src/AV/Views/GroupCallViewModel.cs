@@ -114,7 +114,7 @@ namespace Zaldato.Message.AV.Views
                     {
                         CommonConfirmDialog.CreateShowDialog(element == null ? null : System.Windows.Window.GetWindow(element), new CommonConfirmDialog.CommonConfirmDialogViewModel
                         {
-                            ButtonType = DataModel.Enums.ButtonTypeEnum.OK,
+                            ButtonType = DataModel.Enums.ButtonTypeEnum.Ok,
                             Content = Resources.GroupCallMembersLimit,
                             Title = Resources.GroupCall_InvitationFailed
                         });

@@ -23,7 +23,7 @@ namespace Zaldato.Message.AV.Views
                 // HeaderLogo is checked before the video flag and returns a bool, not a
                 // Visibility, so the binding target must accept a bool; the logo shows only while
                 // Receiving.
-                return stateEnum == AVStateEnum.Receiving;
+                return stateEnum == AVStateEnum.RECEIVING;
 
             }
             // With video off, every part other than HeaderLogo is collapsed whatever the state.
@@ -34,19 +34,19 @@ namespace Zaldato.Message.AV.Views
             
             switch (stateEnum)
             {
-                case AVStateEnum.None:
+                case AVStateEnum.NONE:
                     return Visibility.Collapsed;
                 case AVStateEnum.Ringing:
                     if (type == "TalkButtons" || type == "CallInfo" || type == "ShadowPanel")
                         return Visibility.Visible;
                     else
                         return Visibility.Collapsed;
-                case AVStateEnum.Calling:
+                case AVStateEnum.CALLING:
                     if (type == "TalkButtons" || type == "CallInfo" || type == "ShadowPanel")
                         return Visibility.Visible;
                     else
                         return Visibility.Collapsed;
-                case AVStateEnum.Receiving:
+                case AVStateEnum.RECEIVING:
                     if (type == "ReceiveButtons" || type == "CallInfo" || type == "ShadowPanel")
                         return Visibility.Visible;
                     else

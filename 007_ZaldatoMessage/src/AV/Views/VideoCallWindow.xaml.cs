@@ -64,7 +64,7 @@ namespace Zaldato.Message.AV.Views
             this.contain.MouseEnter += Contain_MouseEnter;
             this.MouseLeave += VideoCallWindow_MouseLeave;
             // The logo is shown only when the call state is ReceiveCall at load time.
-            viewModel.IsShowContactIconLogo = this.viewModel.CallController.CallState == AVStateEnum.ReceiveCall;
+            viewModel.IsShowContactIconLogo = this.viewModel.CallController.CallState == AVStateEnum.RECEIVING;
         }
 
         private void VideoCallWindow_MouseLeave(object sender, MouseEventArgs e)

@@ -336,7 +336,7 @@ namespace Zaldato.DataCore
         {
             switch (type)
             {
-                case DevDataType.Queued:
+                case DevDataType.Received:
                     return DevMessageManager.Instance.GetReceivedMessages();
                 case DevDataType.Incoming:
                     return DevMessageManager.Instance.GetProcessedMessages();

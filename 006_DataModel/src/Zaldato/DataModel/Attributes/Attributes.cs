@@ -20,6 +20,46 @@ namespace Zaldato.DataModel.Attributes
         /// Stores the value supplied by the class-level attribute that marks a model's table name.
         /// </summary>
         private string _dalValue;
+
+        public DBTypeNameAttribute(string dalValue)
+        {
+            _dalValue = dalValue;
+        }
+
+        /// <summary>
+        /// The table the marked class is stored in.
+        /// </summary>
+        public string TypeName
+        {
+            get { return _dalValue; }
+        }
+    }
+
+
+    /// <summary>
+    /// Marks a model whose objects are stored in a table of their own.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DBAttribute : Attribute
+    {
+    }
+
+
+    /// <summary>
+    /// On a class: no table of its own (see DBTypeName). On a property: not a column.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, Inherited = false)]
+    public class DBIgnoreAttribute : Attribute
+    {
+    }
+
+
+    /// <summary>
+    /// A property that is not copied when a cached model is updated from another one.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class UpdateIgnoreAttribute : Attribute
+    {
     }
 
 

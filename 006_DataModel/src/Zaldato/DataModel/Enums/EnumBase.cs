@@ -91,7 +91,43 @@ namespace Zaldato.DataModel.Enums
         SendDeleteNotify,
         SendNormalMessage_Pin,
         SyncAssistantIM,
-        GetMediaMsgs
+        GetMediaMsgs,
+
+        // Used by the other parts.
+        AVNotifyCallAnswered,
+        GroupAVInviteBatchToGroup3,
+        ClearChatHistory,
+        CommentStory,
+        DelChat,
+        ExportProfile,
+        GetAllStickyChat,
+        GetClientSettingConfigs,
+        GetEmojis,
+        GetStoryList,
+        GetThirdSsoToken,
+        GotoMessage,
+        MESSAGE_SEND_NERV,
+        Message,
+        NetActionType_ClearModelHistory,
+        NetActionType_ObjectsDeleted,
+        ReadChat,
+        RefreshBuddyList,
+        RefreshChatList,
+        SEND_MESSAGE_NERV_FILE_HELPER,
+        SaveRemarkName,
+        SaveStickyInfo,
+        SendFileHelperMessage,
+        SendFileMessage,
+        SendImData,
+        SendImData_FileHelper,
+        SendMsg,
+        SendPhotoMessage,
+        SendVideoMessage,
+        SendVideoMessageNerv,
+        SyncChatBeforeMessages,
+        SyncRecentChatMessages,
+        _SingleMessage_VoiceData,
+        _SingleMessage_VoiceNervUpload
     }
 
     /// <summary>
@@ -142,7 +178,7 @@ namespace Zaldato.DataModel.Enums
         SyncBuddyList,
         OpenChat,
         SyncGroupMembers,
-        GetRecentMessags,
+        GetRecentMessages,
         GetConversation,
         CheckMsgTimeStamp,
         UpdateTableMsgLink,
@@ -214,7 +250,79 @@ namespace Zaldato.DataModel.Enums
         GetFileHelperPhotos,
         SyncAssistantIM,
         GetMediaMsgs,
-        UpdateTableMsgLinkByMsg
+        UpdateTableMsgLinkByMsg,
+
+        // Used by the other parts.
+        AVNotifyCallAnswered,
+        ActionType_ClearChatHistory,
+        ActionType_LogFileBegin,
+        ActionType_MessagesGetListWithQuery,
+        ActionType_SendMessage,
+        AddLinkManyMessage,
+        AddLinkMessage,
+        BgmsourceNotify,
+        Buddy,
+        BuddyDeleted,
+        Callkit,
+        ChannelCallkit,
+        ChatClosed,
+        ChatDeleteFromHistory,
+        ChatMessageDeleteBatch,
+        CommentStory,
+        DataTyping,
+        DeletePendingMessages,
+        ExitAllForClose,
+        FeaturedGifs,
+        GetCenterMessageLib,
+        GetClientSettingConfigs,
+        GetContactsIds,
+        GetEmojiList,
+        GetEmojis,
+        GetGroupMessages,
+        GetGroupModels,
+        GetInChainMsgChain,
+        GetLastMessageByNet,
+        GetPersonModels,
+        GetShareProfile,
+        GetToppedChats,
+        GetUserMessages,
+        GotoMessage,
+        GroupChatInteracting,
+        GroupMessage,
+        GroupPullOn,
+        HandleIDS,
+        HandlerNetState,
+        HideChat,
+        ImData,
+        InteractingChat,
+        MESSAGE_INSERT_SENT,
+        MakeMySendedMessage,
+        MessageDeleted,
+        MessageReceived,
+        MessageReplace,
+        MessageSending,
+        MessageSent,
+        NetworkNotAvailable,
+        NewChatOpened,
+        NotifyBuddyRemove,
+        NotifyMessage,
+        ReceiveMessageChain,
+        RecentContact,
+        RefreshUI,
+        RemoteReadedMessages,
+        ResetConnected,
+        SearchEmojiListByKeyword,
+        SearchEmojis,
+        SearchGif,
+        SendMessageSuccess,
+        SendMessageToBusiness,
+        SetOutChainMsgChain,
+        SetRemarkName,
+        StickyChat,
+        TryReloadChatListFromDb,
+        UnreadReceive,
+        notifyAcceptsTypingState,
+        notifyBlock
     }
 
     public enum ContentType
@@ -239,8 +347,14 @@ namespace Zaldato.DataModel.Enums
     {
         Sent,
         Received,
-        System
+        System,
 
+        // Used by the other parts.
+        My,
+        Others,
+        Usual,
+        Text,
+        One2One
     }
 
     public enum AVStateEnum
@@ -249,7 +363,12 @@ namespace Zaldato.DataModel.Enums
         WAITING,
         CALLING,
         RECEIVING,
-        TALKING
+        TALKING,
+
+        // Used by the other parts.
+        Ringing,
+        Connected,
+        Linking
     }
 
     /// <summary>
@@ -271,14 +390,19 @@ namespace Zaldato.DataModel.Enums
         Image,
         Audio,
         Video,
-        File
+        File,
+
+        // Used by the other parts.
+        BUZZ,
+        Vcard,
+        NERV_TRANSFER_TYPE_MSG
     }
 
     /// <summary>
     /// Values are explicit and skip 1, so stored or serialized numbers stay stable; add new kinds
     /// with new explicit values rather than reordering.
     /// </summary>
-    public enum ChatTypes { Unknow = -1, Person_Chat = 0, Group_Chat = 2, Story_Chat = 3, FileHelper_Chat = 4 };
+    public enum ChatTypes { Unknow = -1, Person_Chat = 0, Group_Chat = 2, Story_Chat = 3, FileHelper_Chat = 4, Myself = 5 };
 
     /// <summary>
     /// SENDING is 0, so a new or unset state reads as sending until it is changed.
@@ -308,7 +432,20 @@ namespace Zaldato.DataModel.Enums
         conv,
         zaldato_directory,
         broadcast,
-        imodns
+        imodns,
+
+        // Used by the other parts.
+        SignupSuccess,
+        SignupFail,
+        ResetSuccess,
+        CreateGroup,
+        GroupUpdate,
+        GroupMember,
+        Contacts,
+        ContactUpdate,
+        ChatMessage,
+        Story,
+        SignupStructure
     }
 
     public enum MessageOrigin
@@ -318,7 +455,17 @@ namespace Zaldato.DataModel.Enums
         HISTORY,
         REFLECT,
         UNREAD,
-        SEND
+        SEND,
+
+        // Used by the other parts.
+        SendTextMessage,
+        Non,
+        NetworkIn,
+        Database,
+        FriendMessage,
+        FromNearby,
+        GroupMesage,
+        Local
     }
 
     /// <summary>
@@ -354,7 +501,7 @@ namespace Zaldato.DataModel.Enums
 
     public enum DevDataType
     {
-        Incomming,
+        Incoming,
         Received,
         Sent
     }
@@ -392,7 +539,11 @@ namespace Zaldato.DataModel.Enums
         Download = 4,
         Delete = 8,
         End = 16,
-        Only_Ok = 32
+        Only_Ok = 32,
+        TryAgain = 64,
+        Update = 128,
+        // Cancel and confirm buttons together.
+        CancelSubmit = Cancel | Ok
     }
 
     public enum EnumStartupMode
@@ -450,7 +601,16 @@ namespace Zaldato.DataModel.Enums
         Shutdown,
         NavigateToMessageTab,
         //通知页面删除story
-        DeleteStory
+        DeleteStory,
+
+        // Used by the other parts.
+        AVPHONE,
+        HANDLE_CURRENTCHATCHANGED,
+        HANDLE_TABCHANGED,
+        OpenChat,
+        ExitAllForClose,
+        BreakOuAllForClose,
+        StoryFileNotFound
     }
 
     public enum MessageContentType
@@ -463,13 +623,29 @@ namespace Zaldato.DataModel.Enums
 
         Audio,
 
-        Reply,
+        ObjectReply,
 
         Sticker,
 
         System,
 
-        Video
+        Video,
+
+        // Used by the other parts.
+        Gif,
+        NewSticker,
+        CallLog,
+        Dice,
+        GroupCall,
+        UniversalCard,
+        UserProfile,
+        BigGroupInvite,
+        MessageReply,
+        GifSticker,
+        Forward,
+        Object,
+        Stamp,
+        ApolloGame
     }
 
     public enum LogTypes
@@ -478,7 +654,16 @@ namespace Zaldato.DataModel.Enums
         LogSignOff,
         LogWithSource,
         LogQuit,
-        LogFail
+        LogFail,
+
+        // Used by the other parts.
+        Bi,
+        Error,
+        Operation,
+        ProductAnalysisThrough,
+        SEND_MEDIA_MSG_FAILED,
+        SendMessage,
+        ZensalioEventLog
     }
 
     /// <summary>
@@ -490,11 +675,25 @@ namespace Zaldato.DataModel.Enums
         contact
     }
 
+    /// <summary>
+    /// Values of User.State.
+    /// </summary>
+    public enum UserState
+    {
+        Offline,
+        Online
+    }
+
     public enum TaskResultTypes
     {
         Success,
         Fail,
         Overtime,
-        AsyncNotice
+        AsyncNotice,
+
+        // Used by the other parts.
+        Data,
+        PullValid,
+        None
     }
 }

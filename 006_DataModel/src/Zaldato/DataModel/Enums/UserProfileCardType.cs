@@ -23,6 +23,12 @@ namespace Zaldato.DataModel.Enums
         /// <summary>
         /// 带签名和背景图
         /// </summary>
-        signature_with_bg = 3
+        signature_with_bg = 3,
+
+        // Used by the debug tool of 003.
+        Application = 4,
+        Audio = 5,
+        Image = 6,
+        Video = 7
     }
 }

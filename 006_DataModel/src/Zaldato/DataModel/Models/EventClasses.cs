@@ -37,6 +37,14 @@ namespace Zaldato.DataModel.Models
             get { return this.isTimeout; }
             set { this.isTimeout = value; }
         }
+
+        public string Host { get; set; }
+
+        public bool IsLocalHost { get; set; }
+
+        public bool IsSignOff { get; set; }
+
+        public bool ResetDispatcher { get; set; }
     }
 
     /// <summary>
@@ -73,6 +81,23 @@ namespace Zaldato.DataModel.Models
             get { return data; }
             set { data = value; }
         }
+
+        public bool IsError { get; set; }
+
+        /// <summary>
+        /// The url of an uploaded file.
+        /// </summary>
+        public string FileUrl { get; set; }
+
+        /// <summary>
+        /// The local path of a downloaded file.
+        /// </summary>
+        public string FilePath { get; set; }
+
+        /// <summary>
+        /// The server's reply to an upload, as JSON text.
+        /// </summary>
+        public string ResultJson { get; set; }
     }
 
     /// <summary>

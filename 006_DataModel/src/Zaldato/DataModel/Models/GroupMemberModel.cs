@@ -11,5 +11,25 @@ namespace Zaldato.DataModel.Models
         private string _userKeyId;
         private UserModel _user;
         private bool _hasChanged;
+
+        public string GroupKeyId
+        {
+            get { return _groupKeyId; }
+            set { _groupKeyId = value; }
+        }
+
+        public string UserKeyId
+        {
+            get { return _userKeyId; }
+            set { _userKeyId = value; }
+        }
+
+        public UserModel User
+        {
+            get { return _user; }
+            set { SetProperty(ref _user, value); }
+        }
+
+        public bool MemberIsMe { get; set; }
     }
 }

@@ -10,5 +10,23 @@ namespace Zaldato.DataModel.Models
         /// Byte counts are longs so files over int.MaxValue bytes fit; the percent stays an int.
         /// </summary>
         private long _bytesTotal;
+
+        public int Percent
+        {
+            get { return _progressPercent; }
+            set { _progressPercent = value; }
+        }
+
+        public long TransferSize
+        {
+            get { return _bytesHasTransferred; }
+            set { _bytesHasTransferred = value; }
+        }
+
+        public long FileSize
+        {
+            get { return _bytesTotal; }
+            set { _bytesTotal = value; }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Zaldato.CommonHelper;
 namespace Zaldato.DataModel.Models
 {
     public class User : BaseModel
@@ -23,5 +24,59 @@ namespace Zaldato.DataModel.Models
         private const string PHONE_CC_KEY = "phone_cc";
 
         private int _state;
+
+        public string Uid
+        {
+            get { return uid; }
+            set { SetProperty(ref uid, value); }
+        }
+
+        public string Alias
+        {
+            get { return alias; }
+            set { SetProperty(ref alias, value); }
+        }
+
+        public string PhoneNumber
+        {
+            get { return phoneNumber; }
+            set { SetProperty(ref phoneNumber, value); }
+        }
+
+        public string PhoneCC
+        {
+            get { return phoneCC; }
+            set { SetProperty(ref phoneCC, value); }
+        }
+
+        public string ContactsHash
+        {
+            get { return contactsHash; }
+            set { SetProperty(ref contactsHash, value); }
+        }
+
+        public string ProfilePhotoId
+        {
+            get { return profilePhotoId; }
+            set { SetProperty(ref profilePhotoId, value); OnPropertyChanged(nameof(ProfilePhotoUrl)); }
+        }
+
+        public string ProfilePhotoUrl => FileHelper.GetPhotoUrlFromId(profilePhotoId, PictureSize.Thumbnail);
+
+        /// <summary>
+        /// A UserState value; 1 (Online) while signed in.
+        /// </summary>
+        public int State
+        {
+            get { return _state; }
+            set { SetProperty(ref _state, value); }
+        }
+
+        /// <summary>
+        /// Versions of the contact and chat lists synced so far; below -1 until read from the store.
+        /// </summary>
+        public long ContactsVersion { get; set; } = -2;
+
+        public long ChatsVersion { get; set; } = -2;
     }
 }

@@ -10,5 +10,34 @@ namespace Zaldato.DataModel.Models
         private int _major;
         private int _minor;
         private int _build;
+
+        public ZaldatoVersion(int major, int minor, int build)
+        {
+            _major = major;
+            _minor = minor;
+            _build = build;
+        }
+
+        /// <summary>
+        /// Compares major, then minor, then build.
+        /// </summary>
+        public int CompareTo(ZaldatoVersion other)
+        {
+            if (other == null)
+            {
+                return 1;
+            }
+            int result = _major.CompareTo(other._major);
+            if (result == 0)
+            {
+                result = _minor.CompareTo(other._minor);
+            }
+            return result != 0 ? result : _build.CompareTo(other._build);
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0}.{1}.{2}", _major, _minor, _build);
+        }
     }
 }

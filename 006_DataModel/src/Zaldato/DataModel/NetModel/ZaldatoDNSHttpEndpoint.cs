@@ -1,5 +1,4 @@
 using Zaldato.CommonHelper;
-using Zaldato.Language.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Zaldato.CommonHelper;
-using Zaldato.Language.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
 

@@ -21,5 +21,38 @@ namespace Zaldato.DataModel.Structs
         private double toDuration;
 
         private int[] amps;
+
+        public string FullPath { get; set; }
+
+        public string FileName
+        {
+            get { return filename; }
+            set { filename = value; }
+        }
+
+        public string FileExt { get; set; }
+
+        public long FileSize
+        {
+            get { return fileSize; }
+            set { fileSize = value; }
+        }
+
+        public string FileUrl { get; set; }
+
+        /// <summary>
+        /// Seconds of a voice or video file.
+        /// </summary>
+        public double Duration
+        {
+            get { return duration; }
+            set { duration = value; }
+        }
+
+        public int[] Amps
+        {
+            get { return amps; }
+            set { amps = value; }
+        }
     }
 }

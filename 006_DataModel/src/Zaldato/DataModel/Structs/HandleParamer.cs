@@ -24,5 +24,41 @@ namespace Zaldato.DataModel.Structs
         private long version;
         private BaseModel baseEntiry;
         private Action firstAction;
+
+        public string Str0
+        {
+            get { return primaryKey; }
+            set { primaryKey = value; }
+        }
+
+        public int Int0
+        {
+            get { return requestType; }
+            set { requestType = value; }
+        }
+
+        public bool BoolValue0
+        {
+            get { return isSuccessed; }
+            set { isSuccessed = value; }
+        }
+
+        public bool BoolValue1
+        {
+            get { return isNewStatus; }
+            set { isNewStatus = value; }
+        }
+
+        public BaseModel Model
+        {
+            get { return baseEntiry; }
+            set { baseEntiry = value; }
+        }
+
+        public BaseModel Target
+        {
+            get { return contact; }
+            set { contact = value; }
+        }
     }
 }

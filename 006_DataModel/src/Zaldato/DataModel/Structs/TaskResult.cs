@@ -28,5 +28,88 @@ namespace Zaldato.DataModel.Structs
         private bool hasChanged;
         private Action action;
         private JObject signalPack;
+
+        public TaskResultTypes ResultType
+        {
+            get { return resultType; }
+            set { resultType = value; }
+        }
+
+        public object Data
+        {
+            get { return data; }
+            set { data = value; }
+        }
+
+        public object Data1
+        {
+            get { return token; }
+            set { token = value; }
+        }
+
+        /// <summary>
+        /// The AsyncKey of the request this result answers.
+        /// </summary>
+        public string AsyncKey
+        {
+            get { return primaryKey; }
+            set { primaryKey = value; }
+        }
+
+        public string Info
+        {
+            get { return id; }
+            set { id = value; }
+        }
+
+        public string Info1
+        {
+            get { return emojiFilepath; }
+            set { emojiFilepath = value; }
+        }
+
+        public int Flag
+        {
+            get { return taskType; }
+            set { taskType = value; }
+        }
+
+        public bool PullValid
+        {
+            get { return isSuccessed; }
+            set { isSuccessed = value; }
+        }
+
+        public bool BoolValue0
+        {
+            get { return hasChanged; }
+            set { hasChanged = value; }
+        }
+
+        public long TimeStamp
+        {
+            get { return version; }
+            set { version = value; }
+        }
+
+        public long TimeStamp1 { get; set; }
+
+        public BaseModel Model
+        {
+            get { return entity; }
+            set { entity = value; }
+        }
+
+        public IList Models
+        {
+            get { return emojis; }
+            set { emojis = value; }
+        }
+
+        public JObject JObjectData
+        {
+            get { return signalPack; }
+            set { signalPack = value; }
+        }
     }
 }

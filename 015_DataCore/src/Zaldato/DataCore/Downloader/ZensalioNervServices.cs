@@ -225,7 +225,7 @@ namespace Zaldato.DataCore.Downloader
                     return (int)NervContentType.Jpeg;
                 case FileType.Video:
                     return (int)NervContentType.Mp4;
-                case FileType.Voice:
+                case FileType.Audio:
                     return (int)NervContentType.Voice;
                 default:
                     return (int)NervContentType.Other;

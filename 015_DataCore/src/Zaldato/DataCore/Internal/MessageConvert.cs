@@ -290,7 +290,7 @@ namespace Zaldato.DataCore.Internal
                         Update(source, newStk);
                         ret = newStk;
                         break;
-                    case MessageContentType.QuoteMessage:
+                    case MessageContentType.MessageReply:
                         var quoteMsg = new MessageReplyMessage(source.Origin);
                         Update(source, quoteMsg);
                         ret = quoteMsg;
@@ -300,7 +300,7 @@ namespace Zaldato.DataCore.Internal
                         Update(source, diceMsg);
                         ret = diceMsg;
                         break;
-                    case MessageContentType.BIG_GROUP_INVITE:
+                    case MessageContentType.BigGroupInvite:
                         var bgInviteMsg = new BigGroupInviteMessage(source.Origin);
                         Update(source, bgInviteMsg);
                         ret = bgInviteMsg;
@@ -349,7 +349,7 @@ namespace Zaldato.DataCore.Internal
                     Str0 = typeof(UserModel).ToString(),
                     Str1 = msg.QuoteMessage.AuthorUid
                 });
-                if (ret.ResultType == TaskResultTypes.Ok)
+                if (ret.ResultType == TaskResultTypes.Success)
                 {
                     UserModel authorContact = ret.Data as UserModel;
                     if (authorContact != null && !string.IsNullOrEmpty(authorContact.Alias))

@@ -58,7 +58,7 @@ namespace Zaldato.DataCore.Message
         {
             switch (type)
             {
-                case DevDataType.ProcessedData:
+                case DevDataType.Incoming:
                     processedMessages.Enqueue(data);
                     // Each enqueue is followed by at most one dequeue, so the oldest item is
                     // dropped once the queue goes past 50.
@@ -67,14 +67,14 @@ namespace Zaldato.DataCore.Message
                         processedMessages.TryDequeue(out _);
                     }
                     break;
-                case DevDataType.ReceivedData:
+                case DevDataType.Received:
                     receivedMessages.Enqueue(data);
                     if (receivedMessages.Count > SAVED_MESSAGES_COUNT)
                     {
                         receivedMessages.TryDequeue(out _);
                     }
                     break;
-                case DevDataType.SentData:
+                case DevDataType.Sent:
                     sentMessages.Enqueue(data);
                     if (sentMessages.Count > SAVED_MESSAGES_COUNT)
                     {

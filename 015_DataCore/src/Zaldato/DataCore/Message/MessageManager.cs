@@ -98,7 +98,7 @@ namespace Zaldato.DataCore.Message
             var edata = mObj.Value<JObject>(Constants.MSG_ATTR_EDATA);
             // The three MessageReceived paths pass different flag pairs: (false, false) here,
             // (true, false) for unread batches and (false, true) for send_im reflects.
-            MessageModel newMssg = MessageConvert.CreateFromJObject(edata, MessageOrigin.RecvIm, MessageType.Usual, false, true);
+            MessageModel newMssg = MessageConvert.CreateFromJObject(edata, MessageOrigin.RECV, MessageType.Usual, false, true);
             bool isSilent = edata.Value<bool>(Constants.MSG_ATTR_IS_SILENT);
             ForMessagesTask.Instance.MessageReceived(newMssg, false, false);
         }
@@ -111,7 +111,7 @@ namespace Zaldato.DataCore.Message
             // that is already acked, with SentTimestamp copied from TimestampNano.
             if ("send_im".Equals(r_name.ToLower()))
             {
-                MessageModel newMssg = MessageConvert.CreateFromJObject(eObj, MessageOrigin.SendIm, MessageType.Send, false, false);
+                MessageModel newMssg = MessageConvert.CreateFromJObject(eObj, MessageOrigin.SEND, MessageType.Sent, false, false);
                 newMssg.Acked = true;
                 newMssg.SentTimestamp = newMssg.TimestampNano;
                 ForMessagesTask.Instance.MessageReceived(newMssg,false, true);
@@ -142,7 +142,7 @@ namespace Zaldato.DataCore.Message
                 var msgs = dObj.Value<JArray>(Constants.MSG_ATTR_MSGS);
                 foreach (var msgItem in msgs)
                 {
-                    MessageModel newMssg = MessageConvert.CreateFromJObject((JObject)msgItem, MessageOrigin.RecvUnreadMsgs, MessageType.Usual, false, false);
+                    MessageModel newMssg = MessageConvert.CreateFromJObject((JObject)msgItem, MessageOrigin.UNREAD, MessageType.Usual, false, false);
                     newMssg.Acked = true;
                     ForMessagesTask.Instance.MessageReceived(newMssg, true, false);
                 }

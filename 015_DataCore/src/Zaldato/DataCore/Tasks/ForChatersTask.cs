@@ -290,7 +290,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             };
 
-            NetMarket.Instance.Work(NetActionTypes.GetBlindList, para);
+            NetMarket.Instance.Work(NetActionTypes.GetBlockedBuddies, para);
             return null;
         }
 
@@ -331,7 +331,7 @@ namespace Zaldato.DataCore.Tasks
             // Str0 is overwritten after target and the callback have captured the original id.
             para.Str0 = buid;
 
-            NetMarket.Instance.Work(NetActionTypes.ToggleMute, para);
+            NetMarket.Instance.Work(NetActionTypes.Muted, para);
             return null;
         }
 
@@ -348,7 +348,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             };
 
-            NetMarket.Instance.Work(NetActionTypes.ToggleBlock, para);
+            NetMarket.Instance.Work(NetActionTypes.BlockContact, para);
             return null;
         }
 
@@ -360,7 +360,7 @@ namespace Zaldato.DataCore.Tasks
 
         private object DeleteBuddy(ActionTypes actionType, ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.RemoveBuddy, para);
+            NetMarket.Instance.Work(NetActionTypes.DeleteBuddy, para);
             return null;
         }
 
@@ -374,7 +374,7 @@ namespace Zaldato.DataCore.Tasks
                 UpdateContact(target);
             };
 
-            NetMarket.Instance.Work(NetActionTypes.ToggleFavorite, para);
+            NetMarket.Instance.Work(NetActionTypes.Favorite, para);
             return null;
         }
 
@@ -584,7 +584,7 @@ namespace Zaldato.DataCore.Tasks
                         }
                     }
                 };
-                NetMarket.Instance.Work(NetActionTypes.BuddySync, new ActionParamer { Str0 = str, SuccessCallback = callback });
+                NetMarket.Instance.Work(NetActionTypes.SyncBuddyList, new ActionParamer { Str0 = str, SuccessCallback = callback });
             });
         }
 
@@ -651,7 +651,7 @@ namespace Zaldato.DataCore.Tasks
                 UpdateContact(target);
 
                 var tr = new TaskResult { ResultType = TaskResultTypes.Data, Data = target };
-                Market.Instance.OnReceivedData(ActionTypes.BuddyRemoved, tr);
+                Market.Instance.OnReceivedData(ActionTypes.BuddyRemove, tr);
             }
         }
 
@@ -780,7 +780,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     switch (item.ChatType)
                     {
-                        case ChatTypes.SingleChat:
+                        case ChatTypes.Person_Chat:
                             #region  Person
                             {
                                 UserModel persom = persons.FirstOrDefault(p => item.KeyID.Equals(p.KeyID));
@@ -799,7 +799,7 @@ namespace Zaldato.DataCore.Tasks
                                 break;
                             }
                         #endregion
-                        case ChatTypes.GroupChat:
+                        case ChatTypes.Group_Chat:
                             #region  Group
                             {
                                 GroupModel group = groups.FirstOrDefault(p => item.KeyID.Equals(p.KeyID));
@@ -815,7 +815,7 @@ namespace Zaldato.DataCore.Tasks
                             }
                         #endregion
                         // The file helper target is created on demand and never dropped.
-                        case ChatTypes.FileHelper:
+                        case ChatTypes.FileHelper_Chat:
                             #region  FileHelper
                             {
                                 bool create;
@@ -852,11 +852,11 @@ namespace Zaldato.DataCore.Tasks
                         // Single quotes are doubled because the ids are placed inside quoted SQL
                         // literals.
                         string quotedId = keyId == null ? keyId : keyId.Replace("'", "''");
-                        if (datas[i].ChatType == ChatTypes.SingleChat)
+                        if (datas[i].ChatType == ChatTypes.Person_Chat)
                         {
                             stringPersons.Append(",'" + quotedId + "'");
                         }
-                        else if (datas[i].ChatType == ChatTypes.GroupChat)
+                        else if (datas[i].ChatType == ChatTypes.Group_Chat)
                             stringGroups.Append(",'" + quotedId + "'");
                     }
                 }

@@ -36,7 +36,7 @@ namespace Zaldato.DataCore.Tasks
                 ActionTypes.DBAddByModel,
                 ActionTypes.DBDeleteByModel,
                 ActionTypes.DBUpdateByModel,
-                ActionTypes.DBAddOrReplace
+                ActionTypes.DBAddOrReplaceModel
             };
         }
 
@@ -54,7 +54,7 @@ namespace Zaldato.DataCore.Tasks
                     return DBDeleteByModel(para);
                 case ActionTypes.DBUpdateByModel:
                     return DBUpdateByModel(para);
-                case ActionTypes.DBAddOrReplace:
+                case ActionTypes.DBAddOrReplaceModel:
                     return DBAddOrReplace(para);
                 default:
                     break;

@@ -15,17 +15,17 @@ namespace Zaldato.DataCore.Tasks
         {
             return new List<ActionTypes>()
             {
-                ActionTypes.GroupAVJoinGroup,
-                ActionTypes.GroupAVAnybodyThere2,
-                ActionTypes.GroupAVRingMembers,
-                ActionTypes.GroupAVSendMuteStatus,
-                ActionTypes.GroupAVSendCameraMuteStatus,
-                ActionTypes.GroupAVLeaveGroupCall,
+                ActionTypes.GroupAV_JoinGroup,
+                ActionTypes.GroupAV_AnybodyThere2,
+                ActionTypes.GroupAV_RingMembers,
+                ActionTypes.GroupAV_SendMuteStatus,
+                ActionTypes.GroupAV_SendCameraMuteStatus,
+                ActionTypes.GroupAV_LeaveGroupCall,
                 ActionTypes.AVNotifyCallAnswered,
-                ActionTypes.AVStartChat,
-                ActionTypes.AVMacawNotifyCallAnswered,
-                ActionTypes.AVSendMessage,
-                ActionTypes.GroupAVInviteBatchToGroup,
+                ActionTypes.AV_StartChat,
+                ActionTypes.AV_MacawNotifyCallAnswered,
+                ActionTypes.AV_SendMessage,
+                ActionTypes.GroupAV_InviteBatchToGroup2,
             };
         }
 
@@ -33,30 +33,30 @@ namespace Zaldato.DataCore.Tasks
         {
             switch (actionType)
             {
-                case ActionTypes.GroupAVJoinGroup:
+                case ActionTypes.GroupAV_JoinGroup:
                     return GroupAVJoinGroup(pars);
-                case ActionTypes.GroupAVAnybodyThere2:
+                case ActionTypes.GroupAV_AnybodyThere2:
                     return GroupAVAnybodyThere2(pars);
-                case ActionTypes.GroupAVRingMembers:
+                case ActionTypes.GroupAV_RingMembers:
                     return GroupAVRingMembers(pars);
-                case ActionTypes.GroupAVSendMuteStatus:
+                case ActionTypes.GroupAV_SendMuteStatus:
                     return GroupAVSendMuteStatus(pars);
-                case ActionTypes.GroupAVSendCameraMuteStatus:
+                case ActionTypes.GroupAV_SendCameraMuteStatus:
                     return GroupAVSendCameraMuteStatus(pars);
-                case ActionTypes.GroupAVLeaveGroupCall:
+                case ActionTypes.GroupAV_LeaveGroupCall:
                     return GroupAVLeaveGroupCall(pars);
-                case ActionTypes.AVStartChat:
+                case ActionTypes.AV_StartChat:
                     return AVStartChat(pars);
-                case ActionTypes.AVSendMessage:
+                case ActionTypes.AV_SendMessage:
                     return AVSendMessage(pars);
-                case ActionTypes.AVMacawNotifyCallAnswered:
+                case ActionTypes.AV_MacawNotifyCallAnswered:
                     return AVMacawNotifyCallAnswered(pars);
                 case ActionTypes.AVNotifyCallAnswered:
                     // This case and the batch invite break out of the switch rather than
                     // returning, so both reach the shared null return.
                     ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AVNotifyCallAnswered, pars);
                     break;
-                case ActionTypes.GroupAVInviteBatchToGroup:
+                case ActionTypes.GroupAV_InviteBatchToGroup2:
                     GroupAVInviteBatchToGroup3(pars);
                     break;
                 default:
@@ -93,19 +93,19 @@ namespace Zaldato.DataCore.Tasks
                             // an error.
                             if (responseItemObj.Value?.Value<int>("result") != 0)
                             {
-                                taskResult.ResultType = TaskResultTypes.Error;
+                                taskResult.ResultType = TaskResultTypes.Fail;
                             }
                         }
                     }
                     else
                     {
                         // A success status without a result object is still treated as a failure.
-                        taskResult.ResultType = TaskResultTypes.Error;
+                        taskResult.ResultType = TaskResultTypes.Fail;
                     }
                 }
                 else
                 {
-                    taskResult.ResultType = TaskResultTypes.Error;
+                    taskResult.ResultType = TaskResultTypes.Fail;
                 }
                 callback?.Invoke(taskResult);
             };
@@ -117,55 +117,55 @@ namespace Zaldato.DataCore.Tasks
 
         private object AVMacawNotifyCallAnswered(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AVMacawNotifyCallAnswered, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AV_MacawNotifyCallAnswered, pars);
             return null;
         }
 
         private object AVSendMessage(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AVSendMessage, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AV_SendMessage, pars);
             return null;
         }
 
         private object AVStartChat(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AVStartChat, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.AV_StartChat, pars);
             return null;
         }
 
         private object GroupAVLeaveGroupCall(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVLeaveGroupCall, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_LeaveGroupCall, pars);
             return null;
         }
 
         private object GroupAVSendCameraMuteStatus(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVSendCameraMuteStatus, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_SendCameraMuteStatus, pars);
             return null;
         }
 
         private object GroupAVSendMuteStatus(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVSendMuteStatus, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_SendMuteStatus, pars);
             return null;
         }
 
         private object GroupAVRingMembers(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVRingMembers, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_RingMembers, pars);
             return null;
         }
 
         private object GroupAVAnybodyThere2(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVAnybodyThere2, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_AnybodyThere2, pars);
             return null;
         }
 
         private object GroupAVJoinGroup(ActionParamer pars)
         {
-            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAVJoinGroup, pars);
+            ChannelNetwork.NetMarket.Instance.Work(NetActionTypes.GroupAV_JoinGroup, pars);
             return null;
         }
 

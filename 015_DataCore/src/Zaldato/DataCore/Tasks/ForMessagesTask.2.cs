@@ -43,7 +43,7 @@ namespace Zaldato.DataCore.Tasks
                 // Str1 is wrapped in single quotes so the store query receives the object id as a
                 // quoted string value rather than a bare token.
                 var res = DBMarket.Instance.Execute(ActionTypes.ActionType_MessagesGetListWithQuery, new ActionParamer { Str0 = para.Str0, Str1 = "'" + para.Str1 + "'" });
-                if (res.ResultType == TaskResultTypes.Succ)
+                if (res.ResultType == TaskResultTypes.Success)
                 {
                     List<MessageModel> m = res.Data as List<MessageModel>;
 
@@ -64,7 +64,7 @@ namespace Zaldato.DataCore.Tasks
                                     new ActionParamer { Str0 = item.ConvBuid, Str1 = Resources.NoSupportTip, TimeStamp0 = item.TimestampNano, Target = item });
                             }
 
-                            Market.Instance.OnReceivedData(ActionTypes.ActionType_MessageDeleted, new TaskResult { Data = mine });
+                            Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, new TaskResult { Data = mine });
 
                             DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessagesModify, new ActionParamer { Models = mine });
                         }
@@ -100,7 +100,7 @@ namespace Zaldato.DataCore.Tasks
                 switch (msg.MessageContentType)
                 {
                     case MessageContentType.Text:
-                    case MessageContentType.ReplyText:
+                    case MessageContentType.MessageReply:
                         // Text and reply text share only the message string, not the reply
                         // context.
                         ShareText(para.Str0, msg.Msg);
@@ -120,7 +120,7 @@ namespace Zaldato.DataCore.Tasks
                     case MessageContentType.ObjectReply:
                         ShareObjectReply(para.Str0, msg as ObjectReplyMessage);
                         break;
-                    case MessageContentType.Voice:
+                    case MessageContentType.Audio:
                         ShareAudio(para.Str0, msg as AudioMessage);
                         break;
                     case MessageContentType.Gif:
@@ -165,7 +165,7 @@ namespace Zaldato.DataCore.Tasks
                         msg.MessageDeleted = true;
                         re.Data = msg;
                         DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessagesModify, new ActionParamer { Target = msg });
-                        Market.Instance.OnReceivedData(ActionTypes.ActionType_MessageDeleted, re);
+                        Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, re);
                         NetMarket.Instance.Work(NetActionTypes.NetActionType_ClearModelHistory, new ActionParamer { Str0 = msg.ConvBuid, Str1 = Resources.NoSupportTip, TimeStamp0 = msg.TimestampNano, Target = msg });
                         if ((msg.MessageContentType == MessageContentType.Photo || msg.MessageContentType == MessageContentType.Video) && !String.IsNullOrEmpty(msg.ObjectId))
                         {
@@ -188,7 +188,7 @@ namespace Zaldato.DataCore.Tasks
                             string objectId = string.Empty;
                             if (msg.MessageContentType == MessageContentType.Photo ||
                                             msg.MessageContentType == MessageContentType.Video ||
-                                            msg.MessageContentType == MessageContentType.Voice)
+                                            msg.MessageContentType == MessageContentType.Audio)
                             {
                                 objectId = msg.ObjectId;
                             }     
@@ -206,7 +206,7 @@ namespace Zaldato.DataCore.Tasks
                         // this one message.
                         para.TimeStamp0 = para.TimeStamp1 = msg.TimestampNano;
                         para.BoolValue1 = true;
-                        NetMarket.Instance.Work(NetActionTypes.NetActionType_ClearChatHistory, para);
+                        NetMarket.Instance.Work(NetActionTypes.ClearChatHistory, para);
                     }
                 }
             }
@@ -221,7 +221,7 @@ namespace Zaldato.DataCore.Tasks
                 // -1 for both bounds asks the server to clear the whole conversation rather than a
                 // range.
                 para.TimeStamp0 = para.TimeStamp1 = -1;
-                NetMarket.Instance.Work(NetActionTypes.NetActionType_ClearChatHistory, para);
+                NetMarket.Instance.Work(NetActionTypes.ClearChatHistory, para);
             }
             return null;
         }
@@ -248,7 +248,7 @@ namespace Zaldato.DataCore.Tasks
 
         private object SendTypingState(ActionTypes actionType, ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.NetActionType_SendTypingStatus, para);
+            NetMarket.Instance.Work(NetActionTypes.SendTypingState, para);
             return null;
         }
 
@@ -331,7 +331,7 @@ namespace Zaldato.DataCore.Tasks
                     }
                     }
                     
-                case MessageContentType.Voice:
+                case MessageContentType.Audio:
                     if (IsFileHelper(para.SendModel.Buid))
                     {
                         return SendAudioMessage_Nerv(para);
@@ -373,7 +373,7 @@ namespace Zaldato.DataCore.Tasks
 
         private object OpenChat(ActionTypes actionType, ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.NetActionType_OpenChat, para);
+            NetMarket.Instance.Work(NetActionTypes.OpenChat, para);
             return null;
         }
 
@@ -391,13 +391,13 @@ namespace Zaldato.DataCore.Tasks
                     LogHelper.Info($"GetConversation request:chat-{para.Str0},startime-{para.TimeStamp0},endtime-{para.TimeStamp1}");
                     bool invalid = false;
                     var res = DBMarket.Instance.Execute(actionType, para);
-                    if (res.ResultType == TaskResultTypes.Succ)
+                    if (res.ResultType == TaskResultTypes.Success)
                     {
                         List<MessageModel> m = res.Data as List<MessageModel>;
                         if (m != null)
                         {
                             re.Data = ConvertFromDB(m);
-                            re.ResultType = TaskResultTypes.Succ;
+                            re.ResultType = TaskResultTypes.Success;
 
                             // When the stored message chain shows the range is already complete,
                             // the local result is final and no network request is made.
@@ -409,7 +409,7 @@ namespace Zaldato.DataCore.Tasks
                     }
                     // When not logged in the local result is returned as final, since a server
                     // request cannot be made.
-                    if (ZALDATO.Instance.User.State != LoginState.Logged)
+                    if (ZALDATO.Instance.User.State != (int)UserState.Online)
                     {
                         invalid = true;
                     }
@@ -457,7 +457,7 @@ namespace Zaldato.DataCore.Tasks
                         for (int i = 0; i < arrayResponse.Count; i++)
                         {
                             JObject jObject = (JObject)arrayResponse[i];
-                            MessageModel msg = MessageConvert.CreateFromJObject(jObject, MessageOrigin.Database, jObject.Value<bool>("is_sent") ? MessageType.MessageType_Sended : MessageType.MessageType_Receive);
+                            MessageModel msg = MessageConvert.CreateFromJObject(jObject, MessageOrigin.Database, jObject.Value<bool>("is_sent") ? MessageType.Sent : MessageType.Received);
                             // Recalled messages are kept apart and never stored or shown.
                             if (msg.SysDeleteMessage)
                             {
@@ -485,7 +485,7 @@ namespace Zaldato.DataCore.Tasks
                             return;
                         }
 
-                        res.ResultType = TaskResultTypes.Succ;
+                        res.ResultType = TaskResultTypes.Success;
 
                         // -1 and the requested end are used when the page is empty, so locally
                         // failed messages are still merged for that range.
@@ -527,7 +527,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             };
             para.SuccessCallback = success;
-            NetMarket.Instance.Work(NetActionTypes.NetActionType_GetConversation, para);
+            NetMarket.Instance.Work(NetActionTypes.GetConversation, para);
         }
 
         /// <summary>
@@ -546,7 +546,7 @@ namespace Zaldato.DataCore.Tasks
                     para.Int0 = 10;
                     para.TimeStamp1 = long.MaxValue;
                     var result = DBMarket.Instance.Execute(actionType, para);
-                    if (result.ResultType == TaskResultTypes.Succ)
+                    if (result.ResultType == TaskResultTypes.Success)
                     {
                         var data = result.Data as List<MessageModel>;
                         if (data != null)
@@ -554,7 +554,7 @@ namespace Zaldato.DataCore.Tasks
                             res.Data = ConvertFromDB(data);
                         }
                     }
-                    if (ZALDATO.Instance.User.State != LoginState.Logged)
+                    if (ZALDATO.Instance.User.State != (int)UserState.Online)
                     {
                         invalid = true;
                     }

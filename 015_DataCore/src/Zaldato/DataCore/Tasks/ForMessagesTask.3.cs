@@ -25,7 +25,7 @@ namespace Zaldato.DataCore.Tasks
     {
         private void GetNetRecentMessags(ActionTypes actionType, ActionParamer para)
         {
-            var res = new TaskResult { ResultType = TaskResultTypes.Error, AsyncKey = para.Str0 };
+            var res = new TaskResult { ResultType = TaskResultTypes.Fail, AsyncKey = para.Str0 };
 
             Action<JToken> success = response =>
             {
@@ -138,7 +138,7 @@ namespace Zaldato.DataCore.Tasks
 
         private void RecursionMessages(ActionTypes acType, string chatId, long startTime, int pageSize, List<MessageModel> imMsgs, int originalPageSize)
         {
-            var res = new TaskResult { ResultType = TaskResultTypes.Error, AsyncKey = chatId };
+            var res = new TaskResult { ResultType = TaskResultTypes.Fail, AsyncKey = chatId };
 
             ActionParamer para = new ActionParamer();
             Action<JToken> success = response =>
@@ -292,7 +292,7 @@ namespace Zaldato.DataCore.Tasks
             imMsgs.ForEach(x => datas.Add(x));
 
             //失败的消息是本地发出的，没有mark和区间，所以需要特殊查询这部分消息
-            var tr = DBMarket.Instance.Execute(ActionTypes.GetFailedMessageFromDb, new ActionParamer { Str0 = chatKeyId, TimeStamp0 = starTime, TimeStamp1 = endTime, Int0 = 10 });
+            var tr = DBMarket.Instance.Execute(ActionTypes.GetFailedMessage, new ActionParamer { Str0 = chatKeyId, TimeStamp0 = starTime, TimeStamp1 = endTime, Int0 = 10 });
             if (tr.ResultType == TaskResultTypes.Success)
             {
                 List<MessageModel> failMsgs = tr.Data as List<MessageModel>;
@@ -387,7 +387,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             }
 
-            if (imMsg.MessageContentType == MessageContentType.Reply)
+            if (imMsg.MessageContentType == MessageContentType.ObjectReply)
             {
                 var replyMsg = imMsg as ObjectReplyMessage;
                 if (replyMsg != null)
@@ -425,12 +425,12 @@ namespace Zaldato.DataCore.Tasks
                             {
                                 break;
                             }
-                        case MessageContentType.Voice:
+                        case MessageContentType.Audio:
                             {
                                 imMsg.IsUnListened = localModel.IsUnListened;
                                 break;
                             }
-                        case MessageContentType.Image:
+                        case MessageContentType.Photo:
                         case MessageContentType.Video:
                             {
                                 if (!string.IsNullOrEmpty(localModel.LocalFilePath))
@@ -525,7 +525,7 @@ namespace Zaldato.DataCore.Tasks
                 Content = Resources.FileHelperWelcome,
                 Imdata = new JObject(),
                 Buid = "1000000000",
-                SendMessageType = MessageContentType.Normal
+                SendMessageType = MessageContentType.Text
             };
 
             var im = MessageConvert.MakeNormalMessage(imMsg, MessageOrigin.Non, MessageType.Others);

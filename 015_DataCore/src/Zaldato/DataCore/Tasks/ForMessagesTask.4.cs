@@ -41,7 +41,7 @@ namespace Zaldato.DataCore.Tasks
                 Type = isRecvUnread ? StatType.Pull : StatType.Push,
                 ReceiveType = isGap ? ReceiveType.Gap : isRecvUnread ? ReceiveType.ColdStart : isReflect ? ReceiveType.Reflection : ReceiveType.Push,
                 MsgType = msg.MessageContentType.ToString().ToLower(),
-                MsgBuid = msg.Buid,
+                MsgBuid = msg.ConvBuid,
                 TsTraceStart = ServerTsCalcuator.NowServerTimeStamp().ToString(),
                 TraceId = (string.IsNullOrEmpty(msg.TraceId)) ? null : msg.TraceId
             };
@@ -432,7 +432,7 @@ namespace Zaldato.DataCore.Tasks
 
             // Progress and completion both arrive through callbacks. The method returns null
             // immediately and the result goes to para's ActionByString and ActionByDouble.
-            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Photo, uploadCompletedCallback, uploadProgressCallback);
+            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Image, uploadCompletedCallback, uploadProgressCallback);
 
             return null;
         }

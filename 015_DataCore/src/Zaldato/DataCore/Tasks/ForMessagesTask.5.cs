@@ -64,7 +64,7 @@ namespace Zaldato.DataCore.Tasks
             SetOwner(msg);
             // The UI is first shown the message with its local timestamp. A second MSG_SENDING
             // event carries the server timestamp once the send completes.
-            Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+            Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
             {
                 Data = msg
             });
@@ -174,7 +174,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Target = msg
                     });
-                    Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+                    Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
                     {
                         Data = msg,
                         TimeStamp = ts
@@ -236,7 +236,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = traceTs,
                 MsgBuid = para.SendModel.Buid,
-                MsgType = MessageContentType.Voice.ToString().ToLower(),
+                MsgType = MessageContentType.Audio.ToString().ToLower(),
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                 CorrectedTimestamp = traceTs
             };
@@ -248,7 +248,7 @@ namespace Zaldato.DataCore.Tasks
             StepTraceStartForce(zensalioModule, msg.SentTimestamp);
             zensalioModule.SenderTs = msg.SentTimestamp.ToString();
             SetOwner(msg);
-            Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+            Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
             {
                 Data = msg
             });
@@ -355,7 +355,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = traceTs,
                 MsgBuid = para.SendModel.Buid,
-                MsgType = MessageContentType.Voice.ToString().ToLower(),
+                MsgType = MessageContentType.Audio.ToString().ToLower(),
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                 CorrectedTimestamp = traceTs,
                 Nerv = "1"
@@ -370,7 +370,7 @@ namespace Zaldato.DataCore.Tasks
             StepTraceStartForce(zensalioModule, msg.SentTimestamp);
             zensalioModule.SenderTs = msg.SentTimestamp.ToString();
             SetOwner(msg);
-            Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+            Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
             {
                 Data = msg
             });
@@ -436,7 +436,7 @@ namespace Zaldato.DataCore.Tasks
                             {
                                 Target = msg
                             });
-                            Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+                            Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
                             {
                                 Data = msg,
                                 TimeStamp = ts
@@ -502,7 +502,7 @@ namespace Zaldato.DataCore.Tasks
 
             // A single-file upload is used here, with no buid or imdata. The batch photo path
             // passes both.
-            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Voice, doCompeleted, doProgress);
+            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Audio, doCompeleted, doProgress);
             return null;
         }
 

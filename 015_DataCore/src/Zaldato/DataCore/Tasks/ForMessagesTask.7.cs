@@ -32,7 +32,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = tsTime,
                 MsgBuid = para.SendModel.Buid,
-                MsgType = MessageContentType.VIDEO.ToString().ToLower(),
+                MsgType = MessageContentType.Video.ToString().ToLower(),
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : para.BoolValue2 ? "1" : "0",
                 CorrectedTimestamp = tsTime,
                 Nerv = "1",
@@ -218,7 +218,7 @@ namespace Zaldato.DataCore.Tasks
             };
             // The Edata of the message must be a JObject; its imdata object is sent along with the
             // video and thumbnail in one batch upload.
-            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, ((JObject)msg.Edata).Value<JObject>("imdata"), FileType.MessageVideo, successCallback, progress);
+            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, ((JObject)msg.Edata).Value<JObject>("imdata"), FileType.Video, successCallback, progress);
             return null;
         }
         #endregion
@@ -234,7 +234,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = tsTime,
                 MsgBuid = para.SendModel.Buid,
-                MsgType = MessageContentType.FILE.ToString().ToLower(),
+                MsgType = MessageContentType.File.ToString().ToLower(),
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : para.BoolValue2 ? "1" : "0",
                 CorrectedTimestamp = tsTime,
                 Nerv = "1"
@@ -281,7 +281,7 @@ namespace Zaldato.DataCore.Tasks
                 // The caller is told the raw upload result before the message state is changed,
                 // including on failure.
                 callback1?.Invoke(result);
-                msg.FileStatus = result.IsError ? FileStatusEnum.FILE_UPLOAD_FAILED : FileStatusEnum.FILE_UPLOAD_SUCCESS;
+                msg.FileStatus = result.IsError ? FileStatusEnum.UploadFailed : FileStatusEnum.UploadSuccessed;
                 msg.FileUrl = result.FileUrl;
                 msg.SendFailed = result.IsError;
                 if (msg.SendFailed)
@@ -393,7 +393,7 @@ namespace Zaldato.DataCore.Tasks
             };
             // Unlike the video path, the file is uploaded first and the message is pushed to the
             // server only from the completion callback.
-            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.MessageFile, successCallback, progress);
+            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.File, successCallback, progress);
             return string.Empty;
         }
         #endregion

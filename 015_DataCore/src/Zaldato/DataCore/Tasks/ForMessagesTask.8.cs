@@ -293,11 +293,11 @@ namespace Zaldato.DataCore.Tasks
                     //必填 打点记录初始时间戳
                     TsTraceStart = nowTime,
                     //必填 消息Buid
-                    MsgBuid = msg.Buid,
+                    MsgBuid = msg.ConvBuid,
                     //必填 消息类型
                     MsgType = ((MessageContentType)MessageContentType.File).ToString().ToLower(),
                     //必填 是否单聊双方在线
-                    SingleOnline = Utils.IsGroupBuid(msg.Buid) ? "null" : (para.BoolValue2 ? "1" : "0"),
+                    SingleOnline = Utils.IsGroupBuid(msg.ConvBuid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                     //必填  校正时间
                     CorrectedTimestamp = nowTime,
                     //必填 Nerv开关
@@ -391,7 +391,7 @@ namespace Zaldato.DataCore.Tasks
                 //必填 消息Buid
                 MsgBuid = buid,
                 //必填 消息类型
-                MsgType = ((MessageContentType)MessageContentType.Picture).ToString().ToLower(),
+                MsgType = ((MessageContentType)MessageContentType.Photo).ToString().ToLower(),
                 //必填  校正时间
                 CorrectedTimestamp = nowTime,
                 //必填 是否转发

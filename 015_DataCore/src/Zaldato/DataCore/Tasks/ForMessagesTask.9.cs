@@ -159,7 +159,7 @@ namespace Zaldato.DataCore.Tasks
             }
             else if (!msg.MessageHide)
             {
-                var result = new TaskResult { Data = msg, ResultType = TaskResultTypes.OK, BoolValue0 = isRecvUnread };
+                var result = new TaskResult { Data = msg, ResultType = TaskResultTypes.Success, BoolValue0 = isRecvUnread };
                 SetOwner(msg);
                 // A one-to-one message that the current user sent to their own conversation is
                 // treated as already read.
@@ -196,7 +196,7 @@ namespace Zaldato.DataCore.Tasks
                 // deleted message, not by this message's own id.
                 var keyId = Constants.GetMessageKeyId(msg.Sender_buid, imTs);
                 var dbrs = DBMarket.Instance.Execute(DBActionTypes.QueryById, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = keyId });
-                if (dbrs.ResultType == TaskResultTypes.OK)
+                if (dbrs.ResultType == TaskResultTypes.Success)
                 {
                     var mode = dbrs.Data as MessageModel;
                     if (mode != null)
@@ -235,7 +235,7 @@ namespace Zaldato.DataCore.Tasks
             }
             string objectid = sb.ToString();
             var dbrs = DBMarket.Instance.Execute(ActionTypes.ChatMessageDeleteBatch, new ActionParamer { Str0 = buid, Str1 = objectid });
-            if (dbrs.ResultType == TaskResultTypes.OK)
+            if (dbrs.ResultType == TaskResultTypes.Success)
             {
                 if (dbrs.Data is List<MessageModel> modes)
                 {
@@ -297,7 +297,7 @@ namespace Zaldato.DataCore.Tasks
             var eTime = 0L;
             var bTime = 0L;
             var correctChain = false;
-            if (result.ResultType == TaskResultTypes.OK && result.Data is List<MessageModel> lstMsg)
+            if (result.ResultType == TaskResultTypes.Success && result.Data is List<MessageModel> lstMsg)
             {
                 // Fewer than Int0 stored messages are treated as an incomplete page, so no chain
                 // check is made.
@@ -332,7 +332,7 @@ namespace Zaldato.DataCore.Tasks
             );
             // An OK result means the range is already covered locally, so no network pull is
             // needed.
-            if (rs.ResultType == TaskResultTypes.OK)
+            if (rs.ResultType == TaskResultTypes.Success)
             {
                 LogHelper.Info($"--Check DB message chain input {para.Str0}-chain already exists，do not need pull from network--");
                 hasMsgInChain = true;

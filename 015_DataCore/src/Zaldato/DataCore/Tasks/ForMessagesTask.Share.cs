@@ -53,7 +53,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = t,
                 MsgBuid = buid,
-                MsgType = DataModel.Enums.MessageContentType.video.ToString().ToLower(),
+                MsgType = DataModel.Enums.MessageContentType.Video.ToString().ToLower(),
                 CorrectedTimestamp = t,
                 Share = "1",
                 IsCopyObject = "1",
@@ -174,7 +174,7 @@ namespace Zaldato.DataCore.Tasks
                     zensalioModules.TryRemove(zensalioModule.TraceId, out var _);
                     ZalteLioManager.Instance.ReadyReport(zensalioModule);
                 };
-                NetMarket.Instance.Work(NetActionTypes.ShareVideoMessage, new ActionParamer
+                NetMarket.Instance.Work(NetActionTypes.ShareVideo, new ActionParamer
                 {
                     Str0 = videoMessage.ObjectId,
                     SendModel = new MsgSendModel
@@ -204,7 +204,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = t,
                 MsgBuid = buid,
-                MsgType = DataModel.Enums.MessageContentType.audio.ToString().ToLower(),
+                MsgType = DataModel.Enums.MessageContentType.Audio.ToString().ToLower(),
                 CorrectedTimestamp = t,
                 Share = "1",
                 IsCopyObject = "1",
@@ -251,7 +251,7 @@ namespace Zaldato.DataCore.Tasks
                     zensalioModules.TryRemove(zensalioModule.TraceId, out var _);
                     ZalteLioManager.Instance.ReadyReport(zensalioModule);
                 };
-                NetMarket.Instance.Work(NetActionTypes.ShareAudioMessage, new ActionParamer
+                NetMarket.Instance.Work(NetActionTypes.ShareAudio, new ActionParamer
                 {
                     Str0 = audioMessage.ObjectId,
                     SendModel = new MsgSendModel
@@ -321,7 +321,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 var sendModel = new MsgSendModel
                 {
-                    SendMessageType = DataModel.Enums.MessageContentType.text,
+                    SendMessageType = DataModel.Enums.MessageContentType.Text,
                     Buid = (buid),
                     Content = message.Msg,
                 };
@@ -340,7 +340,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 var sendModel = new MsgSendModel
                 {
-                    SendMessageType = DataModel.Enums.MessageContentType.text,
+                    SendMessageType = DataModel.Enums.MessageContentType.Text,
                     Buid = (buid),
                     Content = msg,
                 };
@@ -359,7 +359,7 @@ namespace Zaldato.DataCore.Tasks
                 Content = message.Msg,
                 Imdata = message.Sticker.GetIMData(),
                 Buid = buid,
-                SendMessageType = DataModel.Enums.MessageContentType.sticker,
+                SendMessageType = DataModel.Enums.MessageContentType.Sticker,
             };
             SendNormalMessage(new ActionParamer { SendModel = msg }, true, false);
         }
@@ -374,7 +374,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Content = message.Msg,
                 Buid = buid,
-                SendMessageType = DataModel.Enums.MessageContentType.file,
+                SendMessageType = DataModel.Enums.MessageContentType.File,
                 FileInfo = new AppendFileInfo
                 {
                     FullPath = message.LocalFilePath,
@@ -401,7 +401,7 @@ namespace Zaldato.DataCore.Tasks
                 DetailTraceStart = "suc",
                 TsTraceStart = t,
                 MsgBuid = buid,
-                MsgType = MessageContentType.gif.ToString().ToLower(),
+                MsgType = MessageContentType.Gif.ToString().ToLower(),
                 CorrectedTimestamp = t,
                 Share = "1",
             };

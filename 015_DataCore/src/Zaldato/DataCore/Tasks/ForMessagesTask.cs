@@ -44,11 +44,11 @@ namespace Zaldato.DataCore.Tasks {
         }
 
         protected override List<ActionTypes> RegisterTaskType() {
-            return new List<ActionTypes>(){ActionTypes.MessageReceived, ActionTypes.OpenChat, ActionTypes.PullAllConversation,
-                                           ActionTypes.GetRecentMessages, ActionTypes.MarkMessagesAsRead, ActionTypes.ReSendUnackedMessages,
+            return new List<ActionTypes>(){ActionTypes.MessageReceived, ActionTypes.OpenChat, ActionTypes.GetConversation,
+                                           ActionTypes.GetRecentMessages, ActionTypes.MarkMessagesAsRead, ActionTypes.ResendUnackedMessages,
                                            ActionTypes.SendTypingState, ActionTypes.DeleteChatHistory, ActionTypes.ShareMessage,
                                            ActionTypes.ObjectsDeleted, ActionTypes.ClearHistory, ActionTypes.ReSendFile,
-                                           ActionTypes.GetLocalFileMessages,ActionTypes.SyncAssistantIM,ActionTypes.PullMediaMessages,
+                                           ActionTypes.GetLocalFileMessages,ActionTypes.SyncAssistantIM,ActionTypes.GetMediaMsgs,
                                            ActionTypes.GroupAVStart,ActionTypes.GotoMessage};
         }
 
@@ -58,13 +58,13 @@ namespace Zaldato.DataCore.Tasks {
                     return MessageSend(actionType, para);
                 case ActionTypes.OpenChat:
                     return OpenChat(actionType, para);
-                case ActionTypes.PullAllConversation:
+                case ActionTypes.GetConversation:
                     return GetConversation(actionType, para);
                 case ActionTypes.GetRecentMessages:
                     return GetRecentMessags(actionType, para);
                 case ActionTypes.MarkMessagesAsRead:
                     return MarkMessagesAsRead(actionType, para);
-                case ActionTypes.ReSendUnackedMessages:
+                case ActionTypes.ResendUnackedMessages:
                     return ReSendUnackedMessages(actionType, para);
                 case ActionTypes.SendTypingState:
                     return SendTypingState(actionType, para);
@@ -82,7 +82,7 @@ namespace Zaldato.DataCore.Tasks {
                     return GetLocalFileMessages(actionType, para);
                 case ActionTypes.SyncAssistantIM:
                     return SyncAssistantIM(actionType, para);
-                case ActionTypes.PullMediaMessages:
+                case ActionTypes.GetMediaMsgs:
                     return GetMediaMsgs(actionType, para);
                 case ActionTypes.GroupAVStart:
                     return GroupAVStart(para);

@@ -83,7 +83,7 @@ namespace Zaldato.DataCore.Tasks
                       // AsyncKey carries the caller's Str0 so the receiver can match a reply to
                       // its request. The result starts as Faild, so any path that skips setting
                       // success reports failure.
-                      var taskResult = new TaskResult { ResultType = TaskResultTypes.Faild, AsyncKey = para.Str0 };
+                      var taskResult = new TaskResult { ResultType = TaskResultTypes.Fail, AsyncKey = para.Str0 };
                       var result = DBMarket.Instance.Execute(actionType, para);
                       if (result.ResultType == TaskResultTypes.Success)
                       {
@@ -223,7 +223,7 @@ namespace Zaldato.DataCore.Tasks
         {
             Async(() =>
             {
-                var taskResult = new TaskResult { AsyncKey = para.Str0, ResultType = TaskResultTypes.Faild };
+                var taskResult = new TaskResult { AsyncKey = para.Str0, ResultType = TaskResultTypes.Fail };
                 try
                 {
                     // An Int0 of 0 means the default page size of 20. Any other value is passed
@@ -272,7 +272,7 @@ namespace Zaldato.DataCore.Tasks
         {
             Async(() =>
             {
-                var taskResult = new TaskResult { AsyncKey = para.Str0, Info = para.Str1, BoolValue0 = para.BoolValue0, ResultType = TaskResultTypes.Faild };
+                var taskResult = new TaskResult { AsyncKey = para.Str0, Info = para.Str1, BoolValue0 = para.BoolValue0, ResultType = TaskResultTypes.Fail };
                 try
                 {
                     var limit = para.Int0 == 0 ? 20 : para.Int0;
@@ -329,13 +329,13 @@ namespace Zaldato.DataCore.Tasks
         /// </summary>
         private object GetPackStickers(ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.DownloadPackStickers, para);
+            NetMarket.Instance.Work(NetActionTypes.GetPackStickers, para);
             return null;
         }
 
         private object GetStickerPacks(ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.DownloadStickerPacks, para);
+            NetMarket.Instance.Work(NetActionTypes.GetStickerPacks, para);
             return null;
         }
 

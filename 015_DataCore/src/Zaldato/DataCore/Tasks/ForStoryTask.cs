@@ -115,7 +115,7 @@ namespace Zaldato.DataCore.Tasks
 
         private object GetViewers(ActionTypes actionType, ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.Story_GetViews, para);
+            NetMarket.Instance.Work(NetActionTypes.GetViewers, para);
             return null;
         }
 
@@ -139,7 +139,7 @@ namespace Zaldato.DataCore.Tasks
                     ForDBTask.Instance.DBUpdateByModel(para); //2. Update Local Story
                 };
                 para.SuccessCallback = successCallback;
-                NetMarket.Instance.Work(NetActionTypes.Story_View, para);
+                NetMarket.Instance.Work(NetActionTypes.ViewStory, para);
 
                 // The event is logged as soon as the request is queued, before the server confirms
                 // it, so it is recorded even if the view later fails.
@@ -391,7 +391,7 @@ namespace Zaldato.DataCore.Tasks
             }
 
             // The listener receives both the added stories and the deleted ids in a single result.
-            Market.Instance.OnReceivedData(ActionTypes.SyncStory, resultMsg);
+            Market.Instance.OnReceivedData(ActionTypes.SyncStories, resultMsg);
         }
 
         private List<string> GetDeleteStoryIds(JArray objects)

@@ -16,17 +16,17 @@ namespace Zaldato.DataCore.Tasks
 
         protected override List<ActionTypes> RegisterTaskType()
         {
-            return new List<ActionTypes> { ActionTypes.PhotoStreamGetObjects
-            , ActionTypes.PhotoStreamUploadOwnProfile};
+            return new List<ActionTypes> { ActionTypes.GetObjects
+            , ActionTypes.UploadOwnProfile};
         }
 
         protected internal override object StartTask(ActionTypes actionType, ActionParamer para)
         {
             switch (actionType)
             {
-                case ActionTypes.PhotoStreamGetObjects:
+                case ActionTypes.GetObjects:
                     return GetObjects(actionType, para);
-                case ActionTypes.PhotoStreamUploadOwnProfile:
+                case ActionTypes.UploadOwnProfile:
                     return UploadOwnProfile(actionType, para);
                 default:
                     return UndoInfo;
@@ -35,7 +35,7 @@ namespace Zaldato.DataCore.Tasks
 
         private object UploadOwnProfile(ActionTypes actionType, ActionParamer para)
         {
-            NetMarket.Instance.Work(NetActionTypes.PhotoStreamUploadOwnProfile, para);
+            NetMarket.Instance.Work(NetActionTypes.UploadOwnProfile, para);
             return null;
         }
 
@@ -58,7 +58,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             };
 
-            NetMarket.Instance.Work(NetActionTypes.PhotoStreamRequestObjects, para);
+            NetMarket.Instance.Work(NetActionTypes.GetObjects, para);
             return null;
         }
 

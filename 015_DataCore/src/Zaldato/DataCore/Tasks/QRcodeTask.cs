@@ -13,17 +13,17 @@ namespace Zaldato.DataCore.Tasks
 
 		protected override List<ActionTypes> RegisterTaskType()
 		{
-			return new List<ActionTypes> { ActionTypes.QRcodeRequestQRcode
-			, ActionTypes.QRcodeInvalidateQRcode };
+			return new List<ActionTypes> { ActionTypes.RequestQRcode
+			, ActionTypes.InvalidateQRcode };
 		}
 
 		protected internal override object StartTask(ActionTypes actionType, ActionParamer para)
 		{
 			switch (actionType)
 			{
-				case ActionTypes.QRcodeRequestQRcode:
+				case ActionTypes.RequestQRcode:
 					return RequestQRcode(actionType, para);
-				case ActionTypes.QRcodeInvalidateQRcode:
+				case ActionTypes.InvalidateQRcode:
 					return InvalidateQRcode(actionType, para);
 				default:
 					// Action types not registered above fall back to UndoInfo.
@@ -36,13 +36,13 @@ namespace Zaldato.DataCore.Tasks
 		/// </summary>
 		private object InvalidateQRcode(ActionTypes actionType, ActionParamer para)
 		{
-			NetMarket.Instance.Work(NetActionTypes.QRcodeInvalidateQRcode, para);
+			NetMarket.Instance.Work(NetActionTypes.InvalidateQRcode, para);
 			return null;
 		}
 
 		private object RequestQRcode(ActionTypes actionType, ActionParamer para)
 		{
-			NetMarket.Instance.Work(NetActionTypes.QRcodeRequestQRcode, para);
+			NetMarket.Instance.Work(NetActionTypes.RequestQRcode, para);
 			return null;
 		}
 	}

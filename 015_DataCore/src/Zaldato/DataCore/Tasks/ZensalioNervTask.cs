@@ -53,7 +53,7 @@ namespace Zaldato.DataCore.Tasks
 
         protected override List<ActionTypes> RegisterTaskType()
         {
-            return new List<ActionTypes>() { ActionTypes.CancelNervUpload, ActionTypes.CancelNervDownloadFile };
+            return new List<ActionTypes>() { ActionTypes.CancelNervUpload, ActionTypes.CancelNervDownload };
         }
 
         protected internal override object StartTask(ActionTypes actionType, ActionParamer para)
@@ -62,7 +62,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 case ActionTypes.CancelNervUpload:
                     return CancelNervUpload(para);
-                case ActionTypes.CancelNervDownloadFile:
+                case ActionTypes.CancelNervDownload:
                     return CancelNervDownload(para);
                 default:
                     break;

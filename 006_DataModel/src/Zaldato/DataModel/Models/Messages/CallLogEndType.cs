@@ -23,6 +23,8 @@ namespace Zaldato.DataModel.Models.Messages
 
         buddy_no_answered = 6,
 
-        initiator_cancelled = 7
+        initiator_cancelled = 7,
+
+        Outing = 8
     }
 }

@@ -21,11 +21,54 @@ namespace Zaldato.DataModel.Models.Messages
         private string _fileAddTime;
         private int _progressPercent;
 
+        public FileMessage(MessageOrigin origin) : base(origin)
+        {
+        }
+
+        /// <summary>
+        /// The uploaded file (imdata "url").
+        /// </summary>
+        public string FileUrl
+        {
+            get { return _file; }
+            set { SetProperty(ref _file, value); }
+        }
+
+        public string FileName
+        {
+            get { return _filename; }
+        }
+
+        public string FileExt { get; private set; }
+
+        /// <summary>
+        /// Bytes.
+        /// </summary>
+        public long FileSize { get; private set; }
+
+        public int ProgressPercent
+        {
+            get { return _progressPercent; }
+            set { SetProperty(ref _progressPercent, value); }
+        }
+
+        /// <summary>
+        /// Reads url, file_name, ext and file_size of imdata.
+        /// </summary>
+        protected override void Init()
+        {
+            _file = imdata?.Value<string>("url") ?? _file;
+            _filename = imdata?.Value<string>("file_name");
+            FileExt = imdata?.Value<string>("ext");
+            FileSize = imdata?.Value<long?>("file_size") ?? 0;
+            _fileSizeToMB = FileSize / 1048576.0;
+        }
+
         #region utility
 
         public override MessageContentType GetContentType()
         {
-            return MessageContentType.FILE;
+            return MessageContentType.File;
         }
 
         /// <summary>
@@ -42,7 +85,7 @@ namespace Zaldato.DataModel.Models.Messages
         /// </summary>
         public override MessageContentText GetContentTextOfCopy()
         {
-            return new MessageContentText(Filename, 0);
+            return new MessageContentText(FileName, 0);
         }
 
         #endregion

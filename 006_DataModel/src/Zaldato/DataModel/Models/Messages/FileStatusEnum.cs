@@ -41,6 +41,19 @@ namespace Zaldato.DataModel.Models.Messages
         /// <summary>
         /// 上传成功
         /// </summary>
-        UploadSuccessed
+        UploadSuccessed,
+
+        // Used by the other parts.
+        None,
+        Wait,
+        Cancel,
+        Fail,
+        Success,
+        NotSend,
+        Processing,
+        PostProcessing,
+        Verifying,
+        FILE_PENDING_SEND,
+        FILE_UNKOWN
     }
 }

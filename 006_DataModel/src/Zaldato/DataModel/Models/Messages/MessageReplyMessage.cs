@@ -124,7 +124,7 @@ namespace Zaldato.DataModel.Models.Messages {
                         case QuoteType.photo_uploaded_2:
                             // A second-style photo quote is told apart as Gif or Image by its URL,
                             // so a null Photo reaches UrlIsGif here.
-                            return this.Photo.UrlIsGif() ? MessageContentType.Gif : MessageContentType.Image;
+                            return this.Photo.UrlIsGif() ? MessageContentType.Gif : MessageContentType.Photo;
                         case QuoteType.video_uploaded:
                             return MessageContentType.Video;
                         case QuoteType.video_uploaded_2:

@@ -1,5 +1,7 @@
+using Zaldato.CommonHelper;
 using Zaldato.DataModel.Imps;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Zaldato.DataModel.Models.Messages
 {
@@ -23,5 +25,39 @@ namespace Zaldato.DataModel.Models.Messages
         private int duration;
         private int width;
         private int height;
+        private int downloadProgress;
+
+        /// <summary>
+        /// One object of a photo stream as the server sends it; the size is read from
+        /// type_specific_params.
+        /// </summary>
+        public Photo(JObject json)
+        {
+            JsonConvert.PopulateObject(json.ToString(), this);
+            KeyID = photoId;
+            JObject typeParams = json.Value<JObject>("type_specific_params");
+            if (typeParams != null)
+            {
+                width = typeParams.Value<int?>("original_width") ?? typeParams.Value<int>("width");
+                height = typeParams.Value<int?>("original_height") ?? typeParams.Value<int>("height");
+                duration = typeParams.Value<int>("duration");
+            }
+        }
+
+        public PhotoType Type => type == "video" ? PhotoType.Video : PhotoType.Photo;
+
+        public int Width => width;
+
+        public int Height => height;
+
+        public string PhotoUrl => FileHelper.GetPhotoUrlFromId(photoId, PictureSize.Original);
+
+        public string VideoUrl => FileHelper.GetPhotoUrlFromId(photoId, PictureSize.Original);
+
+        public int DownloadProgress
+        {
+            get { return downloadProgress; }
+            set { SetProperty(ref downloadProgress, value); }
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace Zaldato.DataModel.Models.Messages {
     [DBTypeName("MessageModel")]
     public class StoryReplyMessage : MessageModel {
         public StoryReplyMessage(MessageOrigin origin) : base(origin) {
-            MessageContentType = MessageContentType.Reply;
+            MessageContentType = MessageContentType.ObjectReply;
         }
 
         public bool SourceIsMy { get; set; }

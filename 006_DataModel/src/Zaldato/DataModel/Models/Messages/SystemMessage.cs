@@ -1,7 +1,6 @@
 using Zaldato.DataModel.Attributes;
 using Zaldato.DataModel.Enums;
 using Zaldato.Language;
-using Zaldato.Language.Converters;
 using Newtonsoft.Json.Linq;
 
 namespace Zaldato.DataModel.Models.Messages
@@ -26,5 +25,21 @@ namespace Zaldato.DataModel.Models.Messages
         private bool _hitRoomInfoChanged;
         private bool _hitCallFailed;
         private bool _hitCallOngoing;
+
+        public SystemMessage(MessageOrigin origin) : base(origin)
+        {
+            MessageContentType = MessageContentType.System;
+        }
+
+        // The kind of notice, set by the one who makes it before PopulateFromEdata.
+        public bool IsDeletedPhoto { get; set; }
+        public bool IsMissedCall { get; set; }
+        public bool IsJoinedGroup { get; set; }
+        public bool IsJoinedGroupCall { get; set; }
+        public bool IsLeftGroup { get; set; }
+        public bool IsJustJoined { get; set; }
+        public bool IsKickedFromGroup { get; set; }
+        public bool IsChangedGroupPicture { get; set; }
+        public bool IsFakeSystem { get; set; }
     }
 }
