@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Zaldato.CommonHelper.CommonHelpers;
+using Zaldato.DataCommon.Storage;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.NetModel;
@@ -15,7 +16,7 @@ namespace Zaldato.DataCommon
     /// </summary>
     public class ApplicationSettings : BaseModel
     {
-		private static readonly Lazy<ApplicationSettings> lazy;
+		private static readonly Lazy<ApplicationSettings> lazy = new Lazy<ApplicationSettings>(() => new ApplicationSettings());
 
 		private const  string SHOW_DISPATCHER_VIEW_KEY = "show_dispatcher_view";
 
@@ -73,6 +74,8 @@ namespace Zaldato.DataCommon
 		private const string LAST_IMODNS_RESULT = "last_imodns_result";
 
 		private const string LANGUAGE_KEY = "language";
+
+		private const string LAST_RUN_TIME_KEY = "last_run_time";
 
 		/// <summary>
 		/// Command-line argument marking a launch at Windows startup.
@@ -134,5 +137,159 @@ namespace Zaldato.DataCommon
 		private bool loadMaxSizeWindow;
 
 		private EnumStartupMode startupMode;
+
+		private string lastRunTime;
+
+		private string backendHostName;
+
+		private ApplicationSettings()
+		{
+			ApplicationStorage storage = ApplicationStorage.Instance;
+			cookieUid = storage.GetString(COOKIE_UID_KEY);
+			hasCreateFileTransfer = storage.GetBool(HAS_CREATE_FLIE_TRANSFER);
+			language = storage.GetString(LANGUAGE_KEY);
+			lastRunTime = storage.GetString(LAST_RUN_TIME_KEY);
+			backendHostName = storage.GetString(BACKEND_HOST_NAME_KEY);
+		}
+
+		public static ApplicationSettings Instance => lazy.Value;
+
+		/// <summary>
+		/// This device's id, made once and kept from then on.
+		/// </summary>
+		public string Udid
+		{
+			get
+			{
+				if (string.IsNullOrEmpty(udid))
+				{
+					udid = ReadUdid();
+					if (string.IsNullOrEmpty(udid))
+					{
+						udid = Guid.NewGuid().ToString("N");
+						WriteUdid(udid);
+					}
+				}
+				return udid;
+			}
+		}
+
+		/// <summary>
+		/// The messenger server's "host[:port]"; null until one is set.
+		/// </summary>
+		public string BackendHostName
+		{
+			get { return backendHostName; }
+			set
+			{
+				SetProperty(ref backendHostName, value);
+				ApplicationStorage.Instance.SetString(BACKEND_HOST_NAME_KEY, value);
+			}
+		}
+
+		public string CookieUid
+		{
+			get { return cookieUid; }
+			set
+			{
+				SetProperty(ref cookieUid, value);
+				ApplicationStorage.Instance.SetString(COOKIE_UID_KEY, value);
+			}
+		}
+
+		public bool HasCreateFileTransfer
+		{
+			get { return hasCreateFileTransfer; }
+			set
+			{
+				SetProperty(ref hasCreateFileTransfer, value);
+				ApplicationStorage.Instance.SetBool(HAS_CREATE_FLIE_TRANSFER, value);
+			}
+		}
+
+		/// <summary>
+		/// Two-letter UI language, e.g. "de"; the system's UI language until one is set.
+		/// </summary>
+		public string Language
+		{
+			get { return string.IsNullOrEmpty(language) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : language; }
+			set
+			{
+				SetProperty(ref language, value);
+				ApplicationStorage.Instance.SetString(LANGUAGE_KEY, value);
+			}
+		}
+
+		/// <summary>
+		/// Start time noted by RunTimeHelper; empty after a clean exit.
+		/// </summary>
+		public string LastRunTime
+		{
+			get { return lastRunTime; }
+			set
+			{
+				SetProperty(ref lastRunTime, value);
+				ApplicationStorage.Instance.SetString(LAST_RUN_TIME_KEY, value);
+			}
+		}
+
+		// Switches from the remote A/B settings (ABSettingConfigHelper), set at each refresh.
+		public string ABSettingFlagsV2 { get; set; }
+
+		public List<string> AntiNatProxyCC { get; set; }
+
+		public string ProxyDefaultIPs { get; set; }
+
+		public string NormalDefaultIPs { get; set; }
+
+		public bool CanLogAppCenter { get; set; }
+
+		public bool DataNetworkReportEnable { get; set; }
+
+		public bool SignalComplexConnectEnable { get; set; }
+
+		public bool StartChatCheckConnection { get; set; }
+
+		public bool SignalSupportHttplpEnable { get; set; }
+
+		public bool AvSignalingV2 { get; set; }
+
+		public int AvSignalingStatSampleRate { get; set; }
+
+		public bool ZaldatoDnsOpt { get; set; }
+
+		public bool ZaldatoDnsRemoteCdnOpt { get; set; }
+
+		public bool ZaldatoWindowThemeModeSwitchEnable { get; set; }
+
+		public string QrScanVersion { get; set; }
+
+		/// <summary>
+		/// Windows keeps the UDID in the registry; elsewhere it goes to the settings store.
+		/// </summary>
+		private static string ReadUdid()
+		{
+			if (OperatingSystem.IsWindows())
+			{
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UDID_REGISTRY_PATH))
+				{
+					return key?.GetValue(UDID_REGISTRY_KEY) as string;
+				}
+			}
+			return ApplicationStorage.Instance.GetString(UDID_REGISTRY_KEY);
+		}
+
+		private static void WriteUdid(string value)
+		{
+			if (OperatingSystem.IsWindows())
+			{
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(UDID_REGISTRY_PATH))
+				{
+					key.SetValue(UDID_REGISTRY_KEY, value);
+				}
+				return;
+			}
+			ApplicationStorage.Instance.SetString(UDID_REGISTRY_KEY, value);
+		}
     }
 }

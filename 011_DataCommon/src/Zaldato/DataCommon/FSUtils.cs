@@ -1,8 +1,9 @@
-using Zaldato.CommonHelper.CommonHelpers;
 using System;
 using System.IO;
 using System.Security.AccessControl;
 using System.Windows;
+using Zaldato.DataCommon.Storage;
+using Zaldato.DataModel.Enums;
 
 namespace Zaldato.DataCommon
 {
@@ -25,6 +26,17 @@ namespace Zaldato.DataCommon
 			public string FilePath;
 
 			public Action<byte[]> Callback;
+		}
+
+		/// <summary>
+		/// Where a downloaded file of downType is kept: the user's downloads folder for that type;
+		/// a rooted fileName is kept as it is.
+		/// </summary>
+		public static string GetDownloadFileFullName(FileType downType, string fileName)
+		{
+			string folder = Path.Combine(UserStorage.Instance.GetUserPath(), "downloads", downType.ToString().ToLowerInvariant());
+			Directory.CreateDirectory(folder);
+			return Path.Combine(folder, fileName);
 		}
 	}
 }

@@ -1,13 +1,13 @@
 using static FontTableLayouts;
 
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.CommonHelpers;
-using Zaldato.DataModel.NetModel.HttpRequest;
 using MetadataExtractor;
 using MetadataExtractor.Formats.Exif;
 using MetadataExtractor.Formats.Exif.Makernotes;
 using MetadataExtractor.Formats.Jpeg;
 using System;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
 
@@ -43,5 +43,40 @@ namespace Zaldato.DataCommon
 		/// </summary>
 		[DllImport("gdi32", EntryPoint = "DeleteObject")]
 		private static extern int DeleteObject(IntPtr o);
+
+		/// <summary>
+		/// Reads the picture size from the image's headers (JPEG, PNG, GIF, BMP, WebP) without
+		/// decoding it; an EXIF orientation that turns the picture by 90 degrees swaps the two. Leaves
+		/// width and height as they are when the size can't be read.
+		/// </summary>
+		public static void GetImageSizeFromMetaData(Stream stream, ref double width, ref double height)
+		{
+			try
+			{
+				var directories = ImageMetadataReader.ReadMetadata(stream);
+				foreach (var directory in directories.Where(d => !(d is ExifDirectoryBase)))
+				{
+					var widthTag = directory.Tags.FirstOrDefault(t => t.Name == "Image Width");
+					var heightTag = directory.Tags.FirstOrDefault(t => t.Name == "Image Height");
+					int w, h;
+					if (widthTag == null || heightTag == null
+						|| !directory.TryGetInt32(widthTag.Type, out w) || !directory.TryGetInt32(heightTag.Type, out h) || w <= 0 || h <= 0)
+					{
+						continue;
+					}
+					int orientation = 0;
+					directories.OfType<ExifIfd0Directory>().FirstOrDefault()?.TryGetInt32(ExifDirectoryBase.TagOrientation, out orientation);
+					// Orientations 5 to 8 are turned by 90 or 270 degrees.
+					bool turned = orientation >= 5 && orientation <= 8;
+					width = turned ? h : w;
+					height = turned ? w : h;
+					return;
+				}
+			}
+			catch (Exception ex)
+			{
+				LogHelper.Warn("GetImageSizeFromMetaData failed: " + ex.Message);
+			}
+		}
     }
 }

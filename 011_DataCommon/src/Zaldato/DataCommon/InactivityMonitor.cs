@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Threading;
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.CommonHelpers;
 
 namespace Zaldato.DataCommon
 {

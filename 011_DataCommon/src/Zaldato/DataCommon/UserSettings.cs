@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Zaldato.CommonHelper.CommonHelpers;
+using Zaldato.DataCommon.Storage;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 
@@ -11,7 +11,7 @@ namespace Zaldato.DataCommon
     /// </summary>
     public class UserSettings : BaseModel
     {
-		private static readonly Lazy<UserSettings> lazy;
+		private static readonly Lazy<UserSettings> lazy = new Lazy<UserSettings>(() => new UserSettings());
 
 		private bool enableRealtimeChat;
 
@@ -62,5 +62,20 @@ namespace Zaldato.DataCommon
         private PlugEnum _plugSelectedItem;
 
         private bool isCodeSignIn;
+
+        public static UserSettings Instance => lazy.Value;
+
+        /// <summary>
+        /// Read from the signed-in user's storage, so it follows a change of user.
+        /// </summary>
+        public bool HasAcceptedGdpr
+        {
+            get { return hasAcceptedGdpr = UserStorage.Instance.GetBool(HAS_ACCEPTED_GDPR); }
+            set
+            {
+                UserStorage.Instance.SetBool(HAS_ACCEPTED_GDPR, value);
+                SetProperty(ref hasAcceptedGdpr, value);
+            }
+        }
     }
 }

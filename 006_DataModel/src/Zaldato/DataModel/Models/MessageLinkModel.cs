@@ -15,5 +15,23 @@ namespace Zaldato.DataModel.Models
         private long _endTimeStamp;
         private long _beginTimeStamp;
         private string _chaterKeyId;
+
+        public long BeginTimeStamp
+        {
+            get { return _beginTimeStamp; }
+            set { _beginTimeStamp = value; }
+        }
+
+        public long EndTimeStamp
+        {
+            get { return _endTimeStamp; }
+            set { _endTimeStamp = value; }
+        }
+
+        public string ChaterKeyId
+        {
+            get { return _chaterKeyId; }
+            set { _chaterKeyId = value; }
+        }
     }
 }

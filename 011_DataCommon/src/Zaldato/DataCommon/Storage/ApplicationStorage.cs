@@ -10,5 +10,22 @@ namespace Zaldato.DataCommon.Storage
 		private const string TABLE_SETTINGS = "Settings";
 
 		private static ApplicationStorage instance;
+
+		private static readonly object sync = new object();
+
+		private ApplicationStorage() : base(RootPath, TABLE_SETTINGS)
+		{
+		}
+
+		public static ApplicationStorage Instance
+		{
+			get
+			{
+				lock (sync)
+				{
+					return instance ?? (instance = new ApplicationStorage());
+				}
+			}
+		}
     }
 }
