@@ -3,8 +3,6 @@ using System.IO;
 using System.Net;
 using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
-using Zaldato.ZalteLio.Statistics.Login;
-using Zaldato.ZalteLio.Utils;
 using Zaldato.CommonControls.ViewModels;
 using Zaldato.CommonControls.Views;
 using Zaldato.CommonLog;

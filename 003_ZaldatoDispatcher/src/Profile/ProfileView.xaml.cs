@@ -62,10 +62,10 @@ namespace Zaldato.Dispatcher.Profile
                    
                     Zaldato.ZalteLio.BaseManager<ZalteLioManager>.Instance.ReadyReport(new RemarkModule() {
                         Buid = ProfileViewModel.Instance.User.KeyID,
-                        Action = RemarkModule.ActionEnum.CLICK,
-                        Page = RemarkModule.PageEnum.SCREEN,
+                        Action = RemarkModule.ActionEnum.EditorClick,
+                        Page = RemarkModule.PageEnum.Profile,
                         HasRemark = string.IsNullOrEmpty(ProfileViewModel.Instance.User.Remark) ? 
-                        RemarkModule.HasRemarkEnum.no_remark : RemarkModule.HasRemarkEnum.has_remark
+                        RemarkModule.HasRemarkEnum.No : RemarkModule.HasRemarkEnum.Yes
                     }, false);
                 }
             };

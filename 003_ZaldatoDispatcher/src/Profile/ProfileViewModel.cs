@@ -86,10 +86,10 @@ namespace Zaldato.Dispatcher.Profile
                     ShowMoreMenu = true;
                     var model = new ProfileModule
                     {
-                        Opt = ProfileModule.OptType.CLICK,
+                        Opt = ProfileModule.OptType.Click,
                         Buid = User.KeyID,
-                        Item = ProfileModule.ItemType.ELSE,
-                        CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                        Item = ProfileModule.ItemType.More,
+                        CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                         From = (ProfileModule.FromType)fromType,
                     };
                     if (sceneType > -1)
@@ -129,10 +129,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartHandle(HandleTypes.OpenChatById, new HandleParamer { Str0 = User.KeyID, BoolValue0 = true });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.OPENCHATBOX,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Chat,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -159,10 +159,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartHandle(HandleTypes.StartAudioCall, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.AUDIOCALL,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Audio_call,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -187,10 +187,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartHandle(HandleTypes.StartVideoCall, new HandleParamer { Str0 = User.KeyID, Int0 = 0 });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.VIDEOCALL,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Video_call,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -215,10 +215,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartAction(ActionTypes.AddBuddy, new ActionParamer { Models = new List<string> { User.KeyID } });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.BIG_R,
-                            CanChat = ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Request_sent,
+                            CanChat = ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -243,10 +243,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new ActionParamer { Str0 = User.KeyID, BoolValue0 = true });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.ADD_FAVORITE,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Add_favorite,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -270,10 +270,10 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartAction(ActionTypes.Favorite, new ActionParamer { Str0 = User.KeyID, BoolValue0 = false });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.CANCEL_FAVORITE,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.Remove_favorite,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
                         };
                         if (sceneType > -1)
@@ -301,12 +301,12 @@ namespace Zaldato.Dispatcher.Profile
                         Manager.Instance.Plug.StartAction(ActionTypes.DeleteBuddy, new ActionParamer { Str0 = User.KeyID });
                         var model = new ProfileModule
                         {
-                            Opt = ProfileModule.OptType.CLICK,
+                            Opt = ProfileModule.OptType.Click,
                             Buid = User.KeyID,
-                            Item = ProfileModule.ItemType.DELETE_CONTACT,
-                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                            Item = ProfileModule.ItemType.delete,
+                            CanChat = User.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                             From = (ProfileModule.FromType)fromType,
-                            Status = ProfileModule.StatuType.CLOSE,
+                            Status = ProfileModule.StatuType.Yes,
                         };
                         if (sceneType > -1)
                         {
@@ -326,17 +326,17 @@ namespace Zaldato.Dispatcher.Profile
             newValue = newValue.Trim();
             if (User != null)
             {
-                RemarkModule.ModifyEnum modify = RemarkModule.ModifyEnum.ADD;
+                RemarkModule.ModifyEnum modify = RemarkModule.ModifyEnum.Add;
                 // Both values are empty, so nothing is sent to the dispatcher and NOT_CHANGE is
                 // reported at once.
                 if (string.IsNullOrEmpty(newValue) && string.IsNullOrEmpty(User.Remark))
                 {
-                    modify = RemarkModule.ModifyEnum.NOT_CHANGE;
+                    modify = RemarkModule.ModifyEnum.Nothing;
                     var model = new RemarkModule()
                     {
                         Buid = User.KeyID,
-                        Action = RemarkModule.ActionEnum.UPDATE,
-                        Source = RemarkModule.SourceEnum.INIT,
+                        Action = RemarkModule.ActionEnum.Result,
+                        Source = RemarkModule.SourceEnum.Profile,
                         Modify = modify,
                     };
                     ZalteLioManager.Instance.ReadyReport(model);
@@ -349,17 +349,17 @@ namespace Zaldato.Dispatcher.Profile
                     //改备注
                     if (String.IsNullOrEmpty(User.Remark) && !String.IsNullOrEmpty(newValue))
                     {
-                        modify = RemarkModule.ModifyEnum.ADD;
+                        modify = RemarkModule.ModifyEnum.Add;
                     }
                     else if (!string.IsNullOrEmpty(User.Remark) && !String.IsNullOrEmpty(newValue))
                     {
-                        modify = RemarkModule.ModifyEnum.UPDATE;
+                        modify = RemarkModule.ModifyEnum.Change;
                     }
                     else if (!string.IsNullOrEmpty(User.Remark) && String.IsNullOrEmpty(newValue))
                     {
                         // Clearing a remark that equals the alias is reported as NOT_CHANGE, but
                         // the update is still sent below.
-                        modify = (User.Remark == User.Alias) ? RemarkModule.ModifyEnum.NOT_CHANGE : RemarkModule.ModifyEnum.DELETE;
+                        modify = (User.Remark == User.Alias) ? RemarkModule.ModifyEnum.Nothing : RemarkModule.ModifyEnum.Delete;
                     }
                     // The acknowledgement callback reads User when the ack arrives, not when the
                     // edit was made. If UpdateUser switches the singleton to another profile
@@ -371,8 +371,8 @@ namespace Zaldato.Dispatcher.Profile
                         var model = new RemarkModule()
                         {
                             Buid = User.KeyID,
-                            Action = RemarkModule.ActionEnum.UPDATE,
-                            Source = RemarkModule.SourceEnum.INIT,
+                            Action = RemarkModule.ActionEnum.Result,
+                            Source = RemarkModule.SourceEnum.Profile,
                             Modify = modify,
                         };
                         ZalteLioManager.Instance.ReadyReport(model);
@@ -384,13 +384,13 @@ namespace Zaldato.Dispatcher.Profile
                 }
                 // The trimmed value equals the stored remark and is non-empty, so no update is
                 // sent and only NOT_CHANGE is reported.
-                modify = RemarkModule.ModifyEnum.NOT_CHANGE;
+                modify = RemarkModule.ModifyEnum.Nothing;
                 {
                     var model = new RemarkModule()
                     {
                         Buid = User.KeyID,
-                        Action = RemarkModule.ActionEnum.UPDATE,
-                        Source = RemarkModule.SourceEnum.INIT,
+                        Action = RemarkModule.ActionEnum.Result,
+                        Source = RemarkModule.SourceEnum.Profile,
                         Modify = modify,
                     };
                     ZalteLioManager.Instance.ReadyReport(model);
@@ -419,9 +419,9 @@ namespace Zaldato.Dispatcher.Profile
                 // The first-screen report has Opt SHOW and no Item, unlike the click reports.
                 var model = new ProfileModule
                 {
-                    Opt = ProfileModule.OptType.SHOW,
+                    Opt = ProfileModule.OptType.Show,
                     Buid = target.KeyID,
-                    CanChat = target.IsBuddy ? ProfileModule.CanChatType.Y : ProfileModule.CanChatType.N,
+                    CanChat = target.IsBuddy ? ProfileModule.CanChatType.Yes : ProfileModule.CanChatType.No,
                     From = (ProfileModule.FromType)fromType,
                 };
                 // A negative scene leaves Scene unset on the report. For example, scene -1 is
@@ -439,9 +439,9 @@ namespace Zaldato.Dispatcher.Profile
                 var model = new RemarkModule()
                 {
                     Buid = User.KeyID,
-                    Action = RemarkModule.ActionEnum.SHOW,
-                    Page = RemarkModule.PageEnum.PROFILE,
-                    HasRemark = string.IsNullOrEmpty(User.Remark) ? RemarkModule.HasRemarkEnum.NO : RemarkModule.HasRemarkEnum.YES
+                    Action = RemarkModule.ActionEnum.ShowEditor,
+                    Page = RemarkModule.PageEnum.Profile,
+                    HasRemark = string.IsNullOrEmpty(User.Remark) ? RemarkModule.HasRemarkEnum.No : RemarkModule.HasRemarkEnum.Yes
                 };
                 ZalteLioManager.Instance.ReadyReport(model);
             }

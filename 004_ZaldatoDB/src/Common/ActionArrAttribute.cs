@@ -10,5 +10,15 @@ namespace Zaldato.DB.Common
         /// Client action types the decorated provider handles.
         /// </summary>
         private ActionTypes[] actions;
+
+        public ActionArrAttribute(params ActionTypes[] actions)
+        {
+            this.actions = actions;
+        }
+
+        public ActionTypes[] Actions
+        {
+            get { return actions; }
+        }
     }
 }

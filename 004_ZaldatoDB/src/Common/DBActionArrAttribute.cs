@@ -9,5 +9,15 @@ namespace Zaldato.DB.Common
         /// Database action types the decorated executor handles.
         /// </summary>
         private DBActionTypes[] actions;
+
+        public DBActionArrAttribute(params DBActionTypes[] actions)
+        {
+            this.actions = actions;
+        }
+
+        public DBActionTypes[] Actions
+        {
+            get { return actions; }
+        }
     }
 }

@@ -119,7 +119,7 @@ namespace Zaldato.Message.AV
 
         public GroupCallController(string buid, bool isVideo) : base(buid, isVideo ? CallChatEnum.VideoChat : CallChatEnum.AudioChat)
         {
-            this.CallType = AvCallModuleBase.TypeEnum.GroupMultiCall;
+            this.CallType = AvCallModuleBase.TypeEnum.GroupCall;
             InitProperties();
         }
         private void ListenEvent()
@@ -275,7 +275,7 @@ namespace Zaldato.Message.AV
             {
                 return;
             }
-            AVCenter.Instance.JoinGroupCall(this.Buid, this.IsVideoCall, AvCallModuleBase.CallFromEnum.AvIncoming);
+            AVCenter.Instance.JoinGroupCall(this.Buid, this.IsVideoCall, AvCallModuleBase.CallFromEnum.Ringing);
         }
         public override void BuddyAcceptedCall()
         {

@@ -35,11 +35,11 @@ namespace Zaldato.Message.Controls.MessageTemplates
 				//report
 				ZalteLioManager.Instance.ReadyReport(new AudioVideoCallLogCardModule
 				{
-					Action = AvCallModuleBase.ActionEnum.cllic,
+					Action = AvCallModuleBase.ActionEnum.CardShow,
 					ZaldatoUid = ZALDATO.Instance.User.Uid,
 					ZaldatoType = data.EndType == CallLogEndType.Outing ? "1" : "0",
 					ZaldatoFrom = data.IsSender ? "1" : "0",
-					CallType = data.IsAudio ? ChatTypeEnum.语音 : ChatTypeEnum.视频,
+					CallType = data.IsAudio ? ChatTypeEnum.Audio : ChatTypeEnum.Video,
 					CardType = data.GetLogCardType(),
 					ConvId = data.ConvId
 				}, false);

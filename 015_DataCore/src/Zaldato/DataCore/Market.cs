@@ -223,7 +223,7 @@ namespace Zaldato.DataCore
         /// </summary>
         public static void Exit()
         {
-            DBMarket.Instance.Execute(DBActionTypes.Exit, new ActionParamer());
+            DBMarket.Instance.Execute(DBActionTypes.CloseDB, new ActionParamer());
         }
 
         /// <summary>

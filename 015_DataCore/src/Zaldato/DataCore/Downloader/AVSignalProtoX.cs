@@ -3,7 +3,7 @@ using Zaldato.ChannelNetwork.Utils;
 using Zaldato.DataCore.Downloader.AVSignal;
 using Zaldato.DataCore.Downloader.AVSignalingProtoX;
 using Newtonsoft.Json.Nimo;
-using cppcli_titancpp = global::TitanCpp;
+using cppcli_titancpp;
 
 namespace Zaldato.DataCore.Downloader
 {

@@ -344,7 +344,7 @@ namespace Zaldato.DataCore.Internal
 
                 // The database lookup runs on the calling thread, so this method can block for as
                 // long as the query takes.
-                TaskResult ret = DBMarket.Instance.Execute(DBActionTypes.QueryContactByUid, new ActionParamer()
+                TaskResult ret = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer()
                 {
                     Str0 = typeof(UserModel).ToString(),
                     Str1 = msg.QuoteMessage.AuthorUid

@@ -189,7 +189,7 @@ namespace Zaldato.DataCore.Message
                         // The stored record is read before the insert so a remark kept locally
                         // survives re-adding. The remark is copied only on success and when the
                         // result is a UserModel.
-                        TaskResult t = DBMarket.Instance.Execute(DBActionTypes.QueryNameByBuid, new ActionParamer() { Str0 = typeof(UserModel).ToString(), Str1 = user.KeyID });
+                        TaskResult t = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer() { Str0 = typeof(UserModel).ToString(), Str1 = user.KeyID });
                         if (t.ResultType == TaskResultTypes.Success)
                         {
                             UserModel userFromDb = t.Data as UserModel;

@@ -235,7 +235,7 @@ namespace Zaldato.DataCore.Tasks
                 if (target != null)
                 {
                     target.Remark = para.Str1;
-                    DBMarket.Instance.Execute(DBActionTypes.UpdateModel, new ActionParamer { Target = target });
+                    DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = target });
                     if (disCallback != null)
                     {
                         disCallback();
@@ -611,8 +611,8 @@ namespace Zaldato.DataCore.Tasks
                 }
                 else
                 {
-                    TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetModel, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
-                    if (tr.ResultType == TaskResultTypes.Data)
+                    TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
+                    if (tr.ResultType == TaskResultTypes.Success)
                     {
                         UserModel temp = tr.Data as UserModel;
                         if (temp != null)
@@ -632,7 +632,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 // Failures while saving the version are swallowed, so the in-memory version can
                 // run ahead of the stored one.
-                DBMarket.Instance.Execute(DBActionTypes.Replace, new ActionParamer { Str0 = "ContactsVersion", Str1 = version.ToString() });
+                DBMarket.Instance.Execute(DBActionTypes.WriteVersion, new ActionParamer { Str0 = "ContactsVersion", Str1 = version.ToString() });
             }
             catch (Exception)
             {
@@ -748,7 +748,7 @@ namespace Zaldato.DataCore.Tasks
                 (MessageModel msg) =>
                 {
                     chater.LastMsg = msg;
-                    DBMarket.Instance.Execute(DBActionTypes.UpdateModel, new ActionParamer { Target = chater });
+                    DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = chater });
                 });
             return null;
         }
@@ -999,22 +999,22 @@ namespace Zaldato.DataCore.Tasks
                 }
                 if (updateDatas.Count > 0)
                 {
-                    DBMarket.Instance.Execute(DBActionTypes.ReplaceModel, new ActionParamer { Models = updateDatas });
+                    DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Models = updateDatas });
                 }
 
                 if (updateGroups.Count > 0)
                 {
-                    DBMarket.Instance.Execute(DBActionTypes.ReplaceModel, new ActionParamer { Models = updateGroups });
+                    DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Models = updateGroups });
                 }
 
                 if (updatePersons.Count > 0)
                 {
-                    DBMarket.Instance.Execute(DBActionTypes.ReplaceModel, new ActionParamer { Models = updatePersons });
+                    DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Models = updatePersons });
                 }
 
                 if (updateMessages.Count > 0)
                 {
-                    DBMarket.Instance.Execute(DBActionTypes.ReplaceModel, new ActionParamer { Models = updateMessages });
+                    DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Models = updateMessages });
                 }
 
                 TaskResult tr = new TaskResult();
@@ -1082,8 +1082,8 @@ namespace Zaldato.DataCore.Tasks
             UserModel model = ContactHashPool.GetModel<UserModel>(buid);
             if (model == null)
             {
-                TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetModel, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
-                if (tr.ResultType == TaskResultTypes.Data)
+                TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
+                if (tr.ResultType == TaskResultTypes.Success)
                 {
                     UserModel temp = tr.Data as UserModel;
                     if (temp != null)
@@ -1108,8 +1108,8 @@ namespace Zaldato.DataCore.Tasks
             UserModel model = ContactHashPool.PullModel<UserModel>(buid, out create);
             if (create)
             {
-                TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetModel, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
-                if (tr.ResultType == TaskResultTypes.Data)
+                TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = buid });
+                if (tr.ResultType == TaskResultTypes.Success)
                 {
                     UserModel temp = tr.Data as UserModel;
                     if (temp != null)
@@ -1163,7 +1163,7 @@ namespace Zaldato.DataCore.Tasks
                     chater.LastMessageTime = TimeHelper.GetTimeStampNano();
                 }
                 chater.ShowInChatsList = true;
-                DBMarket.Instance.Execute(DBActionTypes.ReplaceModel, new ActionParamer { Target = chater });
+                DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Target = chater });
             }
             return chater;
         }
@@ -1180,8 +1180,8 @@ namespace Zaldato.DataCore.Tasks
                 // new row is added; existing users are not written here.
                 if (isNew)
                 {
-                    TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetModel, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = user.KeyID });
-                    if (tr.ResultType == TaskResultTypes.Data)
+                    TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = user.KeyID });
+                    if (tr.ResultType == TaskResultTypes.Success)
                     {
                         UserModel temp = tr.Data as UserModel;
                         if (temp != null)
@@ -1315,7 +1315,7 @@ namespace Zaldato.DataCore.Tasks
         {
             try
             {
-                DBMarket.Instance.Execute(DBActionTypes.Replace, new ActionParamer { Str0 = "ChatsVersion", Str1 = version.ToString() });
+                DBMarket.Instance.Execute(DBActionTypes.WriteVersion, new ActionParamer { Str0 = "ChatsVersion", Str1 = version.ToString() });
             }
             catch (Exception)
             {

@@ -66,7 +66,7 @@ namespace Zaldato.DataCore.Tasks
 
                             Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, new TaskResult { Data = mine });
 
-                            DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessagesModify, new ActionParamer { Models = mine });
+                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Models = mine });
                         }
 
                         if (notMine.Count > 0)
@@ -151,7 +151,7 @@ namespace Zaldato.DataCore.Tasks
                 // removed locally and no request is sent.
                 if (msg.TimestampNano < 0)
                 {
-                    DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessageDelete, new ActionParamer { Target = msg });
+                    DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = msg });
                     Market.Instance.OnReceivedData(actionType, re);
                     return null;
                 }
@@ -164,7 +164,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         msg.MessageDeleted = true;
                         re.Data = msg;
-                        DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessagesModify, new ActionParamer { Target = msg });
+                        DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });
                         Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, re);
                         NetMarket.Instance.Work(NetActionTypes.NetActionType_ClearModelHistory, new ActionParamer { Str0 = msg.ConvBuid, Str1 = Resources.NoSupportTip, TimeStamp0 = msg.TimestampNano, Target = msg });
                         if ((msg.MessageContentType == MessageContentType.Photo || msg.MessageContentType == MessageContentType.Video) && !String.IsNullOrEmpty(msg.ObjectId))
@@ -181,7 +181,7 @@ namespace Zaldato.DataCore.Tasks
                         {
                             if (msg.MessageContentType == MessageContentType.File)
                             {
-                                DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessageDelete, new ActionParamer { Target = msg });
+                                DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = msg });
                                 Market.Instance.OnReceivedData(actionType, re);
                                 return;
                             }   
@@ -194,11 +194,11 @@ namespace Zaldato.DataCore.Tasks
                             }     
                             if (String.IsNullOrEmpty(objectId))
                             {
-                                DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessageDelete, new ActionParamer { Target = msg });
+                                DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = msg });
                                 Market.Instance.OnReceivedData(actionType, re);      
                                 return;
                             }
-                            DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessageDelete, new ActionParamer { Target = msg });
+                            DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = msg });
                             Market.Instance.OnReceivedData(actionType, re);
                         };
                         para.SuccessCallback = callbak;
@@ -265,7 +265,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 MessageModel m = unacked[i];
                 Action action = unackedMessages[m];
-                DBMarket.Instance.Execute(DBActionTypes.DBActionType_MessageDelete, new ActionParamer { Target = m });
+                DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = m });
                 // The UI is notified with the old message so it can drop it before the resent copy
                 // arrives.
                 Market.Instance.OnReceivedData(ActionTypes.ActionType_SendMessage, new TaskResult { Data = m });

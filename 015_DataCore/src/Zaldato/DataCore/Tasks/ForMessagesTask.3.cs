@@ -1,5 +1,4 @@
 using Zaldato.ZalteLio;
-using Zaldato.ZalteLio.Enum;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
@@ -261,7 +260,7 @@ namespace Zaldato.DataCore.Tasks
                             im.Acked = true;
                             SetOwner(im);
                             UpdateContactFromMesssage(im);
-                            DBMarket.Instance.Execute(DB.Common.DBActionTypes.AddChatMessage, new ActionParamer { Target = im });
+                            DBMarket.Instance.Execute(DB.Common.DBActionTypes.AddOrReplace, new ActionParamer { Target = im });
                             WriteDBMsgChain(im, im.TimestampNano);
                             lastMsg = im;
                         }
@@ -400,7 +399,7 @@ namespace Zaldato.DataCore.Tasks
 
         private void SetLocalData(MessageModel imMsg)
         {
-            var tr = DBMarket.Instance.Execute(DBActionTypes.GetModelByKeyId, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = imMsg.KeyID});
+            var tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = imMsg.KeyID});
             if (tr.ResultType == TaskResultTypes.Success)
             {
                 var localModel = tr.Data as MessageModel;
@@ -539,7 +538,7 @@ namespace Zaldato.DataCore.Tasks
 
             // Listeners are notified before the note is stored in the database.
             Market.Instance.OnReceivedData(ActionTypes.SendMessageSuccess, new TaskResult { Data = im });
-            DBMarket.Instance.Execute(DBActionTypes.AddChatMessage, new ActionParamer { Target = im });
+            DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Target = im });
         }
 
         private bool IsFileHelper(string chatId)
@@ -568,7 +567,7 @@ namespace Zaldato.DataCore.Tasks
         /// <returns></returns>
         internal MessageModel GetLocalMessage(string msgId)
         {
-            var tr = DBMarket.Instance.Execute(DBActionTypes.GetModelByKeyId, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = msgId });
+            var tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = msgId });
             if (tr.ResultType == TaskResultTypes.Success)
             {
                 var msgModel = tr.Data as MessageModel;

@@ -102,7 +102,7 @@ namespace Zaldato.DataCore.Tasks
             // without waiting for storage or network. InsertOrIgnore tolerates a row that already
             // exists.
             Market.Instance.OnReceivedData(ActionTypes.ImData, new TaskResult() { Data = msg });
-            DBMarket.Instance.Execute(DBActionTypes.InsertOrIgnoreImDataTable, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.AddOrIgnore, new ActionParamer { Target = msg });
             StepStoreMsg(zensalioModule, true);
             // The message counts as unacked from local insert until the dispatcher acknowledges
             // it. The caller's callback is kept alongside it and invoked on ack.
@@ -200,7 +200,7 @@ namespace Zaldato.DataCore.Tasks
             SetOwner(msg);
             
             Market.Instance.OnReceivedData(ActionTypes.ImData, new TaskResult() { Data = msg });
-            DBMarket.Instance.Execute(DBActionTypes.InsertOrIgnoreImDataTable, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.AddOrIgnore, new ActionParamer { Target = msg });
             StepStoreMsg(zensalioModule, true);
             
             // Runs once the upload finishes. A null or empty photoId means the upload failed: the
@@ -242,9 +242,9 @@ namespace Zaldato.DataCore.Tasks
                             {
                                 Msg_id = Utils.GetRandomString(8),
                                 Buid = para.SendModel.Buid,
-                                Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.C2C,
-                                MessageType = ImSendModule.ImType.Image,
-                                IsReSend = ImSendModule.ReSendType.No,
+                                Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                                MessageType = ImSendModule.ImType.Photo,
+                                IsReSend = ImSendModule.ReSendType.NoReSend,
                                 IsAtMember = ImSendModule.AtMemberType.No,
                                 IsAtAll = ImSendModule.AtAllType.No,
                                 Object_id = photoId
@@ -317,7 +317,7 @@ namespace Zaldato.DataCore.Tasks
             SetOwner(msg);
 
             Market.Instance.OnReceivedData(ActionTypes.ImData, new TaskResult() { Data = msg });
-            DBMarket.Instance.Execute(DBActionTypes.InsertOrIgnoreImDataTable, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.AddOrIgnore, new ActionParamer { Target = msg });
             StepStoreMsg(zensalioModule, true);
             // In this variant the RPC step is stamped before the upload begins, not after it.
             StepRpc(zensalioModule, true);
@@ -408,9 +408,9 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Msg_id = Utils.GetRandomString(8),
                         Buid = para.SendModel.Buid,
-                        Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.C2C,
-                        MessageType = ImSendModule.ImType.Message,
-                        IsReSend = ImSendModule.ReSendType.No,
+                        Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                        MessageType = ImSendModule.ImType.Text,
+                        IsReSend = ImSendModule.ReSendType.NoReSend,
                         IsAtMember = ImSendModule.AtMemberType.No,
                         IsAtAll = ImSendModule.AtAllType.No
                     };

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using Zaldato.ZalteLio;
-using Zaldato.ZalteLio.Managers;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
@@ -68,7 +67,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Data = msg
             });
-            DBMarket.Instance.Execute(DBActionTypes.Insert, new ActionParamer()
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer()
             {
                 Target = msg
             });
@@ -188,9 +187,9 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Msg_id = Utils.GetRandomString(8),
                         Buid = para.SendModel.Buid,
-                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Oneot,
+                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
                         MessageType = ImSendModule.ImType.Photo,
-                        IsReSend = ImSendModule.ReSendType.First,
+                        IsReSend = ImSendModule.ReSendType.NoReSend,
                         IsAtMember = ImSendModule.AtMemberType.No, 
                         IsAtAll = ImSendModule.AtAllType.No
                     };
@@ -252,7 +251,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Data = msg
             });
-            DBMarket.Instance.Execute(DBActionTypes.Insert, new ActionParamer()
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer()
             {
                 Target = msg
             });
@@ -303,9 +302,9 @@ namespace Zaldato.DataCore.Tasks
                                 {
                                     Msg_id = Utils.GetRandomString(8),
                                     Buid = para.SendModel.Buid,
-                                    Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Oneot,
-                                    MessageType = ImSendModule.ImType.Voice,
-                                    IsReSend = ImSendModule.ReSendType.First,
+                                    Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                                    MessageType = ImSendModule.ImType.Audio,
+                                    IsReSend = ImSendModule.ReSendType.NoReSend,
                                     IsAtMember = ImSendModule.AtMemberType.No, 
                                     IsAtAll = ImSendModule.AtAllType.No,
                                     Object_id = audioId
@@ -374,7 +373,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Data = msg
             });
-            DBMarket.Instance.Execute(DBActionTypes.Insert, new ActionParamer()
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer()
             {
                 Target = msg
             });
@@ -473,9 +472,9 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Msg_id = Utils.GetRandomString(8),
                         Buid = para.SendModel.Buid,
-                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Oneot,
-                        MessageType = ImSendModule.ImType.Voice,
-                        IsReSend = ImSendModule.ReSendType.First,
+                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                        MessageType = ImSendModule.ImType.Audio,
+                        IsReSend = ImSendModule.ReSendType.NoReSend,
                         IsAtMember = ImSendModule.AtMemberType.No, 
                         IsAtAll = ImSendModule.AtAllType.No
                     };

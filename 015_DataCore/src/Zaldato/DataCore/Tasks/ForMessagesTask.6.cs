@@ -54,7 +54,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Data = msg
             });
-            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.SetTemporaryMessages, new ActionParamer
+            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer
             {
                 Target = msg
             });
@@ -87,7 +87,7 @@ namespace Zaldato.DataCore.Tasks
                             // UpdateMessages runs before the ack fields are read, so the stored
                             // row does not yet hold prev_im_ts, the object id or timestamp_nano
                             // from this response.
-                            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.UpdateMessages, new ActionParamer
+                            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer
                             {
                                 Target = msg
                             });
@@ -116,11 +116,11 @@ namespace Zaldato.DataCore.Tasks
                             {
                                 Msg_id = Utils.GetRandomString(8),
                                 Buid =  para.SendModel.Buid,
-                                Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.group : ImSendModule.SceneType.single,
-                                MessageType = ImSendModule.ImType.VIDEO,
-                                IsReSend = ImSendModule.ReSendType.firstSend,
-                                IsAtMember = ImSendModule.AtMemberType.no,
-                                IsAtAll = ImSendModule.AtAllType.no,
+                                Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                                MessageType = ImSendModule.ImType.Video,
+                                IsReSend = ImSendModule.ReSendType.NoReSend,
+                                IsAtMember = ImSendModule.AtMemberType.No,
+                                IsAtAll = ImSendModule.AtAllType.No,
                                 Object_id = videoId                                
                             };
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(module);
@@ -199,7 +199,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Data = msg
             });
-            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.SetTemporaryMessages, new ActionParamer
+            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer
             {
                 Target = msg
             });
@@ -262,7 +262,7 @@ namespace Zaldato.DataCore.Tasks
                                 var senderTs = response.Value<Int64>("timestamp_nano");
                                 StepRpcResult(zensalioModule, true);
                                 zensalioModule.SenderTs = senderTs.ToString();
-                                Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.UpdateMessages, new ActionParamer
+                                Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer
                                 {
                                     Target = msg
                                 });
@@ -308,11 +308,11 @@ namespace Zaldato.DataCore.Tasks
                         {
                             Msg_id = Utils.GetRandomString(8),
                             Buid = para.SendModel.Buid,
-                            Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.group : ImSendModule.SceneType.single,
-                            MessageType = ImSendModule.ImType.AUDIO,
-                            IsReSend = ImSendModule.ReSendType.firstSend,
-                            IsAtMember = ImSendModule.AtMemberType.no,
-                            IsAtAll = ImSendModule.AtAllType.no                            
+                            Scene = para.SendModel.Buid.IsGroupBuid() ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                            MessageType = ImSendModule.ImType.Audio,
+                            IsReSend = ImSendModule.ReSendType.NoReSend,
+                            IsAtMember = ImSendModule.AtMemberType.No,
+                            IsAtAll = ImSendModule.AtAllType.No                            
                         };
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(module);
                     };

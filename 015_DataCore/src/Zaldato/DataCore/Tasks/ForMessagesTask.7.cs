@@ -74,7 +74,7 @@ namespace Zaldato.DataCore.Tasks
             //消息插入内存
             Market.Instance.OnReceivedData(ActionTypes.MESSAGE_INSERT_SENT, new TaskResult() { Data = msg });
             //将消息插入数据库
-            DBMarket.Instance.Execute(DBActionTypes.MESSAGE_INSERT_SENT, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
             //bigo统计
             StepStoreMsg(zensalioModule);
             StepRpc(zensalioModule);
@@ -151,7 +151,7 @@ namespace Zaldato.DataCore.Tasks
                         //bigo统计
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = timestampNano.ToString();
-                        DBMarket.Instance.Execute(DBActionTypes.MESSAGE_PUSH_SENT_UPDATE_TS, new ActionParamer { Target = msg });
+                        DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });
 
                         //最后再进行消息更新，需先update db
                         Market.Instance.OnReceivedData(ActionTypes.MESSAGE_INSERT_SENT, new TaskResult() { Data = msg, TimeStamp = timestampNano });
@@ -165,11 +165,11 @@ namespace Zaldato.DataCore.Tasks
                         {
                             Msg_id = Utils.GetRandomString(8),
                             Buid = para.SendModel.Buid,
-                            Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.SCENCE_GROUP : ImSendModule.SceneType.SCENCE_SINGLE,
-                            MessageType = ImSendModule.ImType.MESSAGE_TYPE_VIDEO,
-                            IsReSend = ImSendModule.ReSendType.RE_SEND_FALSE,
-                            IsAtMember = ImSendModule.AtMemberType.AT_MEMBER_FALSE,
-                            IsAtAll = ImSendModule.AtAllType.AT_ALL_FALSE,
+                            Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                            MessageType = ImSendModule.ImType.Video,
+                            IsReSend = ImSendModule.ReSendType.NoReSend,
+                            IsAtMember = ImSendModule.AtMemberType.No,
+                            IsAtAll = ImSendModule.AtAllType.No,
                         };
                         ZalteLioManager.Instance.ReadyReport(ImSendModule);
 
@@ -265,7 +265,7 @@ namespace Zaldato.DataCore.Tasks
             //消息插入内存
             Market.Instance.OnReceivedData(ActionTypes.MESSAGE_INSERT_SENT, new TaskResult { Data = msg });
             //将消息插入数据库
-            DBMarket.Instance.Execute(DBActionTypes.MESSAGE_INSERT_SENT, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
             //bigo统计
             StepStoreMsg(zensalioModule);
             StepRpc(zensalioModule);
@@ -319,7 +319,7 @@ namespace Zaldato.DataCore.Tasks
                             // The database update must come before the in-memory update on the
                             // next line, so the stored row already holds the server timestamp when
                             // listeners see the message change.
-                            DBMarket.Instance.Execute(DBActionTypes.MESSAGE_PUSH_SENT_UPDATE_TS, new ActionParamer { Target = msg }); //最后再进行消息更新，需先update db
+                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg }); //最后再进行消息更新，需先update db
                             Market.Instance.OnReceivedData(ActionTypes.MESSAGE_INSERT_SENT, new TaskResult { Data = msg, TimeStamp = timestampNano });
                             WriteDBMsgChain(msg, timestampNano);
 
@@ -359,11 +359,11 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Msg_id = Utils.GetRandomString(8),
                         Buid = para.SendModel.Buid,
-                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.SCENCE_GROUP : ImSendModule.SceneType.SCENCE_SINGLE,
-                        MessageType = ImSendModule.ImType.MESSAGE_TYPE_FILE,
-                        IsReSend = ImSendModule.ReSendType.RE_SEND_FALSE,
-                        IsAtMember = ImSendModule.AtMemberType.AT_MEMBER_FALSE,
-                        IsAtAll = ImSendModule.AtAllType.AT_ALL_FALSE,
+                        Scene = Utils.IsGroupBuid(para.SendModel.Buid) ? ImSendModule.SceneType.Group : ImSendModule.SceneType.Single,
+                        MessageType = ImSendModule.ImType.File,
+                        IsReSend = ImSendModule.ReSendType.NoReSend,
+                        IsAtMember = ImSendModule.AtMemberType.No,
+                        IsAtAll = ImSendModule.AtAllType.No,
                     };
                     ZalteLioManager.Instance.ReadyReport(ImSendModule);
                     return;

@@ -15,9 +15,7 @@ using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Models.Messages;
 using Zaldato.DataModel.Structs;
 using Zaldato.ZalteLio;
-using Zaldato.ZalteLio.Base;
 using Zaldato.ZalteLio.Modules;
-using Zaldato.ZalteLio.PreDefines.Enums;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -84,7 +82,7 @@ namespace Zaldato.DataCore.Tasks
             // happen before any network call.
             Market.Instance.OnReceivedData(ActionTypes.MakeMySendedMessage, new TaskResult { Data = msg });
 
-            DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.MakePendingSendMessage, new ActionParamer
+            DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Add, new ActionParamer
             {
                 Target = msg,
             });
@@ -117,7 +115,7 @@ namespace Zaldato.DataCore.Tasks
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = ts_nano.ToString();
 
-                        DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.SentMessageSuccess, new ActionParamer
+                        DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                         {
                             Target = msg,
                         });
@@ -209,7 +207,7 @@ namespace Zaldato.DataCore.Tasks
             var callback = para.onDispatcherAckCallback;
             Market.Instance.OnReceivedData(ActionTypes.MakeMySendedMessage, new TaskResult { Data = msg });
 
-            DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.MakePendingSendMessage, new ActionParamer
+            DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Add, new ActionParamer
             {
                 Target = msg,
             });
@@ -230,7 +228,7 @@ namespace Zaldato.DataCore.Tasks
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = ts_nano.ToString();
 
-                    DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.SentMessageSuccess, new ActionParamer
+                    DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                     {
                         Target = msg,
                     });
@@ -354,7 +352,7 @@ namespace Zaldato.DataCore.Tasks
                          {
                              msg.TimestampNano = -2L;
 
-                             DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.UpdateMessageTimestamp, new ActionParamer
+                             DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                              {
                                  Target = msg,
                              });
@@ -422,7 +420,7 @@ namespace Zaldato.DataCore.Tasks
                 SetOwner(msg);
                 Market.Instance.OnReceivedData(ActionTypes.MakeMySendedMessage, new TaskResult { Data = msg });
 
-                DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.MakePendingSendMessage, new ActionParamer
+                DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Add, new ActionParamer
                 {
                     Target = msg,
                 });
@@ -441,7 +439,7 @@ namespace Zaldato.DataCore.Tasks
 
                            zensalioModule.SenderTs = ts_nano.ToString();
 
-                           DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.SentMessageSuccess, new ActionParamer
+                           DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                            {
                                Target = msg,
                            });
@@ -480,7 +478,7 @@ namespace Zaldato.DataCore.Tasks
                 SetOwner(msg);
                 Market.Instance.OnReceivedData(ActionTypes.MakeMySendedMessage, new TaskResult { Data = msg });
 
-                DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.MakePendingSendMessage, new ActionParamer
+                DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Add, new ActionParamer
                 {
                     Target = msg,
                 });
@@ -498,7 +496,7 @@ namespace Zaldato.DataCore.Tasks
                         // A server error stores the -2 failed timestamp and records the RPC step
                         // as failed; the trace is not removed or reported on this path.
                         msg.TimestampNano = -2L;
-                        DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.UpdateMessageTimestamp, new ActionParamer
+                        DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                         {
                             Target = msg,
                         });
@@ -507,7 +505,7 @@ namespace Zaldato.DataCore.Tasks
                     }
                     // Success is written to the database before the server's timestamps and photo
                     // id are applied to the message.
-                    DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.SentMessageSuccess, new ActionParamer
+                    DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                     {
                         Target = msg,
                     });

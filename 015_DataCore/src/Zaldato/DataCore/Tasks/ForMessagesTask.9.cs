@@ -11,11 +11,9 @@ using Zaldato.DB.Common;
 using System.Collections.Generic;
 using Zaldato.DataCommon;
 using Zaldato.ZalteLio;
-using Zaldato.ZalteLio.Enums;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.DataModel.StaticHelper;
 using System;
-using Zaldato.ZalteLio.Modules.LargeFileModule;
 using System.Collections.Concurrent;
 using Zaldato.DataModel;
 using System.Data.HashFunction.CityHash;
@@ -50,7 +48,7 @@ namespace Zaldato.DataCore.Tasks
             SetOwner(msg);
             Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult { Data = msg });
             // The outgoing message is stored locally before the RPC, so the UI has a pending copy.
-            DBMarket.Instance.Execute(DBActionTypes.Insert, new ActionParamer { Target = msg });
+            DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
             StepStoreMsg(zensalioModule, true);
             StepRpc(zensalioModule, true);
             Action<JToken> successCallback = (result) =>
@@ -174,7 +172,7 @@ namespace Zaldato.DataCore.Tasks
 
                 // Listeners are notified before the insert, so UI state can briefly lead the
                 // database.
-                DBMarket.Instance.Execute(DBActionTypes.Insert, new ActionParamer { Target = msg });
+                DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
 
                 // The chain is recorded only after the message row is inserted.
                 WriteDBMsgChain(msg, msg.TimestampNano);
@@ -195,7 +193,7 @@ namespace Zaldato.DataCore.Tasks
                 // The target is looked up by a key built from the sender and the timestamp of the
                 // deleted message, not by this message's own id.
                 var keyId = Constants.GetMessageKeyId(msg.Sender_buid, imTs);
-                var dbrs = DBMarket.Instance.Execute(DBActionTypes.QueryById, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = keyId });
+                var dbrs = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = keyId });
                 if (dbrs.ResultType == TaskResultTypes.Success)
                 {
                     var mode = dbrs.Data as MessageModel;
@@ -234,7 +232,7 @@ namespace Zaldato.DataCore.Tasks
                 sb.Remove(0, 1);
             }
             string objectid = sb.ToString();
-            var dbrs = DBMarket.Instance.Execute(ActionTypes.ChatMessageDeleteBatch, new ActionParamer { Str0 = buid, Str1 = objectid });
+            var dbrs = DBMarket.Instance.Execute(ActionTypes.ActionType_MessagesGetListWithQuery, new ActionParamer { Str0 = buid, Str1 = objectid });
             if (dbrs.ResultType == TaskResultTypes.Success)
             {
                 if (dbrs.Data is List<MessageModel> modes)
@@ -327,7 +325,7 @@ namespace Zaldato.DataCore.Tasks
             LogHelper.Info($"--Check DB message chain{para.Str0}-{msgMin}-{msgMax}--");
             var rs = DBMarket.Instance.Execute
             (
-                ActionTypes.GetInChainMsgChain,
+                ActionTypes.GetCenterMessageLib,
                 new ActionParamer { Int1 = para.Int1, TimeStamp0 = msgMin, TimeStamp1 = msgMax, Str0 = para.Str0 }
             );
             // An OK result means the range is already covered locally, so no network pull is
@@ -351,11 +349,11 @@ namespace Zaldato.DataCore.Tasks
             // requested timestamp up to the newest message. Anything in between writes nothing.
             if (para.TimeStamp1 >= msgTime.EndTime)
             {
-                DBMarket.Instance.Execute(ActionTypes.SetOutChainMsgChain, new ActionParamer { Str0 = sbuid, TimeStamp0 = msgTime.BeginTime, TimeStamp1 = msgTime.EndTime });
+                DBMarket.Instance.Execute(ActionTypes.AddLinkManyMessage, new ActionParamer { Str0 = sbuid, TimeStamp0 = msgTime.BeginTime, TimeStamp1 = msgTime.EndTime });
             }
             else if (para.TimeStamp1 <= msgTime.BeginTime)
             {
-                DBMarket.Instance.Execute(ActionTypes.SetOutChainMsgChain, new ActionParamer { Str0 = sbuid, TimeStamp0 = para.TimeStamp1, TimeStamp1 = msgTime.EndTime });
+                DBMarket.Instance.Execute(ActionTypes.AddLinkManyMessage, new ActionParamer { Str0 = sbuid, TimeStamp0 = para.TimeStamp1, TimeStamp1 = msgTime.EndTime });
             }
         }
         private void WriteDBMsgChain(MessageModel msg, long ts)
@@ -364,7 +362,7 @@ namespace Zaldato.DataCore.Tasks
             // it is positive.
             if (msg.PreMessageTs > 0)
             {
-                DBMarket.Instance.Execute(ActionTypes.ReceiveMessageChain, new ActionParamer { Target = msg, TimeStamp0 = ts });
+                DBMarket.Instance.Execute(ActionTypes.AddLinkMessage, new ActionParamer { Target = msg, TimeStamp0 = ts });
             }
         }
         /// <summary>

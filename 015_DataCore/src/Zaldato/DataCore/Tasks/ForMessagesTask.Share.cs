@@ -80,7 +80,7 @@ namespace Zaldato.DataCore.Tasks
                 // callback carries the server timestamp for the same message object.
                 Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg });        // 必在LogicThread执行
 
-                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.AddMsg, new ActionParamer { Target = msg }); // 同步写DB
+                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Add, new ActionParamer { Target = msg }); // 同步写DB
                 StepStoreMsg(zensalioModule, true);
 
                 // The RPC step is recorded as started before the request goes out. The callback
@@ -98,7 +98,7 @@ namespace Zaldato.DataCore.Tasks
                         zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
                         //Msg.Msg 内部会更新Message  此处不再更新
                         SetOwner(msg);
-                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsg, new ActionParamer { Target = msg });
+                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                         Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg, TimeStamp = sendMsgTimeStamp });
 
                         // The message chain is written with the server's timestamp_nano, not the
@@ -138,7 +138,7 @@ namespace Zaldato.DataCore.Tasks
                 SetOwner(msg);
                 Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg });        // 必在LogicThread执行
 
-                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.AddMsg, new ActionParamer { Target = msg }); // 同步写DB
+                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Add, new ActionParamer { Target = msg }); // 同步写DB
                 StepStoreMsg(zensalioModule, true);
 
                 StepRpc(zensalioModule, true);
@@ -152,13 +152,13 @@ namespace Zaldato.DataCore.Tasks
                         // -2 is the marker written through UpdateMsgStatus for a rejected share.
                         // After this the trace is neither removed nor reported.
                         msg.TimestampNano = -2;
-                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsgStatus, new ActionParamer { Target = msg });
+                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                         StepRpcResult(zensalioModule, false);
                         return;
                     }
                     // This row update runs before SetPreTs and SetVideoId, so it stores the
                     // message as it was before the reply's values were applied.
-                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsg, new ActionParamer { Target = msg });
+                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                     msg.SetPreTs(body.Value<long>("prev_im_ts"));
                     // type_specific_params from the reply goes in with the new object id, so the
                     // local copy points at the server's object.
@@ -219,7 +219,7 @@ namespace Zaldato.DataCore.Tasks
                 zensalioModule.SenderTs = msg.SentTimestamp.ToString();
                 SetOwner(msg);
                 Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg });        // 必在LogicThread执行
-                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.AddMsg, new ActionParamer { Target = msg }); // 同步写DB
+                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Add, new ActionParamer { Target = msg }); // 同步写DB
                 StepStoreMsg(zensalioModule, true);
 
                 StepRpc(zensalioModule, true);
@@ -231,11 +231,11 @@ namespace Zaldato.DataCore.Tasks
                     if (body.ContainsKey("error"))
                     {
                         msg.TimestampNano = -2;
-                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsgStatus, new ActionParamer { Target = msg }); // 同步写DB
+                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg }); // 同步写DB
                         StepRpcResult(zensalioModule, false);
                         return;
                     }
-                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsg, new ActionParamer { Target = msg }); // 同步写DB
+                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg }); // 同步写DB
                     msg.SetPreTs(body.Value<long>("prev_im_ts"));
                     // For audio the server object id is still applied through SetVideoId, together
                     // with type_specific_params.
@@ -270,7 +270,7 @@ namespace Zaldato.DataCore.Tasks
                 SetOwner(msg);
                 Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg });        // 必在LogicThread执行
 
-                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.AddMsg, new ActionParamer { Target = msg }); // 同步写DB
+                Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Add, new ActionParamer { Target = msg }); // 同步写DB
                 StepStoreMsg(zensalioModule, true);
 
                 StepRpc(zensalioModule, true);
@@ -284,7 +284,7 @@ namespace Zaldato.DataCore.Tasks
                         long sendMsgTimeStamp = result.Value<long>("timestamp_nano");
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
-                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsg, new ActionParamer { Target = msg });
+                        Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                         Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg, TimeStamp = sendMsgTimeStamp });
 
                         WriteDBMsgChain(msg, sendMsgTimeStamp);
@@ -415,7 +415,7 @@ namespace Zaldato.DataCore.Tasks
             SetOwner(msg);
             Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg });        // 必在LogicThread执行
 
-            Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.AddMsg, new ActionParamer { Target = msg }); // 同步写DB
+            Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Add, new ActionParamer { Target = msg }); // 同步写DB
             StepStoreMsg(zensalioModule, true);
 
             StepRpc(zensalioModule, true);
@@ -428,7 +428,7 @@ namespace Zaldato.DataCore.Tasks
                     long sendMsgTimeStamp = result.Value<long>("timestamp_nano");
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
-                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.UpdateMsg, new ActionParamer { Target = msg });
+                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
 
                     Market.Instance.OnReceivedData(ActionTypes.SendMessageToBusiness, new TaskResult { Data = msg, TimeStamp = sendMsgTimeStamp });
 

@@ -180,7 +180,7 @@ namespace Zaldato.DataCore.Tasks {
                     item.Info = targetMsgKeyID;
                     item.TimeStamp1 = targetMsgTs;
                     //是否是已经删除的消息
-                    TaskResult deletedResult = DBMarket.Instance.Execute(DBActionTypes.ModelByKeyIDAsync, new ActionParamer
+                    TaskResult deletedResult = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer
                     {
                         Str0 = typeof(MessageModel).ToString(),
                         Str1 = targetMsgKeyID
@@ -549,7 +549,7 @@ namespace Zaldato.DataCore.Tasks {
                 // Str0 is overwritten so the DB clear targets message records, whatever the caller
                 // put there.
                 para.Str0 = typeof(MessageModel).ToString();
-                DBMarket.Instance.Execute(DBActionTypes.Clear, para);
+                DBMarket.Instance.Execute(DBActionTypes.DeleteTableData, para);
             };
             para.SuccessCallback = item;
             NetMarket.Instance.Work(NetActionTypes.ClearChatHistory, para);

@@ -84,7 +84,7 @@ namespace Zaldato.DataCore.Tasks
                       // its request. The result starts as Faild, so any path that skips setting
                       // success reports failure.
                       var taskResult = new TaskResult { ResultType = TaskResultTypes.Fail, AsyncKey = para.Str0 };
-                      var result = DBMarket.Instance.Execute(actionType, para);
+                      var result = DBMarket.Instance.Execute(ActionTypes.SearchEmojiListByKeyword, para);
                       if (result.ResultType == TaskResultTypes.Success)
                       {
                           var datas = result.Data as List<EmojiKeyWordModel>;
@@ -151,7 +151,7 @@ namespace Zaldato.DataCore.Tasks
                                                               // Here the version is written even when "emojis" is
                                                               // missing or empty. The timestamp is stored before
                                                               // the keyword rows are saved.
-                                                              DBMarket.Instance.Execute(DBActionTypes.ReplaceVersion, new ActionParamer { Str0 = enEmojiVersionName, Str1 = timestamp.ToString() });
+                                                              DBMarket.Instance.Execute(DBActionTypes.WriteVersion, new ActionParamer { Str0 = enEmojiVersionName, Str1 = timestamp.ToString() });
                                                               if (datas.Count > 0)
                                                               {
                                                                   LogHelper.Info("Start save datas to DB", "GetEnEmojis");
@@ -200,7 +200,7 @@ namespace Zaldato.DataCore.Tasks
                                                               LogHelper.Info("Start save version to DB", "GetEmojis");
                                                               // Unlike the English path, the version is written
                                                               // only when the "emojis" array is present.
-                                                              DBMarket.Instance.Execute(DBActionTypes.ReplaceVersion, new ActionParamer { Str0 = emojiVersionName, Str1 = timestamp.ToString() });
+                                                              DBMarket.Instance.Execute(DBActionTypes.WriteVersion, new ActionParamer { Str0 = emojiVersionName, Str1 = timestamp.ToString() });
                                                               if (datas.Count > 0)
                                                               {
                                                                   LogHelper.Info("Start save datas to DB", "GetEmojis");

@@ -312,7 +312,7 @@ namespace Zaldato.DataCore.Tasks
                 Str1 = arg,
             };
 
-            var dbResult0 = DBMarket.Instance.Execute(DBActionTypes.GetModelsByArgs, dbActParam0);
+            var dbResult0 = DBMarket.Instance.Execute(DBActionTypes.GetByKeyIDs, dbActParam0);
 
             if (dbResult0.ResultType == TaskResultTypes.Success)
             {
@@ -422,7 +422,7 @@ namespace Zaldato.DataCore.Tasks
                 Str0 = typeof(Story).ToString(),
                 Str1 = objId,
             };
-            var dbResult = DBMarket.Instance.Execute(DBActionTypes.GetModelByArgs, dbActParam);
+            var dbResult = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, dbActParam);
 
             if (dbResult.ResultType == TaskResultTypes.Success && dbResult.Data is Story dbStory)
             {

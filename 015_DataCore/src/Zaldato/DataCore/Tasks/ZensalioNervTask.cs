@@ -434,7 +434,7 @@ namespace Zaldato.DataCore.Tasks
                     Str0 = typeof(MessageModel).ToString(),
                     Str1 = keyid
                 };
-                var result = DBMarket.Instance.Execute(DBActionTypes.GetTargetByKeyName, p);
+                var result = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, p);
                 if (result.ResultType == DataModel.Enums.TaskResultTypes.Success)
                 {
                     var target = (result.Data) as MessageModel;
@@ -444,7 +444,7 @@ namespace Zaldato.DataCore.Tasks
                         target.LocalFilePath = args.FilePath;
                         p.Str0 = p.Str1 = string.Empty;
                         p.Target = target;
-                        DBMarket.Instance.Execute(DBActionTypes.UpdateTarget, p);
+                        DBMarket.Instance.Execute(DBActionTypes.Update, p);
                     }
                 }
             });

@@ -1,7 +1,7 @@
 using Zaldato.CommonLog;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using cppcli_titancpp = global::TitanCpp;
+using cppcli_titancpp;
 
 namespace Zaldato.DataCore.Downloader.AVSignal
 {

@@ -1,6 +1,6 @@
 using Zaldato.ZalteLio;
 using Zaldato.ChannelNetwork.Utils;
-using cppcli_titancpp = global::TitanCpp;
+using cppcli_titancpp;
 
 namespace Zaldato.DataCore.Downloader.AVSignal
 {

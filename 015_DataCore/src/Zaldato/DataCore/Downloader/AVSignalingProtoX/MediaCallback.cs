@@ -1,5 +1,5 @@
 using JsonFxHelper;
-using cppcli_titancpp = global::TitanCpp;
+using cppcli_titancpp;
 using CommonLogHelper = Zaldato.CommonLog.CommonLogManager;
 
 namespace Zaldato.DataCore.Downloader.AVSignalingProtoX

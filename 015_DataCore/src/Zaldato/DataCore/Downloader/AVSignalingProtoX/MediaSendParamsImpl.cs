@@ -1,4 +1,4 @@
-using cppcli_titancpp = global::TitanCpp;
+using cppcli_titancpp;
 
 namespace Zaldato.DataCore.Downloader.AVSignalingProtoX
 {
