@@ -146,5 +146,12 @@ namespace Zaldato.ZalteLio.Models
         private VerifyTypeEnum? verifyType = null;
 
         #endregion
+
+        [ZensalioDataStatistic(null, "page_type", null, true)]
+        public PageTypeEnum? PageType
+        {
+            get { return pageType; }
+            set { pageType = value; }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Zaldato.ZalteLio.Attributes;
-using Zaldato.ZalteLio.Helpers;
 using Zaldato.ZalteLio.Models;
 
 namespace Zaldato.ZalteLio.Modules

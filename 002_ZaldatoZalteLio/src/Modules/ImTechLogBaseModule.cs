@@ -1,5 +1,4 @@
 using Zaldato.ZalteLio.Attributes;
-using Zaldato.DataModel.Modules.TecLog;
 using System;
 
 namespace Zaldato.ZalteLio.Modules

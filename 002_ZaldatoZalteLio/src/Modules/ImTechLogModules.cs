@@ -1,8 +1,6 @@
 using Zaldato.ZalteLio.Attributes;
-using Zaldato.DataCommon.ImBusiness;
 using Zaldato.DataModel;
 using System;
-using static Zaldato.DataCommon.ImBusiness.ImLogReport;
 
 namespace Zaldato.ZalteLio.Modules
 {

@@ -27,7 +27,11 @@ namespace Zaldato.ZalteLio.Modules
             [ZensalioDataStatistic(name: "search")]
             Search = 5,
             [ZensalioDataStatistic(name: "invite_friend")]
-            InviteFriend = 6
+            InviteFriend = 6,
+            [ZensalioDataStatistic(name: "inner_search")]
+            inner_search = 7,
+            [ZensalioDataStatistic(name: "searchbox")]
+            searchbox = 8
         }
 
         public enum ShowTypeEnum
@@ -40,7 +44,11 @@ namespace Zaldato.ZalteLio.Modules
             [ZensalioDataStatistic(name: "nums")]
             Number = 1,
             [ZensalioDataStatistic(name: "red")]
-            RedPoint = 2
+            RedPoint = 2,
+            [ZensalioDataStatistic(name: "main_left")]
+            main_left = 3,
+            [ZensalioDataStatistic(name: "show")]
+            show = 4
         }
 
         #region Message fields
@@ -51,5 +59,26 @@ namespace Zaldato.ZalteLio.Modules
         private ShowTypeEnum showType = ShowTypeEnum.None;
         private ClickContentEnum clickContent = ClickContentEnum.ChatTab;
         #endregion
+
+        [ZensalioDataStatistic(null, "content")]
+        public string Content
+        {
+            get { return displayText; }
+            set { displayText = value; }
+        }
+
+        [ZensalioDataStatistic(null, "show_type")]
+        public ShowTypeEnum ShowType
+        {
+            get { return showType; }
+            set { showType = value; }
+        }
+
+        [ZensalioDataStatistic(null, "click_content")]
+        public ClickContentEnum ClickContent
+        {
+            get { return clickContent; }
+            set { clickContent = value; }
+        }
     }
 }

@@ -14,5 +14,17 @@ namespace Zaldato.ZalteLio.Modules
         /// </summary>
         private readonly int mutualValue;
         #endregion
+
+        /// <param name="mutualValue">seconds the app was active</param>
+        public OneMinuteMutualModule(int mutualValue)
+        {
+            this.mutualValue = mutualValue;
+        }
+
+        [ZensalioDataStatistic(null, "mutual_value")]
+        public int MutualValue
+        {
+            get { return mutualValue; }
+        }
     }
 }

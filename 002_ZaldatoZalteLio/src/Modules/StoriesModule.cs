@@ -17,7 +17,9 @@ namespace Zaldato.ZalteLio.Modules
             [ZensalioDataStatistic(name: "recent_chat")]
             RecentChat = 0,
             [ZensalioDataStatistic(name: "chat")]
-            Chat = 1
+            Chat = 1,
+            [ZensalioDataStatistic(name: "source_feeds")]
+            SourceFeeds = 2
         }
 
         /// <summary>
@@ -129,5 +131,32 @@ namespace Zaldato.ZalteLio.Modules
         /// </summary>
         private StoryTypeEnum storyType = StoryTypeEnum.FeatureWorldCard;
         #endregion
+
+        [ZensalioDataStatistic(null, "source")]
+        public SourceEnum Source
+        {
+            get { return source; }
+            set { source = value; }
+        }
+
+        [ZensalioDataStatistic(null, "view_page")]
+        public ViewPageEnum ViewPage
+        {
+            get { return viewPage; }
+            set { viewPage = value; }
+        }
+
+        [ZensalioDataStatistic(null, "story_type")]
+        public StoryTypeEnum StoryType
+        {
+            get { return storyType; }
+            set { storyType = value; }
+        }
+
+        /// <summary>
+        /// How long the story was viewed (StoriesWorker).
+        /// </summary>
+        [ZensalioDataStatistic(null, "view_time_ms")]
+        public long ViewTimeMs { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using Zaldato.ZalteLio.Attributes;
-using Zaldato.DataModel.Places;
 
 namespace Zaldato.ZalteLio.Modules
 {

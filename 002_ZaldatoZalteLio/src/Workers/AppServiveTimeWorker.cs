@@ -1,8 +1,10 @@
-using Zaldato.CommonHelper.Helpers;
 using Zaldato.CommonLog;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
+using System.Threading.Tasks;
 using static Zaldato.ZalteLio.Modules.AppStartModule;
 
 namespace Zaldato.ZalteLio.Workers
@@ -41,5 +43,59 @@ namespace Zaldato.ZalteLio.Workers
         /// </summary>
         private bool isAppActivated = false;
 
+        /// <summary>
+        /// Event id of the foreground time report; no module carries it.
+        /// </summary>
+        internal const string AppServiceTimeEventId = "app_service_time";
+
+        protected override void OnStart()
+        {
+            reportAppServiceTimeHandler = ZalteLioManager.Instance.HandleAppServiceTime;
+        }
+
+        protected override void OnStop()
+        {
+            reportAppServiceTimeHandler = null;
+        }
+
+        /// <summary>
+        /// Called on the main window's Activated and Deactivated. A deactivation counts only when
+        /// no activation follows within tsDeactivatedDelay; then the foreground time is reported.
+        /// </summary>
+        public void SetAppActivated(bool activated)
+        {
+            bool started = false;
+            TimeSpan duration;
+            lock (lockIsAppActivated)
+            {
+                if (isAppActivated == activated) return;
+                isAppActivated = activated;
+                // Back within the delay: the same foreground stretch goes on.
+                if (activated && !watch.IsRunning)
+                {
+                    watch.Restart();
+                    started = true;
+                }
+                duration = watch.Elapsed;
+            }
+            if (started)
+                reportAppServiceTimeHandler?.Invoke(true, TimeSpan.Zero);
+            else if (!activated)
+                Task.Delay(tsDeactivatedDelay).ContinueWith(_ => ReportDeactivated(duration));
+        }
+
+        private void ReportDeactivated(TimeSpan duration)
+        {
+            lock (lockIsAppActivated)
+            {
+                if (isAppActivated || !watch.IsRunning) return;
+                watch.Stop();
+            }
+            ZalteLioManager.Instance.ReadyReport(AppServiceTimeEventId, new Dictionary<string, string>
+            {
+                { "duration_ms", ((long)duration.TotalMilliseconds).ToString(CultureInfo.InvariantCulture) }
+            }, false);
+            reportAppServiceTimeHandler?.Invoke(false, duration);
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace Zaldato.ZalteLio.Workers
 {
     /// <summary>
@@ -13,5 +15,19 @@ namespace Zaldato.ZalteLio.Workers
         private static object lockInstance = new object();
         private static T instance = null;
         #endregion
+
+        /// <summary>
+        /// The one worker of this type; ZalteLioManager.GetWorker starts it.
+        /// </summary>
+        internal static T Instance
+        {
+            get
+            {
+                lock (lockInstance)
+                {
+                    return instance ?? (instance = (T)Activator.CreateInstance(typeof(T), true));
+                }
+            }
+        }
     }
 }

@@ -1,7 +1,8 @@
-using Zaldato.CommonHelper.Helpers;
 using Zaldato.DataCommon;
 using System;
 using System.ComponentModel;
+using System.Threading;
+using Zaldato.ZalteLio.Modules;
 
 namespace Zaldato.ZalteLio.Workers
 {
@@ -19,5 +20,28 @@ namespace Zaldato.ZalteLio.Workers
         /// The worker starts inactive.
         /// </summary>
         private bool isActive = false;
+        private Timer timer;
+
+        /// <summary>
+        /// The manager starts this worker while the app is in the foreground and stops it in the
+        /// background; each interval spent active is reported.
+        /// </summary>
+        protected override void OnStart()
+        {
+            isActive = true;
+            timer = new Timer(_ => ReportMutual(), null, intervalReportMutual, intervalReportMutual);
+        }
+
+        protected override void OnStop()
+        {
+            isActive = false;
+            timer?.Dispose();
+            timer = null;
+        }
+
+        private void ReportMutual()
+        {
+            if (isActive) Report(new OneMinuteMutualModule((int)intervalReportMutual.TotalSeconds));
+        }
     }
 }

@@ -98,6 +98,11 @@ namespace Zaldato.DataModel.Models
         /// The server's reply to an upload, as JSON text.
         /// </summary>
         public string ResultJson { get; set; }
+
+        /// <summary>
+        /// How the transfer engine ended an upload or download.
+        /// </summary>
+        public cppcli_titancpp.NervData NervData { get; set; }
     }
 
     /// <summary>

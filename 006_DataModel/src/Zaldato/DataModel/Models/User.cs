@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Zaldato.CommonHelper;
 namespace Zaldato.DataModel.Models
 {
@@ -78,5 +79,18 @@ namespace Zaldato.DataModel.Models
         public long ContactsVersion { get; set; } = -2;
 
         public long ChatsVersion { get; set; } = -2;
+
+        /// <summary>
+        /// Takes the values the account JSON holds under the keys above; missing keys keep their value.
+        /// </summary>
+        public void Update(JObject obj)
+        {
+            Uid = obj.Value<string>(UID_KEY) ?? Uid;
+            Alias = obj.Value<string>(ALIAS_KEY) ?? Alias;
+            PhoneNumber = obj.Value<string>(PHONE_NUMBER_KEY) ?? PhoneNumber;
+            PhoneCC = obj.Value<string>(PHONE_CC_KEY) ?? PhoneCC;
+            ContactsHash = obj.Value<string>(CONTACTS_HASH_KEY) ?? ContactsHash;
+            ProfilePhotoId = obj.Value<string>(PROFILE_PHOTO_ID_KEY) ?? ProfilePhotoId;
+        }
     }
 }

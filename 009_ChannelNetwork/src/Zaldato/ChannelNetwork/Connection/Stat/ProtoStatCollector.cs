@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Zaldato.DataCommon;
 using Newtonsoft.Json;
 
@@ -29,5 +30,59 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
         private ulong distCTotal;
         private ulong distDTotal;
         private ulong distETotal;
+
+        public ProtoStatCollector(string channelId, string protoUriStr, string merTag)
+        {
+            this.channelId = channelId;
+            this.protoUriStr = protoUriStr;
+            this.merTag = merTag;
+        }
+
+        public bool Started => started;
+
+        /// <summary>
+        /// Counts one reply by its cost in ms; buckets A to E hold up to 100, 300, 1000, 3000 ms and more.
+        /// </summary>
+        public void Add(double costMs, bool success)
+        {
+            started = true;
+            totalCount++;
+            if (!success)
+            {
+                failTotalCount++;
+                return;
+            }
+            var cost = (ulong)System.Math.Max(0, costMs);
+            if (cost <= 100) { countDistA++; distATotal += cost; }
+            else if (cost <= 300) { countDistB++; distBTotal += cost; }
+            else if (cost <= 1000) { countDistC++; distCTotal += cost; }
+            else if (cost <= 3000) { countDistD++; distDTotal += cost; }
+            else { countDistE++; distETotal += cost; }
+        }
+
+        public Dictionary<string, string> ToFields()
+        {
+            return new Dictionary<string, string>
+            {
+                ["channel"] = channelId,
+                ["uri"] = protoUriStr,
+                ["mer_tag"] = merTag,
+                ["total"] = totalCount.ToString(),
+                ["fail"] = failTotalCount.ToString(),
+                ["dist"] = JsonConvert.SerializeObject(new[]
+                {
+                    new[] { countDistA, Average(distATotal, countDistA) },
+                    new[] { countDistB, Average(distBTotal, countDistB) },
+                    new[] { countDistC, Average(distCTotal, countDistC) },
+                    new[] { countDistD, Average(distDTotal, countDistD) },
+                    new[] { countDistE, Average(distETotal, countDistE) }
+                })
+            };
+        }
+
+        private static ulong Average(ulong total, ushort count)
+        {
+            return count == 0 ? 0 : total / count;
+        }
     }
 }

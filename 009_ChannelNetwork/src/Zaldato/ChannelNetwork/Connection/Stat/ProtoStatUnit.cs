@@ -18,5 +18,40 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
         /// Set to skip this unit in statistics.
         /// </summary>
         private bool ignore;
+
+        public ProtoStatUnit(string channelId, string protoUriStr, long merTag, double sendStartTime)
+        {
+            this.channelId = channelId;
+            this.protoUriStr = protoUriStr;
+            this.merTag = merTag;
+            this.sendStartTime = sendStartTime;
+        }
+
+        /// <summary>
+        /// Collector key: one collector per channel and request name.
+        /// </summary>
+        public string Key => channelId + "|" + protoUriStr;
+
+        public string ChannelId => channelId;
+
+        public string ProtoUri => protoUriStr;
+
+        public double SendStartTime => sendStartTime;
+
+        public bool Ignore
+        {
+            get { return ignore; }
+            set { ignore = value; }
+        }
+
+        public void End(double sendEndTime, bool success)
+        {
+            this.sendEndTime = sendEndTime;
+            sendSucAsync = success;
+        }
+
+        public double Cost => sendEndTime - sendStartTime;
+
+        public bool Success => sendSucAsync;
     }
 }

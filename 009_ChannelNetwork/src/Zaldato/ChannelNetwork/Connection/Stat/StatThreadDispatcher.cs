@@ -13,5 +13,32 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
     {
         private readonly Thread _workerThread;
         private readonly BlockingCollection<Action> _taskQueue;
+
+        internal StatThreadDispatcher()
+        {
+            _taskQueue = new BlockingCollection<Action>();
+            _workerThread = new Thread(Run) { IsBackground = true, Name = "ConnStat" };
+            _workerThread.Start();
+        }
+
+        internal void Post(Action action)
+        {
+            _taskQueue.Add(action);
+        }
+
+        private void Run()
+        {
+            foreach (var action in _taskQueue.GetConsumingEnumerable())
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Error("connection stat failed", ex);
+                }
+            }
+        }
     }
 }

@@ -1,0 +1,44 @@
+// Stand-in for the file store behind the Nerv transfer engine: keeps uploaded files in memory and
+// serves them back by id. A batch upload is one object made of files uploaded before; its
+// thumbnail becomes the cover of its main file.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace ZaldatoServer
+{
+    public class FileStore
+    {
+        private readonly ConcurrentDictionary<string, byte[]> files = new ConcurrentDictionary<string, byte[]>();
+        /// <summary>Cover url by file url.</summary>
+        private readonly ConcurrentDictionary<string, string> covers = new ConcurrentDictionary<string, string>();
+
+        internal void Register(StandInServer server)
+        {
+            // The body is the file; the reply is {"id", "url", "size"}.
+            server.Route("POST", "/nerv/upload", (request, body) =>
+            {
+                string id = Guid.NewGuid().ToString("N");
+                files[id] = body;
+                string url = request.Url.GetLeftPart(UriPartial.Authority) + "/nerv/file?id=" + id;
+                return new JObject { ["id"] = id, ["url"] = url, ["size"] = body.Length };
+            });
+            server.Route("GET", "/nerv/file", (request, body) =>
+                files.TryGetValue(request.QueryString["id"] ?? "", out byte[] data) ? new JValue(data) : throw new KeyNotFoundException());
+            // {"task_id", "type", "ext_info", "files": {key: url}}.
+            server.Route("POST", "/nerv/batch", (request, body) =>
+            {
+                var batch = JObject.Parse(Encoding.UTF8.GetString(body));
+                var objectFiles = batch["files"] as JObject ?? new JObject();
+                string objectUrl = (string)objectFiles["object_url"], thumbnailUrl = (string)objectFiles["thumbnail_url"];
+                if (objectUrl != null && thumbnailUrl != null) covers[objectUrl] = thumbnailUrl;
+                var objectData = new JObject { ["object_id"] = Guid.NewGuid().ToString("N") };
+                return new JObject { ["status"] = "success", ["result"] = new JObject { ["files"] = objectFiles, ["object_data"] = objectData } };
+            });
+            server.Route("GET", "/nerv/cover", (request, body) =>
+                covers.TryGetValue(request.QueryString["url"] ?? "", out string cover) ? new JObject { ["cover_url"] = cover } : throw new KeyNotFoundException());
+        }
+    }
+}
