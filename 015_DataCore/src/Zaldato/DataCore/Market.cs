@@ -7,7 +7,6 @@ using Zaldato.AppCenter;
 using Zaldato.ChannelNetwork;
 using Zaldato.ChannelNetwork.Connection;
 using Zaldato.CommonHelper.Collections;
-using Zaldato.CommonHelper.Json;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Downloader;
 using Zaldato.DataCore.Message;
@@ -22,6 +21,9 @@ using Newtonsoft.Json.Linq;
 
 namespace Zaldato.DataCore
 {
+    public delegate void ReceivedDataHandler(ActionTypes acitonType, TaskResult e);
+    public delegate void ReceivedDevDataHandler(DevDataType type, TimestampedObject<JObject> data);
+
     /// <summary>
     /// Process-wide hub: created once through Initialize, it builds every task object at
     /// construction and fans server messages out to handlers and to ReceivedData subscribers.
@@ -31,6 +33,14 @@ namespace Zaldato.DataCore
         public static Market Instance { get; private set; }
         private List<BaseTask> _tasks;
         private ConnectData data;
+        private volatile bool isConnected;
+        private System.Threading.Timer checkConnectionTimer;
+        private readonly object checkConnectionSync = new object();
+
+        /// <summary>
+        /// Longer than a connect attempt may take, so a check does not cut one short.
+        /// </summary>
+        private const int CheckConnectionIntervalMs = 15000;
 
         /// <summary>
         /// 接收网络&数据库消息
@@ -181,6 +191,7 @@ namespace Zaldato.DataCore
         /// </summary>
         private void ConnectChanged(object sender, EventArg<bool, ConnectionData> e)
         {
+            isConnected = e.Arg1;
             if (e.Arg1)
             {
                 if (data == null)
@@ -231,7 +242,7 @@ namespace Zaldato.DataCore
         /// </summary>
         /// <param name="acitonType">消息的类型</param>
         /// <param name="e">消息内容</param>
-        internal void OnReceivedData(ActionTypes acitonType, TaskResult e)
+        internal void OnReceivedData(ActionTypes acitonType, TaskResult e = default)
         {
             ReceivedData?.Invoke(acitonType, e);
         }
@@ -283,6 +294,39 @@ namespace Zaldato.DataCore
             else
             {
                 return "This task has not been implemented！";
+            }
+        }
+
+        /// <summary>
+        /// While a chat is open (START_CHAT_CHECK_CONNECTION on), a lost connection is tried again
+        /// at once rather than after the reconnect delay, and then at each interval until
+        /// StopCheckConnection.
+        /// </summary>
+        public void CheckConnection()
+        {
+            if (!ApplicationSettings.Instance.StartChatCheckConnection)
+            {
+                return;
+            }
+            lock (checkConnectionSync)
+            {
+                checkConnectionTimer?.Dispose();
+                checkConnectionTimer = new System.Threading.Timer(_ =>
+                {
+                    if (!isConnected)
+                    {
+                        NetMarket.Instance.Reconnect(true, "check_connection", false, true);
+                    }
+                }, null, 0, CheckConnectionIntervalMs);
+            }
+        }
+
+        public void StopCheckConnection()
+        {
+            lock (checkConnectionSync)
+            {
+                checkConnectionTimer?.Dispose();
+                checkConnectionTimer = null;
             }
         }
 

@@ -1,8 +1,6 @@
 using Zaldato.CommonHelper;
-using Zaldato.ChannelNetwork.Utils;
 using Zaldato.DataCore.Downloader.AVSignal;
 using Zaldato.DataCore.Downloader.AVSignalingProtoX;
-using Newtonsoft.Json.Nimo;
 using cppcli_titancpp;
 
 namespace Zaldato.DataCore.Downloader
@@ -29,5 +27,27 @@ namespace Zaldato.DataCore.Downloader
         private static readonly int MAX_RETRY_TIMES;
 
         private readonly cppcli_titancpp.MediaProtoX mediaProtoX;
+
+        /// <summary>
+        /// A connected link (2) clears the count; a lost one (0) connects again until the count
+        /// reaches MAX_RETRY_TIMES.
+        /// </summary>
+        public override void OnStateChange(bool isLongLink, int newState)
+        {
+            lock (_lock)
+            {
+                if (newState == 2)
+                {
+                    tryConnectTimes = 0;
+                    return;
+                }
+                if (newState != 0 || tryConnectTimes >= MAX_RETRY_TIMES)
+                {
+                    return;
+                }
+                tryConnectTimes++;
+            }
+            mediaProtoX?.StartAndKeepConnected();
+        }
     }
 }

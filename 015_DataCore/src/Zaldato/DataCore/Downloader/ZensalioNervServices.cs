@@ -3,7 +3,6 @@ namespace Zaldato.DataCore.Downloader
     using cppcli_titancpp;
     using Zaldato.ZalteLio;
     using Zaldato.CommonLog;
-    using Zaldato.CommonUtils.Ext;
     using Zaldato.DataCommon;
     using Zaldato.DataModel.Enums;
     using Zaldato.DataModel.Models;
@@ -54,7 +53,7 @@ namespace Zaldato.DataCore.Downloader
             // 60*60*24*7 = 604,800, i.e. seven days counted in seconds.
             long DISK_CACHE_MIN_TIME = 60 * 60 * 24 * 7; // 7days
             NervConfig nervConfig = new NervConfig(logLevel, true, false, 2, true, false,
-               ContactService.NervPath, DISK_CACHE_LIMIT, RAM_CACHE_LIMIT, DISK_CACHE_MIN_TIME, true, nervLbsConfig);
+               ContactService.NervPath, DISK_CACHE_LIMIT, RAM_CACHE_LIMIT, DISK_CACHE_MIN_TIME, true, nervLbsConfig, ApplicationSettings.Instance.BackendHostName);
 
             // InitNerv is called on the instance returned by Titancpp.Init, so Init must run
             // first.
@@ -64,9 +63,9 @@ namespace Zaldato.DataCore.Downloader
         public NervTask UploadFile(string filePath, FileType uploadType, Action<CompletedCallbackArgs> completedCallback = null, Action<ProgressCallbackArgs> progressCallback = null)
         {
             NervRequestBuilder builder = NervRequestBuilder.Create();
-            // Only FileType.File uses the File upload type. Image, video, voice and every other
-            // type go through Normal.
-            NervUploadType type = uploadType == FileType.File ? NervUploadType.File : NervUploadType.Normal;
+            // Only FileType.File uses the FILE upload type. Image, video, voice and every other
+            // type go through NONE.
+            NervUploadType type = uploadType == FileType.File ? NervUploadType.FILE : NervUploadType.NONE;
             builder
                 .UploadEx(type)
                 .SetCallBack(new MyNervCallback(log) { CompletedCallback = completedCallback, ProgressCallback = progressCallback })
@@ -87,7 +86,7 @@ namespace Zaldato.DataCore.Downloader
             NervRequestBuilder builder = NervRequestBuilder.Create();
             NervRequestBuilder request = builder
                 .UploadBatch(taskId, type, new Dictionary<NervBatchUploadTaskExtInfoKey, string> {
-                    { NervBatchUploadTaskExtInfoKey.TASK_EXT_INFO_COMMON, extString }
+                    { NervBatchUploadTaskExtInfoKey.IMOIMUPLOADJSONDATA, extString }
                 })
                 .AddSubtask("object_url", filePath, 61, new Dictionary<int, string>());
             request
@@ -138,7 +137,7 @@ namespace Zaldato.DataCore.Downloader
                 }
             }
 
-            NervDownloadType type = downType == FileType.File ? NervDownloadType.File : NervDownloadType.Normal;
+            NervDownloadType type = downType == FileType.File ? NervDownloadType.FILE : NervDownloadType.NONE;
             builder
                 .DownloadEx(type)
                 .SetCallBack(new MyNervCallback(log) { CompletedCallback = completedCallback, ProgressCallback = progressCallback })
@@ -190,8 +189,8 @@ namespace Zaldato.DataCore.Downloader
                     CompletedCallback?.Invoke(new CompletedCallbackArgs { IsError = false, FilePath = coverUrl });
                     return;
                 }
-                if (code == NervM3U8UrlFetchCode.FetchingLocal ||
-                    code == NervM3U8UrlFetchCode.FetchingNetwork)
+                if (code == NervM3U8UrlFetchCode.CPROC ||
+                    code == NervM3U8UrlFetchCode.CPARTIALDONE)
                 {
                     log.Info($"[GetVideoThumbnailUrl ongoing]code={code}");
                     CompletedCallback?.Invoke(new CompletedCallbackArgs { IsError = false });
@@ -201,6 +200,14 @@ namespace Zaldato.DataCore.Downloader
                 CompletedCallback?.Invoke(new CompletedCallbackArgs { IsError = true });
 
             }
+        }
+
+        /// <summary>
+        /// Tells the engine whether the app is in the foreground.
+        /// </summary>
+        public void OnActiveChange(bool active)
+        {
+            titancpp.OnForegroundChanged(active);
         }
 
         /// <summary>
@@ -362,7 +369,8 @@ namespace Zaldato.DataCore.Downloader
                     ErrorCode = 0,
                     FileUrl = fileUrl,
                     FilePath = filePath,
-                    ResultJson = resultJson
+                    ResultJson = resultJson,
+                    NervData = new NervData { RetCode = NervRetCode.NERV_RET_OK }
                 });
             }
 
@@ -372,7 +380,8 @@ namespace Zaldato.DataCore.Downloader
             public override void OnError(NervTask t, int code)
             {
                 log.Error($"url={t.GetRequest().GetUrl()}, code={code}");
-                CompletedCallback?.Invoke(new CompletedCallbackArgs { IsError = true, ErrorCode = code});
+                CompletedCallback?.Invoke(new CompletedCallbackArgs { IsError = true, ErrorCode = code,
+                    NervData = new NervData { RetCode = (NervRetCode)code, CompleteCallbackType = NervCompleteCallbackType.NERV_COMPLETE_CALLBACK_TYPE_ERROR } });
             }
 
             public override void OnProgress(NervTask t, sbyte percent, long fileSize, long transferSize)

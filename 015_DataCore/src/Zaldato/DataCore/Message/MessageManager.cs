@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.Jsons;
 using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Internal;

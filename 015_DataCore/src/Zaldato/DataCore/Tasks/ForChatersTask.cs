@@ -5,7 +5,6 @@ using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Internal;
 using Zaldato.DataModel.Enums;
-using Zaldato.DataModel.Extensions;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
 using Zaldato.DB;
@@ -1320,6 +1319,26 @@ namespace Zaldato.DataCore.Tasks
             catch (Exception)
             {
             }
+        }
+
+        internal long ReadChatsVersion()
+        {
+            return ReadVersion("ChatsVersion");
+        }
+
+        internal long ReadContactsVersion()
+        {
+            return ReadVersion("ContactsVersion");
+        }
+
+        /// <summary>
+        /// A version never stored reads as -1.
+        /// </summary>
+        private long ReadVersion(string name)
+        {
+            TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.ReadVersion, new ActionParamer { Str0 = name });
+            long version;
+            return tr.ResultType == TaskResultTypes.Success && long.TryParse(tr.Data as string, out version) ? version : -1;
         }
         #endregion
     }

@@ -1,11 +1,9 @@
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.ExtensionFunctions;
 using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore;
 using Zaldato.DataCore.Internal;
-using Zaldato.DataCore.Internal.TransferDatas;
 using Zaldato.DataModel;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;

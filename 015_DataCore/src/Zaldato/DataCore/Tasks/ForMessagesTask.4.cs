@@ -10,15 +10,11 @@ using Zaldato.DataCommon;
 using Zaldato.DataCore.Internal;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
-using Zaldato.DataModel.Models.Buddies;
 using Zaldato.DataModel.Models.Messages;
-using Zaldato.DataModel.Models.MessageRecords;
 using Zaldato.DataModel.Structs;
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
 using Zaldato.Language;
-using Zaldato.ChannelNetwork.SignalingProtocol;
-using Zaldato.ChannelNetwork.RestfulProtocol;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Threading;
@@ -28,7 +24,6 @@ namespace Zaldato.DataCore.Tasks
     internal sealed partial class ForMessagesTask : BaseTask
     {
         #region Instance
-        internal static ForMessagesTask Instance { get; } = new ForMessagesTask();
         #region Struct
         /// <summary>
         /// Maps the receive flags to a statistics category. Precedence is gap, then cold-start
@@ -49,14 +44,6 @@ namespace Zaldato.DataCore.Tasks
             ZalteLioManager.Instance.ReadyReport(receive);
         }
         #endregion
-        /// <summary>
-        /// Keyed by MessageModel instance, so lookups depend on MessageModel's equality.
-        /// </summary>
-        private ConcurrentDictionary<MessageModel, Action> unackedMessages = new ConcurrentDictionary<MessageModel, Action>();
-        /// <summary>
-        /// Statistics modules still pending, keyed by trace id, until their RPC result is reported.
-        /// </summary>
-        private ConcurrentDictionary<string, SendMessageModule> zensalioModules = new ConcurrentDictionary<string, SendMessageModule>();
         private MessageModel SendNormalMessage(ActionParamer para, bool isShare = false, bool reSend = false)
         {
             var nowts = ServerTsCalcuator.NowServerTimeStamp();

@@ -6,9 +6,6 @@ using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.Cryptogram;
-using Zaldato.CommonHelper.Encoding;
-using Zaldato.CommonHelper.Net;
 using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Internal;
@@ -19,7 +16,6 @@ using Zaldato.DataModel.Models.Messages;
 using Zaldato.DataModel.Structs;
 using Zaldato.DB;
 using Zaldato.DB.Common;
-using libtitancpp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -285,7 +281,7 @@ namespace Zaldato.DataCore.Tasks
                                 var ts = model.Value<long>("timestamp_nano");
                                 StepRpcResult(zensalioModule, true);
                                 zensalioModule.SenderTs = ts.ToString();
-                                Market.Instance.OnReceivedData(ActionTypes.MSG_SENDING, new TaskResult()
+                                Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
                                 {
                                     Data = msg,
                                     TimeStamp = ts

@@ -76,8 +76,8 @@ namespace Zaldato.DataCore.Tasks
             //将消息插入数据库
             DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
             //bigo统计
-            StepStoreMsg(zensalioModule);
-            StepRpc(zensalioModule);
+            StepStoreMsg(zensalioModule, true);
+            StepRpc(zensalioModule, true);
             var callback = para.onDispatcherAckCallback;
             //上传文件
             Action<CompletedCallbackArgs> successCallback = (result) =>
@@ -161,7 +161,7 @@ namespace Zaldato.DataCore.Tasks
                         msg.Acked = true;
                         callback?.Invoke();
 
-                        var ImSendModule = new ImSendModule
+                        var imSendModule = new ImSendModule
                         {
                             Msg_id = Utils.GetRandomString(8),
                             Buid = para.SendModel.Buid,
@@ -171,10 +171,10 @@ namespace Zaldato.DataCore.Tasks
                             IsAtMember = ImSendModule.AtMemberType.No,
                             IsAtAll = ImSendModule.AtAllType.No,
                         };
-                        ZalteLioManager.Instance.ReadyReport(ImSendModule);
+                        ZalteLioManager.Instance.ReadyReport(imSendModule);
 
                         //bigo统计
-                        StepUpdateMsg(zensalioModule);
+                        StepUpdateMsg(zensalioModule, true);
                     }
                     else
                     {
@@ -267,8 +267,8 @@ namespace Zaldato.DataCore.Tasks
             //将消息插入数据库
             DBMarket.Instance.Execute(DBActionTypes.Add, new ActionParamer { Target = msg });
             //bigo统计
-            StepStoreMsg(zensalioModule);
-            StepRpc(zensalioModule);
+            StepStoreMsg(zensalioModule, true);
+            StepRpc(zensalioModule, true);
 
             var callback = para.onDispatcherAckCallback;
             // ActionByObject must hold an Action<object>; the cast throws if it holds any other
@@ -324,7 +324,7 @@ namespace Zaldato.DataCore.Tasks
                             WriteDBMsgChain(msg, timestampNano);
 
                             //bigo统计
-                            StepUpdateMsg(zensalioModule);
+                            StepUpdateMsg(zensalioModule, true);
                         }
                         catch (Exception)
                         {
@@ -355,7 +355,7 @@ namespace Zaldato.DataCore.Tasks
                         callback.Invoke();
                     }
 
-                    var ImSendModule = new ImSendModule
+                    var imSendModule = new ImSendModule
                     {
                         Msg_id = Utils.GetRandomString(8),
                         Buid = para.SendModel.Buid,
@@ -365,7 +365,7 @@ namespace Zaldato.DataCore.Tasks
                         IsAtMember = ImSendModule.AtMemberType.No,
                         IsAtAll = ImSendModule.AtAllType.No,
                     };
-                    ZalteLioManager.Instance.ReadyReport(ImSendModule);
+                    ZalteLioManager.Instance.ReadyReport(imSendModule);
                     return;
                 }; //pushMessage发送完成 即ack
                 // The outgoing push carries the message text and the imdata part of Edata after

@@ -1,15 +1,9 @@
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
-using Zaldato.DataCom;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Internal;
-using Zaldato.DataCore.Models.SourceItems;
-using Zaldato.DataCore.Models.Thumbnails;
-using Zaldato.DataCore.Natives.NervCallback;
-using Zaldato.DataCore.Operations.Create;
-using Zaldato.DataCore.Others;
+using cppcli_titancpp;
 using Zaldato.DataModel;
-using Zaldato.DataModel.Constants;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Models.Messages;

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using Zaldato.DataCommon;
 using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
-using Zaldato.DataModel.StaticHelper;
 using System;
 using System.Collections.Concurrent;
 using Zaldato.DataModel;

@@ -10,21 +10,15 @@ using System.Collections.Generic;
 using System.Timers;
 using Zaldato.Language.Properties;
 using Zaldato.DB;
-using Zaldato.DataModel.DataTransfer;
 using Zaldato.CommonHelper;
 using Zaldato.CommonLog;
-using Zaldato.DataModel.DTUtility;
 using Zaldato.DataCommon;
-using Zaldato.DataModel.DataTransfer.DataMessage;
 using System.Linq;
 using Newtonsoft.Json;
 using Zaldato.DataCore.Internal;
-using Zaldato.DataCore.TaskHelpers;
 using Zaldato.DB.Common;
-using Zaldato.CommonHelper.LongPolling;
 using Zaldato.ZalteLio.Modules;
 using BDS = Zaldato.ZalteLio;
-using static Zaldato.DataCore.TaskHelpers.HelperProcess;
 
 // ReSharper disable PossibleNullReferenceException
 namespace Zaldato.DataCore.Tasks {

@@ -138,6 +138,8 @@ namespace Zaldato.DataCore.Tasks
                 para.SuccessCallback = (response) => { };
             }
 
+            para.SuccessCallback = SignIn(para.SuccessCallback);
+
             // The active state is read and the request sent on the UI thread, so both happen after
             // this method has already returned.
             Utils.InvokeOnUI(() =>
@@ -157,8 +159,21 @@ namespace Zaldato.DataCore.Tasks
                 para.SuccessCallback = (response) => { };
             }
 
+            para.SuccessCallback = SignIn(para.SuccessCallback);
             NetMarket.Instance.Work(NetActionTypes.PhoneLogin, para);
             return null;
+        }
+
+        /// <summary>
+        /// A successful login reply signs the account in before the caller's callback runs.
+        /// </summary>
+        static System.Action<JToken> SignIn(System.Action<JToken> callback)
+        {
+            return response =>
+            {
+                Message.AccountMessageManager.Instance.HandleLoginResponse(response);
+                callback(response);
+            };
         }
 
 

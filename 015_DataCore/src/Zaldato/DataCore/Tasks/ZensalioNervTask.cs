@@ -1,7 +1,6 @@
 using cppcli_titancpp;
 using Zaldato.ChannelNetwork;
 using Zaldato.CommonHelper;
-using Zaldato.CommonHelper.Json;
 using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore.Downloader;
@@ -69,6 +68,14 @@ namespace Zaldato.DataCore.Tasks
             }
 
             return UndoInfo;
+        }
+
+        /// <summary>
+        /// Passes the app's active (foreground) state on to the transfer engine.
+        /// </summary>
+        public void onActiveChange(bool active)
+        {
+            ZensalioNervServices.Instance.OnActiveChange(active);
         }
 
         /// <summary>

@@ -17,5 +17,19 @@ namespace Zaldato.DataCore.Downloader.AVSignal
         /// Concurrent map because address results can arrive on native callback threads.
         /// </summary>
         private ConcurrentDictionary<int, List<cppcli_titancpp.MediaAddress>> addrs;
+
+        /// <summary>
+        /// The addresses kept under the current request id; empty while none have arrived.
+        /// </summary>
+        public override List<cppcli_titancpp.MediaAddress> GetAddress()
+        {
+            lock (_lock)
+            {
+                gotAddrTimes++;
+                List<cppcli_titancpp.MediaAddress> list = null;
+                addrs?.TryGetValue(requestId, out list);
+                return list ?? new List<cppcli_titancpp.MediaAddress>();
+            }
+        }
     }
 }

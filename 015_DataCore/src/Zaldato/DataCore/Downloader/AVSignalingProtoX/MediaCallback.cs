@@ -1,6 +1,5 @@
-using JsonFxHelper;
 using cppcli_titancpp;
-using CommonLogHelper = Zaldato.CommonLog.CommonLogManager;
+using CommonLogHelper = Zaldato.CommonLog.LogHelper;
 
 namespace Zaldato.DataCore.Downloader.AVSignalingProtoX
 {
@@ -17,5 +16,22 @@ namespace Zaldato.DataCore.Downloader.AVSignalingProtoX
     {
         private readonly ResponseHandler _responseHandler;
         private readonly ErrorHandler _errorHandler;
+
+        public MediaCallback(ResponseHandler responseHandler, ErrorHandler errorHandler)
+        {
+            _responseHandler = responseHandler;
+            _errorHandler = errorHandler;
+        }
+
+        public override int OnResponse(JSONResponse response)
+        {
+            return _responseHandler?.Invoke(response?.Data) ?? 0;
+        }
+
+        public override void OnError(int errorCode)
+        {
+            CommonLogHelper.Warn("media request failed: " + errorCode);
+            _errorHandler?.Invoke(errorCode);
+        }
     }
 }
