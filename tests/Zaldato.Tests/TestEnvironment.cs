@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Zaldato.Tests.ConnectionTestsFirst", "Zaldato.Tests")]
 
 namespace Zaldato.Tests
 {
@@ -20,6 +24,18 @@ namespace Zaldato.Tests
             AppData = Path.Combine(Path.GetTempPath(), "zaldato-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(AppData);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppData);
+        }
+    }
+
+    /// <summary>
+    /// NetMarket and Market are one per process: the connection tests, with their own server, run
+    /// and close before the core's shared client (DataCore.Core) starts.
+    /// </summary>
+    public class ConnectionTestsFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+        {
+            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }
