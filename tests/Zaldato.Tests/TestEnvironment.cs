@@ -28,14 +28,14 @@ namespace Zaldato.Tests
     }
 
     /// <summary>
-    /// NetMarket and Market are one per process: the connection tests, with their own server, run
-    /// and close before the core's shared client (DataCore.Core) starts.
+    /// NetMarket, Market and DBMarket are one per process: the connection tests, with their own
+    /// server, run first and the tests of the core's shared client (DataCore.Core) last.
     /// </summary>
     public class ConnectionTestsFirst : ITestCollectionOrderer
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : 1).ThenBy(c => c.DisplayName);
+            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") ? 2 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }
