@@ -135,6 +135,8 @@ namespace Zaldato.Tests.Setting
             finally
             {
                 SettingsManager.stopUpdateTimingTask();
+                // Lets a tick that fired before the stop finish before the next test scripts replies.
+                Thread.Sleep(600);
                 SettingsManager.init(Config(false));
             }
         }
