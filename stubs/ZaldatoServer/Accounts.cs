@@ -19,18 +19,21 @@ namespace ZaldatoServer
         public string CountryCode { get; set; }
         public string Name { get; set; }
         public string Cookie { get; set; }
+        public string ProfilePhotoId { get; set; }
         public bool AcceptedGdpr { get; set; }
         public DateTime LastActive { get; set; }
         public JObject LastServiceTime { get; set; }
 
+        /// <summary>The account under the keys the client's User reads.</summary>
         public JObject ToJson()
         {
             return new JObject
             {
                 ["uid"] = Uid,
-                ["name"] = Name,
-                ["phone"] = Phone,
+                ["alias"] = Name,
+                ["phone_number"] = Phone,
                 ["phone_cc"] = CountryCode,
+                ["profile_photo_id"] = ProfilePhotoId,
                 ["cookie"] = Cookie,
                 ["accepted_gdpr"] = AcceptedGdpr
             };

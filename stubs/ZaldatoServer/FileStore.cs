@@ -15,6 +15,17 @@ namespace ZaldatoServer
         /// <summary>Cover url by file url.</summary>
         private readonly ConcurrentDictionary<string, string> covers = new ConcurrentDictionary<string, string>();
 
+        /// <summary>Told of each batch and its object_data, which it may add to (a message's times).</summary>
+        public Action<JObject, JObject> Batched { get; set; }
+
+        /// <summary>Keeps a file uploaded another way (a pixel upload); gives its id.</summary>
+        public string Add(byte[] data)
+        {
+            string id = Guid.NewGuid().ToString("N");
+            files[id] = data;
+            return id;
+        }
+
         internal void Register(StandInServer server)
         {
             // The body is the file; the reply is {"id", "url", "size"}.
@@ -35,6 +46,7 @@ namespace ZaldatoServer
                 string objectUrl = (string)objectFiles["object_url"], thumbnailUrl = (string)objectFiles["thumbnail_url"];
                 if (objectUrl != null && thumbnailUrl != null) covers[objectUrl] = thumbnailUrl;
                 var objectData = new JObject { ["object_id"] = Guid.NewGuid().ToString("N") };
+                Batched?.Invoke(batch, objectData);
                 return new JObject { ["status"] = "success", ["result"] = new JObject { ["files"] = objectFiles, ["object_data"] = objectData } };
             });
             server.Route("GET", "/nerv/cover", (request, body) =>

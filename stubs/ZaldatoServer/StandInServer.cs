@@ -24,6 +24,15 @@ namespace ZaldatoServer
         public Accounts Accounts { get; } = new Accounts();
         public LogIntake Logs { get; } = new LogIntake();
         public FileStore Files { get; } = new FileStore();
+        public ClientSettings ClientSettings { get; } = new ClientSettings();
+        public Contacts Contacts { get; } = new Contacts();
+        public Chats Chats { get; } = new Chats();
+        public Messages Messages { get; } = new Messages();
+        public Groups Groups { get; } = new Groups();
+        public Calls Calls { get; } = new Calls();
+        public Stories Stories { get; } = new Stories();
+        public Stickers Stickers { get; } = new Stickers();
+        public PhotoStreams PhotoStreams { get; } = new PhotoStreams();
 
         /// <summary>Port 0 takes a free loopback port.</summary>
         public StandInServer(int port = 0)
@@ -42,6 +51,15 @@ namespace ZaldatoServer
             Accounts.Register(this);
             Logs.Register(this);
             Files.Register(this);
+            ClientSettings.Register(this);
+            Contacts.Register(this);
+            Chats.Register(this);
+            Messages.Register(this);
+            Groups.Register(this);
+            Calls.Register(this);
+            Stories.Register(this);
+            Stickers.Register(this);
+            PhotoStreams.Register(this);
         }
 
         /// <summary>Routes "METHOD /path" to a handler whose JSON result is the reply body.</summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Zaldato.DataCommon;
 using Zaldato.DataCore;
@@ -133,6 +134,31 @@ namespace Zaldato.Tests.DataCore
         {
             var content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
             return JObject.Parse(http.PostAsync(Core.Server.BaseUrl + path, content).Result.Content.ReadAsStringAsync().Result);
+        }
+    }
+
+    /// <summary>What the core raises while one action runs.</summary>
+    public static class Raised
+    {
+        /// <summary>Starts the action and returns the first matching event of the type raised after it.</summary>
+        public static TaskResult By(ActionTypes type, Action start, Func<TaskResult, bool> match = null, int timeoutMs = 5000)
+        {
+            var found = new TaskCompletionSource<TaskResult>(TaskCreationOptions.RunContinuationsAsynchronously);
+            ReceivedDataHandler handler = (raised, result) =>
+            {
+                if (raised == type && (match == null || match(result))) found.TrySetResult(result);
+            };
+            Market.Instance.ReceivedData += handler;
+            try
+            {
+                start();
+                if (!found.Task.Wait(timeoutMs)) throw new TimeoutException(type + " not raised");
+                return found.Task.Result;
+            }
+            finally
+            {
+                Market.Instance.ReceivedData -= handler;
+            }
         }
     }
 }

@@ -179,6 +179,14 @@ namespace Zaldato.DataCore
                             NetMarket.Instance.HandleImodns(data);
                             break;
                         }
+                    case DataType.av:
+                    case DataType.avconv:
+                    case DataType.groupav:
+                        {
+                            // Call signalling pushes go to the call centre, which listens for Callkit.
+                            Instance.OnReceivedData(ActionTypes.Callkit, new TaskResult { JObjectData = data });
+                            break;
+                        }
                 }
             }
 

@@ -226,6 +226,7 @@ namespace Zaldato.DataCore.Tasks
                 ResultType = TaskResultTypes.Success
             };
             Action disCallback = para.onDispatcherAckCallback;
+            para.onDispatcherAckCallback = null;
             para.SuccessCallback = (JToken res) =>
             {
                 // The remark is saved locally only when the model is found, and the ack callback
@@ -398,6 +399,8 @@ namespace Zaldato.DataCore.Tasks
                     UpdateBuddys(actionType, response);
                 };
                 para.onDispatcherAckCallback = null;
+                // The members hash held: the server answers an unchanged list with primitives only.
+                para.Str0 = ZALDATO.Instance.User.ContactsHash;
                 NetMarket.Instance.Work(NetActionTypes.RefreshBuddyList, para);
             }
             return null;
@@ -583,7 +586,7 @@ namespace Zaldato.DataCore.Tasks
                         }
                     }
                 };
-                NetMarket.Instance.Work(NetActionTypes.SyncBuddyList, new ActionParamer { Str0 = str, SuccessCallback = callback });
+                NetMarket.Instance.Work(NetActionTypes.SyncBuddyList, new ActionParamer { Str0 = str, TimeStamp0 = ZALDATO.Instance.User.ContactsVersion, SuccessCallback = callback });
             });
         }
 
@@ -989,16 +992,23 @@ namespace Zaldato.DataCore.Tasks
                     }
                     else if (type == "delete")
                     {
-                        // Deleted chats are hidden in memory but not added to deleteDatas or
-                        // written to storage here.
+                        // Deleted chats are hidden and written with the others below.
                         ChaterModel cModel = ChaterHashPool.GetModel(item.Value<string>("buid"));
                         if (cModel != null)
+                        {
                             cModel.ShowInChatsList = false;
+                            deleteDatas.Add(cModel);
+                        }
                     }
                 }
                 if (updateDatas.Count > 0)
                 {
                     DBMarket.Instance.Execute(DBActionTypes.AddOrReplace, new ActionParamer { Models = updateDatas });
+                }
+
+                if (deleteDatas.Count > 0)
+                {
+                    DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Models = deleteDatas });
                 }
 
                 if (updateGroups.Count > 0)

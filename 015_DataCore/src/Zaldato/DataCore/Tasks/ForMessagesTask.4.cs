@@ -104,6 +104,8 @@ namespace Zaldato.DataCore.Tasks
                     // network callback.
                     msg.SetPreTs(response.Value<long>("prev_im_ts"));
                     var serverTs = response.Value<long>("timestamp_nano");
+                    // The stored row takes the server's time, which orders it in the chat.
+                    msg.TimestampNano = serverTs;
 
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = serverTs.ToString();
@@ -145,7 +147,8 @@ namespace Zaldato.DataCore.Tasks
             // The send uses the imdata built by MessageConvert, so the server gets the same trace
             // id and fields as the stored message.
             para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
-            var sendParam = new ActionParamer() { SendModel = para.SendModel, SuccessCallback = successHandle, onDispatcherAckCallback = dispatcherAckCallback };
+            // TimeStamp0 carries the message's own time, its key, so the server's copy keeps it.
+            var sendParam = new ActionParamer() { SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = successHandle, onDispatcherAckCallback = dispatcherAckCallback };
 
             // File-helper conversations go through their own network action. All others use the
             // normal IM send.

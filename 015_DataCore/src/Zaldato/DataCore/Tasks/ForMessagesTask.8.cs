@@ -332,7 +332,10 @@ namespace Zaldato.DataCore.Tasks
                      {
                          // After a successful upload the same parameters go through the normal
                          // file send, so the message is shown, stored as pending and sent again
-                         // under the trace entry registered above.
+                         // under the trace entry registered above, with the url just uploaded to.
+                         var fileInfo = para.SendModel.FileInfo;
+                         fileInfo.FileUrl = result.FileUrl;
+                         para.SendModel.FileInfo = fileInfo;
                          SendFileOnlyMessage(para);
                      }
                      else

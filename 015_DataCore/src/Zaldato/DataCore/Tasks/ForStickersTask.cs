@@ -105,8 +105,7 @@ namespace Zaldato.DataCore.Tasks
         }
         
         /// <summary>
-        /// Fetches the English keyword table alongside the user's language. KeyID and Language are
-        /// filled from para.Str0, while the request itself always asks for "en".
+        /// Fetches the English keyword table alongside the user's language, stored as "en" rows.
         /// </summary>
         private void GetEnEmojis(ActionParamer para)
         {
@@ -139,10 +138,10 @@ namespace Zaldato.DataCore.Tasks
                                                                       // rather than adding a second one.
                                                                       datas.Add(new EmojiKeyWordModel
                                                                                 {
-                                                                                    KeyID = $"{keyword}_{para.Str0}",
+                                                                                    KeyID = $"{keyword}_en",
                                                                                     KeyWord = keyword,
                                                                                     EmojiValue = valueStr,
-                                                                                    Language = para.Str0,
+                                                                                    Language = "en",
                                                                                 });
                                                                   }
                                                               }
@@ -170,6 +169,8 @@ namespace Zaldato.DataCore.Tasks
         /// </summary>
         private object GetEmojis(ActionParamer para)
         {
+            // Without a language the table of the UI language, whose version key is used, is fetched.
+            para.Str0 = string.IsNullOrEmpty(para.Str0) ? ApplicationSettings.Instance.Language : para.Str0;
             GetEnEmojis(para);
             Async(() =>
                   {
