@@ -123,6 +123,8 @@ namespace Zaldato.Tests.DataCore
             FullBuddyList();
             Assert.True(Core.WaitUntil(() => StoredContactsVersion() > before && StoredContactsVersion() == ZALDATO.Instance.User.ContactsVersion));
             long synced = StoredContactsVersion();
+            // The version is stored before the sync applies its notes: let those land first.
+            Thread.Sleep(300);
 
             // Changed here only: a sync that fetched every remark again would put "Ann" back.
             buddy.Remark = "kept";
