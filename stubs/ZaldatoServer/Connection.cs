@@ -61,6 +61,9 @@ namespace ZaldatoServer
 
         public List<ServerSession> Sessions => sessions.Values.ToList();
 
+        /// <summary>Raised when a session signs in: by its cookie on connect, or by a verb.</summary>
+        public event Action<ServerSession> SignedIn;
+
         /// <summary>Registers the handler of a verb; it gets the caller's session and the request data.</summary>
         public void Verb(string name, Func<ServerSession, JObject, JToken> handler)
         {
@@ -127,6 +130,7 @@ namespace ZaldatoServer
                 }
                 sessions[session.Ssid] = session;
                 Push(session, "SignupStructure", "imodns", DnsMap());
+                if (session.Account != null) SignedIn?.Invoke(session);
             }
             var now = DateTime.UtcNow + ClockOffset;
             return new JObject
@@ -175,7 +179,10 @@ namespace ZaldatoServer
                 var reply = Reply(handler(session, body["data"] as JObject ?? new JObject()));
                 // A sign-in hands the client the session's account and cookie.
                 if (session.Account != null && session.Account != before)
+                {
                     reply["session"] = new JObject { ["uid"] = session.Account.Uid, ["cookie"] = session.Account.Cookie };
+                    SignedIn?.Invoke(session);
+                }
                 return reply;
             }
             catch (VerbException e)

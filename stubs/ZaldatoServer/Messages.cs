@@ -2,7 +2,8 @@
 // server time (timestamp_nano, nanoseconds, rising), each naming the time of the one before it in
 // its chat (prev_im_ts). A message sent is pushed ("ChatMessage") to the recipients' sessions
 // (recv_im), to the sender's other sessions (reflect, r_name send_im), and acked to the sender as
-// delivered (message_acked {buid, timestamp_nano}) when a 1:1 recipient has a session.
+// delivered (message_acked {buid, timestamp_nano}) when a 1:1 recipient has a session; a recipient
+// with none gets it when a session of its account signs in (recv_unread_msgs {buid: {msgs}}).
 //   edata, as the viewer sees it: {buid, msg, author, author_alias, alias, timestamp_nano,
 //     sender_timestamp_nano, prev_im_ts, is_sent, imdata}; a message deleted for everyone has
 //     imdata {type: im_deleted}.
@@ -45,6 +46,8 @@ namespace ZaldatoServer
         private readonly Dictionary<string, List<Message>> streams = new Dictionary<string, List<Message>>();
         /// <summary>The chat each session has open.</summary>
         private readonly Dictionary<string, string> openChats = new Dictionary<string, string>();
+        /// <summary>What came for each account while it had no session, until one signs in.</summary>
+        private readonly Dictionary<string, List<Message>> unread = new Dictionary<string, List<Message>>();
         private readonly object sync = new object();
         private long lastTs;
         private StandInServer server;
@@ -149,6 +152,24 @@ namespace ZaldatoServer
                 return new JObject { ["object_id"] = server.Files.Add(bytes) };
             });
             server.Files.Batched = Batched;
+            connection.SignedIn += PushUnread;
+        }
+
+        /// <summary>A session signing in gets what its account missed: recv_unread_msgs {buid: {msgs}}.</summary>
+        private void PushUnread(ServerSession session)
+        {
+            var uid = session.Account.Uid;
+            List<Message> missed;
+            lock (sync)
+                if (!unread.Remove(uid, out missed)) return;
+            var edata = new JObject();
+            foreach (var m in missed)
+            {
+                var buid = BuidFor(m, uid);
+                if (edata[buid] == null) edata[buid] = new JObject { ["msgs"] = new JArray() };
+                ((JArray)edata[buid]["msgs"]).Add(Edata(m, uid));
+            }
+            connection.Push(session, "ChatMessage", "recv_unread_msgs", edata);
         }
 
         private JToken Send(ServerSession session, JObject data)
@@ -192,6 +213,8 @@ namespace ZaldatoServer
             {
                 server.Chats.Touch(member, BuidFor(m, member), Edata(m, member));
                 if (member == author) continue;
+                if (!SessionsOf(member).Any())
+                    lock (sync) (unread.TryGetValue(member, out var list) ? list : unread[member] = new List<Message>()).Add(m);
                 connection.PushToAccount(member, "ChatMessage", "recv_im", Edata(m, member));
                 if (!m.IsGroup && SessionsOf(member).Any())
                     connection.PushToAccount(author, "ChatMessage", "message_acked", new JObject { ["buid"] = member, ["timestamp_nano"] = m.Ts });

@@ -228,8 +228,9 @@ namespace Zaldato.Tests.DataCore
         }
 
         /// <summary>
-        /// Messages sent while user A's session was gone leave a hole; leaving the chat runs the gap
-        /// check (A/B setting CHECK_MSG_IS_CONTINUOUS_CONFIG), which fetches and chains them.
+        /// Messages another device of user A took while this client's session was gone leave a hole;
+        /// leaving the chat runs the gap check (A/B setting CHECK_MSG_IS_CONTINUOUS_CONFIG), which
+        /// fetches and chains them.
         /// </summary>
         [Fact]
         public void LeavingAChatFillsTheGapOfMessagesMissedWhileOffline()
@@ -237,6 +238,7 @@ namespace Zaldato.Tests.DataCore
             var peer = Chat.NewPeer();
             long first = Received(peer, "first");
             Chat.DropSession();
+            new Peer(Core.Phone);
             var missed = Enumerable.Range(0, 3).Select(i => Chat.PeerSends(peer, Chat.Me, "missed " + i)).ToList();
             Chat.Reconnect();
             long last = Received(peer, "last");
@@ -254,6 +256,35 @@ namespace Zaldato.Tests.DataCore
             finally
             {
                 ABSettingData.MessageGapContinuousConfig = CheckMsgIsContinuousConfig.Default;
+            }
+        }
+
+        [Fact]
+        public void WhatCameWhileSignedOutArrivesOnceWhenTheCookieSignsInAgain()
+        {
+            var peer = Chat.NewPeer();
+            var ssid = Market.Instance.SSID;
+            try
+            {
+                // User A's other devices from other tests go too: A has no session at all.
+                foreach (var other in Core.Server.Connection.Sessions.Where(s => s.Account?.Uid == Chat.Me && s.Ssid != ssid))
+                    Chat.DropSession(other.Ssid);
+                Market.Instance.RunTask(ActionTypes.Disconnected, new ActionParamer());
+                Assert.True(Core.WaitUntil(() => Core.Server.Connection.Find(ssid) == null));
+                long ts = Chat.PeerSends(peer, Chat.Me, "while away");
+                Chat.Reconnect();
+                // The chat list loads from the server as after a start; that drains the unread queue.
+                Market.Instance.RunTask(ActionTypes.GetChaters, new ActionParamer { BoolValue0 = true });
+
+                var got = Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == ts);
+                Assert.True(got.BoolValue0);
+                var stored = (List<MessageModel>)DBMarket.Instance.Execute(ActionTypes.GetConversation, new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }).Data;
+                Assert.Equal(Constants.GetMessageKeyId(peer.Uid, ts), Assert.Single(stored).KeyID);
+                Assert.Single(Core.Received, r => r.type == ActionTypes.MessageReceived && (r.result.Data as MessageModel)?.TimestampNano == ts);
+            }
+            finally
+            {
+                if (Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid != Chat.Me) Chat.Reconnect();
             }
         }
 

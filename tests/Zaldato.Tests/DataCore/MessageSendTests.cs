@@ -82,6 +82,23 @@ namespace Zaldato.Tests.DataCore
         }
 
         [Fact]
+        public void AnOwnPhotoPulledBackInHistoryIsStoredOnceUnderItsLocalKey()
+        {
+            ABSettingData.ZaldatoWindowUploadPhotoUseNerv = false;
+            var peer = Chat.NewPeer();
+            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Photo, NewFile("own.png", Chat.Png)) });
+            var sent = Core.WaitFor(ActionTypes.ImData, r => r.Data is PhotoMessage p && p.ConvBuid == peer.Uid && r.TimeStamp > 0);
+            var msg = (PhotoMessage)sent.Data;
+
+            Raised.By(ActionTypes.GetConversation, () => Market.Instance.RunTask(ActionTypes.GetConversation,
+                new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }), r => r.AsyncKey == peer.Uid && r.PullValid);
+
+            var stored = (List<MessageModel>)DBMarket.Instance.Execute(ActionTypes.GetConversation, new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }).Data;
+            Assert.Equal(msg.KeyID, Assert.Single(stored).KeyID);
+            Assert.Equal(sent.TimeStamp, stored[0].TimestampNano);
+        }
+
+        [Fact]
         public void ALargePhotoGoesInANervBatchThatIsTheMessage()
         {
             ABSettingData.ZaldatoWindowUploadPhotoUseNerv = true;
@@ -310,10 +327,10 @@ namespace Zaldato.Tests.DataCore
             return http.GetByteArrayAsync(url.StartsWith("http") ? url : Core.Server.BaseUrl + url).Result;
         }
 
-        /// <summary>The server forgets the client's session, as a restarted front would.</summary>
-        internal static void DropSession()
+        /// <summary>The server forgets the client's session (or the one named), as a restarted front would.</summary>
+        internal static void DropSession(string ssid = null)
         {
-            var body = new StringContent(new JObject { ["ssid"] = Market.Instance.SSID }.ToString());
+            var body = new StringContent(new JObject { ["ssid"] = ssid ?? Market.Instance.SSID }.ToString());
             http.PostAsync(Core.Server.BaseUrl + "disconnect", body).Wait();
         }
 

@@ -194,6 +194,11 @@ namespace Zaldato.Tests.DataCore
                 Assert.Equal(phone, ZALDATO.Instance.User.PhoneNumber);
                 Assert.True(Core.WaitUntil(() => DBMarket.Instance.DbHasInit));
                 Assert.Equal(uid, ClientSession.Account.Uid);
+
+                // The client keeps the QR account's cookie: a new session signs in by it.
+                var ssid = Market.Instance.SSID;
+                Market.Instance.RunTask(ActionTypes.Reconnect, new ActionParamer { BoolValue0 = true, BoolValue1 = true });
+                Assert.True(Core.WaitUntil(() => Market.Instance.SSID != ssid && ClientSession?.Account?.Uid == uid));
             }
             finally
             {

@@ -394,6 +394,9 @@ namespace Zaldato.ChannelNetwork
                 foreach (var push in (reply["data"] as JArray ?? new JArray()).OfType<JObject>())
                 {
                     RaiseDev(DevDataType.Received, push);
+                    // A pushed sign-in (a scanned QR code) carries the account and cookie as a reply's session does.
+                    if (push["data"]?.Value<string>("type") == "SignupSuccess")
+                        session.SignedIn(push["data"].Value<JObject>("edata"));
                     Call("push", () => ReceiveMessageHandler?.Invoke(push));
                 }
                 lastPush = reply.Value<long>("last");

@@ -204,11 +204,6 @@ namespace Zaldato.DataCore.Tasks
                     {
                         try
                         {
-                            // The database update runs before the server fields are applied, so
-                            // the row written here lacks prev_im_ts, photo id and server
-                            // timestamp.
-                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });
-
                             // The response is expected to be a JArray whose first element carries
                             // the message fields. An empty array or a different shape throws into
                             // the catch below.
@@ -219,6 +214,9 @@ namespace Zaldato.DataCore.Tasks
                             msg.SetPhotoId(erroredPhotoJson.Value<string>("object_id"), erroredPhotoJson.Value<JObject>("type_specific_params"));
 
                             var nanoTimestamp = erroredPhotoJson.Value<long>("timestamp_nano");
+                            msg.TimestampNano = nanoTimestamp;
+                            // The row is written once the server fields are applied.
+                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });
                             StepRpcResult(zensalioModule, true);
                             zensalioModule.SenderTs = nanoTimestamp.ToString();
 
@@ -253,7 +251,7 @@ namespace Zaldato.DataCore.Tasks
                     };
 
                     para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
-                    var actionParam = new ActionParamer() { Str0 = photoId, SendModel = para.SendModel, SuccessCallback = completedCallback };
+                    var actionParam = new ActionParamer() { Str0 = photoId, SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = completedCallback };
 
                     NetMarket.Instance.Work(NetActionTypes.SendFileMessage, actionParam);
                 }
@@ -357,6 +355,7 @@ namespace Zaldato.DataCore.Tasks
                             // is reported twice.
                             msg.SetPreTs(response.Value<long>("prev_im_ts"));
                             var serverTs = response.Value<long>("timestamp_nano");
+                            msg.TimestampNano = serverTs;
 
                             StepRpcResult(zensalioModule, true);
                             zensalioModule.SenderTs = serverTs.ToString();
@@ -410,7 +409,7 @@ namespace Zaldato.DataCore.Tasks
                 // Content is replaced with the message text built for this photo before sending.
                 para.SendModel.Content = msg.Msg;
                 para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
-                var sendParam = new ActionParamer() { SendModel = para.SendModel, SuccessCallback = successHandle, onDispatcherAckCallback = dispatcherAckCallback };
+                var sendParam = new ActionParamer() { SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = successHandle, onDispatcherAckCallback = dispatcherAckCallback };
 
                 NetMarket.Instance.Work(NetActionTypes.SendImData, sendParam);
             };

@@ -268,10 +268,6 @@ namespace Zaldato.DataCore.Tasks
                         {
                             try
                             {
-                                DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer()
-                                {
-                                    Target = msg
-                                });
                                 // The voice-data response is expected to be an array whose first
                                 // element is an object. Any other shape throws, and the exception
                                 // is recorded as an rpc failure.
@@ -279,6 +275,11 @@ namespace Zaldato.DataCore.Tasks
                                 msg.SetPreTs(model.Value<long>("prev_im_ts"));
                                 msg.SetVideoId(model.Value<string>("object_id"), model.Value<JObject>("type_specific_params"));
                                 var ts = model.Value<long>("timestamp_nano");
+                                msg.TimestampNano = ts;
+                                DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer()
+                                {
+                                    Target = msg
+                                });
                                 StepRpcResult(zensalioModule, true);
                                 zensalioModule.SenderTs = ts.ToString();
                                 Market.Instance.OnReceivedData(ActionTypes.MessageSending, new TaskResult()
@@ -325,6 +326,7 @@ namespace Zaldato.DataCore.Tasks
                         {
                             Str0 = audioId,
                             SendModel = para.SendModel,
+                            TimeStamp0 = msg.SentTimestamp,
                             SuccessCallback = doSuccess
                         };
                         NetMarket.Instance.Work(NetActionTypes._SingleMessage_VoiceData, sendPara);
@@ -425,6 +427,7 @@ namespace Zaldato.DataCore.Tasks
                         {
                             msg.SetPreTs(response.Value<long>("prev_im_ts"));
                             var ts = response.Value<long>("timestamp_nano");
+                            msg.TimestampNano = ts;
                             StepRpcResult(zensalioModule, true);
                             zensalioModule.SenderTs = ts.ToString();
                             DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer()
@@ -484,6 +487,7 @@ namespace Zaldato.DataCore.Tasks
                 var sendPara = new ActionParamer()
                 {
                     SendModel = para.SendModel,
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = doSuccess,
                     onDispatcherAckCallback = doAck
                 };

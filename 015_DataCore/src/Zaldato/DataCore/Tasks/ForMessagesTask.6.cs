@@ -84,13 +84,6 @@ namespace Zaldato.DataCore.Tasks
                     {
                         try
                         {
-                            // UpdateMessages runs before the ack fields are read, so the stored
-                            // row does not yet hold prev_im_ts, the object id or timestamp_nano
-                            // from this response.
-                            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer
-                            {
-                                Target = msg
-                            });
                             // The server result is expected to be an array whose first element is
                             // an object. Any other shape throws here, and the catch records only
                             // an RPC failure.
@@ -98,6 +91,12 @@ namespace Zaldato.DataCore.Tasks
                             msg.SetPreTs(jobj.Value<long>("prev_im_ts"));
                             msg.SetVideoId(jobj.Value<string>("object_id"), jobj.Value<JObject>("type_specific_params"));
                             var senderTs = jobj.Value<Int64>("timestamp_nano");
+                            msg.TimestampNano = senderTs;
+                            // The row is written once the server fields are applied.
+                            Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer
+                            {
+                                Target = msg
+                            });
                             StepRpcResult(zensalioModule, true);
                             zensalioModule.SenderTs = senderTs.ToString();
                             Market.Instance.OnReceivedData(ActionTypes.RefreshUI, new TaskResult
@@ -145,6 +144,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Str0 = videoId,
                         SendModel = para.SendModel,
+                        TimeStamp0 = msg.SentTimestamp,
                         SuccessCallback = sendSuccessAction
                     };
                     NetMarket.Instance.Work(NetActionTypes.SendVideoMessage, msgActionPara);
@@ -260,6 +260,7 @@ namespace Zaldato.DataCore.Tasks
                             {
                                 msg.SetPreTs(response.Value<long>("prev_im_ts"));
                                 var senderTs = response.Value<Int64>("timestamp_nano");
+                                msg.TimestampNano = senderTs;
                                 StepRpcResult(zensalioModule, true);
                                 zensalioModule.SenderTs = senderTs.ToString();
                                 Zaldato.DB.DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer
@@ -324,6 +325,7 @@ namespace Zaldato.DataCore.Tasks
                     ActionParamer msgActionPara = new ActionParamer()
                     {
                         SendModel = para.SendModel,
+                        TimeStamp0 = msg.SentTimestamp,
                         SuccessCallback = sendSuccessAction,
                         onDispatcherAckCallback = onDispatcherAck
                     };

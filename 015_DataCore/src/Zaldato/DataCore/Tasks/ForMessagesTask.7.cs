@@ -313,6 +313,7 @@ namespace Zaldato.DataCore.Tasks
                         {
                             msg.SetPreTs(response.Value<long>("prev_im_ts"));
                             var timestampNano = response.Value<long>("timestamp_nano");
+                            msg.TimestampNano = timestampNano;
                             //bigo统计
                             StepRpcResult(zensalioModule, true);
                             zensalioModule.SenderTs = timestampNano.ToString();
@@ -372,7 +373,7 @@ namespace Zaldato.DataCore.Tasks
                 // UpdateFileEdata has refreshed it with the upload result.
                 para.SendModel.Content = msg.Msg;
                 para.SendModel.Imdata = ((JObject)msg.Edata).Value<JObject>("imdata");
-                ActionParamer ackarg = new ActionParamer { SendModel = para.SendModel, SuccessCallback = messageOnRespond, onDispatcherAckCallback = messageOnAck };
+                ActionParamer ackarg = new ActionParamer { SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = messageOnRespond, onDispatcherAckCallback = messageOnAck };
                 //文件小助手
                 if (IsFileHelper(para.SendModel.Buid))
                 {

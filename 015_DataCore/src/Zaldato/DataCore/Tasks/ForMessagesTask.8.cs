@@ -106,6 +106,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         msg.SetPreTs(response.Value<long>("prev_im_ts"));
                         var ts_nano = response.Value<long>("timestamp_nano");
+                        msg.TimestampNano = ts_nano;
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = ts_nano.ToString();
 
@@ -153,6 +154,7 @@ namespace Zaldato.DataCore.Tasks
             ActionParamer input = new ActionParamer
             {
                 SendModel = para.SendModel,
+                TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = onSuccessCallabck,
                 onDispatcherAckCallback = Mcallback,
             };
@@ -219,6 +221,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     msg.SetPreTs(response.Value<long>("prev_im_ts"));
                     var ts_nano = response.Value<long>("timestamp_nano");
+                    msg.TimestampNano = ts_nano;
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = ts_nano.ToString();
 
@@ -262,6 +265,7 @@ namespace Zaldato.DataCore.Tasks
             ActionParamer input = new ActionParamer
             {
                 SendModel = para.SendModel,
+                TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = onSuccessCallabck,
                 onDispatcherAckCallback = Mcallback,
             };
@@ -432,6 +436,7 @@ namespace Zaldato.DataCore.Tasks
                        {
                            msg.SetPreTs(result.Value<long>("prev_im_ts"));
                            var ts_nano = result.Value<long>("timestamp_nano");
+                           msg.TimestampNano = ts_nano;
                            StepRpcResult(zensalioModule, true);
 
                            zensalioModule.SenderTs = ts_nano.ToString();
@@ -458,6 +463,7 @@ namespace Zaldato.DataCore.Tasks
                         Content = msg.Msg,
                         Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = onSuccessCallabck
                 };
                 NetMarket.Instance.Work(NetActionTypes.SendFileMessage, itemParamer);
@@ -500,16 +506,14 @@ namespace Zaldato.DataCore.Tasks
                         StepRpcResult(zensalioModule, false);
                         return;
                     }
-                    // Success is written to the database before the server's timestamps and photo
-                    // id are applied to the message.
+                    msg.SetPreTs(response.Value<long>("prev_im_ts"));
+                    msg.SetPhotoId(response.Value<string>("object_id"), response.Value<JObject>("type_specific_params"));
+                    var ts_nano = response.Value<long>("timestamp_nano");
+                    msg.TimestampNano = ts_nano;
                     DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Update, new ActionParamer
                     {
                         Target = msg,
                     });
-
-                    msg.SetPreTs(response.Value<long>("prev_im_ts"));
-                    msg.SetPhotoId(response.Value<string>("object_id"), response.Value<JObject>("type_specific_params"));
-                    var ts_nano = response.Value<long>("timestamp_nano");
                     StepRpcResult(zensalioModule, true);
 
                     zensalioModule.SenderTs = ts_nano.ToString();
@@ -529,6 +533,7 @@ namespace Zaldato.DataCore.Tasks
                         Buid = buid,
                         Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = onSuccessCallabck
                 };
                 NetMarket.Instance.Work(NetActionTypes.SendPhotoMessage, itemParamer);

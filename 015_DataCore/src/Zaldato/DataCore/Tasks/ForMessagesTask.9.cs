@@ -56,6 +56,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     msg.SetPreTs(result.Value<long>("prev_im_ts"));
                     var stamp = result.Value<long>("timestamp_nano");
+                    msg.TimestampNano = stamp;
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = stamp.ToString();
                     // On success, the pending local row is removed and the message is announced
@@ -80,6 +81,7 @@ namespace Zaldato.DataCore.Tasks
                     Content = msg.Msg,
                     Imdata = ((JToken)msg.Edata).Value<JObject>("imdata")
                 },
+                TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = successCallback
             };
             NetMarket.Instance.Work(NetActionTypes.Message, para);

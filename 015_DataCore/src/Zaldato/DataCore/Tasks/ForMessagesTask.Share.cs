@@ -81,6 +81,7 @@ namespace Zaldato.DataCore.Tasks
                         // the DB and the trace is not reported.
                         msg.SetPreTs(result.Value<long>("prev_im_ts"));
                         long sendMsgTimeStamp = result.Value<long>("timestamp_nano");
+                        msg.TimestampNano = sendMsgTimeStamp;
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
                         //Msg.Msg 内部会更新Message  此处不再更新
@@ -110,6 +111,7 @@ namespace Zaldato.DataCore.Tasks
                         Content = msg.Msg,
                         Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
                 });
                 return;
@@ -143,14 +145,13 @@ namespace Zaldato.DataCore.Tasks
                         StepRpcResult(zensalioModule, false);
                         return;
                     }
-                    // This row update runs before SetPreTs and SetVideoId, so it stores the
-                    // message as it was before the reply's values were applied.
-                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                     msg.SetPreTs(body.Value<long>("prev_im_ts"));
                     // type_specific_params from the reply goes in with the new object id, so the
                     // local copy points at the server's object.
                     msg.SetVideoId(body.Value<string>("object_id"), body.Value<JObject>("type_specific_params"));
                     long sendMsgTimeStamp = body.Value<long>("timestamp_nano");
+                    msg.TimestampNano = sendMsgTimeStamp;
+                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
 
@@ -169,6 +170,7 @@ namespace Zaldato.DataCore.Tasks
                         Buid = buid,
                         Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
                 });
             }
@@ -222,12 +224,13 @@ namespace Zaldato.DataCore.Tasks
                         StepRpcResult(zensalioModule, false);
                         return;
                     }
-                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg }); // 同步写DB
                     msg.SetPreTs(body.Value<long>("prev_im_ts"));
                     // For audio the server object id is still applied through SetVideoId, together
                     // with type_specific_params.
                     msg.SetVideoId(body.Value<string>("object_id"), body.Value<JObject>("type_specific_params"));
                     long sendMsgTimeStamp = body.Value<long>("timestamp_nano");
+                    msg.TimestampNano = sendMsgTimeStamp;
+                    Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
 
@@ -246,6 +249,7 @@ namespace Zaldato.DataCore.Tasks
                         Buid = buid,
                         Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
                 });
             }
@@ -269,6 +273,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         msg.SetPreTs(result.Value<long>("prev_im_ts"));
                         long sendMsgTimeStamp = result.Value<long>("timestamp_nano");
+                        msg.TimestampNano = sendMsgTimeStamp;
                         StepRpcResult(zensalioModule, true);
                         zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
                         Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
@@ -293,6 +298,7 @@ namespace Zaldato.DataCore.Tasks
                         Content = msg.Msg,
                         Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
                     },
+                    TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
                 });
             }
@@ -413,6 +419,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     msg.SetPreTs(result.Value<long>("prev_im_ts"));
                     long sendMsgTimeStamp = result.Value<long>("timestamp_nano");
+                    msg.TimestampNano = sendMsgTimeStamp;
                     StepRpcResult(zensalioModule, true);
                     zensalioModule.SenderTs = sendMsgTimeStamp.ToString();
                     Zaldato.DB.DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.Update, new ActionParamer { Target = msg });
@@ -438,6 +445,7 @@ namespace Zaldato.DataCore.Tasks
                     Content = msg.Msg,
                     Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
                 },
+                TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = successCallback
             });
         }
