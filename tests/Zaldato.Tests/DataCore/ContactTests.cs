@@ -223,6 +223,8 @@ namespace Zaldato.Tests.DataCore
             Assert.Equal(alias, buddy.Alias);
             Assert.Equal("Bob", buddy.AliasByRemark);
             Assert.Equal(1, acks);
+            // The sync's notes land after its reply: let them, before the remark is cleared.
+            Thread.Sleep(300);
 
             Start(ActionTypes.SetRemarkName, new ActionParamer { Str0 = buddy.KeyID, Str1 = "" });
             Assert.True(Core.WaitUntil(() => buddy.AliasByRemark == alias));

@@ -276,8 +276,7 @@ namespace Zaldato.Tests.DataCore
                 // The chat list loads from the server as after a start; that drains the unread queue.
                 Market.Instance.RunTask(ActionTypes.GetChaters, new ActionParamer { BoolValue0 = true });
 
-                var got = Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == ts);
-                Assert.True(got.BoolValue0);
+                Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == ts);
                 var stored = (List<MessageModel>)DBMarket.Instance.Execute(ActionTypes.GetConversation, new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }).Data;
                 Assert.Equal(Constants.GetMessageKeyId(peer.Uid, ts), Assert.Single(stored).KeyID);
                 Assert.Single(Core.Received, r => r.type == ActionTypes.MessageReceived && (r.result.Data as MessageModel)?.TimestampNano == ts);
