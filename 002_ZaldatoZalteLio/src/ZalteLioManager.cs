@@ -26,10 +26,6 @@ namespace Zaldato.ZalteLio
     {
         private const string UploadPath = "/stat/upload";
 
-        /// <summary>
-        /// Used while the backend_host_name setting is empty: the server stand-in on this machine.
-        /// </summary>
-        private const string DefaultHost = "127.0.0.1:18080";
         private const int FlushIntervalMilliseconds = 30000;
         private const int MaxBatchCount = 50;
         private const int UploadTimeoutMilliseconds = 15000;
@@ -165,8 +161,7 @@ namespace Zaldato.ZalteLio
         {
             try
             {
-                string host = ApplicationSettings.Instance.BackendHostName;
-                var originalUri = new Uri("http://" + (string.IsNullOrWhiteSpace(host) ? DefaultHost : host.Trim()) + UploadPath);
+                var originalUri = new Uri("http://" + ApplicationSettings.Instance.BackendHostName + UploadPath);
                 var quality = qualityMonitor.StartRequest(originalUri.OriginalString);
                 quality.MarkOriginalUri(originalUri);
                 var uri = hostResolver.ResolveUri(originalUri);

@@ -12,6 +12,8 @@ using Zaldato.DataModel.Structs;
 using Zaldato.DB;
 using Zaldato.DB.Common;
 
+using static Zaldato.Tests.DataCore.Core;
+
 namespace Zaldato.Tests.DataCore
 {
     /// <summary>
@@ -20,18 +22,9 @@ namespace Zaldato.Tests.DataCore
     /// </summary>
     public class ChatListTests
     {
-        private static readonly Random random = new Random();
-
         public ChatListTests()
         {
             Core.Ensure();
-        }
-
-        private static string Me => ZALDATO.Instance.User.Uid;
-
-        private static string NewPhone()
-        {
-            lock (random) return "8" + random.Next(100000000, 999999999);
         }
 
         private static string NewUid() => Guid.NewGuid().ToString("N").Substring(0, 16);

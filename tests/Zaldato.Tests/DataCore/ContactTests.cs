@@ -14,6 +14,8 @@ using Zaldato.DataModel.Structs;
 using Zaldato.DB;
 using Zaldato.DB.Common;
 
+using static Zaldato.Tests.DataCore.Core;
+
 namespace Zaldato.Tests.DataCore
 {
     /// <summary>
@@ -22,21 +24,10 @@ namespace Zaldato.Tests.DataCore
     /// </summary>
     public class ContactTests
     {
-        private static readonly Random random = new Random();
-
         public ContactTests()
         {
             Core.Ensure();
         }
-
-        private static string Me => ZALDATO.Instance.User.Uid;
-
-        private static string NewPhone()
-        {
-            lock (random) return "7" + random.Next(100000000, 999999999);
-        }
-
-        private static Peer NewPeer() => new Peer(NewPhone());
 
         private static void Start(ActionTypes type, ActionParamer para) => Market.Instance.RunTask(type, para);
 

@@ -44,6 +44,17 @@ namespace Zaldato.Tests.DataCore
 
         public static void Ensure() => _ = started.Value;
 
+        private static long phones = 700000000;
+
+        /// <summary>The signed-in user's uid.</summary>
+        public static string Me => ZALDATO.Instance.User.Uid;
+
+        /// <summary>A phone number no account of this process has.</summary>
+        public static string NewPhone() => "1" + Interlocked.Increment(ref phones);
+
+        /// <summary>A fresh second account.</summary>
+        public static Peer NewPeer() => new Peer(NewPhone());
+
         /// <summary>Signs the phone in through the tasks, with the app code the server printed.</summary>
         public static void SignIn(string phone)
         {

@@ -11,6 +11,8 @@ using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
 
+using static Zaldato.Tests.DataCore.Core;
+
 namespace Zaldato.Tests.DataCore
 {
     /// <summary>
@@ -19,18 +21,9 @@ namespace Zaldato.Tests.DataCore
     /// </summary>
     public class GroupTests
     {
-        private static readonly Random random = new Random();
-
         public GroupTests()
         {
             Core.Ensure();
-        }
-
-        private static string Me => ZALDATO.Instance.User.Uid;
-
-        internal static Peer NewPeer()
-        {
-            lock (random) return new Peer("6" + random.Next(100000000, 999999999));
         }
 
         /// <summary>Creates a group with the peers as the program does, and gives its gid.</summary>

@@ -28,7 +28,7 @@ namespace Zaldato.Tests.DataCore
         /// <summary>The peer sends; gives the server time once user A's client has stored it.</summary>
         private static long Received(Peer peer, string text, JObject imdata = null)
         {
-            long ts = Chat.PeerSends(peer, Chat.Me, text, imdata);
+            long ts = Chat.PeerSends(peer, Core.Me, text, imdata);
             Assert.True(Core.WaitUntil(() => Chat.Stored(Constants.GetMessageKeyId(peer.Uid, ts)) != null));
             return ts;
         }
@@ -52,7 +52,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void HistoryComesFromTheServerOldestFirstWithOwnMessagesUnderTheirLocalKey()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             long first = Received(peer, "one");
             var mine = Chat.SendText(peer.Uid, "two");
             long mineTs = Core.WaitFor(ActionTypes.ImData, r => r.Data == mine && r.TimeStamp > 0).TimeStamp;
@@ -70,8 +70,8 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void RecentMessagesAreTheNewestOnTheServer()
         {
-            var peer = Chat.NewPeer();
-            for (int i = 0; i < 12; i++) Chat.PeerSends(peer, Chat.Me, "m" + i);
+            var peer = Core.NewPeer();
+            for (int i = 0; i < 12; i++) Chat.PeerSends(peer, Core.Me, "m" + i);
             long last = Received(peer, "m12");
             ForgetLocally(peer.Uid);
 
@@ -84,7 +84,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void JumpingToAnOldMessageFetchesItAndTheMessagesAfterIt()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Received(peer, "before");
             long target = Received(peer, "target");
             Received(peer, "after");
@@ -101,7 +101,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void MediaListsHoldTheChatsPhotosAndItsStoredFiles()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Received(peer, "text");
             long photo = Received(peer, "", new JObject { ["type"] = "photo_uploaded", ["objects"] = new JArray(new JObject { ["object_id"] = "p1" }) });
             long file = Received(peer, "", new JObject { ["type"] = "zensalio_uploaded", ["file_name"] = "a.pdf", ["url"] = "http://127.0.0.1/a" });
@@ -121,26 +121,26 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void ReadingTypingAndOpeningAChatReachThePeer()
         {
-            var peer = Chat.NewPeer();
-            var other = Chat.NewPeer();
+            var peer = Core.NewPeer();
+            var other = Core.NewPeer();
             long ts = Received(peer, "read me");
 
             Market.Instance.RunTask(ActionTypes.MarkMessagesAsRead, new ActionParamer { Str0 = peer.Uid, TimeStamp0 = ts });
             Market.Instance.RunTask(ActionTypes.SendTypingState, new ActionParamer { Str0 = peer.Uid, Str1 = "typing", Str2 = "hel" });
             Market.Instance.RunTask(ActionTypes.OpenChat, new ActionParamer { Str0 = peer.Uid });
 
-            Assert.Equal(ts, Chat.Push(peer, "message_seen", e => e.Value<string>("buid") == Chat.Me).Value<long>("timestamp_nano"));
-            Assert.Equal("hel", Chat.Push(peer, "typing", e => e.Value<string>("buid") == Chat.Me).Value<string>("message"));
-            Chat.Push(peer, "chat_opened", e => e.Value<string>("buid") == Chat.Me);
+            Assert.Equal(ts, Chat.Push(peer, "message_seen", e => e.Value<string>("buid") == Core.Me).Value<long>("timestamp_nano"));
+            Assert.Equal("hel", Chat.Push(peer, "typing", e => e.Value<string>("buid") == Core.Me).Value<string>("message"));
+            Chat.Push(peer, "chat_opened", e => e.Value<string>("buid") == Core.Me);
             Market.Instance.RunTask(ActionTypes.OpenChat, new ActionParamer { Str0 = other.Uid });
-            Chat.Push(peer, "chat_closed", e => e.Value<string>("buid") == Chat.Me);
-            Chat.Push(other, "chat_opened", e => e.Value<string>("buid") == Chat.Me);
+            Chat.Push(peer, "chat_closed", e => e.Value<string>("buid") == Core.Me);
+            Chat.Push(other, "chat_opened", e => e.Value<string>("buid") == Core.Me);
         }
 
         [Fact]
         public void AnOwnMessageDeletedForEveryoneIsGoneOnBothSides()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var mine = Chat.SendText(peer.Uid, "oops");
             Core.WaitFor(ActionTypes.ImData, r => r.Data == mine && r.TimeStamp > 0);
 
@@ -150,14 +150,14 @@ namespace Zaldato.Tests.DataCore
             Assert.True(Chat.Stored(mine.KeyID).MessageDeleted);
             var notice = Chat.Push(peer, "recv_im", e => e["imdata"].Value<string>("type") == "delete_im");
             Assert.Equal(mine.SentTimestamp, notice["imdata"].Value<long>("delete_im_ts"));
-            var history = (JArray)peer.Call("GetConversation", new JObject { ["Str0"] = Chat.Me });
+            var history = (JArray)peer.Call("GetConversation", new JObject { ["Str0"] = Core.Me });
             Assert.Equal("im_deleted", history[0]["imdata"].Value<string>("type"));
         }
 
         [Fact]
         public void AMessageDeletedForMeAloneAndAClearedChatLeaveTheServerHistory()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Received(peer, "keep");
             long drop = Received(peer, "drop");
             var msg = Chat.Stored(Constants.GetMessageKeyId(peer.Uid, drop));
@@ -177,8 +177,8 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void ClearingHistoryEmptiesEveryChatHereAndOnTheServer()
         {
-            var peer = Chat.NewPeer();
-            var other = Chat.NewPeer();
+            var peer = Core.NewPeer();
+            var other = Core.NewPeer();
             Received(peer, "gone");
             Received(other, "gone too");
 
@@ -186,14 +186,14 @@ namespace Zaldato.Tests.DataCore
 
             Assert.True(Core.WaitUntil(() => DBMarket.Instance.Execute(Zaldato.DB.Common.DBActionTypes.GetFirst, new ActionParamer { Str0 = typeof(MessageModel).ToString() }).Data == null));
             Assert.Empty((JArray)new Peer(Core.Phone).Call("GetConversation", new JObject { ["Str0"] = other.Uid }));
-            Assert.Single((JArray)peer.Call("GetConversation", new JObject { ["Str0"] = Chat.Me }));
+            Assert.Single((JArray)peer.Call("GetConversation", new JObject { ["Str0"] = Core.Me }));
         }
 
         [Fact]
         public void AMessageFromThePeerIsStoredAndRaised()
         {
-            var peer = Chat.NewPeer();
-            long ts = Chat.PeerSends(peer, Chat.Me, "hi A", null, 12345);
+            var peer = Core.NewPeer();
+            long ts = Chat.PeerSends(peer, Core.Me, "hi A", null, 12345);
 
             var msg = (MessageModel)Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == ts).Data;
 
@@ -207,14 +207,14 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void ReceiptsFromThePeerAndFromAsOtherSessionAreRaised()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var mine = Chat.SendText(peer.Uid, "receipt");
             long ts = Core.WaitFor(ActionTypes.ImData, r => r.Data == mine && r.TimeStamp > 0).TimeStamp;
             Core.WaitFor(ActionTypes.MessageDelivered, r => r.AsyncKey == peer.Uid && r.TimeStamp == ts);
 
-            peer.Call("SendTypingState", new JObject { ["Str0"] = Chat.Me, ["Str1"] = "typing" });
+            peer.Call("SendTypingState", new JObject { ["Str0"] = Core.Me, ["Str1"] = "typing" });
             Core.WaitFor(ActionTypes.DataTyping, r => r.Data is TypingData typing && typing.Buid == peer.Uid);
-            peer.Call("ReadChat", new JObject { ["Str0"] = Chat.Me });
+            peer.Call("ReadChat", new JObject { ["Str0"] = Core.Me });
             Core.WaitFor(ActionTypes.MessageSeen, r => r.AsyncKey == peer.Uid && r.TimeStamp == ts);
 
             // User A on another device reads the chat and writes in it.
@@ -235,11 +235,11 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void LeavingAChatFillsTheGapOfMessagesMissedWhileOffline()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             long first = Received(peer, "first");
             Chat.DropSession();
             new Peer(Core.Phone);
-            var missed = Enumerable.Range(0, 3).Select(i => Chat.PeerSends(peer, Chat.Me, "missed " + i)).ToList();
+            var missed = Enumerable.Range(0, 3).Select(i => Chat.PeerSends(peer, Core.Me, "missed " + i)).ToList();
             Chat.Reconnect();
             long last = Received(peer, "last");
             ABSettingData.MessageGapContinuousConfig = JsonConvert.DeserializeObject<CheckMsgIsContinuousConfig>(
@@ -248,7 +248,7 @@ namespace Zaldato.Tests.DataCore
             {
                 Assert.False(Chained(peer.Uid, first, last));
                 Market.Instance.RunTask(ActionTypes.OpenChat, new ActionParamer { Str0 = peer.Uid });
-                Market.Instance.RunTask(ActionTypes.OpenChat, new ActionParamer { Str0 = Chat.NewPeer().Uid });
+                Market.Instance.RunTask(ActionTypes.OpenChat, new ActionParamer { Str0 = Core.NewPeer().Uid });
 
                 Assert.True(Core.WaitUntil(() => missed.All(ts => Chat.Stored(Constants.GetMessageKeyId(peer.Uid, ts)) != null)));
                 Assert.True(Core.WaitUntil(() => Chained(peer.Uid, first, last)));
@@ -262,16 +262,16 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void WhatCameWhileSignedOutArrivesOnceWhenTheCookieSignsInAgain()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var ssid = Market.Instance.SSID;
             try
             {
                 // User A's other devices from other tests go too: A has no session at all.
-                foreach (var other in Core.Server.Connection.Sessions.Where(s => s.Account?.Uid == Chat.Me && s.Ssid != ssid))
+                foreach (var other in Core.Server.Connection.Sessions.Where(s => s.Account?.Uid == Core.Me && s.Ssid != ssid))
                     Chat.DropSession(other.Ssid);
                 Market.Instance.RunTask(ActionTypes.Disconnected, new ActionParamer());
                 Assert.True(Core.WaitUntil(() => Core.Server.Connection.Find(ssid) == null));
-                long ts = Chat.PeerSends(peer, Chat.Me, "while away");
+                long ts = Chat.PeerSends(peer, Core.Me, "while away");
                 Chat.Reconnect();
                 // The chat list loads from the server as after a start; that drains the unread queue.
                 Market.Instance.RunTask(ActionTypes.GetChaters, new ActionParamer { BoolValue0 = true });
@@ -283,14 +283,14 @@ namespace Zaldato.Tests.DataCore
             }
             finally
             {
-                if (Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid != Chat.Me) Chat.Reconnect();
+                if (Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid != Core.Me) Chat.Reconnect();
             }
         }
 
         [Fact]
         public void HistoryPagesJoinIntoOneChain()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var ts = Enumerable.Range(0, 6).Select(i => Received(peer, "p" + i)).ToList();
             ForgetLocally(peer.Uid);
 
@@ -306,8 +306,8 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void TheSamePushTwiceIsStoredOnceAndDeliveredAndSeenGoToTheirOwnChat()
         {
-            var peer = Chat.NewPeer();
-            var second = Chat.NewPeer();
+            var peer = Core.NewPeer();
+            var second = Core.NewPeer();
             long ts = Received(peer, "once");
             var edata = (JObject)new Peer(Core.Phone).Call("GetConversation", new JObject { ["Str0"] = peer.Uid })[0];
             Core.Server.Connection.Push(Market.Instance.SSID, "ChatMessage", "recv_im", edata);
@@ -321,7 +321,7 @@ namespace Zaldato.Tests.DataCore
             long twoTs = Core.WaitFor(ActionTypes.MessageDelivered, r => r.AsyncKey == second.Uid).TimeStamp;
             Assert.Equal(oneTs, Core.WaitFor(ActionTypes.ImData, r => r.Data == one && r.TimeStamp > 0).TimeStamp);
             Assert.Equal(twoTs, Core.WaitFor(ActionTypes.ImData, r => r.Data == two && r.TimeStamp > 0).TimeStamp);
-            second.Call("ReadChat", new JObject { ["Str0"] = Chat.Me });
+            second.Call("ReadChat", new JObject { ["Str0"] = Core.Me });
             Assert.Equal(twoTs, Core.WaitFor(ActionTypes.MessageSeen, r => r.AsyncKey == second.Uid).TimeStamp);
             Assert.DoesNotContain(Core.Received, r => r.type == ActionTypes.MessageSeen && r.result.AsyncKey == peer.Uid);
         }

@@ -54,13 +54,13 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void ATextIsStoredWithTheServerTimeAndPushedToThePeer()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var msg = Chat.SendText(peer.Uid, "hello there");
             long ts = Core.WaitFor(ActionTypes.ImData, r => r.Data == msg && r.TimeStamp > 0).TimeStamp;
 
             var edata = Chat.Push(peer, "recv_im", e => e.Value<long>("timestamp_nano") == ts);
             Assert.Equal("hello there", edata.Value<string>("msg"));
-            Assert.Equal(Chat.Me, edata.Value<string>("buid"));
+            Assert.Equal(Core.Me, edata.Value<string>("buid"));
             Assert.Equal(msg.SentTimestamp, edata.Value<long>("sender_timestamp_nano"));
             Assert.True(Core.WaitUntil(() => Chat.Stored(msg.KeyID)?.TimestampNano == ts));
             Assert.True(Chat.Stored(msg.KeyID).Acked);
@@ -70,7 +70,7 @@ namespace Zaldato.Tests.DataCore
         public void APhotoGoesUpAsAPixelObjectTheSendNames()
         {
             ABSettingData.ZaldatoWindowUploadPhotoUseNerv = false;
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             string path = NewFile("photo.png", Chat.Png);
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Photo, path) });
 
@@ -85,7 +85,7 @@ namespace Zaldato.Tests.DataCore
         public void AnOwnPhotoPulledBackInHistoryIsStoredOnceUnderItsLocalKey()
         {
             ABSettingData.ZaldatoWindowUploadPhotoUseNerv = false;
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Photo, NewFile("own.png", Chat.Png)) });
             var sent = Core.WaitFor(ActionTypes.ImData, r => r.Data is PhotoMessage p && p.ConvBuid == peer.Uid && r.TimeStamp > 0);
             var msg = (PhotoMessage)sent.Data;
@@ -105,7 +105,7 @@ namespace Zaldato.Tests.DataCore
             ABSettingData.PhotoUseNervSizeThreshold = 0;
             try
             {
-                var peer = Chat.NewPeer();
+                var peer = Core.NewPeer();
                 Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Photo, NewFile("big.png", Chat.Png)) });
 
                 var sent = Core.WaitFor(ActionTypes.MessageSending, r => r.Data is PhotoMessage p && p.ConvBuid == peer.Uid && r.TimeStamp > 0, 10000);
@@ -125,7 +125,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AVoiceMessageReachesThePeerWithItsAudioObject()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Audio, NewFile("voice.aac"), 3) });
 
             var msg = (AudioMessage)Core.WaitFor(ActionTypes.MessageSending, r => r.Data is AudioMessage a && a.ConvBuid == peer.Uid && r.TimeStamp > 0).Data;
@@ -138,7 +138,7 @@ namespace Zaldato.Tests.DataCore
         public void AVideoReachesThePeerWithItsVideoObject()
         {
             ABSettingData.ZaldatoWindowUploadVideoUseNerv = false;
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.Video, NewFile("clip.mp4"), 2) });
 
             var msg = (VideoMessage)Core.WaitFor(ActionTypes.RefreshUI, r => r.Data is VideoMessage v && v.ConvBuid == peer.Uid && r.TimeStamp > 0).Data;
@@ -150,7 +150,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AFileGoesUpThroughNervAndThePeerCanFetchIt()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             byte[] data = Guid.NewGuid().ToByteArray().Concat(Guid.NewGuid().ToByteArray()).ToArray();
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = Media(peer.Uid, MessageContentType.File, NewFile("notes.pdf", data)) });
 
@@ -164,7 +164,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AGifIsSentByItsUrls()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             var gif = new GifModel { KeyID = "gif-1", TinyGifUrl = "https://gifs.example/tiny.gif", NanoGifUrl = "https://gifs.example/nano.gif", TinyGifWidth = 80, TinyGifHeight = 60 };
             Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = new MsgSendModel { Buid = peer.Uid, SendMessageType = MessageContentType.Gif, Model = gif } });
 
@@ -177,10 +177,10 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AReceivedPhotoIsForwardedByItsObjectId()
         {
-            var from = Chat.NewPeer();
-            var to = Chat.NewPeer();
+            var from = Core.NewPeer();
+            var to = Core.NewPeer();
             string objectId = Core.Server.Files.Add(Chat.Png);
-            long ts = Chat.PeerSends(from, Chat.Me, "", new JObject
+            long ts = Chat.PeerSends(from, Core.Me, "", new JObject
             {
                 ["type"] = "photo_uploaded",
                 ["objects"] = new JArray(new JObject { ["object_id"] = objectId, ["type_specific_params"] = new JObject { ["original_width"] = 1, ["original_height"] = 1 } })
@@ -192,7 +192,7 @@ namespace Zaldato.Tests.DataCore
             Core.WaitFor(ActionTypes.MakeMySendedMessage, r => r.Data is PhotoMessage p && p.ConvBuid == to.Uid && r.TimeStamp > 0);
             var edata = Chat.Push(to, "recv_im");
             Assert.Equal(objectId, edata["imdata"]["objects"][0].Value<string>("object_id"));
-            Assert.Equal(Chat.Me, edata.Value<string>("author"));
+            Assert.Equal(Core.Me, edata.Value<string>("author"));
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AnUnackedMessageIsResentAfterTheConnectionComesBack()
         {
-            var peer = Chat.NewPeer();
+            var peer = Core.NewPeer();
             string text = "lost " + Guid.NewGuid().ToString("N");
             var acked = new ManualResetEventSlim();
             Chat.DropSession();
@@ -229,8 +229,8 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AFailedFileShowsInHistoryAndIsResent()
         {
-            var peer = Chat.NewPeer();
-            long before = Chat.PeerSends(peer, Chat.Me, "before");
+            var peer = Core.NewPeer();
+            long before = Chat.PeerSends(peer, Core.Me, "before");
             Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == before);
             byte[] data = Guid.NewGuid().ToByteArray();
             string path = NewFile("failed.txt", data);
@@ -261,18 +261,9 @@ namespace Zaldato.Tests.DataCore
     {
         private static readonly HttpClient http = new HttpClient();
         private static readonly ConditionalWeakTable<Peer, List<JObject>> unread = new ConditionalWeakTable<Peer, List<JObject>>();
-        private static int phones;
-
         /// <summary>A 1x1 PNG.</summary>
         internal static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
-
-        internal static string Me => ZALDATO.Instance.User.Uid;
-
-        internal static Peer NewPeer()
-        {
-            return new Peer("5557" + Interlocked.Increment(ref phones).ToString("D3") + Environment.ProcessId % 1000);
-        }
 
         internal static MessageModel SendText(string buid, string text)
         {
@@ -337,7 +328,7 @@ namespace Zaldato.Tests.DataCore
         internal static void Reconnect()
         {
             NetMarket.Instance.Reconnect(true, "test", false, true);
-            Assert.True(Core.WaitUntil(() => Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid == Me));
+            Assert.True(Core.WaitUntil(() => Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid == Core.Me));
         }
     }
 }

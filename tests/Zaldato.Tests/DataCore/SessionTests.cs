@@ -12,6 +12,8 @@ using Zaldato.DataModel.Structs;
 using Zaldato.DB;
 using Xunit;
 
+using static Zaldato.Tests.DataCore.Core;
+
 namespace Zaldato.Tests.DataCore
 {
     /// <summary>
@@ -22,7 +24,6 @@ namespace Zaldato.Tests.DataCore
     {
         private static readonly HttpClient http = new HttpClient();
 
-        private static string NewPhone() => "556" + Random.Shared.Next(1000000, 9999999);
 
         private static string UidA => Core.Server.Accounts.FindByPhone(Core.CountryCode, Core.Phone).Uid;
 

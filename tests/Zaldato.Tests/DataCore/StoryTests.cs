@@ -11,6 +11,8 @@ using Zaldato.DataModel.Structs;
 using Zaldato.DB;
 using Zaldato.DB.Common;
 
+using static Zaldato.Tests.DataCore.Core;
+
 namespace Zaldato.Tests.DataCore
 {
     /// <summary>
@@ -23,8 +25,6 @@ namespace Zaldato.Tests.DataCore
         {
             Core.Ensure();
         }
-
-        private static string Me => ZALDATO.Instance.User.Uid;
 
         private static string Post(Peer peer, string desc) =>
             peer.Call("PostStory", new JObject { ["type"] = "photo", ["imdata"] = new JObject { ["desc"] = desc } }).Value<string>("object_id");
@@ -49,7 +49,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void SyncStoriesBringsThePostedStoriesAndStoresThem()
         {
-            var peer = GroupTests.NewPeer();
+            var peer = NewPeer();
             string id = Post(peer, "at the beach");
 
             var story = Sync(id);
@@ -64,7 +64,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void AViewedStoryIsMarkedAndItsOwnerSeesTheViewer()
         {
-            var peer = GroupTests.NewPeer();
+            var peer = NewPeer();
             string id = Post(peer, "view me");
             var story = Sync(id);
 
@@ -78,7 +78,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void MyOwnStoryReportsWhoViewedIt()
         {
-            Peer first = GroupTests.NewPeer(), second = GroupTests.NewPeer();
+            Peer first = NewPeer(), second = NewPeer();
             string id = Core.Server.Stories.Post(Me, "photo", new JObject { ["desc"] = "mine" });
             first.Call("ViewStory", new JObject { ["Str0"] = Me, ["Str1"] = id });
             second.Call("ViewStory", new JObject { ["Str0"] = Me, ["Str1"] = id });
@@ -96,7 +96,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void LikesAndCommentsReachTheStory()
         {
-            var peer = GroupTests.NewPeer();
+            var peer = NewPeer();
             string id = Post(peer, "like me");
             var story = Sync(id);
 
@@ -110,7 +110,7 @@ namespace Zaldato.Tests.DataCore
         [Fact]
         public void DeletingMyStoryRemovesItEverywhere()
         {
-            var peer = GroupTests.NewPeer();
+            var peer = NewPeer();
             string id = Core.Server.Stories.Post(Me, "photo", new JObject());
             var story = Sync(id);
             Assert.NotNull(Stored(id));

@@ -175,11 +175,11 @@ namespace Zaldato.DataCommon
 		}
 
 		/// <summary>
-		/// The messenger server's "host[:port]"; null until one is set.
+		/// The messenger server's "host[:port]"; the server stand-in on this machine until one is set.
 		/// </summary>
 		public string BackendHostName
 		{
-			get { return backendHostName; }
+			get { return string.IsNullOrWhiteSpace(backendHostName) ? "127.0.0.1:18080" : backendHostName.Trim(); }
 			set
 			{
 				SetProperty(ref backendHostName, value);

@@ -8,11 +8,6 @@ namespace Zaldato.ChannelNetwork.Config
     internal static class NetConfig
     {
         /// <summary>
-        /// Used while the backend host setting is empty: the server stand-in on this machine.
-        /// </summary>
-        internal const string DefaultHost = "127.0.0.1:18080";
-
-        /// <summary>
         /// Seconds the server may hold a long-poll open before answering with no pushes.
         /// </summary>
         internal const int PollWaitSeconds = 25;
@@ -30,11 +25,7 @@ namespace Zaldato.ChannelNetwork.Config
         /// </summary>
         internal static string Host
         {
-            get
-            {
-                var host = ApplicationSettings.Instance.BackendHostName;
-                return string.IsNullOrWhiteSpace(host) ? DefaultHost : host.Trim();
-            }
+            get { return ApplicationSettings.Instance.BackendHostName; }
         }
 
         internal static bool IsLocalHost(string host)
