@@ -24,5 +24,57 @@ namespace Zaldato.CommonControls
         /// </summary>
         private Pen _pen;
         private ImageBrush _ib;
+
+        public double CornerRadius
+        {
+            get => (double)GetValue(CornerRadiusProperty);
+            set => SetValue(CornerRadiusProperty, value);
+        }
+
+        public double StrokeThickness
+        {
+            get => (double)GetValue(StrokeThicknessProperty);
+            set => SetValue(StrokeThicknessProperty, value);
+        }
+
+        public Brush Stroke
+        {
+            get => (Brush)GetValue(StrokeProperty);
+            set => SetValue(StrokeProperty, value);
+        }
+
+        public ImageSource ImageSource
+        {
+            get => (ImageSource)GetValue(ImageSourceProperty);
+            set => SetValue(ImageSourceProperty, value);
+        }
+
+        /// <summary>
+        /// Drops the cached pen or brush that the changed property feeds and redraws.
+        /// </summary>
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (ImageWidthStroke)d;
+            if (e.Property == StrokeProperty || e.Property == StrokeThicknessProperty)
+                control._pen = null;
+            if (e.Property == ImageSourceProperty)
+                control._ib = null;
+            control.InvalidateVisual();
+        }
+
+        /// <summary>
+        /// Draws the image filling a rounded rectangle, with the stroke around it inside the bounds.
+        /// </summary>
+        protected override void OnRender(DrawingContext drawingContext)
+        {
+            if (_ib == null && ImageSource != null)
+                _ib = new ImageBrush(ImageSource) { Stretch = Stretch.UniformToFill };
+            if (_pen == null && Stroke != null && StrokeThickness > 0)
+                _pen = new Pen(Stroke, StrokeThickness);
+
+            double half = _pen == null ? 0 : StrokeThickness / 2;
+            var rect = new Rect(half, half, Math.Max(0, ActualWidth - half * 2), Math.Max(0, ActualHeight - half * 2));
+            drawingContext.DrawRoundedRectangle(_ib, _pen, rect, CornerRadius, CornerRadius);
+        }
     }
 }

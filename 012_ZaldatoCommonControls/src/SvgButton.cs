@@ -42,5 +42,105 @@ namespace Zaldato.CommonControls
                                    new FrameworkPropertyMetadata(0.0, OnPropertyChanged));
         public static readonly DependencyProperty PressBackgroundProperty = DependencyProperty.Register("PressBackground", typeof(Brush), typeof(SvgButton),
                                    new FrameworkPropertyMetadata(default(Brush), OnPropertyChanged));
+
+        static SvgButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SvgButton), new FrameworkPropertyMetadata(typeof(SvgButton)));
+        }
+
+        public object SvgSource
+        {
+            get => GetValue(SvgSourceProperty);
+            set => SetValue(SvgSourceProperty, value);
+        }
+
+        public Brush SvgBrush
+        {
+            get => (Brush)GetValue(SvgBrushProperty);
+            set => SetValue(SvgBrushProperty, value);
+        }
+
+        public Thickness SvgMargin
+        {
+            get => (Thickness)GetValue(SvgMarginProperty);
+            set => SetValue(SvgMarginProperty, value);
+        }
+
+        public Brush SvgCircleBrush
+        {
+            get => (Brush)GetValue(SvgCircleBrushProperty);
+            set => SetValue(SvgCircleBrushProperty, value);
+        }
+
+        public Size SvgSize
+        {
+            get => (Size)GetValue(SvgSizeProperty);
+            set => SetValue(SvgSizeProperty, value);
+        }
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public bool TextVisibility
+        {
+            get => (bool)GetValue(TextVisibilityProperty);
+            set => SetValue(TextVisibilityProperty, value);
+        }
+
+        public double FillRoundDiameter
+        {
+            get => (double)GetValue(FillRoundDiameterProperty);
+            set => SetValue(FillRoundDiameterProperty, value);
+        }
+
+        public Brush PressBackground
+        {
+            get => (Brush)GetValue(PressBackgroundProperty);
+            set => SetValue(PressBackgroundProperty, value);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            Update();
+        }
+
+        protected override void OnIsPressedChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnIsPressedChanged(e);
+            Update();
+        }
+
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((SvgButton)d).Update();
+        }
+
+        /// <summary>
+        /// Applies to the template parts what a binding can't: the icon size, the text's
+        /// visibility, the filled circle and the pressed background.
+        /// </summary>
+        private void Update()
+        {
+            if (GetTemplateChild("PART_Svg") is FrameworkElement svg)
+            {
+                svg.Width = SvgSize.Width;
+                svg.Height = SvgSize.Height;
+            }
+            if (GetTemplateChild("PART_Text") is TextBlock text)
+                text.Visibility = TextVisibility && !string.IsNullOrEmpty(Text) ? Visibility.Visible : Visibility.Collapsed;
+            if (GetTemplateChild("PART_Circle") is FrameworkElement circle)
+                circle.Width = circle.Height = FillRoundDiameter;
+            if (GetTemplateChild("PART_Border") is Border border)
+            {
+                if (IsPressed && PressBackground != null)
+                    border.Background = PressBackground;
+                else
+                    border.ClearValue(Border.BackgroundProperty);
+            }
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Collections.Generic;
+using System.Windows.Documents;
 
 namespace Zaldato.CommonControls
 {
@@ -12,5 +14,26 @@ namespace Zaldato.CommonControls
         /// </summary>
         public static readonly DependencyProperty TbContentProperty = DependencyProperty.Register("TbContent", typeof(Object), typeof(TextBlockEx),
                                       new FrameworkPropertyMetadata(default(Object), OnPropertyChanged));
+
+        public object TbContent
+        {
+            get => GetValue(TbContentProperty);
+            set => SetValue(TbContentProperty, value);
+        }
+
+        /// <summary>
+        /// Inlines are shown as they are; anything else is shown as its text.
+        /// </summary>
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var textBlock = (TextBlockEx)d;
+            textBlock.Inlines.Clear();
+            if (e.NewValue is Inline inline)
+                textBlock.Inlines.Add(inline);
+            else if (e.NewValue is IEnumerable<Inline> inlines)
+                textBlock.Inlines.AddRange(inlines);
+            else
+                textBlock.Text = e.NewValue?.ToString();
+        }
     }
 }

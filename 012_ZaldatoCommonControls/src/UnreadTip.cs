@@ -22,5 +22,56 @@ namespace Zaldato.CommonControls
         /// </summary>
         public static readonly DependencyProperty MyCornerRadiusProperty = DependencyProperty.Register("MyCornerRadius", typeof(double), typeof(UnreadTip),
                                  new FrameworkPropertyMetadata(default(double), OnPropertyChanged));
+
+        static UnreadTip()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(UnreadTip), new FrameworkPropertyMetadata(typeof(UnreadTip)));
+        }
+
+        public int MaxValue
+        {
+            get => (int)GetValue(MaxValueProperty);
+            set => SetValue(MaxValueProperty, value);
+        }
+
+        public int Value
+        {
+            get => (int)GetValue(ValueProperty);
+            set => SetValue(ValueProperty, value);
+        }
+
+        public string Tip
+        {
+            get => (string)GetValue(TipProperty);
+            set => SetValue(TipProperty, value);
+        }
+
+        public double MyCornerRadius
+        {
+            get => (double)GetValue(MyCornerRadiusProperty);
+            set => SetValue(MyCornerRadiusProperty, value);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            Update();
+        }
+
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((UnreadTip)d).Update();
+        }
+
+        /// <summary>
+        /// Shows the count, or Tip once the count passes MaxValue, in a border rounded by MyCornerRadius.
+        /// </summary>
+        private void Update()
+        {
+            if (GetTemplateChild("PART_Border") is Border border)
+                border.CornerRadius = new CornerRadius(MyCornerRadius);
+            if (GetTemplateChild("PART_Text") is TextBlock text)
+                text.Text = Value > MaxValue ? Tip : Value.ToString();
+        }
     }
 }

@@ -24,5 +24,77 @@ namespace Zaldato.CommonControls
                                   new FrameworkPropertyMetadata(false, OnPropertyChanged));
         public static readonly DependencyProperty StrokeThicknessProperty = DependencyProperty.Register("StrokeThickness", typeof(double), typeof(Waitting),
                                new FrameworkPropertyMetadata(4d, OnPropertyChanged));
+
+        static Waitting()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Waitting), new FrameworkPropertyMetadata(typeof(Waitting)));
+        }
+
+        public Geometry Data
+        {
+            get => (Geometry)GetValue(DataProperty);
+            set => SetValue(DataProperty, value);
+        }
+
+        public bool IsActive
+        {
+            get => (bool)GetValue(IsActiveProperty);
+            set => SetValue(IsActiveProperty, value);
+        }
+
+        public double CircleRadius
+        {
+            get => (double)GetValue(CircleRadiusProperty);
+            set => SetValue(CircleRadiusProperty, value);
+        }
+
+        public bool ArcConner
+        {
+            get => (bool)GetValue(ArcConnerProperty);
+            set => SetValue(ArcConnerProperty, value);
+        }
+
+        public double StrokeThickness
+        {
+            get => (double)GetValue(StrokeThicknessProperty);
+            set => SetValue(StrokeThicknessProperty, value);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            Update(null);
+        }
+
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((Waitting)d).Update(e.Property);
+        }
+
+        /// <summary>
+        /// Builds a three-quarter arc of CircleRadius as Data (unless Data itself was set), rounds
+        /// its ends when ArcConner is set, and spins it while IsActive.
+        /// </summary>
+        private void Update(DependencyProperty changed)
+        {
+            if (changed == CircleRadiusProperty || changed == StrokeThicknessProperty || (changed == null && Data == null))
+            {
+                double r = CircleRadius;
+                double c = r + StrokeThickness / 2;
+                var figure = new PathFigure { StartPoint = new Point(c, c - r) };
+                figure.Segments.Add(new ArcSegment(new Point(c - r, c), new Size(r, r), 0, true, SweepDirection.Clockwise, true));
+                Data = new PathGeometry(new[] { figure });
+            }
+
+            if (GetTemplateChild("PART_Path") is System.Windows.Shapes.Path path)
+            {
+                path.StrokeStartLineCap = path.StrokeEndLineCap = ArcConner ? PenLineCap.Round : PenLineCap.Flat;
+                var rotate = new RotateTransform();
+                path.RenderTransformOrigin = new Point(0.5, 0.5);
+                path.RenderTransform = rotate;
+                if (IsActive)
+                    rotate.BeginAnimation(RotateTransform.AngleProperty, new DoubleAnimation(0, 360, new Duration(System.TimeSpan.FromSeconds(1))) { RepeatBehavior = RepeatBehavior.Forever });
+            }
+        }
     }
 }

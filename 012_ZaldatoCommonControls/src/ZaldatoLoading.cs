@@ -45,5 +45,113 @@ namespace Zaldato.CommonControls
         /// This flag tracks whether the storyboard is running, separate from IsActive.
         /// </summary>
         private bool isPlaying = false;
+
+        public Geometry Data
+        {
+            get => (Geometry)GetValue(DataProperty);
+            set => SetValue(DataProperty, value);
+        }
+
+        public double PathLength
+        {
+            get => (double)GetValue(PathLengthProperty);
+            set => SetValue(PathLengthProperty, value);
+        }
+
+        public Duration Duration
+        {
+            get => (Duration)GetValue(DurationProperty);
+            set => SetValue(DurationProperty, value);
+        }
+
+        public bool IsActive
+        {
+            get => (bool)GetValue(IsActiveProperty);
+            set => SetValue(IsActiveProperty, value);
+        }
+
+        public RepeatBehavior RepeatBehavior
+        {
+            get => (RepeatBehavior)GetValue(RepeatBehaviorProperty);
+            set => SetValue(RepeatBehaviorProperty, value);
+        }
+
+        public event RoutedEventHandler Completed
+        {
+            add => AddHandler(CompletedEvent, value);
+            remove => RemoveHandler(CompletedEvent, value);
+        }
+
+        protected override Geometry DefiningGeometry => Data ?? Geometry.Empty;
+
+        /// <summary>
+        /// A new Data measures its length; any change stops the animation and, while IsActive,
+        /// starts it again with the current values.
+        /// </summary>
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var loading = (ZaldatoLoading)d;
+            if (e.Property == DataProperty)
+            {
+                loading._pathLength = GetLength(loading.Data);
+                loading.PathLength = loading._pathLength;
+            }
+            loading.Restart();
+        }
+
+        /// <summary>
+        /// Draws the path in and out along its length: one dash as long as the path, moved from
+        /// fully hidden to fully past over Duration.
+        /// </summary>
+        private void Restart()
+        {
+            if (isPlaying)
+            {
+                _storyboard.Stop(this);
+                isPlaying = false;
+                SetValue(StrokeDashOffsetProperty, Double0Box);
+                ClearValue(StrokeDashArrayProperty);
+            }
+            if (!IsActive || _pathLength <= 0)
+                return;
+
+            // Dash lengths are in units of the stroke thickness.
+            double length = _pathLength / Math.Max(StrokeThickness, 1);
+            StrokeDashArray = new DoubleCollection { length, length };
+            var animation = new DoubleAnimation(length, -length, Duration);
+            Storyboard.SetTarget(animation, this);
+            Storyboard.SetTargetProperty(animation, new PropertyPath(StrokeDashOffsetProperty));
+            _storyboard = new Storyboard { RepeatBehavior = RepeatBehavior };
+            _storyboard.Children.Add(animation);
+            _storyboard.Completed += (s, e) =>
+            {
+                isPlaying = false;
+                RaiseEvent(new RoutedEventArgs(CompletedEvent, this));
+            };
+            _storyboard.Begin(this, true);
+            isPlaying = true;
+        }
+
+        private static double GetLength(Geometry geometry)
+        {
+            double length = 0;
+            if (geometry == null)
+                return length;
+            foreach (var figure in geometry.GetFlattenedPathGeometry().Figures)
+            {
+                var last = figure.StartPoint;
+                foreach (var segment in figure.Segments)
+                {
+                    var points = segment is PolyLineSegment poly ? poly.Points
+                        : segment is LineSegment line ? new PointCollection { line.Point } : new PointCollection();
+                    foreach (var point in points)
+                    {
+                        length += (point - last).Length;
+                        last = point;
+                    }
+                }
+            }
+            return length;
+        }
     }
 }

@@ -2,9 +2,13 @@ using Zaldato.CommonHelper;
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 namespace Zaldato.CommonControls.MessageBox
 {
@@ -43,6 +47,30 @@ namespace Zaldato.CommonControls.MessageBox
         private MessageBoxImage messageBoxImage;
         private string message;
         private string text;
+
+        public ZaldatoMessageBoxButton MessageBoxType
+        {
+            get => messageBoxType;
+            set { messageBoxType = value; OnPropertyChanged(); }
+        }
+
+        public MessageBoxImage MessageBoxImage
+        {
+            get => messageBoxImage;
+            set { messageBoxImage = value; OnPropertyChanged(); }
+        }
+
+        public string Message
+        {
+            get => message;
+            set { message = value; OnPropertyChanged(); }
+        }
+
+        public string Text
+        {
+            get => text;
+            set { text = value; OnPropertyChanged(); }
+        }
     }
 
     public class ZaldatoMessageBoxResult
@@ -63,10 +91,72 @@ namespace Zaldato.CommonControls.MessageBox
         private static ZaldatoMessageBoxResult okResult;
 
         private static ZaldatoMessageBoxResult cancelResult;
+
+        private ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType resultType, string text = null)
+        {
+            this.resultType = resultType;
+            this.text = text;
+        }
+
+        public ZaldatoMessageBoxResultType ResultType => resultType;
+
+        /// <summary>
+        /// The entered text; set only on a Text result.
+        /// </summary>
+        public string Text => text;
+
+        public static ZaldatoMessageBoxResult None => noneResult ??= new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.None);
+        public static ZaldatoMessageBoxResult Yes => yesResult ??= new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.Yes);
+        public static ZaldatoMessageBoxResult No => noResult ??= new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.No);
+        public static ZaldatoMessageBoxResult OK => okResult ??= new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.OK);
+        public static ZaldatoMessageBoxResult Cancel => cancelResult ??= new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.Cancel);
+
+        /// <summary>
+        /// The buttons a button set shows, each named by the result it gives. The Text set asks for
+        /// input and confirms it with OK.
+        /// </summary>
+        public static ZaldatoMessageBoxResultType[] ButtonsOf(ZaldatoMessageBoxButton button)
+        {
+            switch (button)
+            {
+                case ZaldatoMessageBoxButton.OKCancel:
+                case ZaldatoMessageBoxButton.Text:
+                    return new[] { ZaldatoMessageBoxResultType.OK, ZaldatoMessageBoxResultType.Cancel };
+                case ZaldatoMessageBoxButton.YesNoCancel:
+                    return new[] { ZaldatoMessageBoxResultType.Yes, ZaldatoMessageBoxResultType.No, ZaldatoMessageBoxResultType.Cancel };
+                case ZaldatoMessageBoxButton.YesNo:
+                    return new[] { ZaldatoMessageBoxResultType.Yes, ZaldatoMessageBoxResultType.No };
+                default:
+                    return new[] { ZaldatoMessageBoxResultType.OK };
+            }
+        }
+
+        /// <summary>
+        /// The result of clicking a button: OK on the Text set gives a Text result with the entered
+        /// text; every other click gives the shared result of that button.
+        /// </summary>
+        public static ZaldatoMessageBoxResult Of(ZaldatoMessageBoxButton button, ZaldatoMessageBoxResultType clicked, string text)
+        {
+            if (button == ZaldatoMessageBoxButton.Text && clicked == ZaldatoMessageBoxResultType.OK)
+                return new ZaldatoMessageBoxResult(ZaldatoMessageBoxResultType.Text, text ?? string.Empty);
+            switch (clicked)
+            {
+                case ZaldatoMessageBoxResultType.OK: return OK;
+                case ZaldatoMessageBoxResultType.Cancel: return Cancel;
+                case ZaldatoMessageBoxResultType.Yes: return Yes;
+                case ZaldatoMessageBoxResultType.No: return No;
+                default: return None;
+            }
+        }
     }
     public abstract class MessageBoxBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
     }
     public partial class ZaldatoMessageBox : Window, IComponentConnector, IStyleConnector
     {
@@ -74,7 +164,51 @@ namespace Zaldato.CommonControls.MessageBox
         /// This holds the result the dialog returns when it closes.
         /// </summary>
         private ZaldatoMessageBoxResult messageBoxResult;
-        private bool _contentLoaded;
+
+        private ZaldatoMessageBox(ZaldatoMessageBoxViewModel viewModel)
+        {
+            InitializeComponent();
+            DataContext = viewModel;
+            var shown = ZaldatoMessageBoxResult.ButtonsOf(viewModel.MessageBoxType);
+            foreach (Button button in buttons.Children)
+                button.Visibility = shown.Contains((ZaldatoMessageBoxResultType)button.Tag) ? Visibility.Visible : Visibility.Collapsed;
+            input.Visibility = viewModel.MessageBoxType == ZaldatoMessageBoxButton.Text ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Every button's click ends here (through the window's button style); closing the window
+        /// otherwise leaves the result None.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            var viewModel = (ZaldatoMessageBoxViewModel)DataContext;
+            messageBoxResult = ZaldatoMessageBoxResult.Of(viewModel.MessageBoxType, (ZaldatoMessageBoxResultType)((Button)sender).Tag, viewModel.Text);
+            Close();
+        }
+
+        /// <summary>
+        /// Shows a modal message box over the main window and returns the clicked button's result;
+        /// with ZaldatoMessageBoxButton.Text it asks for a line of text, which a Text result carries.
+        /// </summary>
+        public static ZaldatoMessageBoxResult Show(string message, string caption, ZaldatoMessageBoxButton button = ZaldatoMessageBoxButton.OK, MessageBoxImage image = MessageBoxImage.None)
+        {
+            var box = new ZaldatoMessageBox(new ZaldatoMessageBoxViewModel { Message = message, MessageBoxType = button, MessageBoxImage = image, Text = string.Empty })
+            {
+                Title = caption
+            };
+            var owner = Application.Current?.MainWindow;
+            if (owner != null && owner != box && owner.IsVisible)
+                box.Owner = owner;
+            else
+                box.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            box.ShowDialog();
+            return box.messageBoxResult ?? ZaldatoMessageBoxResult.None;
+        }
+
+        public static ZaldatoMessageBoxResult ShowError(string message, string caption)
+        {
+            return Show(message, caption, ZaldatoMessageBoxButton.OK, MessageBoxImage.Error);
+        }
     }
 
     public partial class MessagBoxTextBox : UserControl, IComponentConnector
@@ -122,11 +256,98 @@ namespace Zaldato.CommonControls.MessageBox
         /// The previously focused element is stored so focus can go back to it.
         /// </summary>
         private IInputElement previousFocused;
-        internal MessagBoxTextBox root;
-        internal Border border;
-        internal TextBlock tb_water;
-        internal TextBox textBox;
-        private bool _contentLoaded;
+
+        public MessagBoxTextBox()
+        {
+            InitializeComponent();
+            _onTextChangedHandler = (s, e) => Text = textBox.Text;
+            textBox.PreviewTextInput += (s, e) => e.Handled = DigitsOnly && !e.Text.All(char.IsDigit);
+            Loaded += (s, e) =>
+            {
+                textBox.TextChanged += _onTextChangedHandler;
+                previousFocused = Keyboard.FocusedElement;
+                Keyboard.Focus(textBox);
+            };
+            Unloaded += (s, e) =>
+            {
+                textBox.TextChanged -= _onTextChangedHandler;
+                if (previousFocused != null)
+                    Keyboard.Focus(previousFocused);
+            };
+        }
+
+        public Thickness InnerBorderThickness
+        {
+            get => (Thickness)GetValue(InnerBorderThicknessProperty);
+            set => SetValue(InnerBorderThicknessProperty, value);
+        }
+
+        public double BorderCornerRadius
+        {
+            get => (double)GetValue(BorderCornerRadiusProperty);
+            set => SetValue(BorderCornerRadiusProperty, value);
+        }
+
+        public TextWrapping ZaldatoTextWrapping
+        {
+            get => (TextWrapping)GetValue(ZaldatoTextWrappingProperty);
+            set => SetValue(ZaldatoTextWrappingProperty, value);
+        }
+
+        public string LabelText
+        {
+            get => (string)GetValue(labelTextProperty);
+            set => SetValue(labelTextProperty, value);
+        }
+
+        public string Text
+        {
+            get => (string)GetValue(textProperty);
+            set => SetValue(textProperty, value);
+        }
+
+        public bool DigitsOnly
+        {
+            get => (bool)GetValue(digitsOnlyProperty);
+            set => SetValue(digitsOnlyProperty, value);
+        }
+
+        public MessageBoxImage IconName
+        {
+            get => (MessageBoxImage)GetValue(iconNameProperty);
+            set => SetValue(iconNameProperty, value);
+        }
+
+        public int MaxLength
+        {
+            get => (int)GetValue(maxLengthProperty);
+            set => SetValue(maxLengthProperty, value);
+        }
+
+        public bool IsReadOnly
+        {
+            get => (bool)GetValue(isReadOnlyProperty);
+            set => SetValue(isReadOnlyProperty, value);
+        }
+
+        /// <summary>
+        /// Passes each property on to the inner border, text box and watermark; the watermark shows
+        /// only while the text is empty. A MaxLength of 0 means no limit, as in TextBox.
+        /// </summary>
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var control = (MessagBoxTextBox)d;
+            if (control.textBox == null)
+                return;
+            control.border.BorderThickness = control.InnerBorderThickness;
+            control.border.CornerRadius = new CornerRadius(control.BorderCornerRadius);
+            control.textBox.TextWrapping = control.ZaldatoTextWrapping;
+            control.textBox.MaxLength = control.MaxLength;
+            control.tb_water.Text = control.LabelText;
+            if (control.textBox.Text != control.Text)
+                control.textBox.Text = control.Text;
+            control.tb_water.Visibility = string.IsNullOrEmpty(control.Text) ? Visibility.Visible : Visibility.Collapsed;
+        }
     }
 
     public partial class MessageBoxIcon : UserControl, IComponentConnector
@@ -137,8 +358,36 @@ namespace Zaldato.CommonControls.MessageBox
         public static readonly DependencyProperty IconNameProperty = DependencyProperty.Register("IconName", typeof(MessageBoxImage), typeof(MessageBoxIcon),
             new FrameworkPropertyMetadata(default(MessageBoxImage), OnPropertyChanged));
 
-        internal MessageBoxIcon root;
-        internal System.Windows.Shapes.Path path;
-        private bool _contentLoaded;
+        public MessageBoxIcon()
+        {
+            InitializeComponent();
+        }
+
+        public MessageBoxImage IconName
+        {
+            get => (MessageBoxImage)GetValue(IconNameProperty);
+            set => SetValue(IconNameProperty, value);
+        }
+
+        /// <summary>
+        /// A red disc for an error, an amber triangle for a warning, a blue disc for information and
+        /// a green one for a question; nothing for None.
+        /// </summary>
+        private static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var icon = (MessageBoxIcon)d;
+            string data = "M12,2 A10,10 0 1 1 12,22 A10,10 0 1 1 12,2 Z";
+            string color;
+            switch (icon.IconName)
+            {
+                case MessageBoxImage.Error: color = "#E53935"; break;
+                case MessageBoxImage.Warning: color = "#FFA000"; data = "M12,2 L23,21 L1,21 Z"; break;
+                case MessageBoxImage.Information: color = "#1E88E5"; break;
+                case MessageBoxImage.Question: color = "#43A047"; break;
+                default: color = null; break;
+            }
+            icon.path.Data = color == null ? null : Geometry.Parse(data);
+            icon.path.Fill = color == null ? null : (Brush)new BrushConverter().ConvertFromString(color);
+        }
     }
 }

@@ -8,6 +8,8 @@ namespace Zaldato.Language.Properties
         public static string zaldato => "Zaldato";
         public static string Ok => "OK";
         public static string Cancel => "Cancel";
+        public static string Yes => "Yes";
+        public static string No => "No";
         public static string Delete => "Delete";
         public static string Download => "Download";
         public static string End => "End";
