@@ -71,7 +71,7 @@ namespace Zaldato.Dispatcher.Windows
                 new ZaldatoDialogAction() { Content = okContent, ButtonStyle = buttonStyle }
             };
 
-            return CreateShowDialog(owner, title, body, null, false, actions, ZaldatoDialogActionDirection.Default, needMask);
+            return CreateShowDialog(owner, title, body, null, false, actions, ZaldatoDialogActionDirection.Horizontal, needMask);
         }
 
         public static bool? CreateShowDialog(Window owner, string title, string body, string okContent, bool needMask = true)
@@ -80,20 +80,20 @@ namespace Zaldato.Dispatcher.Windows
             // false.
             var actions = new List<ZaldatoDialogAction>
             {
-                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Highlight },
-                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Secondary },
+                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Filled },
+                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Tonal },
             };
 
-            return CreateShowDialog(owner, title, body, null, false, actions, ZaldatoDialogActionDirection.Default, needMask);
+            return CreateShowDialog(owner, title, body, null, false, actions, ZaldatoDialogActionDirection.Horizontal, needMask);
         }
 
-        public static bool? CreateShowDialog(Window owner, string title, string body, IEnumerable<ZaldatoDialogAction> actions, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Default, bool needMask = true)
+        public static bool? CreateShowDialog(Window owner, string title, string body, IEnumerable<ZaldatoDialogAction> actions, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Horizontal, bool needMask = true)
         {
             return CreateShowDialog(owner, title, body, null, false, actions, actionDirection, needMask);
         }
 
         /// <summary>
-        /// 显示对话框，带 <see cref="ZaldatoDialogType.Notification"/> 样式
+        /// 显示对话框，带 <see cref="ZaldatoDialogType.Normal"/> 样式
         /// </summary>
         /// <param name="owner"></param>
         /// <param name="title"></param>
@@ -104,9 +104,9 @@ namespace Zaldato.Dispatcher.Windows
         /// <param name="actionDirection"></param>
         /// <param name="needMask"></param>
         /// <returns></returns>
-        public static bool? CreateShowDialog(Window owner, string title, string body, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Default, bool needMask = true)
+        public static bool? CreateShowDialog(Window owner, string title, string body, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Horizontal, bool needMask = true)
         {
-            return CreateShowDialogCore(owner, ZaldatoDialogType.Notification, title, body, null, null, null, customContent, showCustomArea, actions, actionDirection, needMask);
+            return CreateShowDialogCore(owner, ZaldatoDialogType.Normal, title, body, null, null, null, customContent, showCustomArea, actions, actionDirection, needMask);
         }
 
         /// <summary>
@@ -123,14 +123,14 @@ namespace Zaldato.Dispatcher.Windows
         {
             var actions = new List<ZaldatoDialogAction>
             {
-                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Highlight },
-                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Secondary },
+                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Filled },
+                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Tonal },
             };
 
-            return CreateIconShowDialog(owner, title, body, icon, null, false, actions, ZaldatoDialogActionDirection.Default, needMask);
+            return CreateIconShowDialog(owner, title, body, icon, null, false, actions, ZaldatoDialogActionDirection.Horizontal, needMask);
         }
 
-        public static bool? CreateIconShowDialog(Window owner, string title, string body, string icon, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Default, bool needMask = true)
+        public static bool? CreateIconShowDialog(Window owner, string title, string body, string icon, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Horizontal, bool needMask = true)
         {
             return CreateShowDialogCore(owner, ZaldatoDialogType.Icon, title, body, icon, null, null, customContent, showCustomArea, actions, actionDirection, needMask);
         }
@@ -149,14 +149,14 @@ namespace Zaldato.Dispatcher.Windows
         {
             var actions = new List<ZaldatoDialogAction>
             {
-                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Highlight },
-                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Secondary },
+                new ZaldatoDialogAction() { Content = okContent, ButtonStyle = ZaldatoDialogButtonStyle.Filled },
+                new ZaldatoDialogAction() { Content = Zaldato.Language.Properties.Resources.Cancel, IsCancel = true, ButtonStyle = ZaldatoDialogButtonStyle.Tonal },
             };
 
-            return CreateIllustrationShowDialog(owner, title, body, icon, null, false, actions, ZaldatoDialogActionDirection.Default, needMask);
+            return CreateIllustrationShowDialog(owner, title, body, icon, null, false, actions, ZaldatoDialogActionDirection.Horizontal, needMask);
         }
 
-        public static bool? CreateIllustrationShowDialog(Window owner, string title, string body, string illustration, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Default, bool needMask = true)
+        public static bool? CreateIllustrationShowDialog(Window owner, string title, string body, string illustration, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Horizontal, bool needMask = true)
         {
             return CreateShowDialogCore(owner, ZaldatoDialogType.Illustration, title, body, null, illustration, null, customContent, showCustomArea, actions, actionDirection, needMask);
         }
@@ -174,9 +174,9 @@ namespace Zaldato.Dispatcher.Windows
         /// <param name="actionDirection"></param>
         /// <param name="needMask"></param>
         /// <returns></returns>
-        public static bool? CreateMediaShowDialog(Window owner, string title, string body, string media, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Default, bool needMask = true)
+        public static bool? CreateMediaShowDialog(Window owner, string title, string body, string media, object customContent = null, bool showCustomArea = false, IEnumerable<ZaldatoDialogAction> actions = null, ZaldatoDialogActionDirection actionDirection = ZaldatoDialogActionDirection.Horizontal, bool needMask = true)
         {
-            return CreateShowDialogCore(owner, ZaldatoDialogType.Gif, title, body, null, null, media, customContent, showCustomArea, actions, actionDirection, needMask);
+            return CreateShowDialogCore(owner, ZaldatoDialogType.Media, title, body, null, null, media, customContent, showCustomArea, actions, actionDirection, needMask);
         }
 
         /// <summary>
