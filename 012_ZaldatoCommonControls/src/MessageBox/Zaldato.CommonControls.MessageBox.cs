@@ -192,12 +192,13 @@ namespace Zaldato.CommonControls.MessageBox
         /// </summary>
         public static ZaldatoMessageBoxResult Show(string message, string caption, ZaldatoMessageBoxButton button = ZaldatoMessageBoxButton.OK, MessageBoxImage image = MessageBoxImage.None)
         {
+            // Read before the box exists: WPF makes the first window created the main window.
+            var owner = Application.Current?.MainWindow;
             var box = new ZaldatoMessageBox(new ZaldatoMessageBoxViewModel { Message = message, MessageBoxType = button, MessageBoxImage = image, Text = string.Empty })
             {
                 Title = caption
             };
-            var owner = Application.Current?.MainWindow;
-            if (owner != null && owner != box && owner.IsVisible)
+            if (owner != null && owner.IsVisible)
                 box.Owner = owner;
             else
                 box.WindowStartupLocation = WindowStartupLocation.CenterScreen;
