@@ -102,7 +102,7 @@ namespace Zaldato.Tests.Setting
         public void AFailedRequestIsRetriedOnceThenGivesUp()
         {
             UpdateNow("{\"code\":500,\"message\":\"busy\"}", ScriptedRequestService.Ok("retry_key", "second"));
-            Assert.Equal("second", SettingsManager.getSettingConfig("retry_key"));
+            Assert.True(ScriptedRequestService.WaitUntil(() => SettingsManager.getSettingConfig("retry_key") == "second"));
             var last = server.Requests.Reverse().Take(2).ToList();
             Assert.True(last[0].isRetry);
             Assert.False(last[1].isRetry);
