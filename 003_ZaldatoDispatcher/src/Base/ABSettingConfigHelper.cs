@@ -8,17 +8,14 @@ using System.Threading;
 using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.ChannelNetwork;
-using Zaldato.CommonControls.uiBase.log;
 using Zaldato.CommonHelper;
 using Zaldato.CommonLog;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Structs;
-using Zaldato.Modules.Mediators;
 using Zaldato.DataCommon;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using setting;
-using Zaldato.DataCore.Model;
 using LogHelper = Zaldato.CommonLog.LogHelper;
 using SettingsManager = setting.SettingsManager;
 
@@ -147,22 +144,22 @@ namespace Zaldato.Dispatcher.Base
         {
             switch (e.Level)
             {
-                case setting.LogEventArgs.LogLevelEnum.DEBUG:
+                case setting.LogEventArgs.LogLevelEnum.Debug:
                     LogHelper.Debug(e.Message);
                     break;
-                case setting.LogEventArgs.LogLevelEnum.INFO:
+                case setting.LogEventArgs.LogLevelEnum.Info:
                     LogHelper.Info(e.Message);
                     break;
-                case setting.LogEventArgs.LogLevelEnum.WARN:
+                case setting.LogEventArgs.LogLevelEnum.Warn:
                     LogHelper.Warn(e.Message);
                     break;
-                case setting.LogEventArgs.LogLevelEnum.TRACE:
+                case setting.LogEventArgs.LogLevelEnum.Trace:
                     LogHelper.Trace(e.Message);
                     break;
-                case setting.LogEventArgs.LogLevelEnum.ERROR:
+                case setting.LogEventArgs.LogLevelEnum.Error:
                     LogHelper.Error(e.Message);
                     break;
-                case setting.LogEventArgs.LogLevelEnum.FATAL:
+                case setting.LogEventArgs.LogLevelEnum.Fatal:
                     LogHelper.Fatal(e.Message);
                     break;
             }
@@ -665,8 +662,8 @@ namespace Zaldato.Dispatcher.Base
             private void RequestByHttp(string url, Action<SettingResponse, SettingChannel> callback)
             {
                 // 请求服务接口
-                var response = SettingsManager.decodeSetting(doRequest(url), SettingChannel.Http);
-                callback(response, SettingChannel.Http);
+                var response = SettingsManager.decodeSetting(doRequest(url), SettingChannel.http);
+                callback(response, SettingChannel.http);
             }
 
             private void RequestByZaldato(Action<SettingResponse, SettingChannel> callback)
@@ -676,37 +673,37 @@ namespace Zaldato.Dispatcher.Base
                     // Any status other than "success" is reported as a failure, including a
                     // missing status. A failed SettingResponse is still passed to the callback so
                     // the manager can continue with its retry logic.
-                    if (result.Value<string>("status") == "success")
+                    if (result?.Value<string>("status") == "success")
                     {
-                        var success = SettingsManager.decodeSetting(result.Value<string>("result"), SettingChannel.Zaldato);
-                        callback(success, SettingChannel.Zaldato);
+                        var success = SettingsManager.decodeSetting(result.Value<string>("result"), SettingChannel.zaldato);
+                        callback(success, SettingChannel.zaldato);
                     }
                     else
                     {
-                        LogHelper.Info(string.Format("ABSetting request: channel={0}, status=fail", SettingChannel.Zaldato));
+                        LogHelper.Info(string.Format("ABSetting request: channel={0}, status=fail", SettingChannel.zaldato));
                         ZalteLioManager.Instance.ReadyReport(new SettingPostModule
                         {
                             action = "result",
                             isSuccess = false,
-                            errorMessage = result.Value<string>("message"),
+                            errorMessage = result?.Value<string>("message"),
                             postTime = (TimeHelper.GetTimeStamp()).ToString(),
-                            channel = SettingChannel.Zaldato.ToString()
+                            channel = SettingChannel.zaldato.ToString()
                         }, false);
                         // 捞取失败通知ABSetting请求失败
                         SettingResponse failure = new SettingResponse();
                         failure.success = false;
-                        callback(failure, SettingChannel.Zaldato);
+                        callback(failure, SettingChannel.zaldato);
                     }
                 };
                 var request = createBody();
-                LogHelper.Info(string.Format("ABSetting request: channel={0}, status=start", SettingChannel.Zaldato));
+                LogHelper.Info(string.Format("ABSetting request: channel={0}, status=start", SettingChannel.zaldato));
                 ZalteLioManager.Instance.ReadyReport(new SettingPostModule
                 {
                     action = "start",
                     isSuccess = true,
                     errorMessage = "",
                     postTime = (TimeHelper.GetTimeStamp()).ToString(),
-                    channel = SettingChannel.Zaldato.ToString()
+                    channel = SettingChannel.zaldato.ToString()
                 }, false);
 
                 // The body built by createBody is sent as Str0 and is used as the header JSON of
@@ -731,9 +728,9 @@ namespace Zaldato.Dispatcher.Base
                         isSuccess = true,
                         errorMessage = "",
                         postTime = (TimeHelper.GetTimeStamp()).ToString(),
-                        channel = SettingChannel.Http.ToString()
+                        channel = SettingChannel.http.ToString()
                     }, false);
-                    LogHelper.Info(string.Format("ABSetting request: channel={0}, status=start", SettingChannel.Http));
+                    LogHelper.Info(string.Format("ABSetting request: channel={0}, status=start", SettingChannel.http));
                     // 创建http请求，将参数信息写入http的body中
                     var request = (HttpWebRequest)WebRequest.Create(url);
                     request.ContentType = "application/json";
@@ -762,9 +759,9 @@ namespace Zaldato.Dispatcher.Base
                         isSuccess = false,
                         errorMessage = $"{e}",
                         postTime = (TimeHelper.GetTimeStamp()).ToString(),
-                        channel = SettingChannel.Http.ToString()
+                        channel = SettingChannel.http.ToString()
                     }, false);
-                    LogHelper.Info(string.Format("ABSetting request: channel={0}, status=fail", SettingChannel.Http));
+                    LogHelper.Info(string.Format("ABSetting request: channel={0}, status=fail", SettingChannel.http));
                     LogHelper.Error("setting " + e);
                 }
 

@@ -3,8 +3,6 @@ using System.IO;
 using System.Net;
 using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
-using Zaldato.CommonControls.ViewModels;
-using Zaldato.CommonControls.Views;
 using Zaldato.CommonLog;
 using Zaldato.DataCommon;
 using Zaldato.DataCore;
@@ -119,7 +117,7 @@ namespace Zaldato.Dispatcher.Base
             return SettingsManager.getSettingConfig(key);
         }
 
-        public class settingListener : SettingsUpdateListener
+        public class settingListener : ABSettingConfigHelper.settingListener
         {
             public void onSettingsUpdate(SettingsData settingsData)
             {
@@ -131,7 +129,7 @@ namespace Zaldato.Dispatcher.Base
         /// The url comes from the settings library, and groupName is always GROUP_NAME_ZALDATO,
         /// which createBody also writes into the body.
         /// </summary>
-        public class settingRequestService : RequestService
+        public class settingRequestService : ABSettingConfigHelper.settingRequestService
         {
             public SettingResponse request(String url)
             {
@@ -140,7 +138,7 @@ namespace Zaldato.Dispatcher.Base
 
             private SettingResponse getSettingResponse(string resultJson)
             {
-                return SettingsManager.decodeSetting(resultJson);
+                return SettingsManager.decodeSetting(resultJson, SettingChannel.http);
             }
 
             string doRequest(string url, string groupName)

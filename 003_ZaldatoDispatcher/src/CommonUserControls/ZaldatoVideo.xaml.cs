@@ -6,7 +6,6 @@ using Zaldato.CommonHelper.Collections;
 using System;
 using System.Threading.Tasks;
 using Zaldato.CommonLog;
-using Zaldato.CommonHelper.Enumerations;
 
 namespace Zaldato.Dispatcher.CommonUserControls
 {

@@ -1,7 +1,6 @@
 using Zaldato.CommonHelper;
 using Zaldato.Dispatcher.CommonUserControls;
 using Zaldato.Dispatcher.ControlViewModels;
-using Zaldato.DataCore.BaseViewModels;
 using Zaldato.DataModel.Models;
 using Zaldato.Language.Properties;
 using System;

@@ -4,7 +4,6 @@ using Zaldato.Dispatcher.Base;
 using Zaldato.Dispatcher.Command;
 using Zaldato.Dispatcher.Controls;
 using Zaldato.Dispatcher.Helpers;
-using Zaldato.Dispatcher.Object;
 using Zaldato.DataCommon;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Data;
 using Zaldato.DataModel.Models;
-using Zaldato.DataModel.Schemas;
 
 namespace Zaldato.Dispatcher.Converters
 {

@@ -1,7 +1,8 @@
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
-using Zaldato.Dispatcher.Windows.CommonConfirmDialog;
+using Zaldato.Dispatcher.Windows;
+using static Zaldato.Dispatcher.Windows.CommonConfirmDialog;
 using Zaldato.Language.Properties;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Zaldato.Dispatcher.WindowsUI;
 using Zaldato.Language;
 
 namespace Zaldato.Dispatcher.Windows

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Zaldato.CommonHelper.Helpers;
 using Zaldato.CommonLog;
 using Zaldato.ChannelNetwork;
 using Zaldato.Dispatcher.Base;

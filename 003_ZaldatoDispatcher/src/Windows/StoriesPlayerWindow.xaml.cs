@@ -14,7 +14,6 @@ using Zaldato.ZalteLio.Workers;
 using Zaldato.CommonHelper;
 using Zaldato.CommonHelper.Collections;
 using Zaldato.DataCommon;
-using Zaldato.DataCore.Operations;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Point = System.Drawing.Point;

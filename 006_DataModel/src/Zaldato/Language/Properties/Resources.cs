@@ -58,6 +58,8 @@ namespace Zaldato.Language.Properties
 
         public static string Chat_MsgDescription_SentPhoto => "[Photo]";
         public static string Chat_MsgDescription_SentVideo => "[Video]";
+        public static string VideoExpired => "This video is no longer available.";
+        public static string VideoLoadFailed => "The video could not be loaded. Try again.";
         public static string Chat_MsgDescription_SentVoice => "[Voice]";
         public static string Chat_MsgDescription_SentFile => "[File]";
         public static string Chat_RefStory_YourStory => "Your story";
