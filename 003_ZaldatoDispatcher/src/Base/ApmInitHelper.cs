@@ -97,7 +97,7 @@ namespace Zaldato.Dispatcher.Base
                 case LogLevelEnum.Info:
                     LogHelper.Info(e.Message);
                     break;
-                case LogLevelEnum.Warning:
+                case LogLevelEnum.Warn:
                     LogHelper.Warn(e.Message);
                     break;
                 case LogLevelEnum.Trace:

@@ -150,7 +150,7 @@ namespace Zaldato.Dispatcher.Base
         /// </summary>
         /// <param name="actionType">动作类型</param>
         /// <param name="para">动作参数</param>
-        public Object StartAction(ActionTypes actionType, ActionParamer para)
+        public Object StartAction(ActionTypes actionType, ActionParamer para = default)
         {
             // Returns null when no Market exists, so the caller cannot tell that from a task
             // result of null.
@@ -196,7 +196,7 @@ namespace Zaldato.Dispatcher.Base
         /// </summary>
         /// <param name="handleType">处理类型</param>
         /// <param name="data">需要处理的数据</param>
-        public void StartHandle(HandleTypes handleType, HandleParamer data)
+        public void StartHandle(HandleTypes handleType, HandleParamer data = default)
         {
             // Sends the handle to every live plugin, the sender included. The list is not locked
             // while it is walked.

@@ -8,6 +8,7 @@ using Zaldato.DataCommon;
 using Zaldato.DataCore;
 using Newtonsoft.Json.Linq;
 using setting;
+using LogHelper = Zaldato.CommonLog.LogHelper;
 
 namespace Zaldato.Dispatcher.Base
 {

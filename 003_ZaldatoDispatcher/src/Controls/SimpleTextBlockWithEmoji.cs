@@ -144,7 +144,7 @@ namespace Zaldato.Dispatcher.Controls
                             // Layout is forced so the check below sees the image's current
                             // position.
                             this.UpdateLayout();
-                            if (!emojiImg.ChildIsFullInParent(this))
+                            if (!ControlHelper.ChildIsFullInParent(emojiImg, this))
                             {
 
                                 // When an emoji does not fully fit, it is dropped, along with a
@@ -157,7 +157,7 @@ namespace Zaldato.Dispatcher.Controls
                                     var run = Inlines.Last() as Run;
                                     if (run != null)
                                     {
-                                        if (this.CalcTextWidth(run.Text) <= 10)
+                                        if (ControlHelper.CalcTextWidth(this, run.Text) <= 10)
                                         {
                                             Inlines.Remove(run);
                                         }
@@ -197,7 +197,7 @@ namespace Zaldato.Dispatcher.Controls
                     this.UpdateLayout();
                     var warp = lastEmojiElm;
                     if (warp != null)
-                        if (!lastImg.ChildIsFullInParentV2(this))
+                        if (!ControlHelper.ChildIsFullInParentV2(lastImg, this))
                         {
                             // Everything from the last emoji onward is removed, including the
                             // emoji, and "..." takes its place.

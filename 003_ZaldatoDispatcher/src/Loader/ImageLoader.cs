@@ -195,7 +195,7 @@ namespace Zaldato.Dispatcher.Loader
                     {
                         bitmap.IsWebp = codec.FrameCount > 1;
                         SKSizeI size = Fit(decoded.Width, decoded.Height, maxSizes);
-                        using (var scaled = size.Width == decoded.Width ? null : decoded.Resize(new SKImageInfo(size.Width, size.Height, SKColorType.Bgra8888, SKAlphaType.Premul), SKFilterQuality.Medium))
+                        using (var scaled = size.Width == decoded.Width ? null : decoded.Resize(new SKImageInfo(size.Width, size.Height, SKColorType.Bgra8888, SKAlphaType.Premul), new SKSamplingOptions(SKFilterMode.Linear)))
                         using (var bgra = (scaled ?? decoded).Copy(SKColorType.Bgra8888))
                         {
                             bitmap.BitmapSource = bgra.ToBitmapSource();

@@ -44,7 +44,7 @@ namespace Zaldato.Dispatcher.Profile
                         CommonConfirmDialog.CreateShowDialog(Application.Current.MainWindow, new CommonConfirmDialogViewModel()
                         {
                             Title = Zaldato.Language.Properties.Resources.RemarkTip,
-                            ButtonType = ButtonTypeEnum.OK
+                            ButtonType = ButtonTypeEnum.Ok
                         });
                     }
                 }

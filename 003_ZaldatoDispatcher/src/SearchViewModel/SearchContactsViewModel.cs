@@ -423,8 +423,8 @@ namespace Zaldato.Dispatcher.SearchViewModel
                 var results = allBuddies.Where(where).ToList();
                 if (results.Count > 0)
                 {
-                    // The order comes from HeadModel.CompareTo.
-                    results.Sort((x, y) => x.CompareTo(y));
+                    // Sorted by the shown name.
+                    results.Sort((x, y) => string.Compare(x.AliasByRemark, y.AliasByRemark, StringComparison.CurrentCultureIgnoreCase));
 
                     foreach (HeadModel r in results)
                     {

@@ -80,7 +80,7 @@ namespace Zaldato.Dispatcher.Windows
             // The photo and stream are reset before Show so that nothing from a previous stream
             // carries over. A null photoStream makes ViewPhoto hide both arrows.
             if (viewerInstance == null) viewerInstance = new PhotoViewerWindow();
-            viewerInstance.Owner = App.Current.MainWindow;
+            viewerInstance.Owner = Application.Current.MainWindow;
             viewerInstance.logInput = logInput;
             viewerInstance.photoStream = null;
             viewerInstance.photo = null;
@@ -99,7 +99,7 @@ namespace Zaldato.Dispatcher.Windows
         public static void View(Photo photo, PhotoStream photoStream, MediaMessageShowModuleInput logInput = null)
         {
             if (viewerInstance == null) viewerInstance = new PhotoViewerWindow();
-            viewerInstance.Owner = App.Current.MainWindow;
+            viewerInstance.Owner = Application.Current.MainWindow;
             viewerInstance.logInput = logInput;
             viewerInstance.photoStream = photoStream;
             viewerInstance.photo = photo;

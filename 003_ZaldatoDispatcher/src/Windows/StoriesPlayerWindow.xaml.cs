@@ -45,7 +45,7 @@ namespace Zaldato.Dispatcher.Windows
                 if (instance == null)
                 {
                     instance = new StoriesPlayerWindow();
-                    instance.Owner = App.Current.MainWindow;
+                    instance.Owner = Application.Current.MainWindow;
                 }
 
                 return instance;
@@ -191,7 +191,7 @@ namespace Zaldato.Dispatcher.Windows
                 image.ReloadImage(() => {
                     if (story == Story)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
                     }
                 }, null);
             }
@@ -211,7 +211,7 @@ namespace Zaldato.Dispatcher.Windows
                 linkImage.ReloadImage(() => {
                     if (story == Story)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
                     }
                 }, null);
             }

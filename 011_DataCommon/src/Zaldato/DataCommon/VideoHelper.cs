@@ -185,6 +185,24 @@ namespace Zaldato.DataCommon
 		}
 
 		/// <summary>
+		/// The first video stream of the file (null when it has none or can't be read), and whether
+		/// it is H.265.
+		/// </summary>
+		public static MediaInfoDotNet.Models.VideoStream GetVideoInfo(string path, out bool isH265)
+		{
+			isH265 = CheckVideoIsH265(path);
+			try
+			{
+				return new MediaInfoDotNet.MediaFile(path).Video.FirstOrDefault();
+			}
+			catch (Exception ex)
+			{
+				LogHelper.Error("GetVideoInfo failed: " + path, ex);
+				return null;
+			}
+		}
+
+		/// <summary>
 		/// True when the file's video is H.265 (HEVC), which the WPF player can't play.
 		/// </summary>
 		public static bool CheckVideoIsH265(string path)

@@ -35,6 +35,15 @@ namespace Zaldato.DataModel.Models
             return result != 0 ? result : _build.CompareTo(other._build);
         }
 
+        /// <summary>
+        /// The version as one number, two decimal digits per minor and build part: 1.2.3 gives
+        /// 10203.
+        /// </summary>
+        public int VersionCode()
+        {
+            return _major * 10000 + _minor * 100 + _build;
+        }
+
         public override string ToString()
         {
             return string.Format("{0}.{1}.{2}", _major, _minor, _build);

@@ -1,0 +1,30 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace Zaldato.Dispatcher.Controls
+{
+    /// <summary>
+    /// An emoji inside a text: its picture in a container panel, standing for the emoji's text.
+    /// </summary>
+    public class EmojiInline : InlineUIContainer
+    {
+        private readonly Panel container;
+
+        public EmojiInline(Panel container, string emoji) : base(container)
+        {
+            this.container = container;
+            Emoji = emoji;
+        }
+
+        /// <summary>
+        /// The emoji's text.
+        /// </summary>
+        public string Emoji { get; }
+
+        public void ChildAdd(UIElement child)
+        {
+            container.Children.Add(child);
+        }
+    }
+}
