@@ -108,7 +108,10 @@ namespace ZaldatoServer
                     await context.Request.InputStream.CopyToAsync(buffer);
                     body = buffer.ToArray();
                 }
-                if (!routes.TryGetValue(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath, out var handler))
+                // A path without its own route goes to the route of its folder ("GET /photo/").
+                string path = context.Request.Url.AbsolutePath;
+                if (!routes.TryGetValue(context.Request.HttpMethod + " " + path, out var handler)
+                    && !routes.TryGetValue(context.Request.HttpMethod + " " + path.Substring(0, path.LastIndexOf('/') + 1), out handler))
                 {
                     response.StatusCode = 404;
                     return;

@@ -5,8 +5,8 @@ namespace Zaldato.CommonHelper
     public static class FileHelper
     {
         /// <summary>
-        /// Base address of the server's photo store; the program sets it from the server address
-        /// it connects to.
+        /// Base address of the server's photo store; ApplicationSettings sets it from the backend
+        /// host setting.
         /// </summary>
         public static string PhotoServerUrl { get; set; }
 

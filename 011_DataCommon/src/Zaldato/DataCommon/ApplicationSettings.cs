@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using Zaldato.CommonHelper;
 using Zaldato.DataCommon.Storage;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
@@ -150,6 +151,7 @@ namespace Zaldato.DataCommon
 			language = storage.GetString(LANGUAGE_KEY);
 			lastRunTime = storage.GetString(LAST_RUN_TIME_KEY);
 			backendHostName = storage.GetString(BACKEND_HOST_NAME_KEY);
+			FileHelper.PhotoServerUrl = "http://" + BackendHostName;
 		}
 
 		public static ApplicationSettings Instance => lazy.Value;
@@ -184,6 +186,7 @@ namespace Zaldato.DataCommon
 			{
 				SetProperty(ref backendHostName, value);
 				ApplicationStorage.Instance.SetString(BACKEND_HOST_NAME_KEY, value);
+				FileHelper.PhotoServerUrl = "http://" + BackendHostName;
 			}
 		}
 
