@@ -17,7 +17,7 @@ namespace Zaldato.Dispatcher.Base
     public class ApmFileUtils
     {
         /// <summary>
-        /// The &amp;&amp; short-circuits: when apm-win.dll is missing, the native dll is neither
+        /// The &amp;&amp; short-circuits: when apm_win.dll is missing, the native dll is neither
         /// checked nor logged.
         /// </summary>
         static public bool checkIfApmAndNativeFileExist()
@@ -29,7 +29,7 @@ namespace Zaldato.Dispatcher.Base
         {
             String dic = Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Substring(8));
             // Looks beside the running assembly, not in the current working directory.
-            string path_apm_win = Path.Combine(dic, "apm-win.dll");
+            string path_apm_win = Path.Combine(dic, "apm_win.dll");
 
             if (File.Exists(path_apm_win))
             {
