@@ -2,7 +2,8 @@ using Zaldato.ZalteLio;
 using Zaldato.ZalteLio.Modules;
 using Zaldato.CommonHelper;
 using Zaldato.Language.Properties;
-using Zaldato.Dispatcher.Windows.CommonConfirmDialog;
+using Zaldato.Dispatcher.Windows;
+using static Zaldato.Dispatcher.Windows.CommonConfirmDialog;
 using System;
 using System.Linq;
 using System.Windows;
@@ -43,7 +44,7 @@ namespace Zaldato.Dispatcher.Profile
                         CommonConfirmDialog.CreateShowDialog(Application.Current.MainWindow, new CommonConfirmDialogViewModel()
                         {
                             Title = Zaldato.Language.Properties.Resources.RemarkTip,
-                            ButtonType = ButtonTypeEnum.OK
+                            ButtonType = ButtonTypeEnum.Ok
                         });
                     }
                 }
