@@ -23,6 +23,7 @@ namespace ZaldatoServer
         public Connection Connection { get; } = new Connection();
         public Accounts Accounts { get; } = new Accounts();
         public LogIntake Logs { get; } = new LogIntake();
+        public FeedbackIntake Feedback { get; } = new FeedbackIntake();
         public FileStore Files { get; } = new FileStore();
         public ClientSettings ClientSettings { get; } = new ClientSettings();
         public Contacts Contacts { get; } = new Contacts();
@@ -50,6 +51,7 @@ namespace ZaldatoServer
             Connection.Register(this);
             Accounts.Register(this);
             Logs.Register(this);
+            Feedback.Register(this);
             Files.Register(this);
             ClientSettings.Register(this);
             Contacts.Register(this);

@@ -61,7 +61,8 @@ namespace Zaldato.DataCore.Tasks
                 ActionTypes.GetToppedChats,
                 ActionTypes.GetLastMessageByNet,
                 ActionTypes.SetRemarkName,
-                ActionTypes.GetShareProfile
+                ActionTypes.GetShareProfile,
+                ActionTypes.RecentContact
             };
         }
         protected internal override object StartTask(ActionTypes actionType, ActionParamer para)
@@ -119,6 +120,8 @@ namespace Zaldato.DataCore.Tasks
                     return SetRemark(para);
                 case ActionTypes.GetShareProfile:
                     return GetShareProfile(para);
+                case ActionTypes.RecentContact:
+                    return RecentContact();
                 default:
                     return UndoInfo;
             }
@@ -292,6 +295,17 @@ namespace Zaldato.DataCore.Tasks
 
             NetMarket.Instance.Work(NetActionTypes.GetBlockedBuddies, para);
             return null;
+        }
+
+        /// <summary>
+        /// The contact picker's list: whom the chats in the chat list are with, newest first. The
+        /// picker adds the file helper itself.
+        /// </summary>
+        private List<HeadModel> RecentContact()
+        {
+            return ChaterHashPool.GetAllChaterModels()
+                .Where(v => v.ShowInChatsList && v.ChatTarget != null && !(v.ChatTarget is FileHelperModel))
+                .OrderByDescending(v => v.LastMessageTime).Select(v => v.ChatTarget).ToList();
         }
 
         private List<HeadModel> GetAllBuddies(ActionParamer para)
