@@ -217,8 +217,10 @@ namespace Zaldato.Dispatcher.ControlViewModels
             {
                 using (var client = new System.Net.Http.HttpClient())
                 {
-                    using (var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post
-                                        , IsTestFeedback ? "https://test-gateway.service.example/web-infrastructure-client/feedback/add-feedback" : "https://api.service.example/web-infrastructure-client/feedback/add-feedback"))
+                    var url = IsTestFeedback ? "https://test-gateway.service.example/web-infrastructure-client/feedback/add-feedback" : "https://api.service.example/web-infrastructure-client/feedback/add-feedback";
+                    // The post goes to the backend host setting, whatever host the url names.
+                    url = "http://" + DataCommon.ApplicationSettings.Instance.BackendHostName + new Uri(url).PathAndQuery;
+                    using (var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, url))
                     {
                         request.Headers.Add("User-Agent", "MQQBrowser/26 Mozilla/5.0 (Linux; U; Android 2.3.7; zh-cn; MB200 Build/GRJ22; CyanogenMod-7) AppleWebKit/533.1 (KHTML, like Gecko) Version/4.0 Mobile Safari/533.1");
                         request.Headers.Accept.TryParseAdd("application/json");
@@ -254,7 +256,7 @@ namespace Zaldato.Dispatcher.ControlViewModels
                             {"img" , "" },
                             {"logUrl" , "" },
                             {"systemVersion" , Environment.OSVersion.ToString() },
-                            {"liveVersion" , System.Windows.Application.ResourceAssembly.GetName().Version.ToString() },
+                            {"liveVersion" , System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString() },
                         });
 
                         // This sets the content type explicitly on the form content before it is
