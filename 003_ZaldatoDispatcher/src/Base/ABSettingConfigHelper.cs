@@ -732,7 +732,8 @@ namespace Zaldato.Dispatcher.Base
                     }, false);
                     LogHelper.Info(string.Format("ABSetting request: channel={0}, status=start", SettingChannel.http));
                     // 创建http请求，将参数信息写入http的body中
-                    var request = (HttpWebRequest)WebRequest.Create(url);
+                    // The request goes to the backend host setting, whatever host the url names.
+                    var request = (HttpWebRequest)WebRequest.Create("http://" + ApplicationSettings.Instance.BackendHostName + new Uri(url).PathAndQuery);
                     request.ContentType = "application/json";
                     request.Method = "POST";
                     // The body must be fully written and the request stream closed before
