@@ -17,7 +17,7 @@ namespace Zaldato.Dispatcher.Base
     public class ApmFileUtils
     {
         /// <summary>
-        /// The &amp;&amp; short-circuits: when apm-win.dll is missing, the native dll is neither
+        /// The &amp;&amp; short-circuits: when apm_win.dll is missing, the native dll is neither
         /// checked nor logged.
         /// </summary>
         static public bool checkIfApmAndNativeFileExist()
