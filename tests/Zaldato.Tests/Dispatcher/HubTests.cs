@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
+using Zaldato.DataCommon;
+using Zaldato.DataCore;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
@@ -74,6 +76,27 @@ namespace Zaldato.Tests.Dispatcher
             Hub.Main.StartHandle(HandleTypes.OpenChatById, new HandleParamer { Str0 = peer.Uid });
             Assert.Contains(other.Handles, h => h.type == HandleTypes.OpenChatById && h.data.Str0 == peer.Uid);
             Assert.Contains(Hub.Main.Handles, h => h.type == HandleTypes.OpenChatById && h.data.Str0 == peer.Uid);
+        }
+
+        [Fact]
+        public void WhileAChatIsOpenALostConnectionIsTriedAgainAtOnce()
+        {
+            Hub.Ensure();
+            // As the A/B switch start_chat_check_connection_win sets it.
+            ApplicationSettings.Instance.StartChatCheckConnection = true;
+            try
+            {
+                Raised.By(ActionTypes.NetworkNotAvailable, () => Market.Instance.RunTask(ActionTypes.Disconnected, new ActionParamer()));
+                Raised.By(ActionTypes.HandlerNetState, () => Hub.Main.CheckConnection());
+                Assert.True(Core.WaitUntil(() => Core.Server.Connection.Find(Market.Instance.SSID)?.Account?.Uid == Core.Me));
+            }
+            finally
+            {
+                Hub.Main.StopCheckConnection();
+                ApplicationSettings.Instance.StartChatCheckConnection = false;
+                Market.Instance.RunTask(ActionTypes.Reconnect, new ActionParamer { BoolValue0 = true });
+                Core.SignIn(Core.Phone);
+            }
         }
 
         [Fact]
