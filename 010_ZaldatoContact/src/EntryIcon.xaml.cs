@@ -9,5 +9,9 @@ namespace Zaldato.Contact
     /// </summary>
     public partial class EntryIcon : UserControl
     {
+        public EntryIcon()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Zaldato.Contact.ViewModels;
-using Zaldato.CommonHelper.DragdropExtend;
 
 namespace Zaldato.Contact.Views
 {
@@ -16,5 +15,10 @@ namespace Zaldato.Contact.Views
         /// </summary>
         Zaldato.Dispatcher.Base.BaseViewModel currentVM = null;
         #endregion
+
+        public HeadView()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -77,6 +77,10 @@ namespace Zaldato.Language.Properties
         public static string LeaveGroup => "Leave group";
         public static string LeaveGroupMessage => "Leave {0}?";
 
+        public static string Contacts => "Contacts";
+        public static string FileHelper => "File helper";
+        public static string CreateGroup => "New group";
+
         public static string SendFeedbackWindow_WindowTitle => "Send feedback";
         public static string SendFeedbackWindow_Thanks => "Thanks for your feedback!";
         public static string SendFeedbackWindow_Done => "Done";
