@@ -9,6 +9,7 @@ using Zaldato.Contact;
 using Zaldato.Contact.ViewModels;
 using Zaldato.CommonHelper.Collections;
 using Zaldato.DataCommon;
+using Zaldato.DataCore;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
@@ -65,10 +66,10 @@ namespace Zaldato.Tests.Contact
             Assert.True(Core.WaitUntil(() => ItemOf(peer.Uid) != null));
             var item = ItemOf(peer.Uid);
 
-            Core.Run(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "zz remark" });
+            Market.Instance.RunTask(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "zz remark" });
             Assert.True(Core.WaitUntil(() => Items().Last() == item));
             Assert.Equal("zz remark", item.Name);
-            Core.Run(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "0 remark" });
+            Market.Instance.RunTask(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "0 remark" });
             Assert.True(Core.WaitUntil(() => Items()[2] == item));
 
             Core.Run(ActionTypes.DeleteBuddy, new ActionParamer { Str0 = peer.Uid });
