@@ -4,7 +4,6 @@ using Zaldato.Contact.Views;
 using Zaldato.Contact.ViewModels;
 using Zaldato.Dispatcher.Base;
 using Zaldato.CommonHelper;
-using Zaldato.DataModel.Constants;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
