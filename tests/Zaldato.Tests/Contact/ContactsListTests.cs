@@ -66,11 +66,13 @@ namespace Zaldato.Tests.Contact
             Assert.True(Core.WaitUntil(() => ItemOf(peer.Uid) != null));
             var item = ItemOf(peer.Uid);
 
-            Market.Instance.RunTask(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "zz remark" });
-            Assert.True(Core.WaitUntil(() => Items().Last() == item));
-            Assert.Equal("zz remark", item.Name);
+            // The newest peer's alias (its phone) sorts last; a remark moves it.
+            Assert.Same(item, Items().Last());
             Market.Instance.RunTask(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "0 remark" });
             Assert.True(Core.WaitUntil(() => Items()[2] == item));
+            Assert.Equal("0 remark", item.Name);
+            Market.Instance.RunTask(ActionTypes.SetRemarkName, new ActionParamer { Str0 = peer.Uid, Str1 = "" });
+            Assert.True(Core.WaitUntil(() => Items().Last() == item));
 
             Core.Run(ActionTypes.DeleteBuddy, new ActionParamer { Str0 = peer.Uid });
             Assert.True(Core.WaitUntil(() => ItemOf(peer.Uid) == null));
