@@ -88,7 +88,7 @@ namespace Zaldato.Tests.DataCore
                 Assert.Contains(raised, r => r.type == DevDataType.Sent && sent(r.message));
 
                 Core.Server.Connection.Push(Market.Instance.SSID, "DevProbe", "probe", new JObject { ["marker"] = marker });
-                Func<JObject, bool> pushed = m => m["data"]?["edata"]?.Value<string>("marker") == marker;
+                Func<JObject, bool> pushed = m => (m["data"]?["edata"] as JObject)?.Value<string>("marker") == marker;
                 Assert.True(Core.WaitUntil(() => Market.Instance.GetDevMessages(DevDataType.Incoming).Any(m => pushed(m.Value))));
                 Assert.Contains(Market.Instance.GetDevMessages(DevDataType.Received), m => pushed(m.Value));
                 Assert.Contains(raised, r => r.type == DevDataType.Received && pushed(r.message));
