@@ -277,7 +277,9 @@ namespace Zaldato.Tests.DataCore
                 Market.Instance.RunTask(ActionTypes.GetChaters, new ActionParamer { BoolValue0 = true });
 
                 Core.WaitFor(ActionTypes.MessageReceived, r => (r.Data as MessageModel)?.TimestampNano == ts);
-                var stored = (List<MessageModel>)DBMarket.Instance.Execute(ActionTypes.GetConversation, new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }).Data;
+                // Listeners hear of the message just before it is stored.
+                List<MessageModel> stored = null;
+                Assert.True(Core.WaitUntil(() => (stored = (List<MessageModel>)DBMarket.Instance.Execute(ActionTypes.GetConversation, new ActionParamer { Str0 = peer.Uid, TimeStamp1 = long.MaxValue, Int0 = 20 }).Data).Count > 0));
                 Assert.Equal(Constants.GetMessageKeyId(peer.Uid, ts), Assert.Single(stored).KeyID);
                 Assert.Single(Core.Received, r => r.type == ActionTypes.MessageReceived && (r.result.Data as MessageModel)?.TimestampNano == ts);
             }
