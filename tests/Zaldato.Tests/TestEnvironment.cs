@@ -30,13 +30,15 @@ namespace Zaldato.Tests
     /// <summary>
     /// NetMarket, Market and DBMarket are one per process: the connection tests, with their own
     /// server, run first and the tests of the core's shared client (DataCore.Core) last, those of the
-    /// hub joined to it (Dispatcher) after the core's own.
+    /// plug-ins, the hub and the start joined to it by name, Dispatcher after the core's own.
     /// </summary>
     public class ConnectionTestsFirst : ITestCollectionOrderer
     {
+        private static readonly string[] SharedCoreParts = { ".DataCore.", ".Dispatcher.", ".Contact.", ".Message.", ".Start." };
+
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") || c.DisplayName.Contains(".Dispatcher.") ? 2 : 1).ThenBy(c => c.DisplayName);
+            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : SharedCoreParts.Any(c.DisplayName.Contains) ? 2 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }
