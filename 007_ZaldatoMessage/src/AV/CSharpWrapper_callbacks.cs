@@ -1,5 +1,3 @@
-using Zaldato.Common.AppCenter;
-using Zaldato.DataModel.Utils;
 using System;
 using System.Runtime.InteropServices;
 

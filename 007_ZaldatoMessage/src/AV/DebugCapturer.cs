@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Zaldato.Common.Utils;
-using Zaldato.Message.AV.Utils;
 
 namespace Zaldato.Message.AV
 {

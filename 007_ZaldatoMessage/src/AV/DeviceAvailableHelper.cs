@@ -25,13 +25,13 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceDialogShow;
-                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUp;
+                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
                     // The result is named isCancel, but a true value is the "call anyway" choice.
-                    // It is reported as NoDeviceCallClick and lets the call go ahead, while false
+                    // It is reported as NoDevicePopUpContinue and lets the call go ahead, while false
                     // or a null result cancels the call.
                     var isCancel = ZaldatoDialogWindow.CreateShowDialog(null,
                                                                            Language.Properties.Resources.NoMicrophoneFound_Title,
@@ -42,8 +42,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCallClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpContinue;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return true;
@@ -52,8 +52,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCancelClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpCancel;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         // Dismissing the dialog counts as cancelling, so the call does not start.
@@ -69,13 +69,13 @@ namespace Zaldato.Message.AV
             {
                 // A new capturer is created on each check only to count cameras, so the count
                 // reflects the devices attached right now.
-                int cameraNums = (new CameraCapturer()).GetCameraCount();
+                int cameraNums = (new CameraGrabber()).GetCameraCount();
                 if (cameraNums <= 0)
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceDialogShow;
-                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUp;
+                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -88,8 +88,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCallClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpContinue;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return true;
@@ -98,8 +98,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCancelClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpCancel;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return false;
@@ -113,7 +113,7 @@ namespace Zaldato.Message.AV
             if (checkType == CheckDeviceAccessType.Both)
             {
                 var hasMic = AudioMessageRecorder.MicsCount > 0;
-                int cameraNums = (new CameraCapturer()).GetCameraCount();
+                int cameraNums = (new CameraGrabber()).GetCameraCount();
                 var hasCamera = cameraNums > 0;
                 // The case where both devices are missing has to be tested before the
                 // single-device cases, so the user sees one dialog that names both devices.
@@ -121,8 +121,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceDialogShow;
-                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.麦克风和摄像头;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUp;
+                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.AudioCamera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -135,8 +135,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCallClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.麦克风和摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpContinue;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.AudioCamera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return true;
@@ -145,8 +145,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCancelClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.麦克风和摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpCancel;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.AudioCamera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return false;
@@ -159,8 +159,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceDialogShow;
-                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUp;
+                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -173,8 +173,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCallClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpContinue;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return true;
@@ -183,8 +183,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCancelClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有麦克风;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpCancel;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return false;
@@ -197,8 +197,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceDialogShow;
-                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUp;
+                        zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -211,8 +211,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCallClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpContinue;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return true;
@@ -221,8 +221,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDeviceCancelClick;
-                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.没有摄像头;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.NoDevicePopUpCancel;
+                            zensalioModule.NoDeviceType = ZalteLio.Modules.AVButtonFunctionModule.NoDeviceTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                         return false;

@@ -271,7 +271,7 @@ namespace Zaldato.Message.AV
         {
             // Audio calls check microphone access and video calls check camera access. If access
             // is refused, the call is not joined.
-            if (!WindowsPrivacySettingsHelper.CheckDeviceAccessIfNeed((ChatType == CallChatEnum.AudioChat) ? CheckDeviceAccessType.Microphone : CheckDeviceAccessType.Camera, AVCenter.Instance.GetDevicePopModule()))
+            if (!WindowsPrivacySettingsHelper.CheckDeviceAccessIfNeed((ChatType == CallChatEnum.AudioChat) ? CheckDeviceAccessType.Mic : CheckDeviceAccessType.Camera, AVCenter.Instance.GetDevicePopModule()))
             {
                 return;
             }

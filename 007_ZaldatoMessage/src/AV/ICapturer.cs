@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Zaldato.Message.AV 
 {

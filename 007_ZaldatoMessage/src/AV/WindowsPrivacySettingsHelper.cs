@@ -98,8 +98,8 @@ namespace Zaldato.Message.AV
                     {
                         // The first report records that the permission dialog was shown. It is
                         // sent before the dialog because the dialog blocks until the user answers.
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.MicClick;
-                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUp;
+                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -119,8 +119,8 @@ namespace Zaldato.Message.AV
                         {
                             // The same module instance is changed and reported again, so each
                             // ReadyReport call must take what it needs at the moment of the call.
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.GoToSettingsClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpSet;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -128,8 +128,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.IgnoreClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpCancel;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -148,10 +148,10 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        // The camera branch also reports the MicClick value for the dialog being
+                        // The camera branch also reports the AuthorizePopUp value for the dialog being
                         // shown; only AuthorizeType tells it apart from the microphone case.
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.MicClick;
-                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUp;
+                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -167,8 +167,8 @@ namespace Zaldato.Message.AV
                         ICameraCapturerExstention.OpenCameraPrivacySettings();
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.GoToSettingsClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpSet;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -176,8 +176,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.IgnoreClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpCancel;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -203,8 +203,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.MicClick;
-                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.麦克风和摄像头权限;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUp;
+                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.AudioCamera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -220,8 +220,8 @@ namespace Zaldato.Message.AV
                         OpenPrivacySettingsHome();
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.GoToSettingsClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.麦克风和摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpSet;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.AudioCamera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -229,8 +229,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.IgnoreClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.麦克风和摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpCancel;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.AudioCamera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -243,8 +243,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.MicClick;
-                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUp;
+                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -258,8 +258,8 @@ namespace Zaldato.Message.AV
                         BaseMicCapturerExstention.OpenMicrophonePrivacySettings();
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.GoToSettingsClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpSet;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -267,8 +267,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.IgnoreClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开麦克风权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpCancel;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Audio;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -280,8 +280,8 @@ namespace Zaldato.Message.AV
                 {
                     if (zensalioModule != null)
                     {
-                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.MicClick;
-                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                        zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUp;
+                        zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
@@ -295,8 +295,8 @@ namespace Zaldato.Message.AV
                         ICameraCapturerExstention.OpenCameraPrivacySettings();
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.GoToSettingsClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpSet;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }
@@ -304,8 +304,8 @@ namespace Zaldato.Message.AV
                     {
                         if (zensalioModule != null)
                         {
-                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.IgnoreClick;
-                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.只开摄像头权限;
+                            zensalioModule.Click = ZalteLio.Modules.AVButtonFunctionModule.ClickEnum.AuthorizePopUpCancel;
+                            zensalioModule.AuthorizeType = ZalteLio.Modules.AVButtonFunctionModule.AuthorizeTypeEnum.Camera;
                             ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                         }
                     }

@@ -17,6 +17,7 @@ using Zaldato.Dispatcher.Command;
 using Zaldato.Dispatcher.Controls;
 using Zaldato.Language.Properties;
 using Zaldato.CommonHelper;
+using Zaldato.Message.AV.ViewModels;
 
 namespace Zaldato.Message.AV.Views
 {
