@@ -11,7 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Media;
-using Zaldato.DataModel.Extensions;
+using Zaldato.DataModel.Extension;
 using System.Windows.Data;
 using Zaldato.Dispatcher.Command;
 using Zaldato.Dispatcher.Controls;
