@@ -14,7 +14,6 @@ using Zaldato.ZalteLio.Workers;
 using Zaldato.CommonHelper;
 using Zaldato.CommonHelper.Collections;
 using Zaldato.DataCommon;
-using Zaldato.DataCore.Operations;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Point = System.Drawing.Point;
@@ -46,7 +45,7 @@ namespace Zaldato.Dispatcher.Windows
                 if (instance == null)
                 {
                     instance = new StoriesPlayerWindow();
-                    instance.Owner = App.Current.MainWindow;
+                    instance.Owner = Application.Current.MainWindow;
                 }
 
                 return instance;
@@ -192,7 +191,7 @@ namespace Zaldato.Dispatcher.Windows
                 image.ReloadImage(() => {
                     if (story == Story)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
                     }
                 }, null);
             }
@@ -212,7 +211,7 @@ namespace Zaldato.Dispatcher.Windows
                 linkImage.ReloadImage(() => {
                     if (story == Story)
                     {
-                        Manager.Instance.Plug.StartHandle(HandleTypes.StoryRead, new HandleParamer { Model = story });
+                        Manager.Instance.Plug.StartHandle(HandleTypes.MarkStoryAsViewed, new HandleParamer { Model = story });
                     }
                 }, null);
             }
