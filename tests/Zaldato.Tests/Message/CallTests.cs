@@ -117,6 +117,18 @@ namespace Zaldato.Tests.Message
         }
 
         [Fact]
+        public void ACallAnsweredOnAnotherDeviceOfMineStopsRingingHere()
+        {
+            Peer caller = NewPeer(), myOtherDevice = new Peer(Phone);
+            string conv = caller.Call("AV_StartChat", new JObject { ["Str0"] = Me }).Value<string>("conv_id");
+            Said(caller, conv, "ack");
+
+            myOtherDevice.Call("AVNotifyCallAnswered", new JObject { ["Str0"] = caller.Uid, ["Str1"] = conv });
+
+            Assert.True(WaitUntil(() => Session.State == AVStateEnum.NONE));
+        }
+
+        [Fact]
         public void AGroupCallIsJoinedRungMutedAndLeftOnBothSides()
         {
             Peer first = NewPeer(), second = NewPeer();
