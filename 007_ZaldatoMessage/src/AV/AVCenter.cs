@@ -152,9 +152,11 @@ namespace Zaldato.Message.AV
                 return;
             }
             LogHelper.Info("[AV] join group call " + buid + " video:" + isVideo + " from:" + from);
-            SetState(AVStateEnum.Linking);
+            // A ringing call stays Ringing until the server answers: the controller notes that it
+            // was joined from ringing.
             if (!fromRinging)
             {
+                SetState(AVStateEnum.Linking);
                 ShowCall();
             }
             Run(ActionTypes.GroupAV_JoinGroup, new ActionParamer
