@@ -27,10 +27,14 @@ namespace Zaldato.Tests.Message
         private static readonly Lazy<bool> joined = new Lazy<bool>(() =>
         {
             Core.Ensure();
-            // The plug without its views (they are WPF): what AVCenter reaches through Instance.
-            typeof(MessagePlugEntry).GetProperty(nameof(MessagePlugEntry.Instance))
-                .SetValue(null, RuntimeHelpers.GetUninitializedObject(typeof(MessagePlugEntry)));
-            // As MessagePlugEntry.OnAction routes them.
+            if (MessagePlugEntry.Instance == null)
+            {
+                // The plug without its views (they are WPF): AVCenter runs its tasks through it.
+                typeof(MessagePlugEntry).GetProperty(nameof(MessagePlugEntry.Instance))
+                    .SetValue(null, RuntimeHelpers.GetUninitializedObject(typeof(MessagePlugEntry)));
+            }
+            // As MessagePlugEntry.OnAction routes them (its body names WPF views, so it can't be
+            // compiled here).
             Market.Instance.ReceivedData += (type, e) =>
             {
                 if (type == ActionTypes.Callkit)
