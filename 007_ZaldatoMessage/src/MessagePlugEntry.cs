@@ -55,33 +55,52 @@ namespace Zaldato.Message
                     Message.ViewModels.ChatsListViewModel.Instance.HandleSignedOn();
                     break;
                 case ActionTypes.Disconnected:
+                case ActionTypes.NetworkNotAvailable:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleDisconnectedd();
                     break;
                 case ActionTypes.ResetConnected://重新连接成功
+                case ActionTypes.HandlerNetState:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleResetConnected(e);
                     break;
                 case ActionTypes.GetUserMessages:
                 case ActionTypes.GetGroupMessages:
                 case ActionTypes.NotifyMessage:
+                // The core raises a message that came as MessageReceived, and history pages as
+                // GetConversation and GetRecentMessages.
+                case ActionTypes.MessageReceived:
+                case ActionTypes.GetConversation:
+                case ActionTypes.GetRecentMessages:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMessags(e);
                     break;
                 case ActionTypes.MessageSent:
+                // The core's names for my message while it goes and once sent, by its kind.
+                case ActionTypes.ImData:
+                case ActionTypes.MessageSending:
+                case ActionTypes.MakeMySendedMessage:
+                case ActionTypes.MESSAGE_INSERT_SENT:
+                case ActionTypes.RefreshUI:
+                case ActionTypes.SendMessageToBusiness:
+                case ActionTypes.SendMessageSuccess:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMessageSend(e);
                     break;
                 case ActionTypes.Buddy:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleOnlineMessage(e);
                     break;
                 case ActionTypes.NotifyMessageDelete:
+                case ActionTypes.MessageDeleted:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleNotifyMessageDelete(e);
                     break;
                 case ActionTypes.BuddyRemove:
                 case ActionTypes.NotifyBuddyRemove:
+                case ActionTypes.BuddyDeleted:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleBuddyRemove(e);
                     break;
                 case ActionTypes.DeleteOldMessage:
+                case ActionTypes.ChatDeleteFromHistory:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleDeleteOldMessage(e);
                     break;
                 case ActionTypes.MessageReplace:
+                case ActionTypes.ActionType_SendMessage:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMessageReplace(e);
                     break;
                 case ActionTypes.MarkAllUnreadChatersAsRead:
@@ -92,12 +111,15 @@ namespace Zaldato.Message
                     Message.ViewModels.ChatsListViewModel.Instance.HandleReduceMessages(e.Data as HashSet<string>);
                     break;
                 case ActionTypes.MarkMessagesAsRead:
+                case ActionTypes.RemoteReadedMessages:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMarkMessagesAsRead(e.AsyncKey, e.TimeStamp);
                     break;
                 case ActionTypes.notifyAcceptsTypingState://typing小绿点状态
+                case ActionTypes.DataTyping:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleTypingState(e.Data);
                     break;
                 case ActionTypes.MarkDeliveredMessages:
+                case ActionTypes.MessageDelivered:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMarkDeliveredMessages(e.AsyncKey, e.TimeStamp);
                     break;
                 case ActionTypes.GotoMessage:
@@ -111,6 +133,8 @@ namespace Zaldato.Message
                     break;
                 case ActionTypes.NewChatOpened:
                 case ActionTypes.ChatClosed:
+                case ActionTypes.InteractingChat:
+                case ActionTypes.GroupChatInteracting:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleChatOpenedOrClosed(e);
                     break;
                 case ActionTypes.ObjectsDeleted://删除user,group,chater的处理
@@ -137,6 +161,7 @@ namespace Zaldato.Message
                     break;
 
                 case ActionTypes.DeletePendingMessages:
+                case ActionTypes.ClearHistory:
                     ChatsListViewModel.Instance.HandleClearHistory();//强制刷新(部分消息没从本地删除干净.
                     break;
                 case ActionTypes.Callkit:
@@ -155,6 +180,7 @@ namespace Zaldato.Message
                     AVCenter.Instance.AnybodyThere();
                     break;
                 case ActionTypes.notifyBlock:
+                case ActionTypes.BlockContact:
                     // A blocked-user update reaches the blocked-contacts view model only while
                     // that view is the current one.
                     if (Instance.NeedCreateNewView(typeof(BlockedContactsView))) {

@@ -21,5 +21,14 @@ namespace Zaldato.DataModel.Models
         private ObservableCollection<Sticker> _stickers;
         private bool _isDefaulted = false;
         private bool _isSelected;
+
+        public string PackId => _packId;
+
+        public string Name => _name;
+
+        /// <summary>
+        /// The pack's stickers, filled once they are fetched.
+        /// </summary>
+        public ObservableCollection<Sticker> Stickers => _stickers ?? (_stickers = new ObservableCollection<Sticker>());
     }
 }

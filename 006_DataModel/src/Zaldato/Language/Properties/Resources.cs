@@ -80,6 +80,9 @@ namespace Zaldato.Language.Properties
         public static string RemoveFromGroup => "Remove {0} from the group?";
         public static string LeaveGroup => "Leave group";
         public static string LeaveGroupMessage => "Leave {0}?";
+        public static string Send => "Send";
+        public static string Unblock => "Unblock";
+        public static string CreateGroup => "Create group";
 
         public static string SendFeedbackWindow_WindowTitle => "Send feedback";
         public static string SendFeedbackWindow_Thanks => "Thanks for your feedback!";

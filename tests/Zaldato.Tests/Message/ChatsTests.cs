@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Zaldato.DataCore;
+using Zaldato.DataModel.Enums;
+using Zaldato.DataModel.Models;
+using Zaldato.DataModel.Models.Messages;
+using Zaldato.DataModel.Structs;
+using Zaldato.Message;
+using Zaldato.Message.ViewModels;
+using Zaldato.Message.ViewModels.ChildViewModels;
+using Zaldato.Message.ViewModels.OtherViewModels;
+using Zaldato.Tests.DataCore;
+using static Zaldato.Tests.DataCore.Core;
+
+namespace Zaldato.Tests.Message
+{
+    /// <summary>
+    /// The chats plug's view models fed by the shared core's real results against the server
+    /// stand-in. MessagePlugEntry.OnAction names a WPF view type, so its body can't be compiled
+    /// here: Route hands each result on as OnAction routes it (with 015's names joined there).
+    /// </summary>
+    public class ChatsTests
+    {
+        private static readonly Lazy<bool> joined = new Lazy<bool>(() =>
+        {
+            Core.Ensure();
+            if (MessagePlugEntry.Instance == null)
+            {
+                // The plug without its views (they are WPF).
+                typeof(MessagePlugEntry).GetProperty(nameof(MessagePlugEntry.Instance))
+                    .SetValue(null, RuntimeHelpers.GetUninitializedObject(typeof(MessagePlugEntry)));
+            }
+            Market.Instance.ReceivedData += Route;
+            return true;
+        });
+
+        private static ChatsListViewModel List => ChatsListViewModel.Instance;
+
+        private readonly string dir = Path.Combine(TestEnvironment.AppData, "chats-" + Guid.NewGuid().ToString("N"));
+
+        public ChatsTests()
+        {
+            _ = joined.Value;
+            Directory.CreateDirectory(dir);
+        }
+
+        private static void Route(ActionTypes type, TaskResult e)
+        {
+            var list = ChatsListViewModel.Instance;
+            switch (type)
+            {
+                case ActionTypes.GetChaters:
+                    if (e.Flag == 0) list.HandleGetChatersLocal(e); else list.HandleGetChatersNet(e);
+                    break;
+                case ActionTypes.SignedOn: list.HandleSignedOn(); break;
+                case ActionTypes.MessageReceived:
+                case ActionTypes.GetConversation:
+                case ActionTypes.GetRecentMessages: list.HandleMessags(e); break;
+                case ActionTypes.ImData:
+                case ActionTypes.MessageSending:
+                case ActionTypes.MakeMySendedMessage:
+                case ActionTypes.MESSAGE_INSERT_SENT:
+                case ActionTypes.RefreshUI:
+                case ActionTypes.SendMessageToBusiness:
+                case ActionTypes.SendMessageSuccess: list.HandleMessageSend(e); break;
+                case ActionTypes.MessageDeleted: list.HandleNotifyMessageDelete(e); break;
+                case ActionTypes.DeleteChatHistory: list.HandleDeleteChatHistory(e); break;
+                case ActionTypes.ClearHistory: list.HandleClearHistory(); break;
+                case ActionTypes.RemoteReadedMessages: list.HandleMarkMessagesAsRead(e.AsyncKey, e.TimeStamp); break;
+                case ActionTypes.DataTyping: list.HandleTypingState(e.Data); break;
+                case ActionTypes.MessageDelivered: list.HandleMarkDeliveredMessages(e.AsyncKey, e.TimeStamp); break;
+                case ActionTypes.MessageSeen: list.HandleMessageSeen(e); break;
+                case ActionTypes.InteractingChat: list.HandleChatOpenedOrClosed(e); break;
+                case ActionTypes.GetBlockedBuddies: BlockedContactsViewModel.Instance.HandleGetGetBlockedContacts(e); break;
+                case ActionTypes.SyncStories: list.HandleSyncStories(e); break;
+                case ActionTypes.SearchEmojis: StickersPickerViewModel.Instance.HandlerSearchEmojis(e); break;
+            }
+        }
+
+        private static ChaterModel ChatOf(string keyId) => List.Chats.ToArray().FirstOrDefault(c => c.KeyID == keyId);
+
+        private static ConversationViewModel Open(string keyId)
+        {
+            List.HandleOpenChatById(keyId, true);
+            Assert.Equal(keyId, List.CurrentConversation.KeyId);
+            return List.CurrentConversation;
+        }
+
+        private static MessageModel Shown(ConversationViewModel chat, Func<MessageModel, bool> match)
+        {
+            MessageModel found = null;
+            Assert.True(WaitUntil(() => (found = chat.Messages.ToArray().FirstOrDefault(match)) != null), "not shown");
+            return found;
+        }
+
+        private static long Now => (DateTime.UtcNow - DateTime.UnixEpoch).Ticks * 100;
+
+        [Fact]
+        public void SigningOnListsTheStoredChatsThenTheServersNewestFirst()
+        {
+            var stored = (ChaterModel)Market.Instance.RunTask(ActionTypes.GetChaterById, new ActionParamer { Str0 = Guid.NewGuid().ToString("N"), BoolValue0 = true });
+            string onServer = NewPeer().Uid;
+            Core.Server.Chats.Touch(Me, onServer, new JObject
+            {
+                ["buid"] = onServer, ["msg"] = "from the server", ["author"] = onServer, ["timestamp_nano"] = Now + 1000,
+                ["is_sent"] = false, ["imdata"] = new JObject { ["type"] = "im" }
+            });
+
+            Core.SignIn(Core.Phone);
+
+            Assert.True(WaitUntil(() => ChatOf(stored.KeyID) != null && ChatOf(onServer) != null));
+            Assert.Equal("from the server", ChatOf(onServer).LastMessageContent);
+            var order = List.Chats.ToArray().ToList();
+            Assert.True(order.IndexOf(ChatOf(onServer)) < order.IndexOf(stored));
+        }
+
+        [Fact]
+        public void OpeningAChatLoadsItsHistoryAndReadsIt()
+        {
+            var peer = NewPeer();
+            Chat.PeerSends(peer, Me, "one");
+            Chat.PeerSends(peer, Me, "two");
+            Assert.True(WaitUntil(() => ChatOf(peer.Uid)?.UnreadMessagesCount == 2));
+
+            var chat = Open(peer.Uid);
+
+            Assert.True(WaitUntil(() => chat.Messages.ToArray().Select(m => m.Msg).SequenceEqual(new[] { "one", "two" })));
+            Assert.Equal(0, ChatOf(peer.Uid).UnreadMessagesCount);
+            Chat.Push(peer, "chat_opened", e => e.Value<string>("buid") == Me);
+            Chat.Push(peer, "message_seen", e => e.Value<string>("buid") == Me);
+        }
+
+        [Fact]
+        public void TextsFilesAndForwardsGoAndComeThroughTheOpenChat()
+        {
+            var peer = NewPeer();
+            var other = NewPeer();
+            var chat = Open(peer.Uid);
+
+            chat.SendText("hello");
+            var mine = Shown(chat, m => m.Msg == "hello" && m.TimestampNano > 0);
+            Assert.Single(chat.Messages.ToArray(), m => m.KeyID == mine.KeyID);
+            Assert.Equal("hello", Chat.Push(peer, "recv_im").Value<string>("msg"));
+
+            string path = Path.Combine(dir, "notes.txt");
+            File.WriteAllText(path, "notes");
+            chat.SendFile(path);
+            Assert.Equal("notes.txt", Chat.Push(peer, "recv_im", e => e["imdata"].Value<string>("type") == "zensalio_uploaded", 10000)["imdata"].Value<string>("file_name"));
+
+            Chat.PeerSends(peer, Me, "yo");
+            var theirs = Shown(chat, m => m.Msg == "yo");
+            Assert.Equal("yo", ChatOf(peer.Uid).LastMessageContent);
+            Assert.Equal(0, ChatOf(peer.Uid).UnreadMessagesCount);
+
+            chat.Forward(theirs, other.Uid);
+            Assert.Equal("yo", Chat.Push(other, "recv_im").Value<string>("msg"));
+        }
+
+        [Fact]
+        public void DeliveredSeenTypingAndReadReceiptsReachTheChat()
+        {
+            var peer = NewPeer();
+            var chat = Open(peer.Uid);
+            chat.SendText("receipt");
+            long ts = Shown(chat, m => m.Msg == "receipt" && m.TimestampNano > 0).TimestampNano;
+
+            Assert.True(WaitUntil(() => chat.DeliveredTs == ts));
+            peer.Call("ReadChat", new JObject { ["Str0"] = Me });
+            Assert.True(WaitUntil(() => chat.SeenTs == ts));
+            peer.Call("SendTypingState", new JObject { ["Str0"] = Me, ["Str1"] = "typing" });
+            Assert.True(WaitUntil(() => chat.Typer?.KeyID == peer.Uid));
+            peer.Call("OpenChat", new JObject { ["Str0"] = Me });
+            Assert.True(WaitUntil(() => chat.PeerInChat));
+
+            // Read on my other device: the chat not open here has none unread.
+            var second = NewPeer();
+            Chat.PeerSends(second, Me, "unread");
+            Assert.True(WaitUntil(() => ChatOf(second.Uid)?.UnreadMessagesCount == 1));
+            new Peer(Core.Phone).Call("ReadChat", new JObject { ["Str0"] = second.Uid });
+            Assert.True(WaitUntil(() => ChatOf(second.Uid).UnreadMessagesCount == 0));
+        }
+
+        [Fact]
+        public void DeletedMessagesAndClearedHistoryLeaveTheChat()
+        {
+            var peer = NewPeer();
+            var chat = Open(peer.Uid);
+            chat.SendText("oops");
+            var mine = Shown(chat, m => m.Msg == "oops" && m.TimestampNano > 0);
+            Chat.PeerSends(peer, Me, "drop");
+            var theirs = Shown(chat, m => m.Msg == "drop");
+
+            chat.DeleteMessage(mine, false);
+            Assert.True(WaitUntil(() => mine.MessageDeleted));
+            chat.DeleteMessage(theirs, true);
+            Assert.True(WaitUntil(() => !chat.Messages.ToArray().Contains(theirs)));
+
+            chat.ClearHistory();
+            Assert.True(WaitUntil(() => chat.Messages.Count == 0 && ChatOf(peer.Uid).LastMessageContent == string.Empty));
+        }
+
+        [Fact]
+        public void BlockedContactsAreListedAndUnblocked()
+        {
+            var peer = NewPeer();
+            var blocked = BlockedContactsViewModel.Instance;
+            Raised.By(ActionTypes.BlockContact, () => Market.Instance.RunTask(ActionTypes.BlockContact, new ActionParamer { Str0 = peer.Uid, BoolValue0 = true }));
+
+            blocked.Load();
+            Assert.True(WaitUntil(() => blocked.BlockedContacts.ToArray().Any(c => c.KeyID == peer.Uid)));
+
+            blocked.Unblock(blocked.BlockedContacts.ToArray().First(c => c.KeyID == peer.Uid));
+            Assert.True(WaitUntil(() => !blocked.BlockedContacts.ToArray().Any(c => c.KeyID == peer.Uid)));
+            Raised.By(ActionTypes.GetBlockedBuddies, blocked.Load);
+            Assert.DoesNotContain(blocked.BlockedContacts.ToArray(), c => c.KeyID == peer.Uid);
+        }
+
+        [Fact]
+        public void StickersOfAPackAreSentAndEmojisFoundByKeyword()
+        {
+            var peer = NewPeer();
+            var picker = StickersPickerViewModel.Instance;
+            Open(peer.Uid);
+
+            picker.LoadPacks();
+            Assert.True(WaitUntil(() => picker.Packs.ToArray().Any(p => p.PackId == "cats")));
+            picker.SelectedPack = picker.Packs.ToArray().First(p => p.PackId == "cats");
+            Assert.True(WaitUntil(() => picker.SelectedPack.Stickers.Count == 3));
+            picker.Send(picker.SelectedPack.Stickers[0]);
+            Assert.Equal("cats/cat_hello", Chat.Push(peer, "recv_im")["imdata"]["sticker"].Value<string>("sticker_id"));
+
+            Market.Instance.RunTask(ActionTypes.GetEmojis, new ActionParamer());
+            Assert.True(WaitUntil(() =>
+            {
+                picker.Search("happ");
+                Thread.Sleep(100);
+                return picker.SearchedEmojis.ToArray().Any(e => e.KeyWord == "happy");
+            }));
+        }
+
+        [Fact]
+        public void StoriesArriveAreViewedAnsweredAndLeaveWhenDeleted()
+        {
+            var peer = NewPeer();
+            string id = peer.Call("PostStory", new JObject { ["type"] = "photo", ["imdata"] = new JObject { ["desc"] = "beach" } }).Value<string>("object_id");
+            Story story = null;
+            Assert.True(WaitUntil(() => (story = List.Stories.ToArray().FirstOrDefault(s => s.ObjectId == id)) != null));
+
+            List.HandleMarkStoryAsViewed(new HandleParamer { Model = story });
+            Assert.True(WaitUntil(() => story.IsViewed));
+            Assert.Contains(Me, peer.Call("GetViewers", new JObject { ["Str0"] = id })["viewers"].Values<string>());
+            List.HandleSendStoryReply(new HandleParamer { Str0 = "nice", Model = story, BoolValue0 = true });
+            var reply = Chat.Push(peer, "recv_im", e => e.Value<string>("msg") == "nice");
+            Assert.Equal(("object_reply", id), (reply["imdata"].Value<string>("type"), reply["imdata"].Value<string>("object_id")));
+
+            peer.Call("DeleteStory", new JObject { ["Str0"] = id });
+            Assert.True(WaitUntil(() => !List.Stories.ToArray().Any(s => s.ObjectId == id)));
+        }
+    }
+}
