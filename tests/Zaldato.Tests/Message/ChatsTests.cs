@@ -145,7 +145,6 @@ namespace Zaldato.Tests.Message
 
             chat.SendText("hello");
             var mine = Shown(chat, m => m.Msg == "hello" && m.TimestampNano > 0);
-            Assert.Single(chat.Messages.ToArray(), m => m.KeyID == mine.KeyID);
             Assert.Equal("hello", Chat.Push(peer, "recv_im").Value<string>("msg"));
 
             string path = Path.Combine(dir, "notes.txt");
@@ -160,6 +159,8 @@ namespace Zaldato.Tests.Message
 
             chat.Forward(theirs, other.Uid);
             Assert.Equal("yo", Chat.Push(other, "recv_im").Value<string>("msg"));
+            // Each of mine shows once, whether going or sent.
+            Assert.Single(chat.Messages.ToArray(), m => m.KeyID == mine.KeyID);
         }
 
         [Fact]
@@ -261,6 +262,64 @@ namespace Zaldato.Tests.Message
 
             peer.Call("DeleteStory", new JObject { ["Str0"] = id });
             Assert.True(WaitUntil(() => !List.Stories.ToArray().Any(s => s.ObjectId == id)));
+        }
+
+        [Fact]
+        public void APinnedChatStaysFirstAndAHiddenOneComesBackWithANewMessage()
+        {
+            Peer pinned = NewPeer(), other = NewPeer();
+            Chat.PeerSends(pinned, Me, "pin me");
+            Assert.True(WaitUntil(() => ChatOf(pinned.Uid) != null));
+            Market.Instance.RunTask(ActionTypes.StickyChat, new ActionParamer { Str0 = pinned.Uid, BoolValue0 = true });
+            Assert.True(WaitUntil(() => ChatOf(pinned.Uid).IsTopMost));
+
+            // Newer, yet under the pinned one: the first of the others.
+            Chat.PeerSends(other, Me, "newer");
+            Assert.True(WaitUntil(() => List.Chats.ToArray().FirstOrDefault(c => !c.IsTopMost)?.KeyID == other.Uid));
+            var order = List.Chats.ToArray().Select(c => c.KeyID).ToList();
+            Assert.True(order.IndexOf(pinned.Uid) < order.IndexOf(other.Uid));
+
+            Market.Instance.RunTask(ActionTypes.HideChat, new ActionParamer { Str0 = other.Uid });
+            Assert.True(WaitUntil(() => ChatOf(other.Uid) == null));
+            Chat.PeerSends(other, Me, "back");
+            Assert.True(WaitUntil(() => ChatOf(other.Uid)?.LastMessageContent == "back"));
+        }
+
+        [Fact]
+        public void OpeningAnotherChatClosesTheFirstOnlyOnTheServer()
+        {
+            Peer first = NewPeer(), second = NewPeer();
+            var left = Open(first.Uid);
+            Chat.Push(first, "chat_opened", e => e.Value<string>("buid") == Me);
+
+            Open(second.Uid);
+            // The view of the first is collapsed after the second opened, as SwitchCurrentView does.
+            left.CloseChat();
+
+            Chat.Push(first, "chat_closed", e => e.Value<string>("buid") == Me);
+            Chat.Push(second, "chat_opened", e => e.Value<string>("buid") == Me);
+            Thread.Sleep(300);
+            Assert.Empty(Chat.Pushes(second, "chat_closed"));
+        }
+
+        [Fact]
+        public void AMessageInTheOpenChatIsUnreadWhileTheWindowIsInactiveAndReadOnActivation()
+        {
+            var peer = NewPeer();
+            Open(peer.Uid);
+            List.HandleMainWindowActivated(false);
+            try
+            {
+                Chat.PeerSends(peer, Me, "while away");
+                Assert.True(WaitUntil(() => ChatOf(peer.Uid)?.UnreadMessagesCount == 1));
+                Assert.Empty(Chat.Pushes(peer, "message_seen"));
+            }
+            finally
+            {
+                List.HandleMainWindowActivated(true);
+            }
+            Assert.Equal(0, ChatOf(peer.Uid).UnreadMessagesCount);
+            Chat.Push(peer, "message_seen", e => e.Value<string>("buid") == Me);
         }
     }
 }
