@@ -265,10 +265,16 @@ namespace Zaldato.Message.ViewModels
         }
 
         /// <summary>
-        /// Opens the chat's conversation; the one open before is closed.
+        /// Opens the chat's conversation (the stories entry, the stories); the one open before is
+        /// closed.
         /// </summary>
         private void OpenChat(ChaterModel chat)
         {
+            if (chat.KeyID == StoryModel.StoryKeyId)
+            {
+                HandleOpenStory(null);
+                return;
+            }
             var conversation = ConversationOf(chat.KeyID, true);
             if (conversation == CurrentConversation && conversation.IsOpen)
             {
@@ -679,6 +685,11 @@ namespace Zaldato.Message.ViewModels
             }
             var added = e.Data as List<Story> ?? new List<Story>();
             var deleted = e.Data1 as List<string>;
+            if (added.Count > 0)
+            {
+                // The stories' entry in the chat list.
+                AddChats(new List<ChaterModel> { GetChater(StoryModel.StoryKeyId) });
+            }
             Utils.InvokeOnUI(() =>
             {
                 lock (sync)

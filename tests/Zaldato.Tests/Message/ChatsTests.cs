@@ -252,6 +252,7 @@ namespace Zaldato.Tests.Message
             string id = peer.Call("PostStory", new JObject { ["type"] = "photo", ["imdata"] = new JObject { ["desc"] = "beach" } }).Value<string>("object_id");
             Story story = null;
             Assert.True(WaitUntil(() => (story = List.Stories.ToArray().FirstOrDefault(s => s.ObjectId == id)) != null));
+            Assert.NotNull(ChatOf(StoryModel.StoryKeyId));
 
             List.HandleMarkStoryAsViewed(new HandleParamer { Model = story });
             Assert.True(WaitUntil(() => story.IsViewed));
