@@ -103,11 +103,6 @@ namespace Zaldato.Message.ViewModels
             }
         }
 
-        public bool IsMainWindowActive
-        {
-            get { return isMainWindowActive; }
-        }
-
         #region sign-on and connection
         /// <summary>
         /// The chat list comes from the store at once, then the server's changes (which also bring
@@ -146,10 +141,18 @@ namespace Zaldato.Message.ViewModels
             StartAction(ActionTypes.GetChaters, new ActionParamer { BoolValue0 = true });
         }
 
+        /// <summary>
+        /// The conversation is open and the window active: what comes in it is read.
+        /// </summary>
+        internal bool IsReading(ConversationViewModel conversation)
+        {
+            return conversation.IsOpen && isMainWindowActive;
+        }
+
         public void HandleMainWindowActivated(bool active)
         {
             isMainWindowActive = active;
-            if (active)
+            if (active && CurrentConversation?.IsOpen == true)
             {
                 CurrentConversation?.MarkRead();
             }
@@ -465,7 +468,7 @@ namespace Zaldato.Message.ViewModels
             conversation?.AddMessage(message);
             if (!message.IsMyMessage)
             {
-                if (conversation != null && conversation.IsOpen && isMainWindowActive)
+                if (conversation != null && IsReading(conversation))
                 {
                     conversation.MarkRead();
                 }

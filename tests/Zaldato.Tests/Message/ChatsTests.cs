@@ -59,6 +59,8 @@ namespace Zaldato.Tests.Message
                     if (e.Flag == 0) list.HandleGetChatersLocal(e); else list.HandleGetChatersNet(e);
                     break;
                 case ActionTypes.SignedOn: list.HandleSignedOn(); break;
+                case ActionTypes.NetworkNotAvailable: list.HandleDisconnectedd(); break;
+                case ActionTypes.HandlerNetState: list.HandleResetConnected(e); break;
                 case ActionTypes.MessageReceived:
                 case ActionTypes.GetConversation:
                 case ActionTypes.GetRecentMessages: list.HandleMessags(e); break;
@@ -192,15 +194,16 @@ namespace Zaldato.Tests.Message
         {
             var peer = NewPeer();
             var chat = Open(peer.Uid);
-            chat.SendText("oops");
-            var mine = Shown(chat, m => m.Msg == "oops" && m.TimestampNano > 0);
+            long gone = Chat.PeerSends(peer, Me, "gone");
+            var deleted = Shown(chat, m => m.Msg == "gone");
             Chat.PeerSends(peer, Me, "drop");
-            var theirs = Shown(chat, m => m.Msg == "drop");
+            var dropped = Shown(chat, m => m.Msg == "drop");
 
-            chat.DeleteMessage(mine, false);
-            Assert.True(WaitUntil(() => mine.MessageDeleted));
-            chat.DeleteMessage(theirs, true);
-            Assert.True(WaitUntil(() => !chat.Messages.ToArray().Contains(theirs)));
+            // The peer deletes its message for everyone: the core marks its stored copy.
+            peer.Call("NetActionType_ClearModelHistory", new JObject { ["Str0"] = Me, ["TimeStamp0"] = gone });
+            Assert.True(WaitUntil(() => deleted.MessageDeleted));
+            chat.DeleteMessage(dropped, true);
+            Assert.True(WaitUntil(() => !chat.Messages.ToArray().Contains(dropped)));
 
             chat.ClearHistory();
             Assert.True(WaitUntil(() => chat.Messages.Count == 0 && ChatOf(peer.Uid).LastMessageContent == string.Empty));
@@ -301,6 +304,21 @@ namespace Zaldato.Tests.Message
             Chat.Push(second, "chat_opened", e => e.Value<string>("buid") == Me);
             Thread.Sleep(300);
             Assert.Empty(Chat.Pushes(second, "chat_closed"));
+        }
+
+        [Fact]
+        public void WhatWasSentWhileTheConnectionWasGoneGoesWhenItIsBack()
+        {
+            var peer = NewPeer();
+            var chat = Open(peer.Uid);
+            Chat.DropSession();
+            chat.SendText("lost");
+            Shown(chat, m => m.Msg == "lost");
+
+            Chat.Reconnect();
+
+            Chat.Push(peer, "recv_im", e => e.Value<string>("msg") == "lost");
+            Assert.True(List.IsConnected);
         }
 
         [Fact]

@@ -166,14 +166,14 @@ namespace Zaldato.Message.ViewModels.ChildViewModels
             {
                 lock (sync)
                 {
-                    page.ForEach(Put);
+                    page.ForEach(v => Put(v, false));
                 }
             });
             if (noMore || page.Count == 0)
             {
                 HasMore = false;
             }
-            if (IsOpen)
+            if (ChatsListViewModel.Instance.IsReading(this))
             {
                 MarkRead();
             }
@@ -189,7 +189,7 @@ namespace Zaldato.Message.ViewModels.ChildViewModels
                 lock (sync)
                 {
                     Messages.Clear();
-                    page.ForEach(Put);
+                    page.ForEach(v => Put(v, false));
                 }
             });
             HasMore = true;
@@ -233,23 +233,23 @@ namespace Zaldato.Message.ViewModels.ChildViewModels
             {
                 lock (sync)
                 {
-                    Put(message);
+                    Put(message, true);
                 }
             });
         }
 
         /// <summary>
-        /// Adds the message, or puts it in the place of the one with its key (at its sorted place:
-        /// a sent message moves once it has the server's time).
+        /// Adds the message; one with its key already here is replaced (at its sorted place: a sent
+        /// message moves once it has the server's time) or, from a history page, kept.
         /// </summary>
-        private void Put(MessageModel message)
+        private void Put(MessageModel message, bool replace)
         {
             int index = Messages.ToList().FindIndex(v => v.KeyID == message.KeyID);
             if (index < 0)
             {
                 Messages.Add(message);
             }
-            else
+            else if (replace)
             {
                 Messages[index] = message;
             }
