@@ -8,7 +8,6 @@ using Zaldato.CommonHelper.Collections;
 using Zaldato.DataCommon;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
-using Zaldato.DataModel.Models.Messages;
 using Zaldato.DataModel.Structs;
 using Zaldato.Dispatcher.Base;
 using Zaldato.Message.Manager;
