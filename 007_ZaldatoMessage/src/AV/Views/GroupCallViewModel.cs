@@ -11,12 +11,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Windows.Media;
-using Zaldato.DataModel.Extensions;
+using Zaldato.DataModel.Extension;
 using System.Windows.Data;
 using Zaldato.Dispatcher.Command;
 using Zaldato.Dispatcher.Controls;
 using Zaldato.Language.Properties;
 using Zaldato.CommonHelper;
+using Zaldato.Message.AV.ViewModels;
 
 namespace Zaldato.Message.AV.Views
 {
