@@ -146,6 +146,7 @@ namespace Zaldato.DataCommon
 		{
 			ApplicationStorage storage = ApplicationStorage.Instance;
 			cookieUid = storage.GetString(COOKIE_UID_KEY);
+			cookie = storage.GetString(COOKIE_KEY);
 			hasCreateFileTransfer = storage.GetBool(HAS_CREATE_FLIE_TRANSFER);
 			language = storage.GetString(LANGUAGE_KEY);
 			lastRunTime = storage.GetString(LAST_RUN_TIME_KEY);
@@ -194,6 +195,19 @@ namespace Zaldato.DataCommon
 			{
 				SetProperty(ref cookieUid, value);
 				ApplicationStorage.Instance.SetString(COOKIE_UID_KEY, value);
+			}
+		}
+
+		/// <summary>
+		/// The cookie of the last sign-in; with CookieUid it signs the account in at the next start.
+		/// </summary>
+		public string Cookie
+		{
+			get { return cookie; }
+			set
+			{
+				SetProperty(ref cookie, value);
+				ApplicationStorage.Instance.SetString(COOKIE_KEY, value);
 			}
 		}
 

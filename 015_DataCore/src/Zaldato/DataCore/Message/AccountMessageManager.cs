@@ -78,6 +78,7 @@ namespace Zaldato.DataCore.Message
             {
                 CloseUser();
                 ApplicationSettings.Instance.CookieUid = null;
+                ApplicationSettings.Instance.Cookie = null;
             }
             Market.Instance.OnReceivedData(ActionTypes.SignOff, new TaskResult { ResultType = TaskResultTypes.Success, Info = reason });
             if (reconnect)
@@ -111,6 +112,7 @@ namespace Zaldato.DataCore.Message
                 user.State = (int)UserState.Online;
                 ZALDATO.Instance.User = user;
                 ApplicationSettings.Instance.CookieUid = uid;
+                ApplicationSettings.Instance.Cookie = account.Value<String>("cookie");
                 if (!DBMarket.Instance.DbHasInit)
                 {
                     TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.InitDB, new ActionParamer());
