@@ -29,13 +29,14 @@ namespace Zaldato.Tests
 
     /// <summary>
     /// NetMarket, Market and DBMarket are one per process: the connection tests, with their own
-    /// server, run first and the tests of the core's shared client (DataCore.Core) last.
+    /// server, run first and the tests of the core's shared client (DataCore.Core, and the start's
+    /// sign-in after them) last.
     /// </summary>
     public class ConnectionTestsFirst : ITestCollectionOrderer
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") ? 2 : 1).ThenBy(c => c.DisplayName);
+            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") || c.DisplayName.Contains(".Start.") ? 2 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }

@@ -14,6 +14,8 @@ namespace Zaldato.Language.Properties
         public static string TryAgain => "Try again";
         public static string UpdateNow => "Update now";
         public static string FILE => "File";
+        public static string SignIn_PhoneNumber => "Your phone number with its country code, e.g. +1 5550100";
+        public static string SignIn_AppCode => "The code sent to your phone";
 
         public static string AudioCall => "Audio call";
         public static string VideoCall => "Video call";
