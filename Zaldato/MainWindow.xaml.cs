@@ -40,7 +40,13 @@ namespace Zaldato
             foreach (BasePlug plug in e.RemovedItems)
                 plug.IsActived = false;
             foreach (BasePlug plug in e.AddedItems)
+            {
                 plug.IsActived = true;
+                // A plug with no content of its own (contacts) leaves the last shown: the chat or
+                // profile it opens through the chats plug shows there.
+                if (plug.ContentView != null)
+                    content.Content = plug.ContentView;
+            }
         }
 
         protected override void OnActivated(EventArgs e)
