@@ -13,7 +13,6 @@ using Zaldato.DataModel.Structs;
 using Zaldato.Dispatcher;
 using Zaldato.Dispatcher.Base;
 using Zaldato.Dispatcher.Helpers;
-using Zaldato.Language.Properties;
 
 namespace Zaldato
 {
@@ -94,7 +93,7 @@ namespace Zaldato
         private static string Ask(string question)
         {
             ZaldatoMessageBoxResult result = null;
-            Utils.InvokeOnUI(() => result = ZaldatoMessageBox.Show(question, Resources.zaldato, ZaldatoMessageBoxButton.Text));
+            Utils.InvokeOnUI(() => result = ZaldatoMessageBox.Show(question, Language.Properties.Resources.zaldato, ZaldatoMessageBoxButton.Text));
             return result.ResultType == ZaldatoMessageBoxResultType.Text ? result.Text : null;
         }
     }
