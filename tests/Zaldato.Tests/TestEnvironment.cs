@@ -36,7 +36,7 @@ namespace Zaldato.Tests
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
-            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") || c.DisplayName.Contains(".Contact.") || c.DisplayName.Contains(".Start.") ? 2 : 1).ThenBy(c => c.DisplayName);
+            return testCollections.OrderBy(c => c.DisplayName.Contains(".ChannelNetwork.") ? 0 : c.DisplayName.Contains(".DataCore.") || c.DisplayName.Contains(".Contact.") || c.DisplayName.Contains(".Message.") || c.DisplayName.Contains(".Start.") ? 2 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }
