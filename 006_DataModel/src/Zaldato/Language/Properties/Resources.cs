@@ -88,7 +88,6 @@ namespace Zaldato.Language.Properties
 
         public static string Contacts => "Contacts";
         public static string FileHelper => "File helper";
-        public static string CreateGroup => "New group";
 
         public static string SendFeedbackWindow_WindowTitle => "Send feedback";
         public static string SendFeedbackWindow_Thanks => "Thanks for your feedback!";
