@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Zaldato.DataCommon;
 using Zaldato.DataCommon.Storage;
 using Zaldato.DataCore;
@@ -86,14 +87,15 @@ namespace Zaldato.Tests.Start
             var plugs = Directory.GetFiles(Path.Combine(exeDir, "Plugs"), "Zaldato.*.dll").Select(Path.GetFileName).OrderBy(n => n).ToList();
             Assert.Equal(new[] { "Zaldato.Contact.dll", "Zaldato.Message.dll" }, plugs);
 
-            // A plug's dependencies load from the exe's own folder.
+            // What a plug references loads from the exe's dependencies (its deps file), not from Plugs/.
+            var deps = JObject.Parse(File.ReadAllText(Path.Combine(exeDir, "Zaldato.deps.json")));
+            var loadable = deps["targets"].Children<JProperty>().SelectMany(target => target.Value.Children<JProperty>())
+                .SelectMany(library => (library.Value["runtime"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                .Select(asset => Path.GetFileName(asset.Name)).ToHashSet();
             foreach (var part in new[] { "007_ZaldatoMessage", "010_ZaldatoContact" })
             {
-                foreach (var dependency in Directory.GetFiles(Path.Combine(root, part, bin), "*.dll").Select(Path.GetFileName))
-                {
-                    if (!plugs.Contains(dependency))
-                        Assert.True(File.Exists(Path.Combine(exeDir, dependency)), part + " needs " + dependency);
-                }
+                foreach (var dependency in Directory.GetFiles(Path.Combine(root, part, bin), "*.dll").Select(Path.GetFileName).Except(plugs))
+                    Assert.True(loadable.Contains(dependency) && File.Exists(Path.Combine(exeDir, dependency)), part + " needs " + dependency);
             }
         }
     }
