@@ -60,7 +60,7 @@ namespace Zaldato
         }
 
         /// <summary>
-        /// What the plugs don't see: a signed-off account is signed in again.
+        /// The sign-in state, as only the program acts on it: a signed-off account is signed in again.
         /// </summary>
         private void Manager_ReceivedData(ActionTypes actionType, TaskResult e)
         {
