@@ -36,6 +36,8 @@ namespace Zaldato
         {
             base.OnStartup(e);
             Utils.UIContext = SynchronizationContext.Current;
+            // The smiley table that 003's RegexHelper finds through Application.FindResource.
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/Zaldato.Dispatcher;component/src/Helpers/SmileyStrings.xaml") });
             ApmInitHelper.getInstance().initApmDelay();
             // Debug builds take the A/B settings of the test (gray) environment; read once by
             // ABSettingConfigHelper, so set before it is first used.
