@@ -57,7 +57,8 @@ namespace Zaldato.DataCommon
 
 		/// <summary>
 		/// Size, rotation (degrees clockwise), duration (seconds), frame rate and H.265 flag of an
-		/// MP4/MOV file, read from its atoms; zeros where the file gives nothing.
+		/// MP4/MOV file: the first three through MediaInfoDotNet's MediaFile, the rest from its atoms;
+		/// zeros where the file gives nothing.
 		/// </summary>
 		public static void GetVideoInfoByMediaFile(string path, out int width, out int height, out int rot, out double duration, out float fps, out bool isH265)
 		{
@@ -67,23 +68,13 @@ namespace Zaldato.DataCommon
 			isH265 = false;
 			try
 			{
-				var dirs = ImageMetadataReader.ReadMetadata(path);
-				// The video track is the one with a picture size.
-				var track = dirs.OfType<QuickTimeTrackHeaderDirectory>().FirstOrDefault(d => d.ContainsTag(QuickTimeTrackHeaderDirectory.TagWidth) && d.GetDouble(QuickTimeTrackHeaderDirectory.TagWidth) > 0);
-				if (track != null)
+				var video = new MediaInfoDotNet.MediaFile(path).Video.FirstOrDefault();
+				if (video != null)
 				{
-					width = (int)track.GetDouble(QuickTimeTrackHeaderDirectory.TagWidth);
-					height = (int)track.GetDouble(QuickTimeTrackHeaderDirectory.TagHeight);
-					double rotation;
-					if (track.TryGetDouble(QuickTimeTrackHeaderDirectory.TagRotation, out rotation))
-					{
-						rot = ((int)Math.Round(rotation) % 360 + 360) % 360;
-					}
-				}
-				var movie = dirs.OfType<QuickTimeMovieHeaderDirectory>().FirstOrDefault();
-				if (movie?.GetObject(QuickTimeMovieHeaderDirectory.TagDuration) is TimeSpan span)
-				{
-					duration = span.TotalSeconds;
+					width = video.Width;
+					height = video.Height;
+					rot = video.Rotation;
+					duration = video.Duration / 1000.0;
 				}
 				string codec;
 				ReadVideoSampleInfo(path, out codec, out fps);
