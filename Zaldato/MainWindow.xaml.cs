@@ -49,6 +49,14 @@ namespace Zaldato
             }
         }
 
+        /// <summary>
+        /// The chats plug shows the page (the button's Tag) in its content.
+        /// </summary>
+        private void Page_Click(object sender, RoutedEventArgs e)
+        {
+            main.StartHandle(HandleTypes.NavigateTo, new HandleParamer { Int0 = (int)((FrameworkElement)sender).Tag });
+        }
+
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);

@@ -215,6 +215,10 @@ namespace Zaldato.Message
                     //群ID|（要么传ChaterId,要么传GroupId
                     Message.ViewModels.ChatsListViewModel.Instance.HandleOpenChatById(para.Str0, para.BoolValue0);
                     break;
+                case HandleTypes.OpenChat:
+                    // SwitchCurrentView tells which chat's conversation is shown (Model, its target), or none.
+                    Message.ViewModels.ChatsListViewModel.Instance.HandleOpenChat(para.Model as HeadModel);
+                    break;
                 case HandleTypes.MarkStoryAsViewed:
                     Message.ViewModels.ChatsListViewModel.Instance.HandleMarkStoryAsViewed(para);
                     break;

@@ -38,6 +38,7 @@ namespace Zaldato.Dispatcher.Profile
                     IsMe = (user.KeyID.Equals(ZALDATO.Instance.User.Uid));
                 }
                 OnPropertyChanged(v => User);
+                OnPropertyChanged(v => ShowRemarkEditor);
             }
         }
 

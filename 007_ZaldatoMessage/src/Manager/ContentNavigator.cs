@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Structs;
+using Zaldato.Dispatcher.ControlViewModels;
+using Zaldato.Dispatcher.Controls;
 using Zaldato.Dispatcher.Profile;
 using Zaldato.Dispatcher.Windows;
 using Zaldato.Message.ViewModels;
@@ -39,6 +41,9 @@ namespace Zaldato.Message.Manager
                     break;
                 case ContentType.CreateGroup:
                     plug.SwitchCurrentView(ViewsFactory.Instance.GetView(() => new CreateGroupView()), false);
+                    break;
+                case ContentType.SendFeedback:
+                    plug.SwitchCurrentView(ViewsFactory.Instance.GetView(() => new SendFeedbackView { DataContext = new SendFeedbackViewModel() }), false);
                     break;
                 case ContentType.Profile:
                     var user = plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = para as string }) as UserModel;

@@ -5,7 +5,7 @@ using System.Windows;
 namespace Zaldato.Message.Manager
 {
     /// <summary>
-    /// The content views that exist once at a time (blocked contacts, create group), kept by their
+    /// The content views that exist once at a time (blocked contacts, create group, profile, feedback), kept by their
     /// type's name until the plug switches away from them.
     /// </summary>
     public class ViewsFactory

@@ -267,6 +267,16 @@ namespace Zaldato.Message.ViewModels
         }
 
         /// <summary>
+        /// The content view shows the conversation with the target, or none (target null): the
+        /// list's selection follows without opening anything.
+        /// </summary>
+        public void HandleOpenChat(HeadModel target)
+        {
+            selectedChat = target == null ? null : chats.ToList().FirstOrDefault(v => v.KeyID == target.KeyID);
+            OnPropertyChanged(p => SelectedChat);
+        }
+
+        /// <summary>
         /// Opens the chat's conversation (the stories entry, the stories); the one open before is
         /// closed.
         /// </summary>

@@ -307,6 +307,21 @@ namespace Zaldato.Tests.Message
         }
 
         [Fact]
+        public void TheListsSelectionFollowsTheShownConversationOrNone()
+        {
+            var first = Open(NewPeer().Uid);
+            var second = Open(NewPeer().Uid);
+
+            // SwitchCurrentView names the shown conversation's target, or none (a profile shown).
+            MessagePlugEntry.Instance.OnHandle(HandleTypes.OpenChat, new HandleParamer { Model = first.Chater.ChatTarget });
+            Assert.Same(ChatOf(first.KeyId), List.SelectedChat);
+            Assert.Same(second, List.CurrentConversation);
+
+            MessagePlugEntry.Instance.OnHandle(HandleTypes.OpenChat, new HandleParamer());
+            Assert.Null(List.SelectedChat);
+        }
+
+        [Fact]
         public void WhatWasSentWhileTheConnectionWasGoneGoesWhenItIsBack()
         {
             var peer = NewPeer();

@@ -85,6 +85,16 @@ namespace Zaldato.Language.Properties
         public static string Send => "Send";
         public static string Unblock => "Unblock";
         public static string CreateGroup => "Create group";
+        public static string Chat => "Chat";
+        public static string Message => "Message";
+        public static string More => "More";
+        public static string AddContact => "Add contact";
+        public static string AddToFavorites => "Add to favorites";
+        public static string RemoveFromFavorites => "Remove from favorites";
+        public static string BlockedContacts => "Blocked contacts";
+        public static string NoResults => "No results";
+        public static string Name => "Name";
+        public static string Email => "Email";
 
         public static string Contacts => "Contacts";
         public static string FileHelper => "File helper";
