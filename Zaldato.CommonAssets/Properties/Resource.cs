@@ -1,3 +1,5 @@
+// Stand-in for the image and sound resource assembly that the code names (Zaldato.CommonAssets),
+// whose files are not here: every resource is a blank placeholder (see the README).
 using System.IO;
 
 namespace Zaldato.CommonAssets.Properties

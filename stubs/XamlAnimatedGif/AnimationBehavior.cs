@@ -1,16 +1,14 @@
 // Stand-in for the XamlAnimatedGif package, which no registry here serves: the attached
 // properties and animator its callers use. Setting SourceStream decodes the image through WPF's
-// own decoder, composes the GIF frames (offsets, delays and disposal from the frame metadata)
-// and plays them as a key-frame animation of the Image's Source.
+// own decoder, composes the GIF frames (GifFrames.cs) and plays them as a key-frame animation of
+// the Image's Source.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using System.Windows.Threading;
+using AnimatedGifStandIn;
 
 namespace XamlAnimatedGif
 {
@@ -52,18 +50,17 @@ namespace XamlAnimatedGif
                 stream.Position = 0;
             }
             var decoder = BitmapDecoder.Create(stream, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
-            var frames = Compose(decoder, out var delays);
-            image.Source = frames[0];
-            if (frames.Count < 2)
+            image.Source = decoder.Frames[0];
+            if (decoder.Frames.Count < 2)
             {
                 return;
             }
             var animation = new ObjectAnimationUsingKeyFrames();
             var time = TimeSpan.Zero;
-            for (int i = 0; i < frames.Count; i++)
+            foreach (var frame in GifFrames.Compose(decoder))
             {
-                animation.KeyFrames.Add(new DiscreteObjectKeyFrame(frames[i], KeyTime.FromTimeSpan(time)));
-                time += delays[i];
+                animation.KeyFrames.Add(new DiscreteObjectKeyFrame(frame.Picture, KeyTime.FromTimeSpan(time)));
+                time += frame.Delay;
             }
             animation.Duration = time;
             // Unset means the file's own loop count, which is not read here: loop forever.
@@ -72,88 +69,6 @@ namespace XamlAnimatedGif
             var clock = animation.CreateClock();
             image.ApplyAnimationClock(Image.SourceProperty, clock);
             image.SetValue(AnimatorProperty, new Animator(clock));
-        }
-
-        /// <summary>Full-size pictures of each frame as a viewer shows it, and how long each shows.</summary>
-        private static List<BitmapSource> Compose(BitmapDecoder decoder, out List<TimeSpan> delays)
-        {
-            var source = decoder.Frames;
-            var frames = new List<BitmapSource>();
-            delays = new List<TimeSpan>();
-            if (source.Count < 2)
-            {
-                frames.Add(source[0]);
-                return frames;
-            }
-            int width = Query(decoder, "/logscrdesc/Width", source[0].PixelWidth);
-            int height = Query(decoder, "/logscrdesc/Height", source[0].PixelHeight);
-            var full = new Rect(0, 0, width, height);
-            BitmapSource background = null;
-            foreach (var frame in source)
-            {
-                var area = new Rect(Query(frame, "/imgdesc/Left", 0), Query(frame, "/imgdesc/Top", 0), frame.PixelWidth, frame.PixelHeight);
-                var composed = Render(width, height, dc =>
-                {
-                    if (background != null)
-                    {
-                        dc.DrawImage(background, full);
-                    }
-                    dc.DrawImage(frame, area);
-                });
-                frames.Add(composed);
-                // Delay in hundredths of a second; 0 or 1 plays as 100 ms, as browsers do.
-                int delay = Query(frame, "/grctlext/Delay", 10);
-                delays.Add(TimeSpan.FromMilliseconds(delay <= 1 ? 100 : delay * 10));
-                switch (Query(frame, "/grctlext/Disposal", 0))
-                {
-                    case 2:
-                        // Restore to background: the frame's area is cleared for the next frame.
-                        var kept = background;
-                        background = kept == null ? null : Render(width, height, dc =>
-                        {
-                            dc.PushClip(new CombinedGeometry(GeometryCombineMode.Exclude, new RectangleGeometry(full), new RectangleGeometry(area)));
-                            dc.DrawImage(kept, full);
-                            dc.Pop();
-                        });
-                        break;
-                    case 3:
-                        // Restore to previous: the next frame draws over what was there before.
-                        break;
-                    default:
-                        background = composed;
-                        break;
-                }
-            }
-            return frames;
-        }
-
-        private static BitmapSource Render(int width, int height, Action<DrawingContext> draw)
-        {
-            var visual = new DrawingVisual();
-            using (var dc = visual.RenderOpen())
-            {
-                draw(dc);
-            }
-            var bitmap = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
-            bitmap.Render(visual);
-            bitmap.Freeze();
-            return bitmap;
-        }
-
-        /// <summary>A number from the decoder's or a frame's metadata.</summary>
-        private static int Query(DispatcherObject owner, string query, int fallback)
-        {
-            try
-            {
-                var metadata = owner is BitmapDecoder decoder ? decoder.Metadata : ((BitmapFrame)owner).Metadata;
-                var value = (metadata as BitmapMetadata)?.GetQuery(query);
-                return value == null ? fallback : Convert.ToInt32(value);
-            }
-            catch (Exception)
-            {
-                // Formats without GIF metadata.
-                return fallback;
-            }
         }
     }
 

@@ -14,13 +14,7 @@ namespace Zaldato.Dispatcher.Controls
         public EmojiInline(Panel container, string emoji) : base(container)
         {
             this.container = container;
-            Emoji = emoji;
         }
-
-        /// <summary>
-        /// The emoji's text.
-        /// </summary>
-        public string Emoji { get; }
 
         public void ChildAdd(UIElement child)
         {

@@ -71,100 +71,50 @@ namespace Zaldato.Dispatcher.Helpers
 
     /// <summary>
     /// The picker's emoji by category: the emoji's text and its image name under Images/Emoji
-    /// (the lower-case code points joined by '-', as in emoji-test.txt).
+    /// (the lower-case code points joined by '-'). EmojiHelper fills each category from its groups
+    /// of emoji-test.txt as it reads the file.
     /// </summary>
     public static class EmojiComponent
     {
         /// <summary>
         /// Smileys and people.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> EmojiAndPeople = new Dictionary<string, string>
-        {
-            { "😀", "1f600" },
-            { "😃", "1f603" },
-            { "😂", "1f602" },
-            { "😍", "1f60d" },
-            { "❤️", "2764-fe0f" },
-            { "👍", "1f44d" },
-            { "👋", "1f44b" },
-        };
+        public static readonly Dictionary<string, string> EmojiAndPeople = new Dictionary<string, string>();
 
         /// <summary>
         /// Animals and nature.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> Nature = new Dictionary<string, string>
-        {
-            { "🐶", "1f436" },
-            { "🐱", "1f431" },
-            { "🌹", "1f339" },
-            { "🌲", "1f332" },
-        };
+        public static readonly Dictionary<string, string> Nature = new Dictionary<string, string>();
 
         /// <summary>
         /// Food and drink.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> FoodAndDrink = new Dictionary<string, string>
-        {
-            { "🍎", "1f34e" },
-            { "🍕", "1f355" },
-            { "🍰", "1f370" },
-            { "☕", "2615" },
-        };
+        public static readonly Dictionary<string, string> FoodAndDrink = new Dictionary<string, string>();
 
         /// <summary>
         /// Activities.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> Activity = new Dictionary<string, string>
-        {
-            { "🎉", "1f389" },
-            { "🎁", "1f381" },
-            { "⚽", "26bd" },
-            { "🏀", "1f3c0" },
-        };
+        public static readonly Dictionary<string, string> Activity = new Dictionary<string, string>();
 
         /// <summary>
         /// Travel and places.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> TrafficAndPlaces = new Dictionary<string, string>
-        {
-            { "🏠", "1f3e0" },
-            { "🚗", "1f697" },
-            { "✈️", "2708-fe0f" },
-            { "🌙", "1f319" },
-        };
+        public static readonly Dictionary<string, string> TrafficAndPlaces = new Dictionary<string, string>();
 
         /// <summary>
         /// Objects.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> Objects = new Dictionary<string, string>
-        {
-            { "📱", "1f4f1" },
-            { "💻", "1f4bb" },
-            { "💡", "1f4a1" },
-            { "📚", "1f4da" },
-        };
+        public static readonly Dictionary<string, string> Objects = new Dictionary<string, string>();
 
         /// <summary>
         /// Symbols.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> Symbols = new Dictionary<string, string>
-        {
-            { "✅", "2705" },
-            { "❌", "274c" },
-            { "❗", "2757" },
-            { "#️⃣", "0023-fe0f-20e3" },
-        };
+        public static readonly Dictionary<string, string> Symbols = new Dictionary<string, string>();
 
         /// <summary>
         /// Flags.
         /// </summary>
-        public static readonly IReadOnlyDictionary<string, string> Flags = new Dictionary<string, string>
-        {
-            { "🏁", "1f3c1" },
-            { "🚩", "1f6a9" },
-            { "🇬🇧", "1f1ec-1f1e7" },
-            { "🇺🇸", "1f1fa-1f1f8" },
-        };
+        public static readonly Dictionary<string, string> Flags = new Dictionary<string, string>();
 
         /// <summary>
         /// Shown as frequently used until the user has used any.
@@ -176,5 +126,34 @@ namespace Zaldato.Dispatcher.Helpers
             { "👍", "1f44d" },
             { "😍", "1f60d" },
         };
+
+        /// <summary>
+        /// The category of a group of emoji-test.txt; null for one the picker doesn't show.
+        /// </summary>
+        internal static Dictionary<string, string> OfGroup(string group)
+        {
+            switch (group)
+            {
+                case "Smileys & Emotion":
+                case "People & Body":
+                    return EmojiAndPeople;
+                case "Animals & Nature":
+                    return Nature;
+                case "Food & Drink":
+                    return FoodAndDrink;
+                case "Activities":
+                    return Activity;
+                case "Travel & Places":
+                    return TrafficAndPlaces;
+                case "Objects":
+                    return Objects;
+                case "Symbols":
+                    return Symbols;
+                case "Flags":
+                    return Flags;
+                default:
+                    return null;
+            }
+        }
     }
 }

@@ -84,11 +84,13 @@ namespace Zaldato.Dispatcher.Helpers
                 //这里作用是把合成emoji直接加到 matches
                 var matchNonBasic = new Regex(basePerson + @"(\u200D" + basePerson + ")*" + @"(\u200D" + baseBaby + @")+");
                 var matches = new List<string>();
+                Dictionary<string, string> category = null;
                 foreach (var line in EmojiDescriptionLines())
                 {
                     var match = reGroup.Match(line);
                     if (match.Success)
                     {
+                        category = EmojiComponent.OfGroup(match.Groups[1].Value);
                         continue;
                     }
                     match = reSubGroup.Match(line);
@@ -109,6 +111,12 @@ namespace Zaldato.Dispatcher.Helpers
                         if (!emojiCodeDic.ContainsKey(code))
                         {
                             emojiCodeDic.Add(code, codeLower);
+                        }
+                        // The picker's category takes each fully-qualified emoji once, without a
+                        // skin tone or hair style.
+                        if (category != null && match.Groups[2].Value == "fully-qualified" && !match_skin_tone.IsMatch(code) && !match_hair_style.IsMatch(code))
+                        {
+                            category.TryAdd(code, codeLower);
                         }
                         bool has_modifier = false;
                         // Family sequences are still registered in emojiCodeDic above, but

@@ -313,12 +313,6 @@ namespace Zaldato.CommonControls.MessageBox
             set => SetValue(digitsOnlyProperty, value);
         }
 
-        public MessageBoxImage IconName
-        {
-            get => (MessageBoxImage)GetValue(iconNameProperty);
-            set => SetValue(iconNameProperty, value);
-        }
-
         public int MaxLength
         {
             get => (int)GetValue(maxLengthProperty);

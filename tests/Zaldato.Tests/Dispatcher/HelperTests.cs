@@ -21,6 +21,10 @@ namespace Zaldato.Tests.Dispatcher
             // Another skin tone, a hair style and a family are each one emoji; FE0F may be left out.
             Assert.Equal(new[] { "👍🏼", "👩‍🦰", "👨‍👩‍👧", "❤️", "❤" }, found);
             Assert.Contains(Tuple.Create("👍🏻", "1f44d-1f3fb"), emoji.GetEmojiList());
+            // The picker's categories are the table's groups, without the skin-tone variants.
+            var people = emoji.GetEmojiModels().Where(m => m.GroupName == Language.Properties.Resources.EmojiAndPeople).Select(m => m.EmojiCode).ToList();
+            Assert.Contains("👍", people);
+            Assert.DoesNotContain("👍🏻", people);
         }
 
         [Fact]

@@ -20,11 +20,8 @@ namespace Zaldato.Message.AV.Views
     {
         private ViewModel viewModel;
 
-        public WindowTypeEnum WindowType { get; private set; }
-
         protected void Init(WindowTypeEnum windowType, ViewModel viewModel)
         {
-            this.WindowType = windowType;
             this.viewModel = viewModel;
             this.DataContext = viewModel;
             this.Title = viewModel.Contact?.Alias;
