@@ -43,6 +43,9 @@ namespace Zaldato
             // ABSettingConfigHelper, so set before it is first used.
             ApplicationProperties.Instance.IsABGray = !ApplicationProperties.Instance.IsRelease;
             ABSettingConfigHelper.doAppSettingInit();
+            // Hourly A/B settings updates; started once here, as each call adds a timer. The first
+            // fetch comes after sign-in (SignIn).
+            ABSettingConfigHelper.scheduleUpdateTimingTask();
             RunTimeHelper.NoteForStart();
 
             var main = new MainPlug();

@@ -5,6 +5,7 @@ using Zaldato.DataCommon;
 using Zaldato.DataCore;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Structs;
+using Zaldato.Dispatcher.Base;
 using Zaldato.Language.Properties;
 
 namespace Zaldato
@@ -32,7 +33,7 @@ namespace Zaldato
             if (!string.IsNullOrEmpty(settings.Cookie)
                 && Succeeded(ActionTypes.CookieLogin, new ActionParamer { Str0 = settings.CookieUid, Str1 = settings.Cookie }))
             {
-                return true;
+                return SignedIn();
             }
 
             // Asked again until the server sends a code to the number.
@@ -55,9 +56,19 @@ namespace Zaldato
                 if (code.Length > 0
                     && Succeeded(ActionTypes.PhoneLogin, new ActionParamer { Str0 = number, Str1 = countryCode, Str2 = code }))
                 {
-                    return true;
+                    return SignedIn();
                 }
             }
+        }
+
+        /// <summary>
+        /// Once signed in, the A/B settings are fetched (the first sign-in of a run only), as
+        /// ABSettingConfigHelper asks.
+        /// </summary>
+        private static bool SignedIn()
+        {
+            ABSettingConfigHelper.initUpdateSettingsImmediately();
+            return true;
         }
 
         /// <summary>

@@ -95,6 +95,15 @@ namespace Zaldato.Tests.Dispatcher
         }
 
         [Fact]
+        public void TheStartsSignInFetchesTheSettings()
+        {
+            // The saved cookie signs in; the start's first sign-in of the run (Start tests come later).
+            Core.Server.ClientSettings.Values[ABSettings.ZALDATO_WINDOW_QR_SCAN_VERSION] = "v3";
+            Assert.True(new SignIn(question => null).Run());
+            Assert.True(Core.WaitUntil(() => ABSettingConfigHelper.getConfigValue(ABSettings.ZALDATO_WINDOW_QR_SCAN_VERSION) == "v3"));
+        }
+
+        [Fact]
         public void TheCrashSettingStartsApmAndTheStartIsReported()
         {
             Core.Server.ClientSettings.Values[ABSettings.WINDOW_CRASH_SDK_ENABLE_CONFIG] = "1";
