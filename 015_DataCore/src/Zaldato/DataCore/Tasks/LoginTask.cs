@@ -35,6 +35,7 @@ namespace Zaldato.DataCore.Tasks
                 ActionTypes.AcceptGDPR,
                 ActionTypes.ReportAppServiceTime,
                 ActionTypes.NotifyUserIsActive,
+                ActionTypes.ExitAllForClose,
             };
         }
 
@@ -54,6 +55,8 @@ namespace Zaldato.DataCore.Tasks
                 case ActionTypes.AcceptGDPR: return AcceptGDPR(para);
                 case ActionTypes.ReportAppServiceTime: return ReportAppServiceTime(para);
                 case ActionTypes.NotifyUserIsActive: return NotifyUserIsActive(para);
+                // Closing: the session is ended on the server; Market.Exit then closes the store.
+                case ActionTypes.ExitAllForClose: return Disconnected(new ActionParamer());
 
                 default: return UndoInfo;
             }
