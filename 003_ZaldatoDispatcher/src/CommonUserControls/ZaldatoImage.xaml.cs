@@ -251,13 +251,9 @@ namespace Zaldato.Dispatcher.CommonUserControls
             get { return (bool)GetValue(IsShowBusyIconProperty); }
             set { SetValue(IsShowBusyIconProperty, value); }
         }
-        /// <summary>
-        /// The default is null on a bool property. Registration rejects a default that does not
-        /// match the type, so this line cannot stay as it is if the type is kept.
-        /// </summary>
         public static readonly DependencyProperty IsShowBusyIconProperty =
                       DependencyProperty.Register("IsShowBusyIcon", typeof(bool),
-                      typeof(ZaldatoImage), new PropertyMetadata(null));
+                      typeof(ZaldatoImage), new PropertyMetadata(false));
         #endregion
 
         #region LoadSuccess

@@ -1,9 +1,19 @@
+using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Microsoft.Win32;
+using Zaldato.DataModel.Enums;
+using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Models.Messages;
+using Zaldato.DataModel.Structs;
+using Zaldato.Dispatcher.Controls;
+using Zaldato.Dispatcher.Helpers;
+using Zaldato.Dispatcher.Windows;
 using Zaldato.Message.ViewModels.ChildViewModels;
 using Zaldato.Message.ViewModels.OtherViewModels;
+using Zaldato.ZalteLio.Modules;
 
 namespace Zaldato.Message.Views
 {
@@ -31,12 +41,25 @@ namespace Zaldato.Message.Views
             inputBox.Clear();
         }
 
+        /// <summary>
+        /// The file goes only once the user confirms it for this chat.
+        /// </summary>
         private void File_Click(object sender, RoutedEventArgs e)
         {
             var dialog = new OpenFileDialog();
-            if (dialog.ShowDialog() == true)
+            if (dialog.ShowDialog() == true && Conversation != null)
             {
-                Conversation?.SendFile(dialog.FileName);
+                var file = new FileInfo(dialog.FileName);
+                var confirm = new SendConfirmDialog.SendConfirmDialogViewModel
+                {
+                    FileName = file.Name,
+                    FileSize = $"{file.Length / 1048576.0:0.##} MB",
+                    Contact = Conversation.Chater.ChatTarget
+                };
+                if (SendConfirmDialog.CreateShowDialog(Window.GetWindow(this), confirm) == true)
+                {
+                    Conversation.SendFile(dialog.FileName);
+                }
             }
         }
 
@@ -56,5 +79,111 @@ namespace Zaldato.Message.Views
                 ((ListBox)sender).SelectedItem = null;
             }
         }
+
+        private void EmojiSearch_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            StickersPickerViewModel.Instance.Search(((TextBox)sender).Text);
+        }
+
+        #region calls
+        private void AudioCall_Click(object sender, RoutedEventArgs e)
+        {
+            StartCall(HandleTypes.StartAudioCall);
+        }
+
+        private void VideoCall_Click(object sender, RoutedEventArgs e)
+        {
+            StartCall(HandleTypes.StartVideoCall);
+        }
+
+        private void JoinGroupCall_Click(object sender, RoutedEventArgs e)
+        {
+            StartCall(HandleTypes.JoinGroupCall);
+        }
+
+        private void StartCall(HandleTypes type)
+        {
+            MessagePlugEntry.Instance.StartHandle(type, new HandleParamer { Str0 = Conversation?.KeyId, Int0 = (int)AvCallModuleBase.CallFromEnum.Chat });
+        }
+        #endregion
+
+        #region messages
+        /// <summary>
+        /// The selected message is the one a jump went to; it is brought into view.
+        /// </summary>
+        private void Messages_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (messagesList.SelectedItem != null)
+            {
+                messagesList.ScrollIntoView(messagesList.SelectedItem);
+            }
+        }
+
+        /// <summary>
+        /// Scrolled up to the top: the page before the oldest message, while there is one.
+        /// </summary>
+        private void Messages_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            if (e.VerticalChange < 0 && e.VerticalOffset == 0 && Conversation?.HasMore == true)
+            {
+                Conversation.LoadHistory();
+            }
+        }
+
+        private void Photo_Click(object sender, MouseButtonEventArgs e)
+        {
+            var photo = (PhotoMessage)((FrameworkElement)sender).DataContext;
+            PhotoViewerWindow.View(photo.PhotoUrl, 0, photo.Width, photo.Height);
+        }
+
+        private void FileDownload_Click(object sender, RoutedEventArgs e)
+        {
+            var file = (FileMessage)((FrameworkElement)sender).DataContext;
+            DownloadHelper.Download(file.KeyID, file.FileUrl, file.FileName);
+        }
+
+        /// <summary>
+        /// A voice message has no file name; it is saved under its key.
+        /// </summary>
+        private void VoiceDownload_Click(object sender, RoutedEventArgs e)
+        {
+            var voice = (AudioMessage)((FrameworkElement)sender).DataContext;
+            DownloadHelper.Download(voice.KeyID, voice.ZensalioUrl, voice.KeyID);
+        }
+
+        /// <summary>
+        /// Forwards the selected message to each contact chosen in the picker.
+        /// </summary>
+        private void Forward_Click(object sender, RoutedEventArgs e)
+        {
+            if (messagesList.SelectedItem is MessageModel message)
+            {
+                var picker = new ContactSelectorPopup(true) { ContactsDataMode = ContactSelectorPopupViewModel.ContactsDataModeEnum.ForwardMessage, PlacementTarget = messagesList };
+                picker.OkEvent += (s, a) => picker.SelectedContacts.ToList().ForEach(c => Conversation?.Forward(message, c.Model.KeyID));
+                picker.IsOpen = true;
+            }
+        }
+
+        private void Delete_Click(object sender, RoutedEventArgs e)
+        {
+            if (messagesList.SelectedItem is MessageModel message)
+            {
+                Conversation?.DeleteMessage(message, true);
+            }
+        }
+
+        private void DeleteForEveryone_Click(object sender, RoutedEventArgs e)
+        {
+            if (messagesList.SelectedItem is MessageModel message)
+            {
+                Conversation?.DeleteMessage(message, false);
+            }
+        }
+
+        private void ClearHistory_Click(object sender, RoutedEventArgs e)
+        {
+            Conversation?.ClearHistory();
+        }
+        #endregion
     }
 }

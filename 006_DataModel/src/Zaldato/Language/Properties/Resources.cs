@@ -45,6 +45,7 @@ namespace Zaldato.Language.Properties
         public static string GroupCallJoinedCount => "{0} joined";
         public static string GroupCallMembersLimit => "The group call is full.";
         public static string GroupCall_InvitationFailed => "Invitation failed";
+        public static string JoinGroupCall => "Join group call";
 
         public static string AudioPermission_Title => "Microphone access needed";
         public static string AudioPermission_Content_Call => "Allow Zaldato to use the microphone in the Windows privacy settings to make calls.";
@@ -66,6 +67,9 @@ namespace Zaldato.Language.Properties
         public static string VideoLoadFailed => "The video could not be loaded. Try again.";
         public static string Chat_MsgDescription_SentVoice => "[Voice]";
         public static string Chat_MsgDescription_SentFile => "[File]";
+        public static string Forward => "Forward";
+        public static string DeleteForEveryone => "Delete for everyone";
+        public static string ClearHistory => "Clear history";
         public static string Chat_RefStory_YourStory => "Your story";
         public static string Chat_RefStory_OtherStory => "{0}'s story";
         public static string Chat_RefStory_UnknowStory => "Story";
