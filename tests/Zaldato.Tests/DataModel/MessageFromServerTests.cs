@@ -145,7 +145,6 @@ namespace Zaldato.Tests.DataModel
             Assert.Equal(MessageContentType.Sticker, msg.MessageContentType);
             Assert.Equal("s9", msg.Sticker.StickerId);
             Assert.Equal(128, msg.Sticker.Width);
-            Assert.True(msg.Sticker.Animated);
 
             // Sharing sends GetIMData() as the new message's imdata.
             var shared = Read(new StickerMessage(MessageOrigin.SendTextMessage),

@@ -149,8 +149,6 @@ namespace Zaldato.DataModel.Models
             set { SetProperty(ref downloadProgress, value); }
         }
 
-        public bool IsSynced => isSynced;
-
         public void SetIsSynced()
         {
             isSynced = true;

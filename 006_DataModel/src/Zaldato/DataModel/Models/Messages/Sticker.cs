@@ -31,8 +31,6 @@ namespace Zaldato.DataModel.Models.Messages
 
         public int Height => height;
 
-        public bool Animated => animated;
-
         /// <summary>
         /// The sticker of a message's "sticker" object; null when there is none.
         /// </summary>
