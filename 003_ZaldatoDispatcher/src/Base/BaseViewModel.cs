@@ -20,17 +20,13 @@ namespace Zaldato.Dispatcher.Base
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Takes the name from the expression text: "p =&gt; Items" gives "Items". A trailing ")"
-        /// is cut off, as when a value-type property is wrapped in Convert(...).
+        /// Raises the change of the property the lambda reads: "p =&gt; Items" gives "Items". A
+        /// value-type property comes wrapped in a Convert, whose operand is the property.
         /// </summary>
         protected void OnPropertyChanged(Expression<Func<object, object>> propery)
         {
-            string originalProperty = propery.Body.ToString();
-            string newProp = originalProperty.Substring(originalProperty.LastIndexOf(".") + 1);
-            if (newProp.EndsWith(")"))
-            {
-                newProp = newProp.Substring(0, newProp.Length - 1);
-            }
+            Expression body = propery.Body is UnaryExpression unary ? unary.Operand : propery.Body;
+            string newProp = ((MemberExpression)body).Member.Name;
 
             OnPropertyChanged(newProp);
         }

@@ -24,8 +24,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
         /// to the value it already has does nothing.
         /// </summary>
         public static readonly DependencyProperty DefaultFocusedProperty = DependencyProperty.Register("DefaultFocused", typeof(bool), typeof(ZaldatoTextBox), new PropertyMetadata(false, OnDefaultFocusedPropertyChanged));
-        public static readonly DependencyProperty InnerBorderThicknessProperty = DependencyProperty.Register("InnerBorderThickness", typeof(Thickness), typeof(ZaldatoTextBox), new PropertyMetadata(null));
-        public static readonly DependencyProperty BorderCornerRadiusProperty = DependencyProperty.Register("BorderCornerRadius", typeof(CornerRadius), typeof(ZaldatoTextBox), new PropertyMetadata(null));
+        public static readonly DependencyProperty InnerBorderThicknessProperty = DependencyProperty.Register("InnerBorderThickness", typeof(Thickness), typeof(ZaldatoTextBox), new PropertyMetadata(new Thickness()));
+        public static readonly DependencyProperty BorderCornerRadiusProperty = DependencyProperty.Register("BorderCornerRadius", typeof(CornerRadius), typeof(ZaldatoTextBox), new PropertyMetadata(new CornerRadius()));
         public static readonly DependencyProperty TextBoxFillProperty = DependencyProperty.Register("TextBoxFill", typeof(Brush), typeof(ZaldatoTextBox), new PropertyMetadata(System.Windows.Media.Brushes.Transparent));
         public static readonly DependencyProperty ZaldatoTextPaddingProperty = DependencyProperty.Register("ZaldatoTextPadding", typeof(Thickness), typeof(ZaldatoTextBox), new PropertyMetadata(new Thickness(1, 1, 7, 1)));
         public static readonly DependencyProperty ZaldatoTextWrappingProperty = DependencyProperty.Register("ZaldatoTextWrapping", typeof(TextWrapping), typeof(ZaldatoTextBox), new PropertyMetadata(TextWrapping.Wrap));

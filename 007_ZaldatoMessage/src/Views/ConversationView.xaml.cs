@@ -1,15 +1,21 @@
+using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Microsoft.Win32;
+using Zaldato.CommonHelper;
+using Zaldato.DataCommon;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Models.Messages;
 using Zaldato.DataModel.Structs;
+using Zaldato.Dispatcher.CommonUserControls;
 using Zaldato.Dispatcher.Controls;
 using Zaldato.Dispatcher.Helpers;
+using Zaldato.Dispatcher.Loader;
 using Zaldato.Dispatcher.Windows;
 using Zaldato.Message.ViewModels.ChildViewModels;
 using Zaldato.Message.ViewModels.OtherViewModels;
@@ -23,9 +29,15 @@ namespace Zaldato.Message.Views
     /// </summary>
     public partial class ConversationView : UserControl
     {
+        /// <summary>
+        /// The list shows its newest message: true until the user scrolls up from it.
+        /// </summary>
+        private bool atNewest = true;
+
         public ConversationView()
         {
             InitializeComponent();
+            ((INotifyCollectionChanged)messagesList.Items).CollectionChanged += Messages_CollectionChanged;
             stickersPanel.DataContext = StickersPickerViewModel.Instance;
             if (StickersPickerViewModel.Instance.Packs.Count == 0)
             {
@@ -120,10 +132,24 @@ namespace Zaldato.Message.Views
         }
 
         /// <summary>
+        /// A chat opens at its newest message, and one that comes at the end is shown. History
+        /// put in at the top, while the user reads above the newest, leaves the view where it is.
+        /// </summary>
+        private void Messages_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            int last = messagesList.Items.Count - 1;
+            if (last >= 0 && (atNewest || e.NewStartingIndex == last))
+            {
+                messagesList.ScrollIntoView(messagesList.Items[last]);
+            }
+        }
+
+        /// <summary>
         /// Scrolled up to the top: the page before the oldest message, while there is one.
         /// </summary>
         private void Messages_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
+            atNewest = e.VerticalOffset + e.ViewportHeight >= e.ExtentHeight;
             if (e.VerticalChange < 0 && e.VerticalOffset == 0 && Conversation?.HasMore == true)
             {
                 Conversation.LoadHistory();
@@ -134,6 +160,47 @@ namespace Zaldato.Message.Views
         {
             var photo = (PhotoMessage)((FrameworkElement)sender).DataContext;
             PhotoViewerWindow.View(photo.PhotoUrl, 0, photo.Width, photo.Height);
+        }
+
+        /// <summary>
+        /// Loads the video (its progress on the thumbnail) and plays the local file. The video is
+        /// at its upload url, or (uploaded over http) at its object's url, as a stream's videos.
+        /// </summary>
+        private void Video_Click(object sender, MouseButtonEventArgs e)
+        {
+            var view = (ZaldatoVideo)sender;
+            var video = (VideoMessage)view.DataContext;
+            if (view.Progress != -1)
+            {
+                return;
+            }
+            view.Progress = 0;
+            string url = string.IsNullOrEmpty(video.ZensalioUrl) ? FileHelper.GetPhotoUrlFromId(video.ObjectId, PictureSize.Original) : video.ZensalioUrl;
+            var logInput = new MediaMessageShowModuleInput
+            {
+                Buid = video.ConvBuid,
+                TraceId = video.TraceId,
+                VideoId = url,
+                ClickStartTs = ServerTsCalcuator.NowServerTimeStamp()
+            };
+            VideoLoader.Instance.LoadVideo(url, (failReason, localPath, key, cacheType) => Utils.InvokeOnUI(() =>
+            {
+                view.Progress = -1;
+                if (failReason != null)
+                {
+                    ToastWindow.ShowToast(VideoLoader.GetFailMessage(failReason));
+                    return;
+                }
+                VideoPlayerHelper.Instance.Play(new Uri(localPath), 0, logInput);
+            }), progress => Utils.BeginInvokeOnUI(() => view.Progress = progress));
+        }
+
+        /// <summary>
+        /// A click on a reply's quote jumps to the quoted message.
+        /// </summary>
+        private void Quote_Click(object sender, RoutedEventArgs e)
+        {
+            Conversation?.GotoQuote((MessageReplyMessage)((FrameworkElement)sender).DataContext);
         }
 
         private void FileDownload_Click(object sender, RoutedEventArgs e)

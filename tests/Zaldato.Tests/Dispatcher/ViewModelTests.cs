@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -40,6 +42,21 @@ namespace Zaldato.Tests.Dispatcher
             profile.RemoveContactCommand.Execute(null);
             Hub.Reached(Hub.Main, ActionTypes.BuddyDeleted, r => (r.Data as HeadModel)?.KeyID == peer.Uid);
             Assert.False(user.IsBuddy);
+        }
+
+        [Fact]
+        public void AValueTypePropertysChangeRaisesItsOwnName()
+        {
+            var profile = ProfileViewModel.Instance;
+            var raised = new ConcurrentQueue<string>();
+            PropertyChangedEventHandler record = (s, e) => raised.Enqueue(e.PropertyName);
+            profile.PropertyChanged += record;
+            profile.UpdateUser(new UserModel { KeyID = Core.NewPeer().Uid });
+            profile.ShowMoreMenuCommand.Execute(null);
+            profile.PropertyChanged -= record;
+
+            Assert.Contains("IsMe", raised);
+            Assert.Contains("ShowMoreMenu", raised);
         }
 
         [Fact]

@@ -6,6 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using Zaldato.CommonHelper;
+using Zaldato.DataCommon;
 using Zaldato.DataCore;
 using Zaldato.DataModel.Enums;
 using Zaldato.DataModel.Models;
@@ -16,6 +18,7 @@ using Zaldato.Message.ViewModels;
 using Zaldato.Message.ViewModels.ChildViewModels;
 using Zaldato.Message.ViewModels.OtherViewModels;
 using Zaldato.Tests.DataCore;
+using Zaldato.Tests.Dispatcher;
 using static Zaldato.Tests.DataCore.Core;
 
 namespace Zaldato.Tests.Message
@@ -82,6 +85,7 @@ namespace Zaldato.Tests.Message
                 case ActionTypes.GetBlockedBuddies: BlockedContactsViewModel.Instance.HandleGetGetBlockedContacts(e); break;
                 case ActionTypes.SyncStories: list.HandleSyncStories(e); break;
                 case ActionTypes.SearchEmojis: StickersPickerViewModel.Instance.HandlerSearchEmojis(e); break;
+                case ActionTypes.GotoMessage: list.HandleGotoMessage(e); break;
             }
         }
 
@@ -228,24 +232,53 @@ namespace Zaldato.Tests.Message
         [Fact]
         public void StickersOfAPackAreSentAndEmojisFoundByKeyword()
         {
+            Hub.Ensure();
             var peer = NewPeer();
             var picker = StickersPickerViewModel.Instance;
             Open(peer.Uid);
 
-            picker.LoadPacks();
+            // Setting the picker up fetches the emoji tables of the UI language (Spanish here).
+            string language = ApplicationSettings.Instance.Language;
+            ApplicationSettings.Instance.Language = "es";
+            try
+            {
+                picker.LoadPacks();
+            }
+            finally
+            {
+                ApplicationSettings.Instance.Language = language;
+            }
             Assert.True(WaitUntil(() => picker.Packs.ToArray().Any(p => p.PackId == "cats")));
             picker.SelectedPack = picker.Packs.ToArray().First(p => p.PackId == "cats");
             Assert.True(WaitUntil(() => picker.SelectedPack.Stickers.Count == 3));
             picker.Send(picker.SelectedPack.Stickers[0]);
             Assert.Equal("cats/cat_hello", Chat.Push(peer, "recv_im")["imdata"]["sticker"].Value<string>("sticker_id"));
 
-            Market.Instance.RunTask(ActionTypes.GetEmojis, new ActionParamer());
             Assert.True(WaitUntil(() =>
             {
-                picker.Search("happ");
+                picker.Search("feli");
                 Thread.Sleep(100);
-                return picker.SearchedEmojis.ToArray().Any(e => e.KeyWord == "happy");
+                return picker.SearchedEmojis.ToArray().Any(e => e.KeyWord == "feliz");
             }));
+        }
+
+        [Fact]
+        public void AClickOnARepliesQuoteJumpsToTheQuotedMessage()
+        {
+            var peer = NewPeer();
+            long quoted = Chat.PeerSends(peer, Me, "the quoted one");
+            Chat.PeerSends(peer, Me, "the answer", new JObject
+            {
+                ["type"] = "reply",
+                ["replyTo"] = new JObject { ["timestamp"] = quoted.ToString(), ["author"] = peer.Uid, ["message"] = "the quoted one" }
+            });
+            var chat = Open(peer.Uid);
+            var reply = (MessageReplyMessage)Shown(chat, m => m is MessageReplyMessage);
+
+            chat.GotoQuote(reply);
+            string key = Constants.GetMessageKeyId(peer.Uid, quoted);
+            Assert.True(WaitUntil(() => chat.FocusedMessageKey == key));
+            Assert.Equal(key, chat.Messages.First().KeyID);
         }
 
         [Fact]

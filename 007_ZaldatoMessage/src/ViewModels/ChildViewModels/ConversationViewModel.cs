@@ -400,6 +400,19 @@ namespace Zaldato.Message.ViewModels.ChildViewModels
             StartAction(ActionTypes.DeleteChatHistory, new ActionParamer { Str0 = KeyId });
         }
 
+        /// <summary>
+        /// Jumps to the message a reply quotes, by its author and time as the reply's
+        /// ReplySourceKeyID is built; the chat then shows the messages from it on.
+        /// </summary>
+        public void GotoQuote(MessageReplyMessage reply)
+        {
+            var quote = reply.QuoteMessage;
+            if (quote != null && (long.TryParse(quote.TimeStamp, out long ts) || long.TryParse(quote.SenderTimeStampNano, out ts)))
+            {
+                StartAction(ActionTypes.GotoMessage, new ActionParamer { Str0 = KeyId, Str1 = quote.AuthorUid, TimeStamp0 = ts, TimeStamp1 = ts });
+            }
+        }
+
         public void SendTyping(string text)
         {
             StartAction(ActionTypes.SendTypingState, new ActionParamer { Str0 = KeyId, Str1 = "typing", Str2 = text });

@@ -9,6 +9,7 @@ using Zaldato.DataModel.Models;
 using Zaldato.DataModel.Models.Messages;
 using Zaldato.DataModel.Structs;
 using Zaldato.Dispatcher.Base;
+using Zaldato.Dispatcher.Helpers;
 
 namespace Zaldato.Message.ViewModels.OtherViewModels
 {
@@ -57,8 +58,12 @@ namespace Zaldato.Message.ViewModels.OtherViewModels
             get { return searchedEmojis; }
         }
 
+        /// <summary>
+        /// Lists the packs, and fetches the emoji keyword tables that Search looks in.
+        /// </summary>
         public void LoadPacks()
         {
+            EmojiHelper.Instance.QueryEmojis();
             MessagePlugEntry.Instance.StartAction(ActionTypes.GetStickerPacks, new ActionParamer
             {
                 SuccessCallback = reply =>

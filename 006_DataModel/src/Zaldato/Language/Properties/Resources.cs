@@ -69,6 +69,7 @@ namespace Zaldato.Language.Properties
         public static string Chat_MsgDescription_SentFile => "[File]";
         public static string Forward => "Forward";
         public static string DeleteForEveryone => "Delete for everyone";
+        public static string MessageWasDeleted => "This message was deleted";
         public static string ClearHistory => "Clear history";
         public static string Chat_RefStory_YourStory => "Your story";
         public static string Chat_RefStory_OtherStory => "{0}'s story";
