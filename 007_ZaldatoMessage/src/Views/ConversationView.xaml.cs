@@ -183,7 +183,7 @@ namespace Zaldato.Message.Views
                 VideoId = url,
                 ClickStartTs = ServerTsCalcuator.NowServerTimeStamp()
             };
-            VideoLoader.Instance.LoadVideo(url, (failReason, localPath, key, cacheType) => Utils.InvokeOnUI(() =>
+            VideoLoader.Instance.LoadVideo(url, (failReason, localPath, key, cacheType) => Utils.BeginInvokeOnUI(() =>
             {
                 view.Progress = -1;
                 if (failReason != null)
