@@ -93,9 +93,9 @@ namespace apm_win.src.plugins
             // shorter stacks use all their frames.
             string crashTag = "";
             // An exception that was never thrown may have no frames; in that case frames may be
-            // null and Length would throw.
+            // null and the count is then zero.
             var frames = new System.Diagnostics.StackTrace(exception).GetFrames();
-            var framesCount = frames.Length;
+            var framesCount = frames?.Length ?? 0;
             if (framesCount > 3)
             {
                 string frame0Method = frames[0].GetMethod()?.Name;
@@ -133,8 +133,8 @@ namespace apm_win.src.plugins
             // Local time in ISO 8601 "o" format, unlike the UTC times used for limiting repeats.
             crashEvent.crashTime = DateTime.Now.ToString("o");
             crashEvent.crashSource = exception.Source;
-            // TargetSite can be null, and ToString on it would throw.
-            crashEvent.crashMethod = exception.TargetSite.ToString();
+            // TargetSite can be null, in which case crashMethod is null.
+            crashEvent.crashMethod = exception.TargetSite?.ToString();
             crashEvent.eventTitle = crashEvent.title;
             crashEvent.crashReportSource = "apmSdkUnhandleCrash";
 
