@@ -76,11 +76,11 @@ namespace apm_win.src.plugins
             bool isHang = await CheckDispatcherHangAsync(this.dispatcher);
             if (!isHang)
             {
-                this.uiBlockDetectTimer?.Start();
+                if (!isStoped) this.uiBlockDetectTimer?.Start();
                 return;
             }
 
-            this.uiBlockDetectTimer?.Start();
+            if (!isStoped) this.uiBlockDetectTimer?.Start();
         }
 
         public async Task<bool> CheckDispatcherHangAsync(Dispatcher dispatcher)
