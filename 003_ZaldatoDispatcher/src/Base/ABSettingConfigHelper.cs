@@ -343,8 +343,15 @@ namespace Zaldato.Dispatcher.Base
             LogHelper.Info($"[ZALDATO_WINDOW_MAKE_VIDEO_THUMB_MODE]{ABSettingData.ZaldatoWindowMakeVideoThumbMode}");
             
             // 防代理 cc 
-            ApplicationSettings.Instance.AntiNatProxyCC = 
-                JsonConvert.DeserializeObject<List<string>>(getConfigValue(ABSettings.ANTI_PROXY_CC) ?? "");
+            try
+            {
+                ApplicationSettings.Instance.AntiNatProxyCC = 
+                    JsonConvert.DeserializeObject<List<string>>(getConfigValue(ABSettings.ANTI_PROXY_CC) ?? "");
+            }
+            catch (Exception e)
+            {
+                LogHelper.Error("[ANTI_PROXY_CC] parse error:" + getConfigValue(ABSettings.ANTI_PROXY_CC), e);
+            }
 
             ApplicationSettings.Instance.ProxyDefaultIPs = getConfigValue(ABSettings.ANTI_PROXY_DEFAULT_IPS);
             ApplicationSettings.Instance.NormalDefaultIPs = getConfigValue(ABSettings.NORMAL_DEFAULT_IPS);
