@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -54,6 +55,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
             // Progress is a percentage: 25 gives 90 degrees and 50 gives 180. Values over 100 wrap
             // past a full turn.
             double angle = this.Progress / 100.0 * 360.0;
+            if (angle % 360.0 == 0.0)
+                angle -= 0.01;
             // The arc flag picks the longer path once the slice passes half; at 75 the angle is
             // 270, so the flag is 1.
             bool isLargeArc = angle > 180.0;
@@ -63,15 +66,14 @@ namespace Zaldato.Dispatcher.CommonUserControls
             Point targetPoint = center + new Vector(Math.Sin(angleRadian), -Math.Cos(angleRadian)) * semicircleRadius;
 
             // 构建显示进度的Path.Data，也可以方式在XAML中
-            string pathData = string.Format("M {0},{1} A {2},{3} 0 {4} 1 {5},{6} L {7},{8} Z",
+            string pathData = string.Format(CultureInfo.InvariantCulture, "M {0},{1} A {2},{3} 0 {4} 1 {5},{6} L {7},{8} Z",
                 center.X, center.Y - radius, // x,y坐标起点设置在圆弧起点
                 radius, semicircleRadius, isLargeArc ? 1 : 0, // 半径、马蹄型斜率、0-弧度小于pi(180度),1-弧度大于pi(180度), 顺时针
                 targetPoint.X, targetPoint.Y, // 圆弧终点位置
                 center.X, center.Y // 连线到圆心
                 );
-            // Parsing can fail, for example when the culture formats numbers with a decimal comma,
-            // or when NaN comes in before layout. Failures are swallowed and the old shape is
-            // kept.
+            // Parsing can fail, for example when NaN comes in before layout. Failures are
+            // swallowed and the old shape is kept.
             try
             {
                 this.pathCircle.Data = System.Windows.Media.Geometry.Parse(pathData);
