@@ -25,6 +25,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
             double semicircleRadius = radius;
             Point center = new Point(radius, radius);
 
+            if (progress >= 100)
+                return new EllipseGeometry(center, radius, semicircleRadius);
             double angle = progress / 100.0 * 360.0;
             bool isLargeArc = angle > 180.0;
             double angleRadian = angle * Math.PI / 180.0;
@@ -33,7 +35,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
             Point targetPoint = center + new Vector(Math.Sin(angleRadian), -Math.Cos(angleRadian)) * semicircleRadius;
 
             // 构建显示进度的Path.Data
-            string pathData = string.Format("M {0},{1} A {2},{3} 0 {4} 1 {5},{6} L {7},{8} Z",
+            string pathData = string.Format(CultureInfo.InvariantCulture, "M {0},{1} A {2},{3} 0 {4} 1 {5},{6} L {7},{8} Z",
                 center.X, center.Y - radius, // x,y坐标起点设置在圆弧起点
                 radius, semicircleRadius, isLargeArc ? 1 : 0, // 半径、0-弧度小于pi(180度),1-弧度大于pi(180度), 顺时针
                 targetPoint.X, targetPoint.Y, // 圆弧终点位置
