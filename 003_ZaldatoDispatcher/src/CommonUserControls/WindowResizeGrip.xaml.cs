@@ -179,39 +179,43 @@ namespace Zaldato.Dispatcher.CommonUserControls
                 // Limits come from the working area of the monitor that holds the window, so the
                 // taskbar is left out.
                 var screen = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(_winTarget).Handle);
+                var workingArea = new Rect(screen.WorkingArea.X, screen.WorkingArea.Y, screen.WorkingArea.Width, screen.WorkingArea.Height);
+                var source = PresentationSource.FromVisual(_winTarget);
+                if (source != null && source.CompositionTarget != null)
+                    workingArea = Rect.Transform(workingArea, source.CompositionTarget.TransformFromDevice);
                 //下边限制
-                if (newTop + newHeight - _winTarget.Padding.Bottom > (screen.WorkingArea.Y + screen.WorkingArea.Height))
+                if (newTop + newHeight - _winTarget.Padding.Bottom > (workingArea.Y + workingArea.Height))
                 {
                     // Padding can extend past the working area by its own amount, less a 2-unit
                     // margin.
-                    newHeight = screen.WorkingArea.Y + screen.WorkingArea.Height - newTop + _winTarget.Padding.Bottom - 2;
+                    newHeight = workingArea.Y + workingArea.Height - newTop + _winTarget.Padding.Bottom - 2;
                     if (AutoRateWH != 0)
                         newWidth = AutoRateWH * newHeight;
                 }
                 //右边限制
-                if (newLeft + newWidth - _winTarget.Padding.Right > screen.WorkingArea.X + screen.WorkingArea.Width)
+                if (newLeft + newWidth - _winTarget.Padding.Right > workingArea.X + workingArea.Width)
                 {
-                    newWidth = screen.WorkingArea.X + screen.WorkingArea.Width - newLeft + _winTarget.Padding.Right - 2;
+                    newWidth = workingArea.X + workingArea.Width - newLeft + _winTarget.Padding.Right - 2;
                     if (AutoRateWH != 0)
                         newHeight = (1 / AutoRateWH) * newWidth;
                 }
                 //左边限制
-                if (newLeft + _winTarget.Padding.Left < screen.WorkingArea.X)
+                if (newLeft + _winTarget.Padding.Left < workingArea.X)
                 {
                     // Hitting the left limit restores the old width and pins the window just
                     // inside the edge.
                     newWidth = _winTarget.Width;
                     if (AutoRateWH != 0)
                         newHeight = (1 / AutoRateWH) * newWidth;
-                    newLeft = screen.WorkingArea.X - _winTarget.Padding.Left + 2;
+                    newLeft = workingArea.X - _winTarget.Padding.Left + 2;
                 }
                 //上边限制
-                if (newTop + _winTarget.Padding.Top < screen.WorkingArea.Y)
+                if (newTop + _winTarget.Padding.Top < workingArea.Y)
                 {
                     newHeight = _winTarget.Height;
                     if (AutoRateWH != 0)
                         newWidth = AutoRateWH * newHeight;
-                    newTop = screen.WorkingArea.Y - _winTarget.Padding.Top + 2;
+                    newTop = workingArea.Y - _winTarget.Padding.Top + 2;
                 }
 
                 // These are set one after another, so each property change can cause its own
