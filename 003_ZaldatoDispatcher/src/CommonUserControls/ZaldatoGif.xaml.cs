@@ -52,8 +52,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
             DependencyProperty.Register("AutoPlayGif", typeof(bool), typeof(ZaldatoGif), new PropertyMetadata(false, OnAutoPlayGifPropertyChanged));
 
         /// <summary>
-        /// Only a change away from a non-empty old value reloads; the first assignment waits for
-        /// Loaded.
+        /// A change away from a non-empty old value, or any change after Loaded, reloads; an
+        /// earlier first assignment waits for Loaded.
         /// </summary>
         public static readonly DependencyProperty GifUrlProperty =
             DependencyProperty.Register("GifUrl", typeof(string), typeof(ZaldatoGif), new PropertyMetadata(string.Empty, OnGifUrlPropertyChanged));
@@ -185,16 +185,16 @@ namespace Zaldato.Dispatcher.CommonUserControls
         }
 
         /// <summary>
-        /// A first assignment from the empty default does nothing here; Loaded does the initial
-        /// load.
+        /// A first assignment from the empty default before Loaded does nothing here; Loaded does
+        /// the initial load.
         /// </summary>
         private static void OnGifUrlPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var g = d as ZaldatoGif;
             var old = e.OldValue as string;
-            if (!string.IsNullOrEmpty(old))
+            if (!string.IsNullOrEmpty(old) || g.IsLoaded)
             {
-                g.AutoPlay(true);
+                g.AutoPlay(g.AutoPlayGif);
             }
         }
 
@@ -341,11 +341,11 @@ namespace Zaldato.Dispatcher.CommonUserControls
 
                             try
                             {
-                                // BitmapFrame.Create reads the stream at once by default, so
+                                // BitmapCacheOption.OnLoad reads the stream at once, so
                                 // disposing it after this block leaves the frame usable.
                                 using (MemoryStream ms = new MemoryStream(zaldatoBitmap.Bytes))
                                 {
-                                    BitmapFrame bitmap = System.Windows.Media.Imaging.BitmapFrame.Create(ms);
+                                    BitmapFrame bitmap = System.Windows.Media.Imaging.BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                                     ImageBehavior.SetAnimatedSource(image, bitmap);
                                 }
                             }
