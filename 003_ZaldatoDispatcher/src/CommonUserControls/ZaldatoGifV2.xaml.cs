@@ -235,6 +235,9 @@ namespace Zaldato.Dispatcher.CommonUserControls
             isLoading = true;
             if (string.IsNullOrEmpty(PngUrl))
             {
+                isLoading = false;
+                image.Source = null;
+                OnImageLoadOver(false);
                 if (ZensalioModule != null)
                 {
                     ZensalioModule.Result = "nop";
