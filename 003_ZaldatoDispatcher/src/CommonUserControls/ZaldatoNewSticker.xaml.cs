@@ -122,6 +122,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
             if (string.IsNullOrEmpty(this.SourceUrl))
             {
                 this.OnLoadDefault();
+                OnLoadPhotoEnd();
+                OnLoadPhotoAfter();
             }
             else
             {
@@ -187,6 +189,10 @@ namespace Zaldato.Dispatcher.CommonUserControls
                     // start a new load.
                     OnLoadPhotoEnd();
                     OnLoadPhotoAfter();
+                    if (!string.IsNullOrEmpty(this.SourceUrl) && url != this.SourceUrl)
+                    {
+                        this.LoadFromSourceUrl();
+                    }
                 });
             }, false);
         }
