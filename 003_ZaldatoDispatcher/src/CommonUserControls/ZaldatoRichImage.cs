@@ -78,10 +78,12 @@ namespace Zaldato.Dispatcher.CommonUserControls
                         });
                         currentDuration += frame.Duration;
                     }
+                    animation.Duration = new Duration(TimeSpan.FromMilliseconds(currentDuration));
                     // The animation drives this control's own Source property, switching the shown
                     // bitmap frame by frame.
                     Storyboard.SetTarget(animation, this);
                     Storyboard.SetTargetProperty(animation, new PropertyPath("Source"));
+                    _storyboard.Children.Clear();
                     _storyboard.Children.Add(animation);
 
                     _storyboard.Begin();
