@@ -36,7 +36,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
         {
             get
             {
-                return GetValue(textProperty).ToString();
+                return (string)GetValue(textProperty);
             }
             set
             {
