@@ -160,8 +160,8 @@ namespace Zaldato.Dispatcher.ControlViewModels
                     }
 
                     // The input is hidden before any work starts, so the user cannot send twice
-                    // while busy. Only sentCallback clears the busy state, and it never shows the
-                    // input again.
+                    // while busy. sentCallback clears the busy state on success; a failed post
+                    // clears it and shows the input again.
                     this.ShowBusyIndicator = true;
                     this.ShowFeedbackInput = false;
 
@@ -193,8 +193,13 @@ namespace Zaldato.Dispatcher.ControlViewModels
                     HttpSendFeedback().ContinueWith(
                         (t) => {
                             // ContinueWith runs whatever the task's outcome. HttpSendFeedback
-                            // catches and logs every exception, so the success label appears even
-                            // when the post failed.
+                            // logs and rethrows failures, so a failed post restores the input.
+                            if (t.Exception != null)
+                            {
+                                this.ShowBusyIndicator = false;
+                                this.ShowFeedbackInput = true;
+                                return;
+                            }
                             sentCallback();
                         });
 
@@ -265,11 +270,11 @@ namespace Zaldato.Dispatcher.ControlViewModels
 
 
                         request.Content = content;
-                        // The response is disposed unread and its status is not checked, so a
-                        // rejected post looks the same as an accepted one.
+                        // The response body is not read; a status outside the success range
+                        // raises an exception.
                         using (var response = await client.SendAsync(request))
                         {
-
+                            response.EnsureSuccessStatusCode();
                         }
                     }
                 }
@@ -277,6 +282,7 @@ namespace Zaldato.Dispatcher.ControlViewModels
             catch (Exception ex)
             {
                 CommonLog.LogHelper.Error(ex);
+                throw;
             }
 
         }
