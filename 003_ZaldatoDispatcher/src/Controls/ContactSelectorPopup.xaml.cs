@@ -288,6 +288,8 @@ namespace Zaldato.Dispatcher.Controls
                 var helper = mger.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
                 if (helper != null)
                 {
+                    if (datas == null)
+                        datas = new List<HeadModel>();
                     datas.Insert(0, helper);
                 }
             }
