@@ -27,9 +27,9 @@ namespace Zaldato.Dispatcher.Controls
             if (parentWin == null)
             {
                 var p = System.Windows.Media.VisualTreeHelper.GetParent(this);
-                // The loop stops only at a Window; it relies on the popup sitting inside a
-                // window's visual tree.
-                while (!(p is Window))
+                // The loop stops at a Window, or at the top of the visual tree when the
+                // popup has no hosting window.
+                while (p != null && !(p is Window))
                 {
                     p = System.Windows.Media.VisualTreeHelper.GetParent(p);
                 }
