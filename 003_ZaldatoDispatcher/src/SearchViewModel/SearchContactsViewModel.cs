@@ -448,12 +448,14 @@ namespace Zaldato.Dispatcher.SearchViewModel
                 else
                 {
                     ClearData();
+                    SearchSelectedItem = null;
                     ShowNoResultsMessage = true;
                 }
             }
             else
             {
                 ClearData();
+                SearchSelectedItem = null;
                 ShowNoResultsMessage = true;
             }
         }
