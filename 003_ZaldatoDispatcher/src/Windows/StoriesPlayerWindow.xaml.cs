@@ -100,6 +100,7 @@ namespace Zaldato.Dispatcher.Windows
         private void PlayStory(Story story)
         {
             messageTextBox.Clear();
+            this.player.Stop();
             this.DataContext = story;
 
             ZalteLioManager.Instance.GetWorker<StoriesWorker>().SetNewStory(story, this.viewSource);
@@ -153,7 +154,7 @@ namespace Zaldato.Dispatcher.Windows
                     {
                         // Playback happens only if this story is still on screen. Otherwise the
                         // stored path is used when the story is next played.
-                        if (Story != null && Story.KeyID.Equals(story.KeyID))
+                        if (this.IsVisible && Story != null && Story.KeyID.Equals(story.KeyID))
                         {
                             this.PlayLoadedVideoStory(story);
                         }
