@@ -111,7 +111,7 @@ namespace Zaldato.Dispatcher.Windows
             if (zensalioModule != null)
             {
                 ulong nowTs = ServerTsCalcuator.NowServerTimeStamp();
-                ulong watchTs = nowTs - firstFrameTs;
+                ulong watchTs = firstFrameTs > 0 ? nowTs - firstFrameTs : 0;
                 ulong totalDuration;
                 if (ulong.TryParse(zensalioModule.Duration, out totalDuration) && watchTs > totalDuration)
                 {
