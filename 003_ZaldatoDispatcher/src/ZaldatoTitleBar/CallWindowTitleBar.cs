@@ -99,7 +99,7 @@ namespace Zaldato.Dispatcher.ZaldatoTitleBar
                     }
                     // Centres the content within the working area and lets the padding spill past
                     // the edges. The casts to int truncate fractions.
-                    NativeMethods.SetWindowPos(windowHandle, IntPtr.Zero, (int)((screenWidth - (newWidth - rawPaddingLeft - rawPaddingRight)) / 2 - rawPaddingLeft), (int)((screenHeight - (newHeight - rawPaddingTop - rawPaddingBottom)) / 2 - rawPaddingTop), (int)newWidth, (int)newHeight, (uint)SwpFlags.SWP_NOZORDER);
+                    NativeMethods.SetWindowPos(windowHandle, IntPtr.Zero, (int)(screenLeft + (screenWidth - (newWidth - rawPaddingLeft - rawPaddingRight)) / 2 - rawPaddingLeft), (int)(screenTop + (screenHeight - (newHeight - rawPaddingTop - rawPaddingBottom)) / 2 - rawPaddingTop), (int)newWidth, (int)newHeight, (uint)SwpFlags.SWP_NOZORDER);
 
                     // The minimum size is raised to the new size so the window cannot be shrunk
                     // while maximized. It is converted back to logical units because WPF sizes are
