@@ -27,6 +27,13 @@ public partial class ConvertibleValues
                     FieldInfo field = fields[i];
                     field.SetValue(copy, field.GetValue(instance));
                 }
+                for (Type baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                {
+                    foreach (FieldInfo field in baseType.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (field.IsPrivate) field.SetValue(copy, field.GetValue(instance));
+                    }
+                }
             }
             return new HandleValue(copy);
         }
