@@ -20,10 +20,9 @@ namespace Zaldato.CommonHelper.Extension
             //bounds跟WorkArea的区别:
             //bounds是真实分辨率大小
             //WorkArea是工作分界
-            int x = screen.WorkingArea.X;
-            // X and Y stay in physical pixels while width and height become logical, so the
-            // returned Rect mixes the two unit systems.
-            int y = screen.WorkingArea.Y;
+            double x = DpiHelper.PhysicalToLogical(screen.WorkingArea.X);
+            // X, Y, width and height are all converted to logical units.
+            double y = DpiHelper.PhysicalToLogical(screen.WorkingArea.Y);
             // Uses the primary-DC DPI, not this screen's own DPI, so on mixed-DPI monitors the
             // size is scaled with the main display's factor.
             double w = DpiHelper.PhysicalToLogical(screen.WorkingArea.Width);
