@@ -27,13 +27,21 @@ namespace Zaldato.CommonHelper.Extension
             {
                 return null;
             }
+            if (underParent != null && (target.IsDescendantOf(underParent) || underParent.IsDescendantOf(target)))
+            {
+                return null;
+            }
             if (target.Name == name) return target;
             FrameworkElement parent = target;
             while (parent != null)
             {
-                // The climb stops at the first non-FrameworkElement ancestor. The underParent
-                // argument is never read.
+                // The climb stops at the first non-FrameworkElement ancestor, or at an ancestor
+                // of underParent.
                 parent = VisualTreeHelper.GetParent(parent) as FrameworkElement;
+                if (parent != null && underParent != null && underParent.IsDescendantOf(parent))
+                {
+                    return null;
+                }
                 if (parent is T && parent.Name == name)
                 {
                     return parent as T;
