@@ -39,7 +39,7 @@ public partial class BoxedValues
                 case TypeCode.Int16: value = Convert.ToInt16(value); break;
                 case TypeCode.UInt16: value = Convert.ToUInt16(value); break;
                 case TypeCode.Int32: value = Convert.ToInt32(value); break;
-                case TypeCode.UInt32: value = Convert.ToUInt32(value); break;
+                case TypeCode.UInt32: value = value is int i32 ? unchecked((uint)i32) : Convert.ToUInt32(value); break;
                 case TypeCode.Int64: value = Convert.ToInt64(value); break;
                 case TypeCode.UInt64: value = Convert.ToUInt64(value); break;
             }
