@@ -91,7 +91,7 @@ namespace Zaldato.DataModel.NetModel
                 domainIps = tmpDomainIps.ToObject<List<string>>();
             }
             
-            string tlsTag = obj.Value<string>("tlsTag");
+            string tlsTag = obj.Value<string>("tls_tag");
             // 后端下发序列化下划线，区分于本地驼峰格式序列化
             int extType = obj.Value<int>("ext_type");
 
