@@ -34,6 +34,8 @@ namespace DirectShowLib
 
         public string Name { get; private set; }
 
+        public string DevicePath { get; private set; }
+
         /// <summary>The devices of a category: none, there is no device layer here.</summary>
         public static DsDevice[] GetDevicesOfCat(Guid category)
         {

@@ -149,9 +149,17 @@ namespace Zaldato.Message.AV
             ICaptureGraphBuilder2 graphBuilder = new CaptureGraphBuilder2() as ICaptureGraphBuilder2;
             LogErrorForHR(graphBuilder.SetFiltergraph(filterGraph as IGraphBuilder), "graphBuilder.SetFiltergraph");
 
-            // The camera is always taken from index 0. PreferredDeviceId is not consulted here.
+            // The camera whose device path matches PreferredDeviceId is used when found; otherwise index 0.
             int iCameraIndex = 0;
             DsDevice[] cams = DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice);
+            if (PreferredDeviceId != null)
+            {
+                int preferredIndex = Array.FindIndex(cams, c => c.DevicePath == PreferredDeviceId);
+                if (preferredIndex >= 0)
+                {
+                    iCameraIndex = preferredIndex;
+                }
+            }
             // When no camera is present, cams is empty and this throws before any filter is added.
             if (iCameraIndex >= cams.Length)
             {
