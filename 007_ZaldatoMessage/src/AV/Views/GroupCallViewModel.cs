@@ -300,15 +300,22 @@ namespace Zaldato.Message.AV.Views
                             streams.Add(stream);
                             streams.Sort((x, y) =>
                                 {
-                                    if (x.StreamId != null)
+                                    if (x.StreamId == y.StreamId)
                                     {
-                                        if (x.StreamId > y.StreamId)
-                                        {
-                                            return 1;
-                                        }
+                                        return 0;
                                     }
 
-                                    return -1;
+                                    if (x.StreamId == null)
+                                    {
+                                        return -1;
+                                    }
+
+                                    if (y.StreamId == null)
+                                    {
+                                        return 1;
+                                    }
+
+                                    return x.StreamId > y.StreamId ? 1 : -1;
                                 });
                             // The index comes from the sorted list, which holds one more element
                             // than InCallItems, so the new item's index is at most
@@ -486,6 +493,8 @@ namespace Zaldato.Message.AV.Views
                 {
                     foreach (var view in views)
                     {
+                        Utils.InvokeOnUI(() =>
+                        {
                         lock (this._lockVirtualListOpera)
                         {
                             var vm = this.VirtualItems.FirstOrDefault(n => n.Model.KeyID == view.KeyID);
@@ -500,19 +509,17 @@ namespace Zaldato.Message.AV.Views
                             }
                             else
                             {
-                                // The collection is bound to the view, so the add is marshalled to
-                                // the UI thread while the list lock is still held, which keeps the
-                                // lookup and the add together.
-                                Utils.InvokeOnUI(() =>
+                                // The collection is bound to the view, so the lookup and the add
+                                // both run on the UI thread under the list lock, which keeps them
+                                // together.
+                                this.VirtualItems.Add(new InCallViewModel
                                     {
-                                        this.VirtualItems.Add(new InCallViewModel
-                                            {
-                                                Model = view,
-                                                RemoveEndTime = DateTime.Now.Add(AutoRejectInterval)
-                                            });
+                                        Model = view,
+                                        RemoveEndTime = DateTime.Now.Add(AutoRejectInterval)
                                     });
                             }
                         }
+                        });
 
                         // This spaces the additions 200 ms apart, so a long member list takes that
                         // long per entry before the view is notified.
