@@ -206,7 +206,7 @@ public partial class Arithmetic
 		}
 
 		/// <summary>
-		/// Unlike the As* accessors, every conversion here is checked, so an out-of-range or NaN
+		/// Unlike the As* accessors, every integer conversion here is checked, so an out-of-range or NaN
 		/// value throws OverflowException instead of wrapping.
 		/// </summary>
 		public override object ChangeType(Type type, bool isUnsigned)
@@ -239,9 +239,15 @@ public partial class Arithmetic
 			case TypeCode.UInt32:
 				return checked((uint)this.singleValue);
 			case TypeCode.UInt64:
-				// TypeCode.Int64, Single and Double have no case here and fall through to the
-				// ArgumentException below.
+				// TypeCode.Int64, Single and Double have their own cases below; other codes fall
+				// through to the ArgumentException.
 				return checked((ulong)this.singleValue);
+			case TypeCode.Int64:
+				return checked((long)this.singleValue);
+			case TypeCode.Single:
+				return this.singleValue;
+			case TypeCode.Double:
+				return (double)this.singleValue;
 			}
 			throw new ArgumentException();
 		}
