@@ -209,9 +209,11 @@ public unsafe partial class Accessors {
             case TypeCode.Int16: o = Convert.ToInt16(value); break;
             case TypeCode.UInt16: o = Convert.ToUInt16(value); break;
             case TypeCode.Int32: o = Convert.ToInt32(value); break;
-            case TypeCode.UInt32: o = Convert.ToUInt32(value); break;
+            case TypeCode.Boolean: o = Convert.ToBoolean(value); break;
+            case TypeCode.Single: o = Convert.ToSingle(value); break;
+            case TypeCode.UInt32: o = value is int ? unchecked((uint)(int)value) : Convert.ToUInt32(value); break;
             case TypeCode.Int64: o = Convert.ToInt64(value); break;
-            case TypeCode.UInt64: o = Convert.ToUInt64(value); break;
+            case TypeCode.UInt64: o = value is long ? unchecked((ulong)(long)value) : Convert.ToUInt64(value); break;
             default: o = value; break;
             }
             elements.SetValue(o, index);
