@@ -178,9 +178,11 @@ public partial class Accessors
 				return checked((int)floatValue);
 			case TypeCode.UInt32:
 				return checked((uint)floatValue);
+			case TypeCode.Int64:
+				return checked((long)floatValue);
 			case TypeCode.UInt64:
 				return checked((ulong)floatValue);
-			// Any type code not listed, including Int64, Single and Double, throws
+			// Any type code not listed, including Single and Double, throws
 			// ArgumentException.
 			default:
 				throw new ArgumentException();
