@@ -325,9 +325,12 @@ public partial class ConvertibleValues
 
 		public override bool IsGreaterThanUnsigned()
 		{
-			// A pointer counts as true whenever a boxed pointer is present, even if its address is
-			// zero.
-			return boxedPointer != null;
+			// A pointer counts as true only when a boxed pointer is present and its address is
+			// non-zero.
+			unsafe
+			{
+				return boxedPointer != null && Pointer.Unbox(boxedPointer) != null;
+			}
 		}
 
 		public override object GetValue()
