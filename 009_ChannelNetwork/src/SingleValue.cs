@@ -131,11 +131,14 @@ public partial class ILInterpreter
 				case TypeCode.UInt32:
 					return checked((uint)singleValue);
 
+				case TypeCode.Int64:
+					return checked((long)singleValue);
+
 				case TypeCode.UInt64:
 					return checked((ulong)singleValue);
 
 				default:
-					// Any other target, including Int64, Single, Double and Boolean, is rejected
+					// Any other target, including Single, Double and Boolean, is rejected
 					// here.
 					throw new ArgumentException();
 			}
