@@ -115,9 +115,9 @@ public partial class ValueAccessors {
                 }
                 case System.TypeCode.UInt64: {
                     if (!(isUnsigned)) {
-                        return checked((uint)(intValue));
+                        return checked((ulong)(intValue));
                     }
-                    return ((uint)(intValue));
+                    return ((ulong)((uint)(intValue)));
                 }
                 case System.TypeCode.Double: {
                     if (!(isUnsigned)) {
