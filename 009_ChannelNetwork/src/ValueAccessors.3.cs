@@ -44,6 +44,8 @@ public partial class ValueAccessors
 					return checked((int)floatValue);
 				case TypeCode.UInt32:
 					return checked((uint)floatValue);
+				case TypeCode.Int64:
+					return checked((long)floatValue);
 				case TypeCode.UInt64:
 					return checked((ulong)floatValue);
 			}
