@@ -307,10 +307,10 @@ public partial class ValueAccessors
 			case TypeCode.UInt64:
 				if (isUnsigned)
 				{
-					// Boxes a uint, not a ulong, for the UInt64 type code.
-					return (uint)intValue;
+					// Zero-extends the stored bits into a ulong.
+					return (ulong)(uint)intValue;
 				}
-				return checked((uint)intValue);
+				return checked((ulong)intValue);
 			case TypeCode.Double:
 				if (isUnsigned)
 				{
