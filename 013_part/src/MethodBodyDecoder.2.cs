@@ -514,6 +514,12 @@ public partial class MethodBodyDecoder
 			// OverflowException for values out of range.
 			switch (Type.GetTypeCode(elementType))
 			{
+			case TypeCode.Boolean:
+				value = Convert.ToBoolean(value);
+				break;
+			case TypeCode.Single:
+				value = Convert.ToSingle(value);
+				break;
 			case TypeCode.Char:
 				value = Convert.ToChar(value);
 				break;
