@@ -208,7 +208,7 @@ public partial class Accessors
         private IValueAccessor inner;
         private object rawValue;
 
-        public override bool ToBoolean() => rawValue != null;
+        public override unsafe bool ToBoolean() => rawValue != null && Pointer.Unbox(rawValue) != null;
 
         /// <summary>
         /// Exactly one operand is expected to be a pointer accessor; if neither is, the cast throws
