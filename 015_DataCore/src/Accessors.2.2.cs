@@ -280,7 +280,7 @@ public partial class Accessors
 
     private sealed class EntryRange
     {
-        private System.Collections.Generic.List<SlotEntry> entries;
+        private System.Collections.Generic.List<SlotEntry> entries = new System.Collections.Generic.List<SlotEntry>();
         private int begin;
         private int finish;
         /// <summary>
