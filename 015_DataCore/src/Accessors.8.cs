@@ -166,9 +166,11 @@ public partial class Accessors
           return checked((int) floatValue);
         case TypeCode.UInt32:
           return checked((uint) floatValue);
+        case TypeCode.Int64:
+          return checked((long) floatValue);
         case TypeCode.UInt64:
           return checked((ulong) floatValue);
-        // Any target not listed above, including Int64, throws.
+        // Any target not listed above throws.
         default:
           throw new ArgumentException();
       }
