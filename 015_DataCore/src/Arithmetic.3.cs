@@ -338,9 +338,9 @@ public partial class Arithmetic
         }
         public override bool IsTrue()
         {
-            // This tests the boxed object, not the address. A boxed zero pointer still counts as
-            // true, and only a null value counts as false.
-            return boxedValue != null;
+            // This tests the address. A null value maps to address zero, so both a null value
+            // and a boxed zero pointer count as false.
+            return innerAccessor.ToIntPtr() != IntPtr.Zero;
         }
         public override uint ToUInt32()
         {
