@@ -501,6 +501,9 @@ public partial class Deserializer
 			TypeCode typeCode = Type.GetTypeCode(elementType);
 			switch (typeCode)
 			{
+			case TypeCode.Boolean:
+				e = Convert.ToBoolean(e);
+				break;
 			case TypeCode.Char:
 				e = Convert.ToChar(e);
 				break;
