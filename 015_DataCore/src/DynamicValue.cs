@@ -91,6 +91,8 @@ public partial class DynamicValue
 				return checked((int)singleValue);
 			case TypeCode.UInt32:
 				return checked((uint)singleValue);
+			case TypeCode.Int64:
+				return checked((long)singleValue);
 			case TypeCode.UInt64:
 				return checked((ulong)singleValue);
 			default:
