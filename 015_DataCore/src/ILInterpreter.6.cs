@@ -169,13 +169,13 @@ public partial class ILInterpreter
                     value = Convert.ToInt32(value);
                     break;
                 case TypeCode.UInt32:
-                    value = Convert.ToUInt32(value);
+                    value = unchecked((uint)Convert.ToInt64(value));
                     break;
                 case TypeCode.Int64:
                     value = Convert.ToInt64(value);
                     break;
                 case TypeCode.UInt64:
-                    value = Convert.ToUInt64(value);
+                    value = value is ulong ? value : (object)unchecked((ulong)Convert.ToInt64(value));
                     break;
             }
             // Element types outside the switch, including float, double, bool and reference types,
