@@ -205,9 +205,11 @@ public partial class ILInterpreter
         {
             if (instance == null)
             {
-                // With no value, the default is a new instance of the underlying value type; for
-                // example Nullable<int> gives 0.
-                instance = Activator.CreateInstance(Nullable.GetUnderlyingType(method.DeclaringType));
+                // With no value, the supplied default argument is returned, or else a new instance
+                // of the underlying value type; for example Nullable<int> gives 0.
+                instance = arguments != null && arguments.Length > 0
+                    ? arguments[0]
+                    : Activator.CreateInstance(Nullable.GetUnderlyingType(method.DeclaringType));
             }
             result = instance;
             return true;
