@@ -6,6 +6,7 @@ namespace Zaldato.DataCore.Downloader
     using System.Collections.Concurrent;
     using System.IO;
     using System.Net;
+    using System.Threading;
 
     /// <summary>
     /// Downloads URLs into memory, with at most MAX_PARALLEL_DOWNLOADS in flight. Each callback
@@ -50,8 +51,8 @@ namespace Zaldato.DataCore.Downloader
             {
                 // The counter rises by one for each item dequeued and falls once per completion in
                 // HandleItemDownloaded. Going past the limit is only logged, never blocked.
-                currentlyDownloading++;
-                if (currentlyDownloading > MAX_PARALLEL_DOWNLOADS)
+                int nowDownloading = Interlocked.Increment(ref currentlyDownloading);
+                if (nowDownloading > MAX_PARALLEL_DOWNLOADS)
                 {
                     LogHelper.Error("Attempted to init to many downloads");
                 }
@@ -121,7 +122,7 @@ namespace Zaldato.DataCore.Downloader
             // Freeing the slot before refilling lets the loop start queued items up to the limit.
             // With 9 still running, at most one new download starts, and the loop stops early once
             // the queue is empty.
-            currentlyDownloading--;
+            Interlocked.Decrement(ref currentlyDownloading);
 
             // try to start 
             for (var i = currentlyDownloading; i < MAX_PARALLEL_DOWNLOADS; i++)
