@@ -32,14 +32,10 @@ namespace Zaldato.DataCore.Internal
             {
                 ChaterModel cm = new ChaterModel();
                 cm.KeyID = keyID;
-                m = cm;
-                // If another thread adds this key after the lookup above, this record replaces it
-                // and isCreate is still true.
-                _chaterDatas.AddOrUpdate(keyID, m, (k, v) =>
-                {
-                    return m;
-                });
-                isCreate = true;
+                // If another thread adds this key after the lookup above, its record is kept
+                // and isCreate stays false.
+                m = _chaterDatas.GetOrAdd(keyID, cm);
+                isCreate = ReferenceEquals(m, cm);
             }
             return m;
         }
@@ -62,10 +58,12 @@ namespace Zaldato.DataCore.Internal
                     m = m_old;
                 }
                 else
-                    _chaterDatas.AddOrUpdate(m.KeyID, m, (k, v) =>
-                     {
-                         return m;
-                     });
+                {
+                    ChaterModel added = _chaterDatas.GetOrAdd(m.KeyID, m);
+                    if (update && !ReferenceEquals(added, m))
+                        Update(added, m);
+                    m = added;
+                }
             }
             return m;
         }
