@@ -1344,8 +1344,8 @@ namespace Zaldato.DataCore.Internal
                 story.Buid = jObj.Value<string>("buid");
             }
 
-            // Contact can be null, or not a UserModel. The lines that follow read it without a
-            // null check whenever alias is set, and IsFriendOfFriends reads it every time.
+            // Contact can be null, or not a UserModel. The lines that follow check it for null
+            // before reading it.
             story.Contact = ForChatersTask.Instance.GetHeadModelById(story.Buid) as UserModel;
             // IsMine compares the contact's key, while IsOwn compares the raw buid. The two can
             // differ when the lookup returns null.
@@ -1353,14 +1353,14 @@ namespace Zaldato.DataCore.Internal
             story.IsOwn = ZALDATO.Instance.User.Uid == story.Buid;
             // The alias from the story fills a contact alias only when the contact has none, so it
             // never replaces an existing alias.
-            if (alias != null && story.Contact.Alias == null)
+            if (alias != null && story.Contact != null && story.Contact.Alias == null)
             {
                 story.Contact.Alias = alias;
             }
             // A friend-of-friends story is one whose outer buid is literally "fof", whose author
             // is not a buddy, and whose author is not the current user.
-            story.IsFriendOfFriends = jObj.Value<string>("buid") == "fof" && !story.Contact.IsBuddy &&
-                                        story.Contact.KeyID != ZALDATO.Instance.User.Uid;
+            story.IsFriendOfFriends = jObj.Value<string>("buid") == "fof" && story.Contact?.IsBuddy != true &&
+                                        story.Contact?.KeyID != ZALDATO.Instance.User.Uid;
             if (jObj["view"] != null)
             {
                 // Viewers are replaced, not merged, whenever "view" is present. An entry can be
