@@ -75,8 +75,15 @@ namespace Zaldato.DataCore
                     // still pass this test and make CreateInstance throw.
                     if (type != item && type.IsAssignableFrom(item) && item.IsClass)
                     {
-                        var task = (BaseTask)Activator.CreateInstance(Type.GetType(item.FullName, true));
-                        _tasks.Add(task);
+                        try
+                        {
+                            var task = (BaseTask)Activator.CreateInstance(Type.GetType(item.FullName, true));
+                            _tasks.Add(task);
+                        }
+                        catch (Exception exCreate)
+                        {
+                            BasicServiceBase<AppCenterHelper>.Instance.TrackError(exCreate, null);
+                        }
                     }
                 }
             }
