@@ -1199,8 +1199,8 @@ namespace Zaldato.DataCore.Tasks
             UserModel user = model as UserModel;
             if (user != null)
             {
-                // Only new users need work: the stored remark is kept and the row updated, else a
-                // new row is added; existing users are not written here.
+                // For new users the stored remark is kept and the row updated, else a new row is
+                // added; existing users are updated as they are.
                 if (isNew)
                 {
                     TaskResult tr = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(UserModel).ToString(), Str1 = user.KeyID });
@@ -1216,6 +1216,10 @@ namespace Zaldato.DataCore.Tasks
                     }
                     ForDBTask.Instance.DBAddByModel(new ActionParamer { Target = user });
 
+                }
+                else
+                {
+                    ForDBTask.Instance.DBUpdateByModel(new ActionParamer { Target = user });
                 }
             }
             else
