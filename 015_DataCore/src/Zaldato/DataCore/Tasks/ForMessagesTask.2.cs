@@ -550,6 +550,7 @@ namespace Zaldato.DataCore.Tasks
                         if (data != null)
                         {
                             res.Data = ConvertFromDB(data);
+                            res.ResultType = TaskResultTypes.Success;
                         }
                     }
                     if (ZALDATO.Instance.User.State != (int)UserState.Online)
