@@ -73,6 +73,10 @@ namespace Zaldato.Tests.DataCore
             Assert.True(Core.WaitUntil(() => Stored(id)?.IsViewed == true));
             Assert.Equal(id, Core.WaitFor(ActionTypes.ViewStory, r => r.Info == id).Info);
             Assert.Equal(new[] { Me }, peer.Call("GetViewers", new JObject { ["Str0"] = id })["viewers"].Values<string>());
+            // The story pushed again, as an edit is, keeps its viewed flag.
+            Raised.By(ActionTypes.SyncStories, () => peer.Call("PostStory", new JObject { ["type"] = "photo", ["object_id"] = id, ["imdata"] = new JObject { ["desc"] = "view me" } }),
+                r => Holds(r, id));
+            Assert.True(Stored(id).IsViewed);
         }
 
         [Fact]

@@ -375,6 +375,7 @@ namespace Zaldato.DataCore.Tasks
             resultMsg.Data1 = deleteStoryIds;
             if (norStorys.Count > 0)
             {
+                SetLocalData(norStorys);
                 ForDBTask.Instance.DBAddOrReplace(new ActionParamer {Models = norStorys});
             }
 
