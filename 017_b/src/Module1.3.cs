@@ -138,11 +138,11 @@ internal class Module1 {
         return (std.Allocator2*)self;
     }
     /// <summary>
-    /// Reads the words at offsets 0 and 8, each MediaAddress taking 52 bytes. With 0x1000 at offset
-    /// 0 and 0x1068 at offset 8 the result is 104 / 52 = 2.
+    /// Reads the words at offsets 0 and 4, each MediaAddress taking 52 bytes. With 0x1000 at offset
+    /// 0 and 0x1068 at offset 4 the result is 104 / 52 = 2.
     /// </summary>
     internal static unsafe uint GetElementCount(std.AddressVector* self) {
-        return (uint)((*(int*)((nint)self + 8) - *(int*)self) / 52);
+        return (uint)((*(int*)((nint)self + 4) - *(int*)self) / 52);
     }
     /// <summary>
     /// Same limit as AllocateElements and MaxAllocationSize. These three values must stay equal, or
