@@ -234,7 +234,14 @@ namespace setting
                     string url = reqParams.isGrayEnv ? reqParams.grayUrl : reqParams.onlineUrl;
 
                     // Perform request
-                    sSettingsConfig.getRequestService()?.request(url, retryTimes > 0, new Action<SettingResponse, SettingChannel>((response, channel) =>
+                    var requestService = sSettingsConfig.getRequestService();
+                    if (requestService == null)
+                    {
+                        LogHelper.Error("Request service is null");
+                        autoResetEvent.Set();
+                        return;
+                    }
+                    requestService.request(url, retryTimes > 0, new Action<SettingResponse, SettingChannel>((response, channel) =>
                     {
                         try
                         {
