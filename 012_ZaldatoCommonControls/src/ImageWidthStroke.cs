@@ -23,7 +23,7 @@ namespace Zaldato.CommonControls
         /// The pen and image brush are cached per instance instead of being built on each render.
         /// </summary>
         private Pen _pen;
-        private ImageBrush _ib;
+        private ImageBrush _imageBrush;
 
         public double CornerRadius
         {
@@ -58,7 +58,7 @@ namespace Zaldato.CommonControls
             if (e.Property == StrokeProperty || e.Property == StrokeThicknessProperty)
                 control._pen = null;
             if (e.Property == ImageSourceProperty)
-                control._ib = null;
+                control._imageBrush = null;
             control.InvalidateVisual();
         }
 
@@ -67,14 +67,14 @@ namespace Zaldato.CommonControls
         /// </summary>
         protected override void OnRender(DrawingContext drawingContext)
         {
-            if (_ib == null && ImageSource != null)
-                _ib = new ImageBrush(ImageSource) { Stretch = Stretch.UniformToFill };
+            if (_imageBrush == null && ImageSource != null)
+                _imageBrush = new ImageBrush(ImageSource) { Stretch = Stretch.UniformToFill };
             if (_pen == null && Stroke != null && StrokeThickness > 0)
                 _pen = new Pen(Stroke, StrokeThickness);
 
             double half = _pen == null ? 0 : StrokeThickness / 2;
             var rect = new Rect(half, half, Math.Max(0, ActualWidth - half * 2), Math.Max(0, ActualHeight - half * 2));
-            drawingContext.DrawRoundedRectangle(_ib, _pen, rect, CornerRadius, CornerRadius);
+            drawingContext.DrawRoundedRectangle(_imageBrush, _pen, rect, CornerRadius, CornerRadius);
         }
     }
 }
