@@ -30,15 +30,15 @@ namespace Zaldato.Message.AV
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
-                    // The result is named isCancel, but a true value is the "call anyway" choice.
-                    // It is reported as NoDevicePopUpContinue and lets the call go ahead, while false
-                    // or a null result cancels the call.
-                    var isCancel = ZaldatoDialogWindow.CreateShowDialog(null,
+                    // A true result is the "call anyway" choice. It is reported as
+                    // NoDevicePopUpContinue and lets the call go ahead, while false or a null result
+                    // cancels the call.
+                    var callAnyway = ZaldatoDialogWindow.CreateShowDialog(null,
                                                                            Language.Properties.Resources.NoMicrophoneFound_Title,
                                                                            Language.Properties.Resources.NoMicrophoneFound_Content,
                                                                            Language.Properties.Resources.CallAnyway,
                                                                            true).GetValueOrDefault();
-                    if (isCancel)
+                    if (callAnyway)
                     {
                         if (zensalioModule != null)
                         {
@@ -79,12 +79,12 @@ namespace Zaldato.Message.AV
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
-                    var isCancel = ZaldatoDialogWindow.CreateShowDialog(null,
+                    var callAnyway = ZaldatoDialogWindow.CreateShowDialog(null,
                                                                            Language.Properties.Resources.NoCameraFound_Title,
                                                                            Language.Properties.Resources.NoCameraFound_Content,
                                                                            Language.Properties.Resources.CallAnyway,
                                                                            true).GetValueOrDefault();
-                    if (isCancel)
+                    if (callAnyway)
                     {
                         if (zensalioModule != null)
                         {
@@ -126,12 +126,12 @@ namespace Zaldato.Message.AV
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
-                    var isCancel = ZaldatoDialogWindow.CreateShowDialog(null,
+                    var callAnyway = ZaldatoDialogWindow.CreateShowDialog(null,
                                                                            Language.Properties.Resources.NoMicrophoneOrCameraFound_Title,
                                                                            Language.Properties.Resources.NoMicrophoneOrCameraFound_Content,
                                                                            Language.Properties.Resources.CallAnyway,
                                                                            true).GetValueOrDefault();
-                    if (isCancel)
+                    if (callAnyway)
                     {
                         if (zensalioModule != null)
                         {
@@ -164,12 +164,12 @@ namespace Zaldato.Message.AV
                         ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
 
-                    var isCancel = ZaldatoDialogWindow.CreateShowDialog(null,
+                    var callAnyway = ZaldatoDialogWindow.CreateShowDialog(null,
                                                                            Language.Properties.Resources.NoMicrophoneFound_Title,
                                                                            Language.Properties.Resources.NoMicrophoneFound_Content,
                                                                            Language.Properties.Resources.CallAnyway,
                                                                            true).GetValueOrDefault();
-                    if (isCancel)
+                    if (callAnyway)
                     {
                         if (zensalioModule != null)
                         {
