@@ -80,7 +80,7 @@ namespace Zaldato.Message.AV.Views
         {
             get
             {
-                int rr = 0;
+                int tileCount = 0;
                 // Every entry is cast to CollectionContainer without a null check, so
                 // CallItemsView is expected to hold only containers.
                 foreach (var item in this.CallItemsView)
@@ -88,20 +88,20 @@ namespace Zaldato.Message.AV.Views
                     CollectionContainer container = item as CollectionContainer;
                     if (container.Collection is ListCollectionView)
                     {
-                        rr += (container.Collection as ListCollectionView).Count;
+                        tileCount += (container.Collection as ListCollectionView).Count;
                     }
                     else if (container.Collection is System.Collections.ICollection)
                     {
-                        rr += (container.Collection as System.Collections.ICollection).Count;
+                        tileCount += (container.Collection as System.Collections.ICollection).Count;
                     }
 
                 }
 
                 // Up to 2 tiles use one row, up to 6 use two rows, anything more uses three; zero
                 // items still gives one row.
-                if (rr <= 2)
+                if (tileCount <= 2)
                     return 1;
-                if (rr <= 6)
+                if (tileCount <= 6)
                     return 2;
                 return 3;
             }
@@ -111,24 +111,24 @@ namespace Zaldato.Message.AV.Views
         {
             get
             {
-                int rr = 0;
+                int tileCount = 0;
                 foreach (var item in this.CallItemsView)
                 {
                     CollectionContainer container = item as CollectionContainer;
                     if (container.Collection is ListCollectionView)
                     {
-                        rr += (container.Collection as ListCollectionView).Count;
+                        tileCount += (container.Collection as ListCollectionView).Count;
                     }
                     else if (container.Collection is System.Collections.ICollection)
                     {
-                        rr += (container.Collection as System.Collections.ICollection).Count;
+                        tileCount += (container.Collection as System.Collections.ICollection).Count;
                     }
 
                 }
 
                 // Columns are the tile count divided by rows, rounded up, never below 1. Example:
                 // 5 tiles give 2 rows and 5/2 + 1 = 3 columns; 0 tiles give 1 column.
-                return Math.Max(1, (rr / this.VideoRows) + (rr % this.VideoRows != 0 ? 1 : 0));
+                return Math.Max(1, (tileCount / this.VideoRows) + (tileCount % this.VideoRows != 0 ? 1 : 0));
             }
         }
         #endregion
