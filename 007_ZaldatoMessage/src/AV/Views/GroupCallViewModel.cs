@@ -135,28 +135,28 @@ namespace Zaldato.Message.AV.Views
                             // Each tick removes entries whose hold has expired from both lists.
                             // Items are snapshotted first so that removal does not disturb the
                             // enumeration.
-                            var removeEnds = this.InCallItems?.ToList().Where(n => n.RemoveEndTime != null && n.RemoveEndTime < DateTime.Now).ToList();
-                            foreach (var end in removeEnds)
+                            var expiredInCallItems = this.InCallItems?.ToList().Where(n => n.RemoveEndTime != null && n.RemoveEndTime < DateTime.Now).ToList();
+                            foreach (var expiredItem in expiredInCallItems)
                             {
                                 // The Contains check guards against the entry having already been
                                 // removed elsewhere between the snapshot and this point.
-                                if (this.InCallItems.Contains(end))
+                                if (this.InCallItems.Contains(expiredItem))
                                 {
                                     lock (this._lockInCallListOpera)
                                     {
-                                        this.InCallItems.Remove(end);
+                                        this.InCallItems.Remove(expiredItem);
                                     }
                                 }
                             }
 
-                            var vInRemoveEnds = this.VirtualItems?.ToList().Where(n => n.RemoveEndTime != null && n.RemoveEndTime < DateTime.Now).ToList();
-                            foreach (var vend in vInRemoveEnds)
+                            var expiredVirtualItems = this.VirtualItems?.ToList().Where(n => n.RemoveEndTime != null && n.RemoveEndTime < DateTime.Now).ToList();
+                            foreach (var expiredVirtualItem in expiredVirtualItems)
                             {
-                                if (this.VirtualItems.Contains(vend))
+                                if (this.VirtualItems.Contains(expiredVirtualItem))
                                 {
                                     lock (this._lockVirtualListOpera)
                                     {
-                                        this.VirtualItems.Remove(vend);
+                                        this.VirtualItems.Remove(expiredVirtualItem);
                                     }
                                 }
                             }
@@ -251,11 +251,11 @@ namespace Zaldato.Message.AV.Views
                 return;
             }
 
-            var bIds = this.BaseItems.Select(n => n.KeyID).ToList();
-            var sIds = this.InCallItems.Select(n => n.Model.KeyID).ToList();
+            var baseIds = this.BaseItems.Select(n => n.KeyID).ToList();
+            var inCallIds = this.InCallItems.Select(n => n.Model.KeyID).ToList();
 
             // 删除不存在的;
-            foreach (var item in sIds.Except(bIds).ToList())
+            foreach (var item in inCallIds.Except(baseIds).ToList())
             {
                 var model = this.InCallItems.FirstOrDefault(n => n.Model.KeyID == item);
                 if (model != null)
@@ -285,8 +285,8 @@ namespace Zaldato.Message.AV.Views
             }
 
             // 设置已存在的;
-            sIds = this.InCallItems.Select(n => n.Model.KeyID).ToList();
-            foreach (var item in bIds.Except(sIds).ToList())
+            inCallIds = this.InCallItems.Select(n => n.Model.KeyID).ToList();
+            foreach (var item in baseIds.Except(inCallIds).ToList())
             {
                 var baseModel = this.BaseItems.FirstOrDefault(n => n.KeyID == item);
                 if (baseModel != null)
