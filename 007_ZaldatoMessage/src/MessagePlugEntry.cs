@@ -337,16 +337,16 @@ namespace Zaldato.Message
                     // instead of CloseChat.
                     if (currentView is ConversationView || currentView is StoriesView) {
                         if (view == null) {
-                            var oldVM1 = currentView.DataContext as ConversationViewModel;
-                            if (oldVM1 != null) {
-                                ChatsListViewModel.Instance.CommonRemoveChat(oldVM1);
+                            var oldConversation = currentView.DataContext as ConversationViewModel;
+                            if (oldConversation != null) {
+                                ChatsListViewModel.Instance.CommonRemoveChat(oldConversation);
                             }
                             grid.Children.Remove(currentView);
                         }
                         else {
-                            var oldVM2 = currentView.DataContext as ConversationViewModel;
-                            if (oldVM2 != null) {
-                                oldVM2.CloseChat();
+                            var oldConversation = currentView.DataContext as ConversationViewModel;
+                            if (oldConversation != null) {
+                                oldConversation.CloseChat();
                             }
                             currentView.Visibility = Visibility.Collapsed;
                         }
@@ -361,9 +361,9 @@ namespace Zaldato.Message
                             ViewsFactory.Instance.Remove(viewType, out FrameworkElement removedView);
                             grid.Children.Remove(currentView);
 
-                            var bvm = currentView.DataContext as BaseViewModel;
-                            if (bvm != null) {
-                                bvm.Dispose();
+                            var oldViewModel = currentView.DataContext as BaseViewModel;
+                            if (oldViewModel != null) {
+                                oldViewModel.Dispose();
                             }
                             currentView.DataContext = null;
                             BindingOperations.ClearAllBindings(currentView);
