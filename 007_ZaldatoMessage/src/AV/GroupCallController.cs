@@ -317,7 +317,7 @@ namespace Zaldato.Message.AV
         }
         public void SyncSlot(UserModel buddy, int? streamId = null, bool isLocal = false)
         {
-            var myStreamId = streamId ?? buddy.StreamId;
+            var buddyStreamId = streamId ?? buddy.StreamId;
             // Remote updates about the local user are ignored. Only callers passing isLocal can
             // change the local user's own tile.
             if (isLocal == false && ApplicationSettings.Instance.CookieUid == buddy.KeyID)
@@ -326,7 +326,7 @@ namespace Zaldato.Message.AV
             {
                 // If there is no stream id, from either the argument or the buddy, the tile is
                 // matched by user key. Otherwise it is matched by stream id only.
-                return myStreamId == null ? (n.KeyID == buddy.KeyID) : (n.StreamId == myStreamId);
+                return buddyStreamId == null ? (n.KeyID == buddy.KeyID) : (n.StreamId == buddyStreamId);
             });
             slot?.Sync(buddy);
         }
