@@ -97,7 +97,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
                 // Stopping first restarts the 300 ms delay, so a quick pass over the control never
                 // starts the animation.
                 this.StopTimer();
-                this.StarTimer();
+                this.StartTimer();
             }
             base.OnMouseEnter(e);
         }
@@ -217,7 +217,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
             }
         }
 
-        private void StarTimer()
+        private void StartTimer()
         {
             if (this.timer == null)
             {

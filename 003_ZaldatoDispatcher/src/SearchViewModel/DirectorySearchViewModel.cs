@@ -61,7 +61,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
             }
         }
 
-        void Star()
+        void Start()
         {
             if (searchTimer == null)
             {

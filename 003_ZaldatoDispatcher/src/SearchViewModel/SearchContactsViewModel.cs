@@ -134,9 +134,9 @@ namespace Zaldato.Dispatcher.SearchViewModel
 
         public ICommand SearchTextChangedCommand
         {
-            // Stop runs before Star so every keystroke pushes the search back by a full interval.
+            // Stop runs before Start so every keystroke pushes the search back by a full interval.
             // Each read of a command property builds a new VMCommand.
-            get { return new VMCommand(o => { Stop(); Star(); }); }
+            get { return new VMCommand(o => { Stop(); Start(); }); }
         }
 
         public ICommand ContactItemSelecteCommand
@@ -311,7 +311,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
         /// The timer is created lazily because Dispose drops it, so the next keystroke builds a new
         /// one.
         /// </summary>
-        private void Star()
+        private void Start()
         {
             if (searchTimer == null)
             {

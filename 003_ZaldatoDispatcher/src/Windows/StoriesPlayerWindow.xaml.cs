@@ -84,7 +84,7 @@ namespace Zaldato.Dispatcher.Windows
             this.currentStoryIndex = 0;
             // Unsupported stories are removed before indexing, so currentStoryIndex always counts
             // within this filtered list. An empty result returns without showing the window.
-            this.stories = stories.Where(v => this.IsSupportStroy(v)).ToList();
+            this.stories = stories.Where(v => this.IsSupportedStory(v)).ToList();
 
             if (this.stories.Count == 0) return;
 
@@ -92,7 +92,7 @@ namespace Zaldato.Dispatcher.Windows
             this.PlayStory(this.stories[0]);
         }
 
-        private bool IsSupportStroy(Story story)
+        private bool IsSupportedStory(Story story)
         {
             return story.IsVideo || story.IsPhoto || story.IsLink;
         }

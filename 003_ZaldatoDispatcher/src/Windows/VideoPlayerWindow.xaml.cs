@@ -169,7 +169,7 @@ namespace Zaldato.Dispatcher.Windows
             VideoStream info = VideoHelper.GetVideoInfo(playUri.LocalPath, out bool isH265);
             if (isH265)
             {
-                PlayLoadedVideoH256(playUri, playOrientation);
+                PlayLoadedVideoH265(playUri, playOrientation);
             }
             else
             {
@@ -213,7 +213,7 @@ namespace Zaldato.Dispatcher.Windows
                         if (isH265)
                         {
                             zensalioModule = null;
-                            PlayLoadedVideoH256(new Uri(localPath), 0);
+                            PlayLoadedVideoH265(new Uri(localPath), 0);
                         }
                         else
                         {
@@ -247,7 +247,7 @@ namespace Zaldato.Dispatcher.Windows
             player.Play();
         }
 
-        private void PlayLoadedVideoH256(Uri source, int orientation)
+        private void PlayLoadedVideoH265(Uri source, int orientation)
         {
             HideWindow(0, true);
             Process.Start(source.LocalPath);
