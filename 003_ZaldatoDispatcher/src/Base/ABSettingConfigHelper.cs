@@ -504,12 +504,12 @@ namespace Zaldato.Dispatcher.Base
             LogHelper.Info($"[ZALDATO_WINDOW_FILE_MESSAGE_NERV_LINK_ENABLE]{ABSettingData.ZaldatoFileMessageNervLinkEnable}");
             
             // window端是否启用新的json解析
-            var enableZaldatoFileSelector = getConfigValue(ABSettings.ZALDATO_WIN_NEW_JSON_PARSE_ENABLE);
+            var zaldatoWinNewJsonParseEnable = getConfigValue(ABSettings.ZALDATO_WIN_NEW_JSON_PARSE_ENABLE);
             // Empty keeps the previous setting. Any non-empty value other than "1" disables the
             // feature.
-            if (!string.IsNullOrEmpty(enableZaldatoFileSelector))
+            if (!string.IsNullOrEmpty(zaldatoWinNewJsonParseEnable))
             {
-                ABSettingData.ZaldatoWinNewJsonParseEnable = enableZaldatoFileSelector == "1";
+                ABSettingData.ZaldatoWinNewJsonParseEnable = zaldatoWinNewJsonParseEnable == "1";
             }
             LogHelper.Info($"[ZALDATO_WIN_NEW_JSON_PARSE_ENABLE]{ABSettingData.ZaldatoWinNewJsonParseEnable}");
             
@@ -594,8 +594,8 @@ namespace Zaldato.Dispatcher.Base
                 // Each public static string field of ABSettings supplies a key name. Only
                 // non-empty values in vidInfo for those keys are kept, and each distinct value is
                 // added once, so two keys that map to the same flag give one entry.
-                object obj = field.GetValue(null);
-                var value = vidInfo.Value<string>(obj);
+                object key = field.GetValue(null);
+                var value = vidInfo.Value<string>(key);
                 if (!String.IsNullOrEmpty(value) && !flags.Contains(value))
                 {
                     flags.Add(value);
@@ -675,7 +675,7 @@ namespace Zaldato.Dispatcher.Base
 
             private void RequestByZaldato(Action<SettingResponse, SettingChannel> callback)
             {
-                Action<JToken> changeDeviceCallback = result =>
+                Action<JToken> settingsResponseCallback = result =>
                 {
                     // Any status other than "success" is reported as a failure, including a
                     // missing status. A failed SettingResponse is still passed to the callback so
@@ -720,7 +720,7 @@ namespace Zaldato.Dispatcher.Base
                 {
                     // 入参作为HeaderJson使用
                     Str0 = request,
-                    SuccessCallback = changeDeviceCallback,
+                    SuccessCallback = settingsResponseCallback,
                 });
             }
 
@@ -869,12 +869,12 @@ namespace Zaldato.Dispatcher.Base
                 // 遍历并输出所有公开静态的字符串字段及其值
                 foreach (var field in constFields)
                 {
-                    object obj = field.GetValue(null);
+                    object key = field.GetValue(null);
                     // Null fields are skipped so that every keyInfo entry has a string key.
-                    if (obj != null)
+                    if (key != null)
                     {
                         JObject keyInfoJson = new JObject();
-                        keyInfoJson.Add("key", obj.ToString());
+                        keyInfoJson.Add("key", key.ToString());
                         keyInfoJsonArray.Add(keyInfoJson);
                     }
                 }
