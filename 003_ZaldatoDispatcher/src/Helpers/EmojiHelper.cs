@@ -277,14 +277,14 @@ namespace Zaldato.Dispatcher.Helpers
             {
                 value = GetEmojiFileCode(value);
                 //内置emoji表情
-                string code = "pack://application:,,,/Zaldato.CommonAssets;component/Images/Emoji/" +
+                string uri = "pack://application:,,,/Zaldato.CommonAssets;component/Images/Emoji/" +
                               value + ".png";
                 try
                 {
-                    var source = new BitmapImage(new Uri(code, UriKind.RelativeOrAbsolute))
+                    var source = new BitmapImage(new Uri(uri, UriKind.RelativeOrAbsolute))
                     { CacheOption = BitmapCacheOption.OnLoad };
                     source.Freeze();
-                    revealEmojiCodeDic.TryAdd(key, code);
+                    revealEmojiCodeDic.TryAdd(key, uri);
                     return source;
                 }
                 catch (Exception)
@@ -305,10 +305,10 @@ namespace Zaldato.Dispatcher.Helpers
             // Each ContainsValue call scans every value in emojiCodeDic. If no guess is found,
             // code is returned unchanged.
             stb.Clear();
-            string analysey_code = code + "-fe0f";
-            if (emojiCodeDic.ContainsValue(analysey_code))
+            string candidateCode = code + "-fe0f";
+            if (emojiCodeDic.ContainsValue(candidateCode))
             {
-                return analysey_code;
+                return candidateCode;
             }
             // Example: "1f469-200d-2764-200d-1f468" splits to "1f469", "-2764", "-1f468". The loop
             // rebuilds "1f469-200d-2764-fe0f-200d-1f468", with FE0F placed after the second part
@@ -316,10 +316,10 @@ namespace Zaldato.Dispatcher.Helpers
             string[] codepoints = code.Split(new string[] { "-200d" }, StringSplitOptions.None);
             if (codepoints.Length == 2)
             {
-                analysey_code = codepoints[0] + "-fe0f" + "-200d" + codepoints[1];
-                if (emojiCodeDic.ContainsValue(analysey_code))
+                candidateCode = codepoints[0] + "-fe0f" + "-200d" + codepoints[1];
+                if (emojiCodeDic.ContainsValue(candidateCode))
                 {
-                    return analysey_code;
+                    return candidateCode;
                 }
             }
             else if (codepoints.Length > 2)
@@ -336,10 +336,10 @@ namespace Zaldato.Dispatcher.Helpers
                         stb.Append("-200d");
                     }
                 }
-                analysey_code = stb.ToString();
-                if (emojiCodeDic.ContainsValue(analysey_code))
+                candidateCode = stb.ToString();
+                if (emojiCodeDic.ContainsValue(candidateCode))
                 {
-                    return analysey_code;
+                    return candidateCode;
                 }
             }
             return code;
@@ -447,9 +447,9 @@ namespace Zaldato.Dispatcher.Helpers
 
                 using (FileStream fs = new FileStream(emojiDataPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    using (StreamReader sw = new StreamReader(fs, Encoding.UTF8))
+                    using (StreamReader reader = new StreamReader(fs, Encoding.UTF8))
                     {
-                        var jsonstr = sw.ReadToEnd().ToString();
+                        var jsonstr = reader.ReadToEnd().ToString();
                         // JSON "null" deserializes to null, which becomes an empty list.
                         datas = JsonConvert.DeserializeObject<List<EmojiModel>>(jsonstr) ?? new List<EmojiModel>(4);
                     }
