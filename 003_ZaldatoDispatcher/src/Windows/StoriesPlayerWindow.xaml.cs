@@ -132,7 +132,7 @@ namespace Zaldato.Dispatcher.Windows
 
         private void DownLoadVideoStory(Story story)
         {
-            Action<string, string, string, CacheType> completedAction = (failReason, result, key, cacheType) =>
+            Action<string, string, string, CacheType> completedAction = (failReason, localPath, key, cacheType) =>
             {
                 // Both callbacks marshal to the UI thread because they touch bound properties and
                 // the player.
@@ -141,7 +141,7 @@ namespace Zaldato.Dispatcher.Windows
                     // Progress resets to -1 on completion, whether the download succeeded or
                     // failed.
                     story.DownloadProgress = -1;
-                    story.LocalFilePath = result;
+                    story.LocalFilePath = localPath;
 
                     // These two reasons also raise a file-not-found handle. Playback still depends
                     // only on whether a file exists.
@@ -162,11 +162,11 @@ namespace Zaldato.Dispatcher.Windows
                 });
             };
 
-            Action<int> progressAction = (result) =>
+            Action<int> progressAction = (percent) =>
             {
                 Utils.BeginInvokeOnUI(() =>
                 {
-                    story.DownloadProgress = result;
+                    story.DownloadProgress = percent;
                 });
             };
 

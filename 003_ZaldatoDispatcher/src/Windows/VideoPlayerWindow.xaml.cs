@@ -149,8 +149,8 @@ namespace Zaldato.Dispatcher.Windows
             if (zensalioModule != null && startTs > 0)
             {
                 firstFrameTs = ServerTsCalcuator.NowServerTimeStamp();
-                ulong startTs = firstFrameTs - this.startTs;
-                zensalioModule.TimeStartPlay = startTs.ToString();
+                ulong timeStartPlay = firstFrameTs - this.startTs;
+                zensalioModule.TimeStartPlay = timeStartPlay.ToString();
             }
         }
 
