@@ -260,7 +260,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
                 double screenX = screen.X;
                 double screenY = screen.Y;
                 double screenWidth = screen.Width;
-                double screenHight = screen.Height;
+                double screenHeight = screen.Height;
 
                 switch (thumb.Uid)
                 {
@@ -396,11 +396,11 @@ namespace Zaldato.Dispatcher.CommonUserControls
                 }
 
                 //下边限制
-                if (newTop + newHeight - bottomPadding > screenY + screenHight)
+                if (newTop + newHeight - bottomPadding > screenY + screenHeight)
                 {
-                    newHeight = screenY + screenHight - newTop + bottomPadding;
+                    newHeight = screenY + screenHeight - newTop + bottomPadding;
                     if (AutoRateWH != 0)
-                        newWidth = IgnoreShadows ? AutoRateWH * (screenY + screenHight - newTop) + leftPadding + rightPadding : AutoRateWH * newHeight;
+                        newWidth = IgnoreShadows ? AutoRateWH * (screenY + screenHeight - newTop) + leftPadding + rightPadding : AutoRateWH * newHeight;
                 }
 
                 //右边限制

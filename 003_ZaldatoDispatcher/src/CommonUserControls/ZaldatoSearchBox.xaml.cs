@@ -167,13 +167,13 @@ namespace Zaldato.Dispatcher.CommonUserControls
             // "SearchIcon".
             if (IconName == "SearchIcon")
             {
-                var moduelShow = new MainWindowOpreationModule()
+                var showModule = new MainWindowOpreationModule()
                 {
                     Content = "",
                     ShowType = MainWindowOpreationModule.ShowTypeEnum.show,
                     ClickContent = MainWindowOpreationModule.ClickContentEnum.searchbox
                 };
-                ZalteLioManager.Instance.ReadyReport(moduelShow);
+                ZalteLioManager.Instance.ReadyReport(showModule);
             }
 
             Action focusAction = () =>

@@ -67,10 +67,10 @@ namespace Zaldato.Dispatcher.CommonUserControls
 
         private static void OnDefaultFocusedPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var obj = d as ZaldatoTextBox;
-            if (obj != null)
+            var textBox = d as ZaldatoTextBox;
+            if (textBox != null)
             {
-                obj.FocusTextInput();
+                textBox.FocusTextInput();
             }
         }
         public Thickness InnerBorderThickness

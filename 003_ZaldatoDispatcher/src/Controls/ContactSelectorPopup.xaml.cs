@@ -37,13 +37,13 @@ namespace Zaldato.Dispatcher.Controls
         /// </summary>
         public static readonly DependencyProperty GroupModelProperty = DependencyProperty.Register("GroupModel", typeof(GroupModel), typeof(ContactSelectorPopup), new PropertyMetadata(null, (s, e) =>
         {
-            var grop = s as ContactSelectorPopup;
-            grop.ShowListView.GroupDescriptions.Clear();
+            var popup = s as ContactSelectorPopup;
+            popup.ShowListView.GroupDescriptions.Clear();
             if (e.NewValue != null)
             {
-                grop.ShowListView.GroupDescriptions.Add(new MemberGroupDescription());
+                popup.ShowListView.GroupDescriptions.Add(new MemberGroupDescription());
             }
-            grop.ShowListView.Refresh();
+            popup.ShowListView.Refresh();
         }));
 
         /// <summary>
@@ -275,17 +275,17 @@ namespace Zaldato.Dispatcher.Controls
             textBox.Text = null;
 
 
-            var mger = Manager.Instance;
+            var manager = Manager.Instance;
 
             //显示可以允许操作过的联系人名单
-            var datas = mger.Plug.StartAction(ActionTypes.RecentContact, new ActionParamer()) as List<HeadModel>;
+            var datas = manager.Plug.StartAction(ActionTypes.RecentContact, new ActionParamer()) as List<HeadModel>;
 
             // The helper goes to index 0 of the fetched list; sorting later moves it only when
             // group members or favourites rank above it.
             if (IsNeedFileHelper)
             {
                 //添加最近转发的助手，临时方案，助手固定ID是1000000000
-                var helper = mger.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
+                var helper = manager.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
                 if (helper != null)
                 {
                     if (datas == null)

@@ -37,30 +37,30 @@ namespace Zaldato.Dispatcher.Converters
                 var checkSizeWidth = values[1] is Double ? System.Convert.ToDouble(values[1]) - timeWidth : 0;
                 // True when the status area is at least as wide as the time (plus its 24 padding).
                 var isStatus = (values[2] is Double ? System.Convert.ToDouble(values[2]) : 0) >= timeWidth;
-                bool flag;
+                bool showTime;
                 switch (paramString)
                 {
                     case "right":
-                        flag = objtype == typeof(TextMessage) && msgWidth < checkSizeWidth;
+                        showTime = objtype == typeof(TextMessage) && msgWidth < checkSizeWidth;
                         break;
                     case "bottom":
                         // Exact type checks, so subclasses of these message types never match.
-                        flag = objtype == typeof(AudioMessage) || ((objtype == typeof(TextMessage) || objtype == typeof(MessageReplyMessage)) && (isStatus || msgWidth < checkSizeWidth)) || objtype == typeof(ObjectReplyMessage) && !isStatus;
+                        showTime = objtype == typeof(AudioMessage) || ((objtype == typeof(TextMessage) || objtype == typeof(MessageReplyMessage)) && (isStatus || msgWidth < checkSizeWidth)) || objtype == typeof(ObjectReplyMessage) && !isStatus;
                         break;
                     case "inner":
-                        flag = objtype == typeof(PhotoMessage) || objtype == typeof(VideoMessage);
+                        showTime = objtype == typeof(PhotoMessage) || objtype == typeof(VideoMessage);
                         break;
                     case "innerright":
-                        flag = (objtype == typeof(TextMessage) || objtype == typeof(MessageReplyMessage)) && isStatus && msgWidth > checkSizeWidth || (objtype == typeof(ObjectReplyMessage) && isStatus) || objtype == typeof(FileMessage);
+                        showTime = (objtype == typeof(TextMessage) || objtype == typeof(MessageReplyMessage)) && isStatus && msgWidth > checkSizeWidth || (objtype == typeof(ObjectReplyMessage) && isStatus) || objtype == typeof(FileMessage);
                         break;
                     case "bottomback":
-                        flag = objtype == typeof(StickerMessage);
+                        showTime = objtype == typeof(StickerMessage);
                         break;
                     default:
-                        flag = false;
+                        showTime = false;
                         break;
                 }
-                return flag ? Visibility.Visible : Visibility.Collapsed;
+                return showTime ? Visibility.Visible : Visibility.Collapsed;
             }
             catch (Exception)
             {

@@ -152,33 +152,33 @@ namespace Zaldato.Dispatcher.Windows
         {
             // Flags are tested in a fixed order, so the first match sets the text; for example
             // TRYAGAIN combined with OK shows the TryAgain text.
-            var btn = (ButtonTypeEnum)value;
+            var buttonType = (ButtonTypeEnum)value;
             //根据BtnType决定按钮内容
-            if (btn.HasFlag(ButtonTypeEnum.TryAgain))
+            if (buttonType.HasFlag(ButtonTypeEnum.TryAgain))
             {
                 return Resources.TryAgain;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.Ok))
+            else if (buttonType.HasFlag(ButtonTypeEnum.Ok))
             {
                 return Resources.Ok;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.Download))
+            else if (buttonType.HasFlag(ButtonTypeEnum.Download))
             {
                 return Resources.Download;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.Delete))
+            else if (buttonType.HasFlag(ButtonTypeEnum.Delete))
             {
                 return Resources.Delete;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.End))
+            else if (buttonType.HasFlag(ButtonTypeEnum.End))
             {
                 return Resources.End;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.Update))
+            else if (buttonType.HasFlag(ButtonTypeEnum.Update))
             {
                 return Resources.UpdateNow;
             }
-            else if (btn.HasFlag(ButtonTypeEnum.Cancel))
+            else if (buttonType.HasFlag(ButtonTypeEnum.Cancel))
             {
                 return Resources.Cancel;
             }
