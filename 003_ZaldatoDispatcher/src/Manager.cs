@@ -118,20 +118,20 @@ namespace Zaldato.Dispatcher
         /// 数据中心转发数据
         /// </summary>
         /// <param name="e"></param>
-        private void Instance_ReceivedData(ActionTypes acitonType, TaskResult e)
+        private void Instance_ReceivedData(ActionTypes actionType, TaskResult e)
         {
             try
             {
                 // Plug-ins never receive app_get_account_info; only subscribers to ReceivedData
                 // see that action type.
-                if (acitonType != ActionTypes.GetAccountData)
+                if (actionType != ActionTypes.GetAccountData)
                     this._plugs.ForEach(p =>
                     {
                         // Each plug-in is wrapped on its own so that one throwing does not stop
                         // the rest from getting the data, and its exception is dropped.
                         try
                         {
-                            p.OnAction(acitonType, e);
+                            p.OnAction(actionType, e);
                         }
                         catch (Exception)
                         {
@@ -139,7 +139,7 @@ namespace Zaldato.Dispatcher
                     });
                 // External subscribers run after every plug-in, and an exception from them is
                 // swallowed by the outer catch.
-                ReceivedData?.Invoke(acitonType, e);
+                ReceivedData?.Invoke(actionType, e);
             }
             catch (Exception)
             {
@@ -173,12 +173,12 @@ namespace Zaldato.Dispatcher
                 List<string> files = Directory.GetFiles(path, "Zaldato.*.dll", SearchOption.TopDirectoryOnly).ToList();
                 // Every matching file is loaded before any type is inspected, so one unloadable
                 // file sends control to the outer catch and no plug-in is added.
-                var assembly = files.Select(p => Assembly.LoadFile(p)).ToList();
-                foreach (var one in assembly)
+                var assemblies = files.Select(p => Assembly.LoadFile(p)).ToList();
+                foreach (var assembly in assemblies)
                 {
                     try
                     {
-                        var types = one.GetTypes();
+                        var types = assembly.GetTypes();
                         foreach (var type in types)
                         {
                             // Only types whose direct base is BasePlug match; a class deriving

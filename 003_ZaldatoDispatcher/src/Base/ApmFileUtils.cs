@@ -27,9 +27,9 @@ namespace Zaldato.Dispatcher.Base
 
         static public bool checkIfApmDllFileExist()
         {
-            String dic = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            String assemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // Looks beside the running assembly, not in the current working directory.
-            string path_apm_win = Path.Combine(dic, "apm_win.dll");
+            string path_apm_win = Path.Combine(assemblyDir, "apm_win.dll");
 
             if (File.Exists(path_apm_win))
             {
@@ -47,8 +47,8 @@ namespace Zaldato.Dispatcher.Base
         static public bool checkIfNativeDllFileExist()
         {
             // Same folder as in checkIfApmDllFileExist; keep the two in step.
-            String dic = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var pathNative = Path.Combine(dic, "apm-nativecrash.dll");
+            String assemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            var pathNative = Path.Combine(assemblyDir, "apm-nativecrash.dll");
 
             if (File.Exists(pathNative))
             {

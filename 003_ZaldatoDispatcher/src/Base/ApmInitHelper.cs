@@ -342,7 +342,7 @@ namespace Zaldato.Dispatcher.Base
                         {
                             CrashEvent ce = monitorEvent as CrashEvent;
                             ZalteLioManager manager = ZalteLioManager.Instance;
-                            CrashReportModule mm = new CrashReportModule
+                            CrashReportModule crashReport = new CrashReportModule
                             {
                                 abi = Environment.Is64BitOperatingSystem ? "64" : "32",
                                 isCatchedException = ce.isCatchException,
@@ -368,7 +368,7 @@ namespace Zaldato.Dispatcher.Base
                                 crashReportSource = ce.crashReportSource,
                             };
 
-                            manager.ReadyReport(mm, false);
+                            manager.ReadyReport(crashReport, false);
                         }
                         catch (Exception e)
                         {
@@ -387,7 +387,7 @@ namespace Zaldato.Dispatcher.Base
         /// example, methods A, B, C, D, E give "A$B$C$D$"; two frames give "A$B$"; no frames give
         /// "", which is still a throttled key.
         /// </summary>
-        private void reportCrash(Exception exception, bool isWriteFile, String reprotSource)
+        private void reportCrash(Exception exception, bool isWriteFile, String reportSource)
         {
             LogHelper.Info("apmInitHelper reportCrash begin");
             String crashThreadTag = "";
@@ -437,7 +437,7 @@ namespace Zaldato.Dispatcher.Base
                 crashTime = DateTime.Now.ToString("o"),
                 crashSource = exception.Source,
                 crashMethod = exception.TargetSite == null ? "" : exception.TargetSite.ToString(),
-                crashReportSource = reprotSource,
+                crashReportSource = reportSource,
             };
             ZalteLioManager.Instance.ReadyReport(module, false);
 

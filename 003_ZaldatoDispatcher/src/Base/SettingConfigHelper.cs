@@ -144,7 +144,7 @@ namespace Zaldato.Dispatcher.Base
 
             string doRequest(string url, string groupName)
             {
-                string respone = string.Empty;
+                string response = string.Empty;
                 try
                 {
                     HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -163,7 +163,7 @@ namespace Zaldato.Dispatcher.Base
                     // so the catch swallows it and an empty string is handed to decodeSetting.
                     using (var streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
                     {
-                        respone = streamReader.ReadToEnd();
+                        response = streamReader.ReadToEnd();
                     }
                 }
                 catch (Exception e)
@@ -172,7 +172,7 @@ namespace Zaldato.Dispatcher.Base
                 }
 
 
-                return respone;
+                return response;
             }
 
 

@@ -32,10 +32,10 @@ namespace Zaldato.Dispatcher.Base
         {
             // Copying to a local keeps the null check and the call on the same handler list, even
             // if a subscriber detaches in between.
-            var dom = this.PropertyChanged;
-            if (dom != null)
+            var handler = this.PropertyChanged;
+            if (handler != null)
             {
-                dom(this, new PropertyChangedEventArgs(name));
+                handler(this, new PropertyChangedEventArgs(name));
             }
         }
 
