@@ -15,7 +15,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
         // Dependency Property
         public static readonly DependencyProperty progressProperty =
             DependencyProperty.Register("Progress", typeof(int), typeof(ProgressPie),
-            new FrameworkPropertyMetadata((int)-1, new PropertyChangedCallback(ProgressChangedCallback)));
+            new FrameworkPropertyMetadata(-1, new PropertyChangedCallback(ProgressChangedCallback)));
 
         // .NET Property wrapper
         public int Progress
@@ -30,7 +30,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
         /// </summary>
         public static void ProgressChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((d as ProgressPie) as ProgressPie).UpdateUI();
+            (d as ProgressPie).UpdateUI();
         }
         #endregion -- Public Property --
 

@@ -68,9 +68,9 @@ namespace Zaldato.Dispatcher.CommonUserControls
             {
                 // The grip goes on top of every sibling and spans all grid cells, so the edge
                 // thumbs cover the whole window.
-                Panel.SetZIndex((UIElement)this, 9999);
-                Grid.SetColumnSpan((UIElement)this, 99);
-                Grid.SetRowSpan((UIElement)this, 99);
+                Panel.SetZIndex(this, 9999);
+                Grid.SetColumnSpan(this, 99);
+                Grid.SetRowSpan(this, 99);
                 this.Loaded -= WindowResizeGrip_Loaded;
             }
         }

@@ -449,7 +449,7 @@ namespace Zaldato.Dispatcher.Helpers
                 {
                     using (StreamReader reader = new StreamReader(fs, Encoding.UTF8))
                     {
-                        var jsonstr = reader.ReadToEnd().ToString();
+                        var jsonstr = reader.ReadToEnd();
                         // JSON "null" deserializes to null, which becomes an empty list.
                         datas = JsonConvert.DeserializeObject<List<EmojiModel>>(jsonstr) ?? new List<EmojiModel>(4);
                     }

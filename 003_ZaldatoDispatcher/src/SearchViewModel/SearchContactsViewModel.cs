@@ -415,7 +415,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
             //  取好友以及文件助手的数据
             if (0 == allBuddies.Count)
             {
-                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.GetAllBuddies, new ActionParamer() { Models = (System.Collections.IList)ids }) as List<HeadModel>;
+                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.GetAllBuddies, new ActionParamer() { Models = ids }) as List<HeadModel>;
             }
 
             if (allBuddies.Count > 0)
