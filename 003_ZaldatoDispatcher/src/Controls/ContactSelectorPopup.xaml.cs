@@ -285,7 +285,7 @@ namespace Zaldato.Dispatcher.Controls
             if (IsNeedFileHelper)
             {
                 //添加最近转发的助手，临时方案，助手固定ID是1000000000
-                var helper = manager.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = "1000000000" }) as FileHelperModel;
+                var helper = manager.Plug.StartAction(ActionTypes.GetHeadModelById, new ActionParamer { Str0 = FileHelperModel.FileHelperKeyId }) as FileHelperModel;
                 if (helper != null)
                 {
                     if (datas == null)

@@ -40,7 +40,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
         /// Sent with the contacts request. This KeyID is the one SearchContacts tags as
         /// SearchType.FileHelper, so the two values must stay the same.
         /// </summary>
-        private List<string> ids = new List<string>() { "1000000000" };
+        private List<string> ids = new List<string>() { FileHelperModel.FileHelperKeyId };
 
         private SearchContactsViewModel()
         {
@@ -429,7 +429,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     foreach (HeadModel r in results)
                     {
                         SearchModel sm = new SearchModel(r);
-                        if(r.KeyID.Equals("1000000000"))
+                        if(r.KeyID.Equals(FileHelperModel.FileHelperKeyId))
                         {
                             sm.ItemType = SearchType.FileHelper;
                         }
