@@ -186,8 +186,7 @@ namespace Zaldato.Dispatcher
                             // plug-in per assembly.
                             if (type.BaseType == typeof(BasePlug))
                             {
-                                BasePlug temp = (BasePlug)Activator.CreateInstance(type);
-                                result.Add(temp);
+                                result.Add((BasePlug)Activator.CreateInstance(type));
                                 break;
                             }
                         }

@@ -92,7 +92,7 @@ namespace Zaldato.Dispatcher.Windows
             {
                 startTs = logInput.ClickStartTs;
                 firstFrameTs = 0;
-                var module = new VideoMessageShowModule()
+                return new VideoMessageShowModule()
                 {
                     TraceId = logInput.TraceId,
                     MsgBuid = Buid,
@@ -100,7 +100,6 @@ namespace Zaldato.Dispatcher.Windows
                     PlayScene = logInput.Buid.IsGroupBuid() ? MediaPlayScene.Group_chat : MediaPlayScene.Chat,
                     VideoDispType = logInput.IsClick ? MediaDisplayTypes.预览 : MediaDisplayTypes.播放
                 };
-                return module;
             }
             startTs = 0;
             return null;
