@@ -40,7 +40,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
         /// Sent with the contacts request. This KeyID is the one SearchContacts tags as
         /// SearchType.FileHelper, so the two values must stay the same.
         /// </summary>
-        private List<string> ids = new List<string>() { "1000000000" };
+        private List<string> ids = new List<string>() { FileHelperModel.FileHelperKeyId };
 
         private SearchContactsViewModel()
         {
@@ -134,9 +134,9 @@ namespace Zaldato.Dispatcher.SearchViewModel
 
         public ICommand SearchTextChangedCommand
         {
-            // Stop runs before Star so every keystroke pushes the search back by a full interval.
+            // Stop runs before Start so every keystroke pushes the search back by a full interval.
             // Each read of a command property builds a new VMCommand.
-            get { return new VMCommand(o => { Stop(); Star(); }); }
+            get { return new VMCommand(o => { Stop(); Start(); }); }
         }
 
         public ICommand ContactItemSelecteCommand
@@ -311,7 +311,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
         /// The timer is created lazily because Dispose drops it, so the next keystroke builds a new
         /// one.
         /// </summary>
-        private void Star()
+        private void Start()
         {
             if (searchTimer == null)
             {
@@ -415,7 +415,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
             //  取好友以及文件助手的数据
             if (0 == allBuddies.Count)
             {
-                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.GetAllBuddies, new ActionParamer() { Models = (System.Collections.IList)ids }) as List<HeadModel>;
+                allBuddies = Manager.Instance.Plug.StartAction(ActionTypes.GetAllBuddies, new ActionParamer() { Models = ids }) as List<HeadModel>;
             }
 
             if (allBuddies.Count > 0)
@@ -429,7 +429,7 @@ namespace Zaldato.Dispatcher.SearchViewModel
                     foreach (HeadModel r in results)
                     {
                         SearchModel sm = new SearchModel(r);
-                        if(r.KeyID.Equals("1000000000"))
+                        if(r.KeyID.Equals(FileHelperModel.FileHelperKeyId))
                         {
                             sm.ItemType = SearchType.FileHelper;
                         }

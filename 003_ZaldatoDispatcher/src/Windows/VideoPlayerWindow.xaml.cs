@@ -92,7 +92,7 @@ namespace Zaldato.Dispatcher.Windows
             {
                 startTs = logInput.ClickStartTs;
                 firstFrameTs = 0;
-                var module = new VideoMessageShowModule()
+                return new VideoMessageShowModule()
                 {
                     TraceId = logInput.TraceId,
                     MsgBuid = Buid,
@@ -100,7 +100,6 @@ namespace Zaldato.Dispatcher.Windows
                     PlayScene = logInput.Buid.IsGroupBuid() ? MediaPlayScene.Group_chat : MediaPlayScene.Chat,
                     VideoDispType = logInput.IsClick ? MediaDisplayTypes.预览 : MediaDisplayTypes.播放
                 };
-                return module;
             }
             startTs = 0;
             return null;
@@ -149,8 +148,8 @@ namespace Zaldato.Dispatcher.Windows
             if (zensalioModule != null && startTs > 0)
             {
                 firstFrameTs = ServerTsCalcuator.NowServerTimeStamp();
-                ulong startTs = firstFrameTs - this.startTs;
-                zensalioModule.TimeStartPlay = startTs.ToString();
+                ulong timeStartPlay = firstFrameTs - this.startTs;
+                zensalioModule.TimeStartPlay = timeStartPlay.ToString();
             }
         }
 
@@ -169,7 +168,7 @@ namespace Zaldato.Dispatcher.Windows
             VideoStream info = VideoHelper.GetVideoInfo(playUri.LocalPath, out bool isH265);
             if (isH265)
             {
-                PlayLoadedVideoH256(playUri, playOrientation);
+                PlayLoadedVideoH265(playUri, playOrientation);
             }
             else
             {
@@ -213,7 +212,7 @@ namespace Zaldato.Dispatcher.Windows
                         if (isH265)
                         {
                             zensalioModule = null;
-                            PlayLoadedVideoH256(new Uri(localPath), 0);
+                            PlayLoadedVideoH265(new Uri(localPath), 0);
                         }
                         else
                         {
@@ -247,7 +246,7 @@ namespace Zaldato.Dispatcher.Windows
             player.Play();
         }
 
-        private void PlayLoadedVideoH256(Uri source, int orientation)
+        private void PlayLoadedVideoH265(Uri source, int orientation)
         {
             HideWindow(0, true);
             Process.Start(source.LocalPath);
