@@ -69,8 +69,8 @@ namespace apm_win.src.plugins
                 if (APM.isClrCrash)
                 {
                     // Seconds since the Unix epoch, cast to int; this overflows after 2038.
-                    var t1 = DateTime.UtcNow - new DateTime(1970, 1, 1);
-                    var totalSeconds = (int)t1.TotalSeconds;
+                    var sinceEpoch = DateTime.UtcNow - new DateTime(1970, 1, 1);
+                    var totalSeconds = (int)sinceEpoch.TotalSeconds;
                     // The clock still moves forward, so dumps made before the CLR crash are
                     // treated as reported and not counted twice.
                     FileUtils.writeLastReportTime(totalSeconds.ToString());
@@ -133,8 +133,8 @@ namespace apm_win.src.plugins
                 // stored timestamp stays the same.
                 if(pathsToBeReport.Count > 0)
                 {
-                    var t1 = DateTime.UtcNow - new DateTime(1970, 1, 1);
-                    var totalSeconds = (int)t1.TotalSeconds;
+                    var sinceEpoch = DateTime.UtcNow - new DateTime(1970, 1, 1);
+                    var totalSeconds = (int)sinceEpoch.TotalSeconds;
                     FileUtils.writeLastReportTime(totalSeconds.ToString());
                     ApmLogger.Info("APM beginReportNativeCrashStat writeLastReportTime " + totalSeconds);
                 }
