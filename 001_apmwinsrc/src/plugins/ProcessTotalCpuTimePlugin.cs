@@ -148,9 +148,9 @@ namespace apm_win.src.plugins
                 // An all-idle group is never dispatched, but its counters are still reset.
                 if (count != 0 && count % 6 ==0 && totalCpuUsage > 0)
                 {
-                    CpuEvent event1 = new CpuEvent();
-                    event1.cpuUsagePercent = Math.Round(totalCpuUsage / count, 2);
-                    APM.getInstance().getEventDispatcher().dispatch(this, event1);
+                    CpuEvent averageCpuEvent = new CpuEvent();
+                    averageCpuEvent.cpuUsagePercent = Math.Round(totalCpuUsage / count, 2);
+                    APM.getInstance().getEventDispatcher().dispatch(this, averageCpuEvent);
                     totalCpuUsage = 0;
                     count = 0;
                 }
