@@ -163,16 +163,16 @@ namespace Zaldato.ZalteLio
 
         internal void SetForeground(bool foreground)
         {
-            bool foregrounded;
+            bool movedToBackground;
             lock (sync)
             {
                 // True only on a foreground-to-background transition. That flush passes
                 // allowBackgroundSend, so pending data goes out even when background sending is
                 // disabled.
-                foregrounded = active && !foreground && isForeground;
+                movedToBackground = active && !foreground && isForeground;
                 isForeground = foreground;
             }
-            if (foregrounded) Flush(true);
+            if (movedToBackground) Flush(true);
         }
 
         internal void UpdateConfig(bool enabled, string configJson)
