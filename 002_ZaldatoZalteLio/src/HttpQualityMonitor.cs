@@ -342,14 +342,14 @@ namespace Zaldato.ZalteLio
         {
             if (sampleRate >= 100d) return true;
             if (sampleRate <= 0d) return false;
-            string current = ApplicationSettings.Instance.Udid + "|http_quality";
+            string sampleKey = ApplicationSettings.Instance.Udid + "|http_quality";
             unchecked
             {
                 // 64-bit FNV-1a over the device Udid plus a fixed suffix, so the same device
                 // always lands on the same side of the sample for a given rate instead of
                 // re-rolling on every config update.
                 ulong hash = 14695981039346656037UL;
-                foreach (char value in current)
+                foreach (char value in sampleKey)
                 {
                     hash ^= value;
                     hash *= 1099511628211UL;
