@@ -156,10 +156,8 @@ namespace apm_win.src.plugins
                 FileUtils.writeEventToFile(crashEvent);
             }
             
-            ManagedCrashPlugins crashPlugin = new ManagedCrashPlugins();
-
             // Throws if called before init, because getInstance returns null.
-            APM.getInstance().getEventDispatcher().dispatch(crashPlugin, crashEvent);
+            APM.getInstance().getEventDispatcher().dispatch(new ManagedCrashPlugins(), crashEvent);
         }
     }
 }
