@@ -36,12 +36,12 @@ namespace Zaldato.DB.Providers
             // Doubling each single quote keeps the search text inside the SQL literal, so "it's"
             // becomes 'it''s'. A null Str0 leaves '%%', which matches every non-null keyword. Any
             // % or _ in the text still acts as a LIKE wildcard.
-            var strTmp = "KeyWord like '%" + parms.Str0?.Replace("'", "''") + "%' ";
+            var condition = "KeyWord like '%" + parms.Str0?.Replace("'", "''") + "%' ";
 
 
             var DAO = new SQLiteDB.SQLiteDAO<Zaldato.DataModel.Models.EmojiKeyWordModel>();
 
-            var modelList = DAO.GetFilter(strTmp);
+            var modelList = DAO.GetFilter(condition);
 
             return new TaskResult()
             {
@@ -55,12 +55,12 @@ namespace Zaldato.DB.Providers
 
             // A null Str0 builds Language = '', so only rows whose language is an empty string
             // match.
-            var strTmp = " Language = '" + parms.Str0?.Replace("'", "''") +  "' ";
+            var condition = " Language = '" + parms.Str0?.Replace("'", "''") +  "' ";
 
 
             var DAO = new SQLiteDB.SQLiteDAO<Zaldato.DataModel.Models.EmojiKeyWordModel>();
 
-            var modelList = DAO.GetFilter(strTmp);
+            var modelList = DAO.GetFilter(condition);
 
             return new TaskResult()
             {
