@@ -123,9 +123,9 @@ namespace Zaldato.CommonHelper
             double width = 0;
             double maxWidth = 0;
             Typeface typeFace = new Typeface(tb.FontFamily, tb.FontStyle, tb.FontWeight, tb.FontStretch);
-            foreach (Inline air in tb.Inlines)
+            foreach (Inline inline in tb.Inlines)
             {
-                Run run = air as Run;
+                Run run = inline as Run;
                 if (run != null)
                 {
                     if (run.Text == "\r" || run.Text == "\n" || run.Text == "\r\n")
@@ -144,7 +144,7 @@ namespace Zaldato.CommonHelper
                 }
                 else
                 {
-                    InlineUIContainer uc = air as InlineUIContainer;
+                    InlineUIContainer uc = inline as InlineUIContainer;
                     if (uc != null)
                     {
                         // Only Grid children of inline containers add width; other inline elements
@@ -190,8 +190,8 @@ namespace Zaldato.CommonHelper
             var inlines = tb.Inlines.ToList();
             for (int i = inlines.Count - 1; i >= 0; i--)
             {
-                Inline air = inlines[i];
-                Run run = air as Run;
+                Inline inline = inlines[i];
+                Run run = inline as Run;
                 if (run != null)
                 {
                     if (run.Text == "\r" || run.Text == "\n" || run.Text == "\r\n")
@@ -204,7 +204,7 @@ namespace Zaldato.CommonHelper
                 }
                 else
                 {
-                    InlineUIContainer uc = air as InlineUIContainer;
+                    InlineUIContainer uc = inline as InlineUIContainer;
                     if (uc != null)
                     {
                         Grid ele = uc.Child as Grid;
