@@ -27,9 +27,7 @@ namespace Zaldato.CommonHelper.Extension
             // size is scaled with the main display's factor.
             double w = DpiHelper.PhysicalToLogical(screen.WorkingArea.Width);
             double h = DpiHelper.PhysicalToLogical(screen.WorkingArea.Height);
-            var rect = new Rect(x, y, w, h);
-
-            return rect;
+            return new Rect(x, y, w, h);
         }
 
         /// <summary>
@@ -43,9 +41,7 @@ namespace Zaldato.CommonHelper.Extension
             int y = screen.WorkingArea.Y;
             int w = screen.WorkingArea.Width;
             int h = screen.WorkingArea.Height;
-            var rect = new Rect(x, y, w, h);
-
-            return rect;
+            return new Rect(x, y, w, h);
         }
 
         /// <summary>

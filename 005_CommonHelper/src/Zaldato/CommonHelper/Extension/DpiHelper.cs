@@ -42,8 +42,7 @@ namespace Zaldato.CommonHelper.Extension
         public static double LogicalToPhysical(double val)
         {
             var ratio = GetDpiScale();
-            var ret = val * ratio;
-            return ret;
+            return val * ratio;
         }
 
         /// <summary>
@@ -55,8 +54,7 @@ namespace Zaldato.CommonHelper.Extension
         {
             // If the DPI query returned 0, this would divide by zero and yield Infinity or NaN.
             var ratio = GetDpiScale();
-            var ret = val / ratio;
-            return ret;
+            return val / ratio;
         }
 
         /// <summary>
