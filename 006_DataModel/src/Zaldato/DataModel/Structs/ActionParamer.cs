@@ -14,7 +14,7 @@ namespace Zaldato.DataModel.Structs
     /// </summary>
     public struct ActionParamer
     {
-        private string id;
+        private string str0;
 
         /// <summary>
         /// belongBuid, friendBuid or groupBuid
@@ -23,57 +23,57 @@ namespace Zaldato.DataModel.Structs
 
         private byte[] fileData;
 
-        private string select;
-        private string emoticon;
-        private string messageKeyId;
+        private string str1;
+        private string str2;
+        private string asyncKey;
         private string originalFilePath;
         private int fileSource;
-        private int offset;
-        private int limit;
-        private long floatTime;
-        private long version;
-        private long seqNo;
+        private int int0;
+        private int int1;
+        private long timeStamp0;
+        private long timeStamp1;
+        private long longPara;
         private double timeout;
-        private bool getObjects;
-        private bool getDetails;
-        private bool getUsers;
+        private bool boolValue0;
+        private bool boolValue1;
+        private bool boolValue2;
         /// <summary>
         /// Nullable, so unset is distinct from false.
         /// </summary>
-        private bool? anon;
-        private object groupNameObject;
+        private bool? boolOrNull;
+        private object object0;
         private Object groupDescriptionObject;
         private IList objectsList;
-        private BaseModel chaterModel;
-        private Dictionary<string, object> signalPack;
+        private BaseModel target;
+        private Dictionary<string, object> dic0;
 
         /// <summary>
         /// Callbacks default to null; invoke them only after a null check.
         /// </summary>
-        private Action<JToken> firstAction;
-        private Action secondAction;
-        private Action<string> errorAction;
+        private Action<JToken> successCallback;
+        private Action dispatcherAckCallback;
+        private Action<string> actionByString;
         private Action<double> progressAction;
-        private Action<object> nextAction;
+        private Action<object> actionByObject;
         private Action<TaskResult> callback;
         private MsgSendModel msgSendModel;
 
         public string Str0
         {
-            get { return id; }
-            set { id = value; }
+            get { return str0; }
+            set { str0 = value; }
         }
 
         public string Str1
         {
-            get { return select; }
-            set { select = value; }
+            get { return str1; }
+            set { str1 = value; }
         }
 
         public string Str2
         {
-            get { return emoticon; }
-            set { emoticon = value; }
+            get { return str2; }
+            set { str2 = value; }
         }
 
         /// <summary>
@@ -81,68 +81,68 @@ namespace Zaldato.DataModel.Structs
         /// </summary>
         public string AsyncKey
         {
-            get { return messageKeyId; }
-            set { messageKeyId = value; }
+            get { return asyncKey; }
+            set { asyncKey = value; }
         }
 
         public int Int0
         {
-            get { return offset; }
-            set { offset = value; }
+            get { return int0; }
+            set { int0 = value; }
         }
 
         public int Int1
         {
-            get { return limit; }
-            set { limit = value; }
+            get { return int1; }
+            set { int1 = value; }
         }
 
         public long TimeStamp0
         {
-            get { return floatTime; }
-            set { floatTime = value; }
+            get { return timeStamp0; }
+            set { timeStamp0 = value; }
         }
 
         public long TimeStamp1
         {
-            get { return version; }
-            set { version = value; }
+            get { return timeStamp1; }
+            set { timeStamp1 = value; }
         }
 
         public long LongPara
         {
-            get { return seqNo; }
-            set { seqNo = value; }
+            get { return longPara; }
+            set { longPara = value; }
         }
 
         public bool BoolValue0
         {
-            get { return getObjects; }
-            set { getObjects = value; }
+            get { return boolValue0; }
+            set { boolValue0 = value; }
         }
 
         public bool BoolValue1
         {
-            get { return getDetails; }
-            set { getDetails = value; }
+            get { return boolValue1; }
+            set { boolValue1 = value; }
         }
 
         public bool BoolValue2
         {
-            get { return getUsers; }
-            set { getUsers = value; }
+            get { return boolValue2; }
+            set { boolValue2 = value; }
         }
 
         public bool? BoolOrNull
         {
-            get { return anon; }
-            set { anon = value; }
+            get { return boolOrNull; }
+            set { boolOrNull = value; }
         }
 
         public object obj0
         {
-            get { return groupNameObject; }
-            set { groupNameObject = value; }
+            get { return object0; }
+            set { object0 = value; }
         }
 
         public IList Models
@@ -153,14 +153,14 @@ namespace Zaldato.DataModel.Structs
 
         public BaseModel Target
         {
-            get { return chaterModel; }
-            set { chaterModel = value; }
+            get { return target; }
+            set { target = value; }
         }
 
         public Dictionary<string, object> Dic0
         {
-            get { return signalPack; }
-            set { signalPack = value; }
+            get { return dic0; }
+            set { dic0 = value; }
         }
 
         public MsgSendModel SendModel
@@ -174,8 +174,8 @@ namespace Zaldato.DataModel.Structs
         /// </summary>
         public Action<JToken> SuccessCallback
         {
-            get { return firstAction; }
-            set { firstAction = value; }
+            get { return successCallback; }
+            set { successCallback = value; }
         }
 
         /// <summary>
@@ -183,14 +183,14 @@ namespace Zaldato.DataModel.Structs
         /// </summary>
         public Action onDispatcherAckCallback
         {
-            get { return secondAction; }
-            set { secondAction = value; }
+            get { return dispatcherAckCallback; }
+            set { dispatcherAckCallback = value; }
         }
 
         public Action<string> ActionByString
         {
-            get { return errorAction; }
-            set { errorAction = value; }
+            get { return actionByString; }
+            set { actionByString = value; }
         }
 
         public Action<double> ActionByDouble
@@ -201,8 +201,8 @@ namespace Zaldato.DataModel.Structs
 
         public Action<object> ActionByObject
         {
-            get { return nextAction; }
-            set { nextAction = value; }
+            get { return actionByObject; }
+            set { actionByObject = value; }
         }
 
         public Action<TaskResult> ActionByTaskResult
