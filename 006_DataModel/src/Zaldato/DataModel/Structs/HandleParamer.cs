@@ -9,56 +9,56 @@ namespace Zaldato.DataModel.Structs
     /// </summary>
     public struct HandleParamer
     {
-        private BaseModel contact;
-        private string primaryKey;
+        private BaseModel target;
+        private string str0;
         private string id;
         private string select;
         private object data;
         private object result;
-        private bool isSuccessed;
-        private bool isNewStatus;
+        private bool boolValue0;
+        private bool boolValue1;
         private bool isStatusRecovered;
-        private int requestType;
+        private int int0;
         private int primaryStatus;
         private int newStatus;
         private long version;
-        private BaseModel baseEntiry;
+        private BaseModel model;
         private Action firstAction;
 
         public string Str0
         {
-            get { return primaryKey; }
-            set { primaryKey = value; }
+            get { return str0; }
+            set { str0 = value; }
         }
 
         public int Int0
         {
-            get { return requestType; }
-            set { requestType = value; }
+            get { return int0; }
+            set { int0 = value; }
         }
 
         public bool BoolValue0
         {
-            get { return isSuccessed; }
-            set { isSuccessed = value; }
+            get { return boolValue0; }
+            set { boolValue0 = value; }
         }
 
         public bool BoolValue1
         {
-            get { return isNewStatus; }
-            set { isNewStatus = value; }
+            get { return boolValue1; }
+            set { boolValue1 = value; }
         }
 
         public BaseModel Model
         {
-            get { return baseEntiry; }
-            set { baseEntiry = value; }
+            get { return model; }
+            set { model = value; }
         }
 
         public BaseModel Target
         {
-            get { return contact; }
-            set { contact = value; }
+            get { return target; }
+            set { target = value; }
         }
     }
 }
