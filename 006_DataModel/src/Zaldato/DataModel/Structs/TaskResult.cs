@@ -14,20 +14,20 @@ namespace Zaldato.DataModel.Structs
     public struct TaskResult
     {
         private TaskResultTypes resultType;
-        private string primaryKey;
+        private string asyncKey;
         private object data;
-        private object token;
+        private object data1;
         private BaseModel entity;
-        private string id;
-        private string emojiFilepath;
+        private string info;
+        private string info1;
         private string select;
-        private int taskType;
-        private bool isSuccessed;
-        private IList emojis;
-        private long version;
-        private bool hasChanged;
+        private int flag;
+        private bool pullValid;
+        private IList models;
+        private long timeStamp;
+        private bool boolValue0;
         private Action action;
-        private JObject signalPack;
+        private JObject jObjectData;
 
         public TaskResultTypes ResultType
         {
@@ -43,8 +43,8 @@ namespace Zaldato.DataModel.Structs
 
         public object Data1
         {
-            get { return token; }
-            set { token = value; }
+            get { return data1; }
+            set { data1 = value; }
         }
 
         /// <summary>
@@ -52,44 +52,44 @@ namespace Zaldato.DataModel.Structs
         /// </summary>
         public string AsyncKey
         {
-            get { return primaryKey; }
-            set { primaryKey = value; }
+            get { return asyncKey; }
+            set { asyncKey = value; }
         }
 
         public string Info
         {
-            get { return id; }
-            set { id = value; }
+            get { return info; }
+            set { info = value; }
         }
 
         public string Info1
         {
-            get { return emojiFilepath; }
-            set { emojiFilepath = value; }
+            get { return info1; }
+            set { info1 = value; }
         }
 
         public int Flag
         {
-            get { return taskType; }
-            set { taskType = value; }
+            get { return flag; }
+            set { flag = value; }
         }
 
         public bool PullValid
         {
-            get { return isSuccessed; }
-            set { isSuccessed = value; }
+            get { return pullValid; }
+            set { pullValid = value; }
         }
 
         public bool BoolValue0
         {
-            get { return hasChanged; }
-            set { hasChanged = value; }
+            get { return boolValue0; }
+            set { boolValue0 = value; }
         }
 
         public long TimeStamp
         {
-            get { return version; }
-            set { version = value; }
+            get { return timeStamp; }
+            set { timeStamp = value; }
         }
 
         public long TimeStamp1 { get; set; }
@@ -102,14 +102,14 @@ namespace Zaldato.DataModel.Structs
 
         public IList Models
         {
-            get { return emojis; }
-            set { emojis = value; }
+            get { return models; }
+            set { models = value; }
         }
 
         public JObject JObjectData
         {
-            get { return signalPack; }
-            set { signalPack = value; }
+            get { return jObjectData; }
+            set { jObjectData = value; }
         }
     }
 }
