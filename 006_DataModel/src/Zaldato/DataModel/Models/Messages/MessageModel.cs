@@ -275,10 +275,10 @@ namespace Zaldato.DataModel.Models
             {
                 TraceId = imdata.Value<string>("trace_id");
                 LocalFilePath = imdata.Value<string>("local_path") ?? LocalFilePath;
-                JObject obj = FirstObject;
-                ObjectId = obj?.Value<string>("object_id") ?? ObjectId;
-                ZensalioUrl = obj?.Value<string>("zensalio_url") ?? imdata.Value<string>("zensalio_url") ?? ZensalioUrl;
-                HttpUrl = obj?.Value<string>("http_url") ?? HttpUrl;
+                JObject firstObject = FirstObject;
+                ObjectId = firstObject?.Value<string>("object_id") ?? ObjectId;
+                ZensalioUrl = firstObject?.Value<string>("zensalio_url") ?? imdata.Value<string>("zensalio_url") ?? ZensalioUrl;
+                HttpUrl = firstObject?.Value<string>("http_url") ?? HttpUrl;
             }
 
             long? sentTime = edata.Value<long?>("sender_timestamp_nano") ?? timestamp;
@@ -334,16 +334,16 @@ namespace Zaldato.DataModel.Models
                     Edata["imdata"] = imdata;
                 }
             }
-            JObject obj = FirstObject;
-            if (obj == null)
+            JObject firstObject = FirstObject;
+            if (firstObject == null)
             {
-                obj = new JObject();
-                imdata["objects"] = new JArray(obj);
+                firstObject = new JObject();
+                imdata["objects"] = new JArray(firstObject);
             }
-            obj["object_id"] = objectId;
+            firstObject["object_id"] = objectId;
             if (typeParams != null)
             {
-                obj["type_specific_params"] = typeParams;
+                firstObject["type_specific_params"] = typeParams;
             }
         }
 

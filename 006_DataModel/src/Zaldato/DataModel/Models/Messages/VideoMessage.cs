@@ -77,11 +77,11 @@ namespace Zaldato.DataModel.Models.Messages
         /// </summary>
         protected override void Init()
         {
-            JObject obj = FirstObject;
-            JObject typeParams = obj?.Value<JObject>("type_specific_params");
+            JObject firstObject = FirstObject;
+            JObject typeParams = firstObject?.Value<JObject>("type_specific_params");
             width = typeParams?.Value<int?>("width") ?? typeParams?.Value<int?>("original_width") ?? imdata?.Value<int?>("width") ?? 0;
             height = typeParams?.Value<int?>("height") ?? typeParams?.Value<int?>("original_height") ?? imdata?.Value<int?>("height") ?? 0;
-            Duration = typeParams?.Value<double?>("duration") ?? obj?.Value<double?>("duration")
+            Duration = typeParams?.Value<double?>("duration") ?? firstObject?.Value<double?>("duration")
                 ?? imdata?.Value<JObject>("quality")?.Value<double?>("duration") / 1000 ?? 0;
             thumbnailUrl = typeParams?.Value<string>("thumbnailUrl") ?? imdata?.Value<string>("zensalio_thumbnail_url");
             if (string.IsNullOrEmpty(thumbnailUrl) && !string.IsNullOrEmpty(ObjectId))
