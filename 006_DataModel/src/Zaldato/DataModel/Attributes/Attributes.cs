@@ -19,11 +19,11 @@ namespace Zaldato.DataModel.Attributes
         /// <summary>
         /// Stores the value supplied by the class-level attribute that marks a model's table name.
         /// </summary>
-        private string _dalValue;
+        private string _typeName;
 
-        public DBTypeNameAttribute(string dalValue)
+        public DBTypeNameAttribute(string typeName)
         {
-            _dalValue = dalValue;
+            _typeName = typeName;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Zaldato.DataModel.Attributes
         /// </summary>
         public string TypeName
         {
-            get { return _dalValue; }
+            get { return _typeName; }
         }
     }
 
