@@ -83,18 +83,18 @@ namespace Zaldato.DataModel.NetModel
         /// </summary>
         public List<ZaldatoDNSEndpointWithAddrSource> getPoints(long currentTs)
         {
-            List<ZaldatoDNSEndpoint> valIPs = new List<ZaldatoDNSEndpoint>();
+            List<ZaldatoDNSEndpoint> validIPs = new List<ZaldatoDNSEndpoint>();
             foreach (var ip in IPs)
             {
                 if (ip.IsValid(currentTs))
                 {
-                    valIPs.Add(ip);
+                    validIPs.Add(ip);
                 }
             }
-            if (valIPs.Count > 0)
+            if (validIPs.Count > 0)
             {
                 List<ZaldatoDNSEndpointWithAddrSource> ret = new List<ZaldatoDNSEndpointWithAddrSource>();
-                foreach (var endPoint in valIPs)
+                foreach (var endPoint in validIPs)
                 {
                     ret.Add(new ZaldatoDNSEndpointWithAddrSource(AddrSource, endPoint, default(List<ZaldatoDNSEndpoint>), this.NCParams));
                 }
@@ -151,18 +151,18 @@ namespace Zaldato.DataModel.NetModel
             }
 
             //2. parallel channels
-            List<IList<ZaldatoDNSEndpoint>> chenelSet = new List<IList<ZaldatoDNSEndpoint>>();
+            List<IList<ZaldatoDNSEndpoint>> parallelChannelLists = new List<IList<ZaldatoDNSEndpoint>>();
             if (parallelChannelOrder != null && parallelChannelOrder.Count > 0)
             {
                 foreach (var channel in parallelChannelOrder)
                 {
                     if (channel == "tcp")
                     {
-                        chenelSet.Add(tcpPriorChannels);
+                        parallelChannelLists.Add(tcpPriorChannels);
                     }
                     else if (channel == "http-lp")
                     {
-                        chenelSet.Add(httpPriorChannels);
+                        parallelChannelLists.Add(httpPriorChannels);
                     }
                 }
             }
@@ -175,7 +175,7 @@ namespace Zaldato.DataModel.NetModel
             {
                 var endPoint = endPointsWithPrior[i];
                 List<ZaldatoDNSEndpoint> parallelEps = new List<ZaldatoDNSEndpoint>();
-                foreach (var channel in chenelSet)
+                foreach (var channel in parallelChannelLists)
                 {
                     if (i < channel.Count())
                         parallelEps.Add(channel[i]);
