@@ -83,14 +83,14 @@ namespace Zaldato.DataModel.Models
         /// <summary>
         /// Takes the values the account JSON holds under the keys above; missing keys keep their value.
         /// </summary>
-        public void Update(JObject obj)
+        public void Update(JObject json)
         {
-            Uid = obj.Value<string>(UID_KEY) ?? Uid;
-            Alias = obj.Value<string>(ALIAS_KEY) ?? Alias;
-            PhoneNumber = obj.Value<string>(PHONE_NUMBER_KEY) ?? PhoneNumber;
-            PhoneCC = obj.Value<string>(PHONE_CC_KEY) ?? PhoneCC;
-            ContactsHash = obj.Value<string>(CONTACTS_HASH_KEY) ?? ContactsHash;
-            ProfilePhotoId = obj.Value<string>(PROFILE_PHOTO_ID_KEY) ?? ProfilePhotoId;
+            Uid = json.Value<string>(UID_KEY) ?? Uid;
+            Alias = json.Value<string>(ALIAS_KEY) ?? Alias;
+            PhoneNumber = json.Value<string>(PHONE_NUMBER_KEY) ?? PhoneNumber;
+            PhoneCC = json.Value<string>(PHONE_CC_KEY) ?? PhoneCC;
+            ContactsHash = json.Value<string>(CONTACTS_HASH_KEY) ?? ContactsHash;
+            ProfilePhotoId = json.Value<string>(PROFILE_PHOTO_ID_KEY) ?? ProfilePhotoId;
         }
     }
 }

@@ -56,34 +56,34 @@ namespace Zaldato.DataModel.NetModel
         /// Returns null only when domain or host is empty and the fake domain or fake host is also
         /// empty. Otherwise an endpoint is built even if part of it is blank.
         /// </summary>
-        public static ZaldatoDNSHttpEndpoint fromJson(JToken obj)
+        public static ZaldatoDNSHttpEndpoint fromJson(JToken json)
         {
-            string domain = obj.Value<string>("domain");
-            string host = obj.Value<string>("host");
+            string domain = json.Value<string>("domain");
+            string host = json.Value<string>("host");
             // ts 换算
-            long ttl = obj.Value<long>("ttl") * 1000;
-            string sessionPrefix = obj.Value<string>("session_prefix");
-            long time = obj.Value<long>("time");
+            long ttl = json.Value<long>("ttl") * 1000;
+            string sessionPrefix = json.Value<string>("session_prefix");
+            long time = json.Value<long>("time");
             // A missing or non-positive time means the entry was created now.
             if (time <= 0)
             {
                 time = TimeHelper.GetTimeStamp();
             }
-            long keepAliveInterval = obj.Value<long>("keepalive_interval");
+            long keepAliveInterval = json.Value<long>("keepalive_interval");
             // A missing value falls back to 3 minutes (180000 ms).
             if (keepAliveInterval == 0)
             {
                 keepAliveInterval = 3 * 60 * 1000; //3 min
             }
-            long connectionTimeout = obj.Value<long>("connection_timeout");
+            long connectionTimeout = json.Value<long>("connection_timeout");
             if (connectionTimeout == 0)
             {
                 // A value of -1 marks that the server gave no timeout.
                 connectionTimeout = -1;
             }
 
-            string httpClientType = obj.Value<string>("http_client_type");
-            var tmpDomainIps = obj.Value<JArray>("domain_ips");
+            string httpClientType = json.Value<string>("http_client_type");
+            var tmpDomainIps = json.Value<JArray>("domain_ips");
             List<string> domainIps = new List<string>();
             // Missing or empty arrays become empty lists, never null.
             if (tmpDomainIps != null && tmpDomainIps.Count > 0)
@@ -91,13 +91,13 @@ namespace Zaldato.DataModel.NetModel
                 domainIps = tmpDomainIps.ToObject<List<string>>();
             }
             
-            string tlsTag = obj.Value<string>("tls_tag");
+            string tlsTag = json.Value<string>("tls_tag");
             // 后端下发序列化下划线，区分于本地驼峰格式序列化
-            int extType = obj.Value<int>("ext_type");
+            int extType = json.Value<int>("ext_type");
 
-            string fakeDomain = obj.Value<string>("fake_domain");
-            string fakeHost = obj.Value<string>("fake_host");
-            JArray jFakeDomainIps = obj.Value<JArray>("fake_domain_ips");
+            string fakeDomain = json.Value<string>("fake_domain");
+            string fakeHost = json.Value<string>("fake_host");
+            JArray jFakeDomainIps = json.Value<JArray>("fake_domain_ips");
             var fakeDomainIps = new List<string>();
             if (jFakeDomainIps != null && jFakeDomainIps.Count > 0)
             {
