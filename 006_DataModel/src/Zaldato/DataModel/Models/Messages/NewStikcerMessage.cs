@@ -135,12 +135,12 @@ namespace Zaldato.DataModel.Models.Messages {
                     // Only the first entry of "objects" is read; an empty array would throw here.
                     var objectJson = (JObject)objects[0];
                     this.sticker_url = objectJson.Value<string>("zensalio_url");
-                    var jtoken = objectJson.Value<JObject>("type_specific_params");
+                    var typeParams = objectJson.Value<JObject>("type_specific_params");
                     // Width and height from "type_specific_params" replace any top-level "width"
                     // and "height" read during deserialization.
-                    if (jtoken != null) {
-                        this.original_width = jtoken.Value<int>("original_width");
-                        this.original_height = jtoken.Value<int>("original_height");
+                    if (typeParams != null) {
+                        this.original_width = typeParams.Value<int>("original_width");
+                        this.original_height = typeParams.Value<int>("original_height");
                     }
                 }
                 // "sticker" holds a nested JSON string, parsed into SubSticker so the getters
