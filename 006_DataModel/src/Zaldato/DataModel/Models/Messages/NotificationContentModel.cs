@@ -25,9 +25,9 @@ namespace Zaldato.DataModel.Models.Messages {
                     this.Msg = rawMsg;
                     var name = match.Value;
                     var nameNoBrack = name.Substring(1, name.Length - 2);
-                    string uri = rawMsg.Substring(0, match.Index);
+                    string textBeforeName = rawMsg.Substring(0, match.Index);
                     Msgs = new List<(string Text, bool IsName)>() {
-                        (uri,false),
+                        (textBeforeName,false),
                         (nameNoBrack,true),
                         (rawMsg.Substring(match.Index + match.Length),false)
                     };
