@@ -348,8 +348,7 @@ namespace Zaldato.DataModel.Models.Messages
                 return duration;
             }
 
-            var joinedText = Resources.GroupCallJoinedCount;
-            return duration + " · " + string.Format(joinedText, joinedMembersCount);
+            return duration + " · " + string.Format(Resources.GroupCallJoinedCount, joinedMembersCount);
         }
 
         /// <summary>
