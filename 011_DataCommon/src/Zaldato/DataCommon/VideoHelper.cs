@@ -27,7 +27,7 @@ namespace Zaldato.DataCommon
 		/// </summary>
 		private static Regex regwh = new Regex("wh:\\s*(\\w*)");
 
-		private static Regex regr = new Regex("\\d+", RegexOptions.Compiled);
+		private static Regex regDigits = new Regex("\\d+", RegexOptions.Compiled);
 
 		private static Regex regDuration = new Regex("Duration:\\s*(\\d+):(\\d+):(\\d+(?:\\.\\d+)?)");
 
@@ -161,7 +161,7 @@ namespace Zaldato.DataCommon
 				GetVideoInfoByMediaFile(path, out width, out height, out rotate, out duration, out _, out _);
 				return;
 			}
-			var numbers = regr.Matches(size.Groups[1].Value);
+			var numbers = regDigits.Matches(size.Groups[1].Value);
 			width = int.Parse(numbers[0].Value);
 			height = int.Parse(numbers[1].Value);
 			Match time = regDuration.Match(output);
