@@ -25,7 +25,7 @@ namespace Zaldato.DataCommon
             }
             // Server milliseconds plus local ticks elapsed since the base was set, e.g. base 5000,
             // ticks moved 1200 gives 6200.
-            return (ulong)(baseServerTs + unchecked((uint)Environment.TickCount - (uint)baseLocalTs));
+            return baseServerTs + unchecked((uint)Environment.TickCount - (uint)baseLocalTs);
         }
     }
 }
