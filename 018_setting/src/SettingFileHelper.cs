@@ -57,9 +57,9 @@ namespace setting
         /// Null or empty input is ignored, so an existing file is never blanked by an empty
         /// payload.
         /// </summary>
-        public static void createOrUpdateSettingFile(string srttingData)
+        public static void createOrUpdateSettingFile(string settingData)
         {
-            if (string.IsNullOrEmpty(srttingData))
+            if (string.IsNullOrEmpty(settingData))
             {
                 return;
             }
@@ -82,7 +82,7 @@ namespace setting
                 }
                 // Overwrites the whole file; a failure is logged and reported, never thrown to the
                 // caller.
-                File.WriteAllText(filePath, srttingData, Encoding.UTF8);
+                File.WriteAllText(filePath, settingData, Encoding.UTF8);
                 postFileStat(true, filePath, "", "write");
             }
             catch (Exception e)
