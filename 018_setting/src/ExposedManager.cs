@@ -53,8 +53,7 @@ namespace setting
 
         public List<String> getAllVids()
         {
-            var vids = new List<String>();
-            return vids;
+            return new List<String>();
         }
     }
 }
