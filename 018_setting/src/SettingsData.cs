@@ -20,10 +20,10 @@ namespace setting
         /// </summary>
         public SettingsData(JObject appSettings, JObject userSettings)
         {
-            Random rm = new Random();
+            Random random = new Random();
             this.appSettings = appSettings;
             this.userSettings = userSettings;
-            this.token = rm.Next().ToString();
+            this.token = random.Next().ToString();
             this.fromServer = true;
         }
 
