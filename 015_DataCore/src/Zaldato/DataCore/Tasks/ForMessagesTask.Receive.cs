@@ -79,7 +79,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     Buid = buid,
                     Content = msg.Msg,
-                    Imdata = ((JToken)msg.Edata).Value<JObject>("imdata")
+                    Imdata = msg.Edata.Value<JObject>("imdata")
                 },
                 TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = successCallback
@@ -183,7 +183,7 @@ namespace Zaldato.DataCore.Tasks
         internal void HandleMessageDelete(MessageModel msg)
         {
             JObject imdata;
-            imdata = ((JToken)msg.Edata).Value<JObject>("imdata");
+            imdata = msg.Edata.Value<JObject>("imdata");
             var deleteType = imdata?.Value<string>("type");
             // delete_type is read only when imdata has a type. Otherwise it is -1, so the message
             // falls outside the delete branches.

@@ -217,7 +217,7 @@ namespace Zaldato.DataCore.Tasks
             // registered, so the callbacks always find a stored row to update. The method returns
             // null at once and the results arrive only through doCompeleted and doProgress.
             ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, string.Empty, para.SendModel.Buid,
-                ((JObject) msg.Edata)["imdata"] as JObject, FileType.Image, doCompeleted, doProgress);
+                msg.Edata["imdata"] as JObject, FileType.Image, doCompeleted, doProgress);
             return null;
         }
 
@@ -321,7 +321,7 @@ namespace Zaldato.DataCore.Tasks
 
                         // The imdata produced while building the message is copied onto SendModel
                         // so the network request carries it.
-                        para.SendModel.Imdata = ((JObject) msg.Edata)["imdata"] as JObject;
+                        para.SendModel.Imdata = msg.Edata["imdata"] as JObject;
                         var sendPara = new ActionParamer()
                         {
                             Str0 = audioId,
@@ -483,7 +483,7 @@ namespace Zaldato.DataCore.Tasks
                 // Content and imdata are taken from the finished message, so the request matches
                 // what was stored locally.
                 para.SendModel.Content = msg.Msg;
-                para.SendModel.Imdata = ((JObject) msg.Edata)["imdata"] as JObject;
+                para.SendModel.Imdata = msg.Edata["imdata"] as JObject;
                 var sendPara = new ActionParamer()
                 {
                     SendModel = para.SendModel,

@@ -139,7 +139,7 @@ namespace Zaldato.DataCore.Tasks
                     };
                     // The imdata section of the message's Edata is copied onto the send model so
                     // the network layer sends the same metadata that was stored locally.
-                    para.SendModel.Imdata = ((JObject)msg.Edata).Value<JObject>("imdata");
+                    para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
                     ActionParamer msgActionPara = new ActionParamer()
                     {
                         Str0 = videoId,
@@ -321,7 +321,7 @@ namespace Zaldato.DataCore.Tasks
                     // The network layer sends the message text and the imdata taken from the
                     // rebuilt Edata.
                     para.SendModel.Content = msg.Msg;
-                    para.SendModel.Imdata = ((JObject)msg.Edata).Value<JObject>("imdata");
+                    para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
                     ActionParamer msgActionPara = new ActionParamer()
                     {
                         SendModel = para.SendModel,

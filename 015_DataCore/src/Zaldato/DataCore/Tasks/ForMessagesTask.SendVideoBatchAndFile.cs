@@ -218,7 +218,7 @@ namespace Zaldato.DataCore.Tasks
             };
             // The Edata of the message must be a JObject; its imdata object is sent along with the
             // video and thumbnail in one batch upload.
-            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, ((JObject)msg.Edata).Value<JObject>("imdata"), FileType.Video, successCallback, progress);
+            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, msg.Edata.Value<JObject>("imdata"), FileType.Video, successCallback, progress);
             return null;
         }
         #endregion
@@ -372,7 +372,7 @@ namespace Zaldato.DataCore.Tasks
                 // The outgoing push carries the message text and the imdata part of Edata after
                 // UpdateFileEdata has refreshed it with the upload result.
                 para.SendModel.Content = msg.Msg;
-                para.SendModel.Imdata = ((JObject)msg.Edata).Value<JObject>("imdata");
+                para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
                 ActionParamer ackarg = new ActionParamer { SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = messageOnRespond, onDispatcherAckCallback = messageOnAck };
                 //文件小助手
                 if (IsFileHelper(para.SendModel.Buid))

@@ -109,7 +109,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Buid = buid,
                         Content = msg.Msg,
-                        Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
+                        Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
@@ -168,7 +168,7 @@ namespace Zaldato.DataCore.Tasks
                     SendModel = new MsgSendModel
                     {
                         Buid = buid,
-                        Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
+                        Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
@@ -247,7 +247,7 @@ namespace Zaldato.DataCore.Tasks
                     SendModel = new MsgSendModel
                     {
                         Buid = buid,
-                        Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
+                        Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
@@ -296,7 +296,7 @@ namespace Zaldato.DataCore.Tasks
                     {
                         Buid = buid,
                         Content = msg.Msg,
-                        Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
+                        Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
                     SuccessCallback = successCallback
@@ -443,7 +443,7 @@ namespace Zaldato.DataCore.Tasks
                 {
                     Buid = buid,
                     Content = msg.Msg,
-                    Imdata = (msg.Edata as JToken).Value<JObject>("imdata"),
+                    Imdata = msg.Edata.Value<JObject>("imdata"),
                 },
                 TimeStamp0 = msg.SentTimestamp,
                 SuccessCallback = successCallback
