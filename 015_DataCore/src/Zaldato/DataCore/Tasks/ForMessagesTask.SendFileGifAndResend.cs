@@ -36,7 +36,7 @@ namespace Zaldato.DataCore.Tasks
                 //必填 消息Buid
                 MsgBuid = para.SendModel.Buid,
                 //必填 消息类型
-                MsgType = ((MessageContentType)MessageContentType.File).ToString().ToLower(),
+                MsgType = MessageContentType.File.ToString().ToLower(),
                 //必填 是否单聊双方在线
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                 //必填  校正时间
@@ -185,7 +185,7 @@ namespace Zaldato.DataCore.Tasks
                 //必填 消息Buid
                 MsgBuid = para.SendModel.Buid,
                 //必填 消息类型
-                MsgType = ((MessageContentType)MessageContentType.Gif).ToString().ToLower(),
+                MsgType = MessageContentType.Gif.ToString().ToLower(),
                 //必填 是否单聊双方在线
                 SingleOnline = Utils.IsGroupBuid(para.SendModel.Buid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                 //必填  校正时间
@@ -291,7 +291,7 @@ namespace Zaldato.DataCore.Tasks
                     //必填 消息Buid
                     MsgBuid = msg.ConvBuid,
                     //必填 消息类型
-                    MsgType = ((MessageContentType)MessageContentType.File).ToString().ToLower(),
+                    MsgType = MessageContentType.File.ToString().ToLower(),
                     //必填 是否单聊双方在线
                     SingleOnline = Utils.IsGroupBuid(msg.ConvBuid) ? "null" : (para.BoolValue2 ? "1" : "0"),
                     //必填  校正时间
@@ -390,7 +390,7 @@ namespace Zaldato.DataCore.Tasks
                 //必填 消息Buid
                 MsgBuid = buid,
                 //必填 消息类型
-                MsgType = ((MessageContentType)MessageContentType.Photo).ToString().ToLower(),
+                MsgType = MessageContentType.Photo.ToString().ToLower(),
                 //必填  校正时间
                 CorrectedTimestamp = nowTime,
                 //必填 是否转发

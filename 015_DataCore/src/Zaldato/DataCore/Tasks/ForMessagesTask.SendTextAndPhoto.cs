@@ -180,7 +180,7 @@ namespace Zaldato.DataCore.Tasks
 
             // The module starts with the original dimensions and size. With no resize known here,
             // the target values are set equal to the originals.
-            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId) as PhotoMessage;
+            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId);
             zensalioModule.OriginWidth = zensalioModule.TargetWidth = msg.Width.ToString();
             zensalioModule.OriginHeight = zensalioModule.TargetHeight = msg.Height.ToString();
             zensalioModule.OriginalSize = zensalioModule.Size =  para.SendModel.FileInfo.FileSize.ToString();
@@ -295,7 +295,7 @@ namespace Zaldato.DataCore.Tasks
 
 
 
-            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId, isNerv: true) as PhotoMessage;
+            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId, isNerv: true);
             zensalioModule.OriginWidth = zensalioModule.TargetWidth = msg.Width.ToString();
             zensalioModule.OriginHeight = zensalioModule.TargetHeight = msg.Height.ToString();
             zensalioModule.OriginalSize = zensalioModule.Size = para.SendModel.FileInfo.FileSize.ToString();

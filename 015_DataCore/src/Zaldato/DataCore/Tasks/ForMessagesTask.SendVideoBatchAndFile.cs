@@ -213,8 +213,8 @@ namespace Zaldato.DataCore.Tasks
             {
                 // Percent is on a 0 to 100 scale; dividing by 100.0 gives a fraction, for example
                 // 45 becomes 0.45, both for the message and for the caller's progress callback.
-                msg.SendProgress = (double)(result.Percent / 100.0);
-                para.ActionByDouble?.Invoke((double)(result.Percent / 100.0));
+                msg.SendProgress = result.Percent / 100.0;
+                para.ActionByDouble?.Invoke(result.Percent / 100.0);
             };
             // The Edata of the message must be a JObject; its imdata object is sent along with the
             // video and thumbnail in one batch upload.
@@ -271,9 +271,8 @@ namespace Zaldato.DataCore.Tasks
             StepRpc(zensalioModule, true);
 
             var callback = para.onDispatcherAckCallback;
-            // ActionByObject must hold an Action<object>; the cast throws if it holds any other
-            // delegate type. Null passes the cast and is skipped by the ?. call below.
-            Action<CompletedCallbackArgs> callback1 = (Action<object>)para.ActionByObject;
+            // A null ActionByObject is skipped by the ?. call below.
+            Action<CompletedCallbackArgs> callback1 = para.ActionByObject;
             var callback2 = para.ActionByDouble;
             //上传文件
             Action<CompletedCallbackArgs> successCallback = (result) =>

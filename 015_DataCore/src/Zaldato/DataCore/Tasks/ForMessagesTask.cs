@@ -325,12 +325,12 @@ namespace Zaldato.DataCore.Tasks {
             // Dic0 must hold icon, alias and timestamp_nano, or a KeyNotFoundException is thrown.
             // timestamp_nano is unboxed straight to double, so a boxed long there throws
             // InvalidCastException.
-            JObject modelContent = new JObject {{"icon",((Dictionary<string, object>)para.Dic0)["icon"]?.ToString()},
-                                                {"alias",((Dictionary<string, object>)para.Dic0)["alias"]?.ToString()},
+            JObject modelContent = new JObject {{"icon",para.Dic0["icon"]?.ToString()},
+                                                {"alias",para.Dic0["alias"]?.ToString()},
                                                 {"sent",true},
                                                 {"buddy_alias","Group chat"},
-                                                {"timestamp_nano",(double)((Dictionary<string, object>)para.Dic0)["timestamp_nano"]},
-                                                {"sender_timestamp_nano",(double)((Dictionary<string, object>)para.Dic0)["timestamp_nano"]},
+                                                {"timestamp_nano",(double)para.Dic0["timestamp_nano"]},
+                                                {"sender_timestamp_nano",(double)para.Dic0["timestamp_nano"]},
                                                 {"buid",para.Str0??""},
                                                 {"msg",string.Format(Resources.StartGroupCall,para.Str1)},
                                                 {"metadata",metadata},
@@ -363,7 +363,7 @@ namespace Zaldato.DataCore.Tasks {
                     {
                         LogHelper.Info(string.Format("[GetLocalFileMessages response]message count:{0}", dbMessages.Count), "GetLocalFileMessages");
                         List<MessageModel> allMsgs = ConvertFromDB(dbMessages);
-                        ((Action<object>)para.ActionByObject)?.Invoke(allMsgs);
+                        para.ActionByObject?.Invoke(allMsgs);
                     }
                 }
             });
