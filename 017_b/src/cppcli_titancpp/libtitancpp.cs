@@ -393,7 +393,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.MediaProtoX FromCppOpt(global::std.NativeMediaProtoX* cpp) {
             // The first int of the native handle acts as a presence flag. Zero gives null instead
             // of a wrapper, so callers must check for null.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapMediaProtoX((global::std.NativeMediaProtoX*)((byte*)@cpp)):(cppcli_titancpp.MediaProtoX)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapMediaProtoX((global::std.NativeMediaProtoX*)((byte*)@cpp)):(cppcli_titancpp.MediaProtoX)null);
         }
 
         internal static unsafe cppcli_titancpp.MediaProtoX FromCpp(global::std.NativeMediaProtoX* cpp) {
@@ -596,7 +596,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.NervRequest FromCppOpt(global::std.NativeNervRequestHandle* cpp) {
             // A zero first int means an empty handle, and null is returned in that case. Otherwise
             // a managed wrapper is built around the native request.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervRequest((global::std.NativeNervRequestHandle*)((byte*)@cpp)):(cppcli_titancpp.NervRequest)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervRequest((global::std.NativeNervRequestHandle*)((byte*)@cpp)):(cppcli_titancpp.NervRequest)null);
         }
 
         internal static unsafe cppcli_titancpp.NervRequest FromCpp(global::std.NativeNervRequestHandle* cpp) {
@@ -623,7 +623,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.NervResponse FromCppOpt(global::std.NativeNervResponse* cpp) {
             // A zero first int gives null. A response may be absent, for example before a task has
             // produced one.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervResponse((global::std.NativeNervResponse*)((byte*)@cpp)):(cppcli_titancpp.NervResponse)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervResponse((global::std.NativeNervResponse*)((byte*)@cpp)):(cppcli_titancpp.NervResponse)null);
         }
 
         internal static unsafe cppcli_titancpp.NervResponse FromCpp(global::std.NativeNervResponse* cpp) {
@@ -653,7 +653,7 @@ namespace cppcli_titancpp {
         public abstract global::cppcli_titancpp.NervResponse GetResponse();
         internal static unsafe cppcli_titancpp.NervTask FromCppOpt(global::std.NativeNervTask* cpp) {
             // A zero first int gives null instead of a NervTask wrapper.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervTask((global::std.NativeNervTask*)((byte*)@cpp)):(cppcli_titancpp.NervTask)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervTask((global::std.NativeNervTask*)((byte*)@cpp)):(cppcli_titancpp.NervTask)null);
         }
 
         internal static unsafe cppcli_titancpp.NervTask FromCpp(global::std.NativeNervTask* cpp) {
@@ -678,7 +678,7 @@ namespace cppcli_titancpp {
         public abstract void FetchM3u8Url(global::System.String url, global::cppcli_titancpp.NervM3u8UrlFetchCallback listener, long cacheExpireTs, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isPreLoad);
         internal static unsafe cppcli_titancpp.Nerv FromCppOpt(global::std.NativeNerv* cpp) {
             // A zero first int gives null instead of a Nerv wrapper.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNerv((global::std.NativeNerv*)((byte*)@cpp)):(cppcli_titancpp.Nerv)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNerv((global::std.NativeNerv*)((byte*)@cpp)):(cppcli_titancpp.Nerv)null);
         }
 
         internal static unsafe cppcli_titancpp.Nerv FromCpp(global::std.NativeNerv* cpp) {
