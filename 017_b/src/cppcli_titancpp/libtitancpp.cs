@@ -55,12 +55,12 @@ namespace cppcli_titancpp {
         }
         internal static unsafe cppcli_titancpp.MediaAddress FromCpp(bp_titancpp.MediaAddress* cpp) {
             // The port is read as a signed 16-bit value, so ports above 32767 come out negative.
-            System.Int16 p1 = *(System.Int16*)((byte*)cpp + (ulong)24);
+            System.Int16 port = *(System.Int16*)((byte*)cpp + (ulong)24);
             // Offsets follow the native MediaAddress layout: the IP string at 0, the port at 24,
             // the ticket at 28 and the key at 40. If the native struct changes, every offset here
             // must change with it. Each byte array is copied into a new managed array, so the
             // result does not point into native memory.
-            return new global::cppcli_titancpp.MediaAddress(global::Module1.ToManagedString((global::std.NativeString*)((byte*)cpp)), p1, global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)28)), global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)40)));
+            return new global::cppcli_titancpp.MediaAddress(global::Module1.ToManagedString((global::std.NativeString*)((byte*)cpp)), port, global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)28)), global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)40)));
         }
     }
 }
@@ -216,12 +216,12 @@ internal class MediaEventListenerRefHandle : IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.ListenerBaseHolder* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.ListenerBaseHolder* holder = this._ptr;
+            if (null != holder) {
                 // Destroy the holder's contents before freeing its 16 bytes. Reversing the two
                 // calls would run the destructor on freed memory.
-                Module1.DestroyListenerBaseHolder(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyListenerBaseHolder(@holder);
+                Module1.delete((void*)@holder, 16u);
             }
         }
         // Clearing the pointer makes a second Dispose, or the finalizer after Dispose, a no-op. It
@@ -417,12 +417,12 @@ internal class MediaProtoXRefHandle : System.IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeMediaProtoXRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeMediaProtoXRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the reference first, then free its 16-byte allocation. The order matters
                 // for the same reason as in the other handles.
-                Module1.DestroyNativeMediaProtoXRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeMediaProtoXRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Zeroing makes repeated disposal harmless and turns later access into
@@ -702,11 +702,11 @@ internal class NervRefHandle : IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeNervRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeNervRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the reference, then free its 16-byte block.
-                Module1.DestroyNativeNervRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeNervRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Later Dispose calls and the finalizer then see null and do nothing.
@@ -940,11 +940,11 @@ internal class MediaStateListenerRefHandle : System.IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeMediaStateListenerRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeMediaStateListenerRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the listener reference, then free its 16-byte block.
-                Module1.DestroyNativeMediaStateListenerRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeMediaStateListenerRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Reset so that disposing twice never frees the block twice.
