@@ -1073,8 +1073,8 @@ namespace Zaldato.DataCore.Tasks
             }
             else
             {
-                // "1000000000" is the file helper id and always maps to a FileHelperModel.
-                if (buid.Equals("1000000000"))
+                // The file helper id always maps to a FileHelperModel.
+                if (buid.Equals(FileHelperModel.FileHelperKeyId))
                 {
                     return ContactHashPool.PullModel<FileHelperModel>(buid, out isNew);
                 }
@@ -1160,11 +1160,11 @@ namespace Zaldato.DataCore.Tasks
                 }
                 else
                 {
-                    if (buid.Equals("1000000000"))
+                    if (buid.Equals(FileHelperModel.FileHelperKeyId))
                     {
                         chater.ChatTarget = ContactHashPool.PullModel<FileHelperModel>(buid, out create);
                     }
-                    else if (buid.Equals("00000@Story_Chat"))
+                    else if (buid.Equals(StoryModel.StoryKeyId))
                     {
                         chater.ChatTarget = StoryModel.GetDefalutStoryModel();
                     }

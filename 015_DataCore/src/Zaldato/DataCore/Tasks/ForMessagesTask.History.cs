@@ -523,7 +523,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 Content = Resources.FileHelperWelcome,
                 Imdata = new JObject(),
-                Buid = "1000000000",
+                Buid = FileHelperModel.FileHelperKeyId,
                 SendMessageType = MessageContentType.Text
             };
 
@@ -544,7 +544,7 @@ namespace Zaldato.DataCore.Tasks
         private bool IsFileHelper(string chatId)
         {
             // This must stay the same chat id that FileHelperWelcome uses as Buid.
-            return chatId == "1000000000";
+            return chatId == FileHelperModel.FileHelperKeyId;
         }
 
         /// <summary>

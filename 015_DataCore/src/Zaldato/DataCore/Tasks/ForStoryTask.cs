@@ -159,12 +159,12 @@ namespace Zaldato.DataCore.Tasks
                 try
                 {
                     // When BoolValue0 is false, a PullValid answer is sent first. If PullValid is
-                    // true, the network fetch is skipped. It is true when the user state is not 1
+                    // true, the network fetch is skipped. It is true when the user is not Online
                     // or when BoolValue1 is set.
                     if (!para.BoolValue0)
                     {
                         var pullValid = false;
-                        if (ZALDATO.Instance.User.State != 1)
+                        if (ZALDATO.Instance.User.State != (int)UserState.Online)
                         {
                             pullValid = true;
                         }
