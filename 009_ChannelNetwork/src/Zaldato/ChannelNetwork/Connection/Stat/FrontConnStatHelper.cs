@@ -29,7 +29,7 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
         /// Scene records which trigger started the connection being measured.
         /// </summary>
         private bool firstEnter;
-        private ZALDATOFrontConnStatScene scenes;
+        private ZALDATOFrontConnStatScene currentScene;
         private bool isForeground;
         private bool isNetConnected;
         private bool isConnecting;
@@ -74,7 +74,7 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
                     return;
                 firstEnter = false;
                 isConnecting = true;
-                scenes = scene;
+                currentScene = scene;
                 startTime = TimeHelper.GetTimeStamp();
                 connUnit = new ZALDATOFrontConnUnit(Utils.CurrentNetworkType());
                 connectTimer.Change(TIMEOUT_MS, Timeout.Infinite);
@@ -152,7 +152,7 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
             connUnit.Result = result;
             connUnit.Reason = reason;
             var fields = connUnit.ToFields();
-            fields["scene"] = scenes.ToString().ToLower();
+            fields["scene"] = currentScene.ToString().ToLower();
             fields["is_foreground"] = isForeground ? "1" : "0";
             fields["net_connected"] = isNetConnected ? "1" : "0";
             fields["has_net_times"] = hasNetTimes.ToString();

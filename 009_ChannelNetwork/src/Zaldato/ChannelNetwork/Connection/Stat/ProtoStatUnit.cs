@@ -12,7 +12,7 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
         private long merTag;
         private double sendStartTime;
         private double sendEndTime;
-        private bool sendSucAsync;
+        private bool sendSuccess;
         private string isp;
         /// <summary>
         /// Set to skip this unit in statistics.
@@ -47,11 +47,11 @@ namespace Zaldato.ChannelNetwork.Connection.Stat
         public void End(double sendEndTime, bool success)
         {
             this.sendEndTime = sendEndTime;
-            sendSucAsync = success;
+            sendSuccess = success;
         }
 
         public double Cost => sendEndTime - sendStartTime;
 
-        public bool Success => sendSucAsync;
+        public bool Success => sendSuccess;
     }
 }
