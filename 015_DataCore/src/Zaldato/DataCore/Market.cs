@@ -255,11 +255,11 @@ namespace Zaldato.DataCore
         /// <summary>
         /// 向外抛出事件，通知接收的消息
         /// </summary>
-        /// <param name="acitonType">消息的类型</param>
+        /// <param name="actionType">消息的类型</param>
         /// <param name="e">消息内容</param>
-        internal void OnReceivedData(ActionTypes acitonType, TaskResult e = default)
+        internal void OnReceivedData(ActionTypes actionType, TaskResult e = default)
         {
-            ReceivedData?.Invoke(acitonType, e);
+            ReceivedData?.Invoke(actionType, e);
         }
 
         #region 开发者消息监控
@@ -291,17 +291,17 @@ namespace Zaldato.DataCore
         /// </summary>
         public object RunTask(ActionTypes actionType, ActionParamer para)
         {
-            var infos = _tasks.FindAll(info =>
+            var tasks = _tasks.FindAll(task =>
             {
-                return info.ActionGroup.Contains(actionType);
+                return task.ActionGroup.Contains(actionType);
             });
 
-            if (infos != null && infos.Count >= 0)
+            if (tasks != null && tasks.Count >= 0)
             {
                 object result = null;
-                foreach (var info in infos)
+                foreach (var task in tasks)
                 {
-                    result = info.StartTask(actionType, para);
+                    result = task.StartTask(actionType, para);
                 }
 
                 return result;
