@@ -30,12 +30,12 @@ namespace Zaldato.DataCore.Internal
             ChaterModel m = null;
             if (!_chaterDatas.TryGetValue(keyID, out m))
             {
-                ChaterModel cm = new ChaterModel();
-                cm.KeyID = keyID;
+                ChaterModel created = new ChaterModel();
+                created.KeyID = keyID;
                 // If another thread adds this key after the lookup above, its record is kept
                 // and isCreate stays false.
-                m = _chaterDatas.GetOrAdd(keyID, cm);
-                isCreate = ReferenceEquals(m, cm);
+                m = _chaterDatas.GetOrAdd(keyID, created);
+                isCreate = ReferenceEquals(m, created);
             }
             return m;
         }
@@ -50,12 +50,12 @@ namespace Zaldato.DataCore.Internal
         {
             if (m != null && !string.IsNullOrEmpty(m.KeyID))
             {
-                ChaterModel m_old;
-                if (_chaterDatas.TryGetValue(m.KeyID, out m_old))
+                ChaterModel pooled;
+                if (_chaterDatas.TryGetValue(m.KeyID, out pooled))
                 {
                     if (update)
-                        Update(m_old, m);
-                    m = m_old;
+                        Update(pooled, m);
+                    m = pooled;
                 }
                 else
                 {
@@ -68,9 +68,9 @@ namespace Zaldato.DataCore.Internal
             return m;
         }
 
-        private static void Update(ChaterModel m0, ChaterModel m1)
+        private static void Update(ChaterModel target, ChaterModel source)
         {
-            if (m0 != null && m1 != null)
+            if (target != null && source != null)
             {
                 Type t = typeof(ChaterModel);
                 var propertys = t.GetProperties(BindingFlags.Public | BindingFlags.Instance);
@@ -80,9 +80,9 @@ namespace Zaldato.DataCore.Internal
                     // so a default such as 0 or false always overwrites.
                     if (property.GetCustomAttributes(typeof(UpdateIgnoreAttribute), false).Length == 0 && property.CanWrite)
                     {
-                        object v = t.GetProperty(property.Name).GetValue(m1, null);
+                        object v = t.GetProperty(property.Name).GetValue(source, null);
                         if (v != null)
-                            property.SetValue(m0, v, null);
+                            property.SetValue(target, v, null);
                     }
                 }
             }

@@ -81,16 +81,16 @@ namespace Zaldato.DataCore.Internal
         /// <summary>
         /// Null values and UpdateIgnore or DBIgnore properties are not copied.
         /// </summary>
-        private static void Update(HeadModel m0, HeadModel m1, Type t)
+        private static void Update(HeadModel target, HeadModel source, Type t)
         {
             foreach (var property in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (property.CanWrite && property.CanRead && property.GetIndexParameters().Length == 0
                     && !property.IsDefined(typeof(UpdateIgnoreAttribute), true) && !property.IsDefined(typeof(DBIgnoreAttribute), true))
                 {
-                    object v = property.GetValue(m1, null);
+                    object v = property.GetValue(source, null);
                     if (v != null)
-                        property.SetValue(m0, v, null);
+                        property.SetValue(target, v, null);
                 }
             }
         }
