@@ -575,8 +575,8 @@ namespace Zaldato.DataCore.Internal
             imdata.Add(new JProperty("height", height));
             // The "quality" block carries the duration scaled by 1000, so 2.5 becomes 2500. The
             // object entries carry the unscaled value.
-            JObject video1Params = new JObject { new JProperty("duration", duration * 1000) };
-            imdata.Add(new JProperty("quality", video1Params));
+            JObject qualityParams = new JObject { new JProperty("duration", duration * 1000) };
+            imdata.Add(new JProperty("quality", qualityParams));
             edata.Add(new JProperty("imdata", imdata));
             JArray objs = new JArray();
             JObject obj = new JObject();
@@ -862,8 +862,8 @@ namespace Zaldato.DataCore.Internal
             videoObj.Add(new JProperty("type_specific_params", typeParams));
             objs.Add(videoObj);
             imdata.Add(new JProperty("objects", objs));
-            JObject video1Params = new JObject { new JProperty("duration", sourceMsg.Duration * 1000) };
-            imdata.Add(new JProperty("quality", video1Params));
+            JObject qualityParams = new JObject { new JProperty("duration", sourceMsg.Duration * 1000) };
+            imdata.Add(new JProperty("quality", qualityParams));
             edata.Add(new JProperty("imdata", imdata));
             nMsg.PopulateFromEdata(edata, ZALDATO.Instance.User);
             nMsg.IsSending = true;
@@ -1100,10 +1100,10 @@ namespace Zaldato.DataCore.Internal
             }
             else
             {
-                JObject typeParams1 = new JObject();
-                typeParams1.Add(new JProperty("original_width", msg.Width));
-                typeParams1.Add(new JProperty("original_height", msg.Height));
-                obj.Add(new JProperty("type_specific_params", typeParams1));
+                JObject fallbackParams = new JObject();
+                fallbackParams.Add(new JProperty("original_width", msg.Width));
+                fallbackParams.Add(new JProperty("original_height", msg.Height));
+                obj.Add(new JProperty("type_specific_params", fallbackParams));
             }
             // The server object id is also stored on the message, so later forwards can refer to
             // it.
@@ -1202,8 +1202,8 @@ namespace Zaldato.DataCore.Internal
             obj.Add(new JProperty("type_specific_params", typeParams));
             objs.Add(obj);
             imdata.Add(new JProperty("objects", objs));
-            JObject video1Params = new JObject { new JProperty("duration", msg.Duration * 1000) };
-            imdata.Add(new JProperty("quality", video1Params));
+            JObject qualityParams = new JObject { new JProperty("duration", msg.Duration * 1000) };
+            imdata.Add(new JProperty("quality", qualityParams));
             edata.Add(new JProperty("imdata", imdata));
             msg.SetEdata(edata);
             msg.Msg = Constants.UNSUPPORT_MESSAGE_CONTENT;
@@ -1237,17 +1237,17 @@ namespace Zaldato.DataCore.Internal
             }
             else
             {
-                JObject typeParams1 = new JObject();
-                typeParams1.Add(new JProperty("duration", msg.Duration));
-                typeParams1.Add(new JProperty("height", msg.Height));
-                typeParams1.Add(new JProperty("width", msg.Width));
+                JObject fallbackParams = new JObject();
+                fallbackParams.Add(new JProperty("duration", msg.Duration));
+                fallbackParams.Add(new JProperty("height", msg.Height));
+                fallbackParams.Add(new JProperty("width", msg.Width));
                 // The server "type" is also written into the params that are built here as a
                 // fallback. Params supplied by the server are kept unchanged.
                 if (!string.IsNullOrEmpty(type))
                 {
-                    typeParams1.Add(new JProperty("type", type));
+                    fallbackParams.Add(new JProperty("type", type));
                 }
-                obj.Add(new JProperty("type_specific_params", typeParams1));
+                obj.Add(new JProperty("type_specific_params", fallbackParams));
             }
             var thisObjId = dataObj.Value<string>("object_id");
             if (!string.IsNullOrEmpty(thisObjId))
