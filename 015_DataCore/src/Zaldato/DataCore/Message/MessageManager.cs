@@ -66,7 +66,7 @@ namespace Zaldato.DataCore.Message
                     HandleMessageSeen(message);
                     break;
                 case Constants.RESPONSE_GROUP_MESSAGE_SEEN:
-                    HndleGroupMessageSeen(message);
+                    HandleGroupMessageSeen(message);
                     break;
                 case Constants.RESPONSE_CHAT_OPENED:
                     HandleChatOpenedOrClosed(message, true);
@@ -174,17 +174,17 @@ namespace Zaldato.DataCore.Message
             String buid = eObj.Value<String>(Constants.MSG_ATTR_BUID);
             String message = eObj.Value<String>(Constants.MSG_ATTR_MESSAGE);
 
-            String buid0 = buid;
+            String typerBuid = buid;
             if (Utils.IsGroupBuid(buid))
             {
                 String author = eObj.Value<String>(Constants.MSG_ATTR_AUTHOR);
                 // In groups, buid stays the group's, but the typer comes from the author with the
                 // ";zaldato" suffix removed, e.g. "abc;zaldato" gives "abc". This relies on the
                 // author ending with that suffix.
-                buid0 = author.Substring(0, author.Length - ";zaldato".Length);
+                typerBuid = author.Substring(0, author.Length - ";zaldato".Length);
             }
             // typer is null when the lookup gives anything other than a UserModel.
-            UserModel typer = ForChatersTask.Instance.GetHeadModelById(buid0, false) as UserModel;
+            UserModel typer = ForChatersTask.Instance.GetHeadModelById(typerBuid, false) as UserModel;
             TypingData dt = new TypingData { Buid = buid, Typer = typer, TypingMessage = message };
             TaskResult result = new TaskResult { ResultType = TaskResultTypes.Success, Data = dt };
             Market.Instance.OnReceivedData(ActionTypes.DataTyping, result);
@@ -213,7 +213,7 @@ namespace Zaldato.DataCore.Message
             Market.Instance.OnReceivedData(ActionTypes.MessageSeen, result);
         }
 
-        private void HndleGroupMessageSeen(JObject message)
+        private void HandleGroupMessageSeen(JObject message)
         {
             var eObj = message.Value<JObject>(Constants.MSG_ATTR_EDATA);
             // The group key is the gid plus ";", e.g. gid "g1" gives AsyncKey "g1;". The same form
