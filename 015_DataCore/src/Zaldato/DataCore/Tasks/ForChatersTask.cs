@@ -312,20 +312,20 @@ namespace Zaldato.DataCore.Tasks
         {
             // Models named in the list on para are appended even if already present, so a buddy
             // listed there appears twice.
-            List<HeadModel> chachedQueue = ContactHashPool.GetAllHeadModels().Where(x => x.IsBuddy).ToList();
-            List<string> blackList = para.Models as List<string> ;
-            if (blackList != null && blackList.Count > 0)
+            List<HeadModel> buddies = ContactHashPool.GetAllHeadModels().Where(x => x.IsBuddy).ToList();
+            List<string> extraIds = para.Models as List<string> ;
+            if (extraIds != null && extraIds.Count > 0)
             {
-                foreach (var item in blackList)
+                foreach (var item in extraIds)
                 {
-                    var obj = ContactHashPool.GetModel<HeadModel>(item);
-                    if (obj != null)
+                    var model = ContactHashPool.GetModel<HeadModel>(item);
+                    if (model != null)
                     {
-                        chachedQueue.Add(obj);
+                        buddies.Add(model);
                     }
                 }
             }
-            return chachedQueue;
+            return buddies;
         }
 
         private object Muted(ActionTypes actionType, ActionParamer para)
@@ -789,7 +789,7 @@ namespace Zaldato.DataCore.Tasks
                 groupIDs = groupIDs.Substring(1);
                 groups = DBMarket.Instance.Execute(ActionTypes.GetGroupModels, new ActionParamer { Str0 = groupIDs }).Data as List<GroupModel>;
             }
-            List<ChaterModel> creates = new List<ChaterModel>();
+            List<ChaterModel> withoutTarget = new List<ChaterModel>();
             foreach (var item in chaters)
             {
                 if (item.ChatTarget == null)
@@ -799,19 +799,19 @@ namespace Zaldato.DataCore.Tasks
                         case ChatTypes.Person_Chat:
                             #region  Person
                             {
-                                UserModel persom = persons.FirstOrDefault(p => item.KeyID.Equals(p.KeyID));
+                                UserModel person = persons.FirstOrDefault(p => item.KeyID.Equals(p.KeyID));
 
-                                if (persom == null)
+                                if (person == null)
                                 {
-                                    creates.Add(item);
+                                    withoutTarget.Add(item);
                                     break;
                                 }
                                 // A matched person is removed from the list so the next search is
                                 // shorter; duplicate chat keys would then find no match and be
                                 // dropped.
-                                persons.Remove(persom);
-                                persom = ContactHashPool.PushModel(persom);
-                                item.ChatTarget = persom;
+                                persons.Remove(person);
+                                person = ContactHashPool.PushModel(person);
+                                item.ChatTarget = person;
                                 break;
                             }
                         #endregion
@@ -821,7 +821,7 @@ namespace Zaldato.DataCore.Tasks
                                 GroupModel group = groups.FirstOrDefault(p => item.KeyID.Equals(p.KeyID));
                                 if (group == null)
                                 {
-                                    creates.Add(item);
+                                    withoutTarget.Add(item);
                                     break;
                                 }
                                 groups.Remove(group);
@@ -846,7 +846,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             }
             //! 过滤没有ChatTarget的无效项
-            creates.ForEach(x => chaters.Remove(x));
+            withoutTarget.ForEach(x => chaters.Remove(x));
         }
 
         private void GetIDs(IList<ChaterModel> datas, ref string personIds, ref string groupIds)
