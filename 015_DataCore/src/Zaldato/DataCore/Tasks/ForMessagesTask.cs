@@ -119,11 +119,11 @@ namespace Zaldato.DataCore.Tasks {
                 {
                     // Works on a snapshot, so modules added or removed during the pass do not
                     // disturb the loop.
-                    KeyValuePair<string, SendMessageModule>[] tmp = zensalioModules.ToArray();
-                    if (tmp.Count() > 0)
+                    KeyValuePair<string, SendMessageModule>[] snapshot = zensalioModules.ToArray();
+                    if (snapshot.Count() > 0)
                     {
                         DateTime now = DateTime.Now;
-                        foreach (var item in tmp)
+                        foreach (var item in snapshot)
                         {
                             // TsTraceStart must parse as a long timestamp. If one entry fails to
                             // parse, the outer catch ends the whole pass, and later entries wait
@@ -224,7 +224,7 @@ namespace Zaldato.DataCore.Tasks {
                     }
                     if (networkFetch)
                     {
-                        Action<JToken> sc = (response) =>
+                        Action<JToken> successCallback = (response) =>
                         {
                             try
                             {
@@ -302,7 +302,7 @@ namespace Zaldato.DataCore.Tasks {
                         // The network request reuses para with the same 200 count.
                         para.Int0 = firstCount;
                         para.BoolValue0 = true;
-                        para.SuccessCallback = sc;
+                        para.SuccessCallback = successCallback;
                         NetMarket.Instance.Work(NetActionTypes.GotoMessage, para);
                     }
                 }
@@ -378,7 +378,7 @@ namespace Zaldato.DataCore.Tasks {
         private object GetMediaMsgs(ActionTypes actionType, ActionParamer para)
         {
             TaskResult item = new TaskResult {ResultType = TaskResultTypes.Fail};
-            var sc = para.ActionByTaskResult;
+            var resultCallback = para.ActionByTaskResult;
             Action<JToken> success = (response) =>
             {
                 JObject obj = response as JObject;
@@ -410,12 +410,12 @@ namespace Zaldato.DataCore.Tasks {
                             item.ResultType = TaskResultTypes.Success;
                             item.Models = allMsgs;
                             item.TimeStamp = nextCursor;
-                            sc?.Invoke(item);
+                            resultCallback?.Invoke(item);
                             return;
                         }
                     }
                 }
-                sc?.Invoke(item);
+                resultCallback?.Invoke(item);
             };
             para.SuccessCallback = success;
             NetMarket.Instance.Work(NetActionTypes.GetMediaMsgs,para);
@@ -433,7 +433,7 @@ namespace Zaldato.DataCore.Tasks {
                 TaskResult res = new TaskResult();
                 res.ResultType = TaskResultTypes.Fail;
                 res.AsyncKey = para.Str0;
-                Action<JToken> sc = (response) =>
+                Action<JToken> successCallback = (response) =>
                 {
                     List<MessageModel> allMsgs = new List<MessageModel>();
                     JObject obj = response as JObject;
@@ -526,7 +526,7 @@ namespace Zaldato.DataCore.Tasks {
                         }
                     }
                 };
-                para.SuccessCallback = sc;
+                para.SuccessCallback = successCallback;
                 NetMarket.Instance.Work(NetActionTypes.SyncAssistantIM, para);
             });
             return null;
@@ -538,14 +538,14 @@ namespace Zaldato.DataCore.Tasks {
         /// </summary>
         private object ClearHistory(ActionTypes actionType, ActionParamer para)
         {
-            Action<JToken> item = o => {
+            Action<JToken> successCallback = o => {
                 Market.Instance.OnReceivedData(ActionTypes.ClearHistory, new TaskResult { });
                 // Str0 is overwritten so the DB clear targets message records, whatever the caller
                 // put there.
                 para.Str0 = typeof(MessageModel).ToString();
                 DBMarket.Instance.Execute(DBActionTypes.DeleteTableData, para);
             };
-            para.SuccessCallback = item;
+            para.SuccessCallback = successCallback;
             NetMarket.Instance.Work(NetActionTypes.ClearChatHistory, para);
             return null;
         }
