@@ -175,7 +175,7 @@ namespace Zaldato.DataCore.Tasks
                         // In the only-me path the local row is removed only after the server
                         // confirms the clear; every branch below ends in the same local delete and
                         // notification.
-                        Action<JToken> callbak = result =>
+                        Action<JToken> callback = result =>
                         {
                             if (msg.MessageContentType == MessageContentType.File)
                             {
@@ -199,7 +199,7 @@ namespace Zaldato.DataCore.Tasks
                             DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = msg });
                             Market.Instance.OnReceivedData(actionType, re);
                         };
-                        para.SuccessCallback = callbak;
+                        para.SuccessCallback = callback;
                         // Start and end are set to the same timestamp so the server clears just
                         // this one message.
                         para.TimeStamp0 = para.TimeStamp1 = msg.TimestampNano;
@@ -210,12 +210,12 @@ namespace Zaldato.DataCore.Tasks
             }
             else
             {
-                Action<JToken> callbak = result =>
+                Action<JToken> callback = result =>
                 {
                     Market.Instance.OnReceivedData(actionType, re);
                     ClearHistoryCallback(para.Str0);
                 };
-                para.SuccessCallback = callbak;
+                para.SuccessCallback = callback;
                 // -1 for both bounds asks the server to clear the whole conversation rather than a
                 // range.
                 para.TimeStamp0 = para.TimeStamp1 = -1;
@@ -387,7 +387,7 @@ namespace Zaldato.DataCore.Tasks
                 try
                 {
                     LogHelper.Info($"GetConversation request:chat-{para.Str0},startime-{para.TimeStamp0},endtime-{para.TimeStamp1}");
-                    bool invalid = false;
+                    bool pullValid = false;
                     var res = DBMarket.Instance.Execute(actionType, para);
                     if (res.ResultType == TaskResultTypes.Success)
                     {
@@ -401,7 +401,7 @@ namespace Zaldato.DataCore.Tasks
                             // the local result is final and no network request is made.
                             if (CheckDBMsgInChain(para, re))
                             {
-                                invalid = true;
+                                pullValid = true;
                             }
                         }
                     }
@@ -409,10 +409,10 @@ namespace Zaldato.DataCore.Tasks
                     // request cannot be made.
                     if (ZALDATO.Instance.User.State != (int)UserState.Online)
                     {
-                        invalid = true;
+                        pullValid = true;
                     }
-                    re.PullValid = invalid;
-                    if (invalid)
+                    re.PullValid = pullValid;
+                    if (pullValid)
                     {
                         Market.Instance.OnReceivedData(actionType, re);
                         return;
@@ -500,12 +500,12 @@ namespace Zaldato.DataCore.Tasks
                             // GetConversation can be answered from the store.
                             WriteDBMsgChain(para, mt, messages);
                         }
-                        List<MessageModel> failed = CombineFailedMessags(para.Str0, messages, startTime, endTime);
-                        res.Data = failed;
+                        List<MessageModel> merged = CombineFailedMessags(para.Str0, messages, startTime, endTime);
+                        res.Data = merged;
                         res.PullValid = true;
                         // BoolValue0 marks a short page; with Int0 of 20, 18 or fewer messages set
                         // it.
-                        if (failed.Count < para.Int0 - 1)
+                        if (merged.Count < para.Int0 - 1)
                         {
                             res.BoolValue0 = true;
                         }
@@ -538,7 +538,7 @@ namespace Zaldato.DataCore.Tasks
                 TaskResult res = new TaskResult { ResultType = TaskResultTypes.Fail, AsyncKey = para.Str0 };
                 try
                 {
-                    bool invalid = false;
+                    bool pullValid = false;
                     // Page size is fixed at 10, and an end of long.MaxValue leaves the upper bound
                     // open to include the newest message.
                     para.Int0 = 10;
@@ -555,10 +555,10 @@ namespace Zaldato.DataCore.Tasks
                     }
                     if (ZALDATO.Instance.User.State != (int)UserState.Online)
                     {
-                        invalid = true;
+                        pullValid = true;
                     }
-                    res.PullValid = invalid;
-                    if (invalid)
+                    res.PullValid = pullValid;
+                    if (pullValid)
                     {
                         Market.Instance.OnReceivedData(actionType, res);
                         return;
