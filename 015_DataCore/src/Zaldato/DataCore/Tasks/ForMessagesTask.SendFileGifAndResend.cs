@@ -55,8 +55,8 @@ namespace Zaldato.DataCore.Tasks
             }
             else if (!string.IsNullOrEmpty(para.SendModel.FileInfo.FileName))
             {
-                var sf = Path.GetExtension(para.SendModel.FileInfo.FileName);
-                zensalioModule.FileType = string.IsNullOrEmpty(sf) ? "" : sf.Remove(0, 1);
+                var extension = Path.GetExtension(para.SendModel.FileInfo.FileName);
+                zensalioModule.FileType = string.IsNullOrEmpty(extension) ? "" : extension.Remove(0, 1);
             }
 
             //创建本地消息实体并入库
@@ -96,7 +96,7 @@ namespace Zaldato.DataCore.Tasks
             // acknowledgement that arrives early still finds and removes its entry.
             unackedMessages.TryAdd(msg, callback);
 
-            Action<JToken> onSuccessCallabck = response =>
+            Action<JToken> onSuccessCallback = response =>
             {
                 // A null response means the send failed: the step is recorded as failed but the
                 // trace stays in the module map and is not reported.
@@ -138,7 +138,7 @@ namespace Zaldato.DataCore.Tasks
 
             // The ack wrapper marks the message acknowledged and removes it from the unacked map
             // before running the caller's own callback, which may be null.
-            Action Mcallback = () =>
+            Action ackCallback = () =>
             {
                 msg.Acked = true;
                 unackedMessages.TryRemove(msg, out Action _);
@@ -155,8 +155,8 @@ namespace Zaldato.DataCore.Tasks
             {
                 SendModel = para.SendModel,
                 TimeStamp0 = msg.SentTimestamp,
-                SuccessCallback = onSuccessCallabck,
-                onDispatcherAckCallback = Mcallback,
+                SuccessCallback = onSuccessCallback,
+                onDispatcherAckCallback = ackCallback,
             };
             // Messages to the file helper go through their own network action; all other buids use
             // the regular file send.
@@ -213,7 +213,7 @@ namespace Zaldato.DataCore.Tasks
 
             unackedMessages.TryAdd(msg, callback);
 
-            Action<JToken> onSuccessCallabck = response =>
+            Action<JToken> onSuccessCallback = response =>
             {
                 // Unlike the file path this callback does not check for a null response; the Value
                 // call then throws and the catch records the step as failed.
@@ -244,7 +244,7 @@ namespace Zaldato.DataCore.Tasks
                 }
             };
 
-            Action Mcallback = () =>
+            Action ackCallback = () =>
             {
                 // The GIF path records the acknowledgement step in its statistics; the file path's
                 // ack wrapper does not.
@@ -266,8 +266,8 @@ namespace Zaldato.DataCore.Tasks
             {
                 SendModel = para.SendModel,
                 TimeStamp0 = msg.SentTimestamp,
-                SuccessCallback = onSuccessCallabck,
-                onDispatcherAckCallback = Mcallback,
+                SuccessCallback = onSuccessCallback,
+                onDispatcherAckCallback = ackCallback,
             };
             NetMarket.Instance.Work(NetActionTypes.SendFileMessage, input);
             // The return value is always null; callers only get the side effects.
@@ -428,7 +428,7 @@ namespace Zaldato.DataCore.Tasks
                 StepStoreMsg(zensalioModule, true);
 
                 StepRpc(zensalioModule, true);
-                Action<JToken> onSuccessCallabck = result =>
+                Action<JToken> onSuccessCallback = result =>
                    {
                        // The success path must remove the trace and report it; a null result only
                        // records failure and leaves the trace in the map.
@@ -464,7 +464,7 @@ namespace Zaldato.DataCore.Tasks
                         Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
-                    SuccessCallback = onSuccessCallabck
+                    SuccessCallback = onSuccessCallback
                 };
                 NetMarket.Instance.Work(NetActionTypes.SendFileMessage, itemParamer);
             }
@@ -489,7 +489,7 @@ namespace Zaldato.DataCore.Tasks
                 StepStoreMsg(zensalioModule, true);
 
                 StepRpc(zensalioModule, true);
-                Action<JToken> onSuccessCallabck = result =>
+                Action<JToken> onSuccessCallback = result =>
                 {
                     // Object-id shares reply with an array whose first element is the result
                     // object, and an "error" key in it marks the send as failed.
@@ -534,7 +534,7 @@ namespace Zaldato.DataCore.Tasks
                         Imdata = msg.Edata.Value<JObject>("imdata"),
                     },
                     TimeStamp0 = msg.SentTimestamp,
-                    SuccessCallback = onSuccessCallabck
+                    SuccessCallback = onSuccessCallback
                 };
                 NetMarket.Instance.Work(NetActionTypes.SendPhotoMessage, itemParamer);
             }
