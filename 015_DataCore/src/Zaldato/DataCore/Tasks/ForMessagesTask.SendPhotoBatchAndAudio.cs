@@ -76,7 +76,7 @@ namespace Zaldato.DataCore.Tasks
             // failed, persist it, raise the monitor event, close both trace steps and report. An
             // error result, a non-"success" status and a missing "files" or "object_data" object
             // all end the send the same way.
-            void doCompeleted(CompletedCallbackArgs result)
+            void doCompleted(CompletedCallbackArgs result)
             {
                 if (result.IsError)
                 {
@@ -215,9 +215,9 @@ namespace Zaldato.DataCore.Tasks
 
             // The upload starts only after the message is inserted, shown and its trace
             // registered, so the callbacks always find a stored row to update. The method returns
-            // null at once and the results arrive only through doCompeleted and doProgress.
+            // null at once and the results arrive only through doCompleted and doProgress.
             ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, string.Empty, para.SendModel.Buid,
-                msg.Edata["imdata"] as JObject, FileType.Image, doCompeleted, doProgress);
+                msg.Edata["imdata"] as JObject, FileType.Image, doCompleted, doProgress);
             return null;
         }
 
@@ -380,7 +380,7 @@ namespace Zaldato.DataCore.Tasks
 
             var callback = para.onDispatcherAckCallback;
 
-            void doCompeleted(CompletedCallbackArgs result)
+            void doCompleted(CompletedCallbackArgs result)
             {
                 // SendFailed mirrors IsError directly, so a successful upload clears any earlier
                 // failed state.
@@ -501,7 +501,7 @@ namespace Zaldato.DataCore.Tasks
 
             // A single-file upload is used here, with no buid or imdata. The batch photo path
             // passes both.
-            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Audio, doCompeleted, doProgress);
+            ZensalioNervTask.Instance.UploadFile(msg.KeyID, msg.LocalFilePath, FileType.Audio, doCompleted, doProgress);
             return null;
         }
 

@@ -207,13 +207,13 @@ namespace Zaldato.DataCore.Tasks
                             // The response is expected to be a JArray whose first element carries
                             // the message fields. An empty array or a different shape throws into
                             // the catch below.
-                            JObject erroredPhotoJson = ((JArray)result)[0] as JObject;
+                            JObject photoJson = ((JArray)result)[0] as JObject;
 
-                            msg.SetPreTs(erroredPhotoJson.Value<long>("prev_im_ts"));
+                            msg.SetPreTs(photoJson.Value<long>("prev_im_ts"));
 
-                            msg.SetPhotoId(erroredPhotoJson.Value<string>("object_id"), erroredPhotoJson.Value<JObject>("type_specific_params"));
+                            msg.SetPhotoId(photoJson.Value<string>("object_id"), photoJson.Value<JObject>("type_specific_params"));
 
-                            var nanoTimestamp = erroredPhotoJson.Value<long>("timestamp_nano");
+                            var nanoTimestamp = photoJson.Value<long>("timestamp_nano");
                             msg.TimestampNano = nanoTimestamp;
                             // The row is written once the server fields are applied.
                             DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });

@@ -272,14 +272,14 @@ namespace Zaldato.DataCore.Tasks
 
             var callback = para.onDispatcherAckCallback;
             // A null ActionByObject is skipped by the ?. call below.
-            Action<CompletedCallbackArgs> callback1 = para.ActionByObject;
-            var callback2 = para.ActionByDouble;
+            Action<CompletedCallbackArgs> completedCallback = para.ActionByObject;
+            var progressCallback = para.ActionByDouble;
             //上传文件
             Action<CompletedCallbackArgs> successCallback = (result) =>
             {
                 // The caller is told the raw upload result before the message state is changed,
                 // including on failure.
-                callback1?.Invoke(result);
+                completedCallback?.Invoke(result);
                 msg.FileStatus = result.IsError ? FileStatusEnum.UploadFailed : FileStatusEnum.UploadSuccessed;
                 msg.FileUrl = result.FileUrl;
                 msg.SendFailed = result.IsError;
@@ -389,7 +389,7 @@ namespace Zaldato.DataCore.Tasks
                 // Unlike the video path, file progress is kept as the raw 0 to 100 percent, for
                 // example 45 stays 45, and is passed to the caller unscaled.
                 msg.ProgressPercent = result.Percent;
-                callback2?.Invoke((double)result.Percent);
+                progressCallback?.Invoke((double)result.Percent);
             };
             // Unlike the video path, the file is uploaded first and the message is pushed to the
             // server only from the completion callback.
