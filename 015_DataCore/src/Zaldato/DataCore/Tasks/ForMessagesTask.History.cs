@@ -37,8 +37,8 @@ namespace Zaldato.DataCore.Tasks
                     for (int i = 0; i < imResponse.Count; i++)
                     {
                         var item = (JObject)imResponse[i];
-                        bool isRemote = item.Value<bool>("is_sent");
-                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isRemote ? MessageType.My : MessageType.Others);
+                        bool isSent = item.Value<bool>("is_sent");
+                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isSent ? MessageType.My : MessageType.Others);
 
                         if (im.SysDeleteMessage)
                         {
@@ -59,11 +59,11 @@ namespace Zaldato.DataCore.Tasks
                         // kept and deleted entries and fetch that many more before it. For
                         // example, a page with 7 kept and 3 deleted entries asks for 3 more,
                         // starting from the earliest time of all 10.
-                        var timestap = Math.Min(imMsgs.Count > 0 ? imMsgs.Min(v => v.TimestampNano) : long.MaxValue, deleteMsg.Min(v => v.TimestampNano));
+                        var earliestTs = Math.Min(imMsgs.Count > 0 ? imMsgs.Min(v => v.TimestampNano) : long.MaxValue, deleteMsg.Min(v => v.TimestampNano));
                         // The result is reported from inside the recursive fetch, so this callback
                         // returns without calling OnReceivedData. Passing 10 as originalPageSize
                         // lets the final page decide whether there is more history.
-                        RecursionMessages(actionType, para.Str0, timestap, deleteMsg.Count, imMsgs, 10);
+                        RecursionMessages(actionType, para.Str0, earliestTs, deleteMsg.Count, imMsgs, 10);
                         return;
                     }
 
@@ -150,8 +150,8 @@ namespace Zaldato.DataCore.Tasks
                     for (int i = 0; i < imResponse.Count; i++)
                     {
                         var item = (JObject)imResponse[i];
-                        bool isRemote = item.Value<bool>("is_sent");
-                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isRemote ? MessageType.My : MessageType.Others);
+                        bool isSent = item.Value<bool>("is_sent");
+                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isSent ? MessageType.My : MessageType.Others);
 
                         if (im.SysDeleteMessage)
                         {
@@ -170,8 +170,8 @@ namespace Zaldato.DataCore.Tasks
                     // added to the shared imMsgs list that every recursive call carries forward.
                     if (NeedRecursion(deleteMsg, startTime))
                     {
-                        var timestap = Math.Min(imMsgs.Count > 0 ? imMsgs.Min(v => v.TimestampNano) : long.MaxValue, deleteMsg.Min(v => v.TimestampNano));
-                        RecursionMessages(acType, chatId, timestap, deleteMsg.Count, imMsgs, originalPageSize);
+                        var earliestTs = Math.Min(imMsgs.Count > 0 ? imMsgs.Min(v => v.TimestampNano) : long.MaxValue, deleteMsg.Min(v => v.TimestampNano));
+                        RecursionMessages(acType, chatId, earliestTs, deleteMsg.Count, imMsgs, originalPageSize);
                         return;
                     }
                 }
@@ -244,8 +244,8 @@ namespace Zaldato.DataCore.Tasks
                     for (int i = 0; i < imResponse.Count; i++)
                     {
                         var item = (JObject)imResponse[i];
-                        bool isRemote = item.Value<bool>("is_sent");
-                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isRemote ? MessageType.My : MessageType.Others);
+                        bool isSent = item.Value<bool>("is_sent");
+                        var im = MessageConvert.CreateFromJObject(item, MessageOrigin.Non, isSent ? MessageType.My : MessageType.Others);
                         if (im.SysDeleteMessage)
                         {
                             continue;
@@ -281,17 +281,17 @@ namespace Zaldato.DataCore.Tasks
         /// </summary>
         /// <param name="chatKeyId"></param>
         /// <param name="imMsgs"></param>
-        /// <param name="starTime"></param>
+        /// <param name="startTime"></param>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        private List<MessageModel> CombineFailedMessags(string chatKeyId, List<MessageModel> imMsgs, long starTime, long endTime)
+        private List<MessageModel> CombineFailedMessags(string chatKeyId, List<MessageModel> imMsgs, long startTime, long endTime)
         {
             List<MessageModel> datas = new List<MessageModel>();
 
             imMsgs.ForEach(x => datas.Add(x));
 
             //失败的消息是本地发出的，没有mark和区间，所以需要特殊查询这部分消息
-            var tr = DBMarket.Instance.Execute(ActionTypes.GetFailedMessage, new ActionParamer { Str0 = chatKeyId, TimeStamp0 = starTime, TimeStamp1 = endTime, Int0 = 10 });
+            var tr = DBMarket.Instance.Execute(ActionTypes.GetFailedMessage, new ActionParamer { Str0 = chatKeyId, TimeStamp0 = startTime, TimeStamp1 = endTime, Int0 = 10 });
             if (tr.ResultType == TaskResultTypes.Success)
             {
                 List<MessageModel> failMsgs = tr.Data as List<MessageModel>;
@@ -602,8 +602,8 @@ namespace Zaldato.DataCore.Tasks
             if (imMsg == null)
                 return null;
 
-            bool isRemote = imMsg.Value<bool>("is_sent");
-            var im = MessageConvert.CreateFromJObject(imMsg, MessageOrigin.Non, isRemote ? MessageType.My : MessageType.Others);
+            bool isSent = imMsg.Value<bool>("is_sent");
+            var im = MessageConvert.CreateFromJObject(imMsg, MessageOrigin.Non, isSent ? MessageType.My : MessageType.Others);
             SetOwner(im);
             return im;
         }
@@ -677,11 +677,11 @@ namespace Zaldato.DataCore.Tasks
         {
             // Upload and update steps exist only for media messages. The create and ack steps
             // exist only for common messages.
-            if (zensalioModule is SendMediaMessageModule customModule2)
+            if (zensalioModule is SendMediaMessageModule mediaModule)
             {
-                customModule2.StepUploadResult = "1";
-                customModule2.TsUploadResult = ServerTsCalcuator.NowServerTimeStamp().ToString();
-                customModule2.DetailUploadResult = suc ? "suc" : "nop";
+                mediaModule.StepUploadResult = "1";
+                mediaModule.TsUploadResult = ServerTsCalcuator.NowServerTimeStamp().ToString();
+                mediaModule.DetailUploadResult = suc ? "suc" : "nop";
             }
         }
 
@@ -704,11 +704,11 @@ namespace Zaldato.DataCore.Tasks
 
         private void StepUpdateMsg(SendMessageModule zensalioModule, bool suc)
         {
-            if (zensalioModule is SendMediaMessageModule customModule2)
+            if (zensalioModule is SendMediaMessageModule mediaModule)
             {
-                customModule2.StepUpdateMsg = "1";
-                customModule2.TsUpdateMsg = ServerTsCalcuator.NowServerTimeStamp().ToString();
-                customModule2.DetailUpdateMsg = suc ? "suc" : "nop";
+                mediaModule.StepUpdateMsg = "1";
+                mediaModule.TsUpdateMsg = ServerTsCalcuator.NowServerTimeStamp().ToString();
+                mediaModule.DetailUpdateMsg = suc ? "suc" : "nop";
             }
         }
         #endregion
