@@ -184,11 +184,11 @@ namespace Zaldato.DataCore.Tasks
         {
             JObject imdata;
             imdata = msg.Edata.Value<JObject>("imdata");
-            var deleteType = imdata?.Value<string>("type");
+            var imType = imdata?.Value<string>("type");
             // delete_type is read only when imdata has a type. Otherwise it is -1, so the message
             // falls outside the delete branches.
-            var deleteType2 = deleteType == null ? -1 : imdata.Value<int>("delete_type");
-            if ("delete_im".Equals(deleteType))
+            var deleteType = imType == null ? -1 : imdata.Value<int>("delete_type");
+            if ("delete_im".Equals(imType))
             {
                 var imTs = imdata.Value<long>("delete_im_ts");
                 // The target is looked up by a key built from the sender and the timestamp of the
@@ -197,20 +197,20 @@ namespace Zaldato.DataCore.Tasks
                 var dbrs = DBMarket.Instance.Execute(DBActionTypes.GetByKeyID, new ActionParamer { Str0 = typeof(MessageModel).ToString(), Str1 = keyId });
                 if (dbrs.ResultType == TaskResultTypes.Success)
                 {
-                    var mode = dbrs.Data as MessageModel;
-                    if (mode != null)
+                    var target = dbrs.Data as MessageModel;
+                    if (target != null)
                     {
                         // A delete_type of 2 removes the message from history entirely. Any other
                         // value keeps the row and only flags it as deleted.
-                        if (deleteType2 == 2)
+                        if (deleteType == 2)
                         {
-                            DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = mode });
-                            Market.Instance.OnReceivedData(ActionTypes.ChatDeleteFromHistory, new TaskResult { Data = mode });
+                            DBMarket.Instance.Execute(DBActionTypes.Delete, new ActionParamer { Target = target });
+                            Market.Instance.OnReceivedData(ActionTypes.ChatDeleteFromHistory, new TaskResult { Data = target });
                         }
                         else
                         {
-                            mode.MessageDeleted = true;
-                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = mode });
+                            target.MessageDeleted = true;
+                            DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = target });
                             Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, dbrs);
                         }
                     }
@@ -236,16 +236,16 @@ namespace Zaldato.DataCore.Tasks
             var dbrs = DBMarket.Instance.Execute(ActionTypes.ActionType_MessagesGetListWithQuery, new ActionParamer { Str0 = buid, Str1 = objectid });
             if (dbrs.ResultType == TaskResultTypes.Success)
             {
-                if (dbrs.Data is List<MessageModel> modes)
+                if (dbrs.Data is List<MessageModel> models)
                 {
-                    foreach (var m in modes)
+                    foreach (var m in models)
                     {
                         // The models are flagged before the notification, so listeners see them as
                         // deleted. They are persisted afterwards.
                         m.MessageDeleted = true;
                     }
                     Market.Instance.OnReceivedData(ActionTypes.MessageDeleted, dbrs);
-                    DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Models = modes });
+                    DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Models = models });
                 }
             }
         }
