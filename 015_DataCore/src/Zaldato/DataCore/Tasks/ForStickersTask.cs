@@ -113,7 +113,7 @@ namespace Zaldato.DataCore.Tasks
                       {
                           // This runs as the network callback. If the response has no "result"
                           // object, nothing is written, not even the version.
-                          Action<JToken> locked = jToken =>
+                          Action<JToken> onResponse = jToken =>
                                                       {
                                                           var jResult = jToken.Value<JObject>("result");
                                                           if (jResult != null)
@@ -123,10 +123,10 @@ namespace Zaldato.DataCore.Tasks
                                                               var datas = new List<EmojiKeyWordModel>();
                                                               if (jEmojis != null)
                                                               {
-                                                                  foreach (var VARIABLE in jEmojis)
+                                                                  foreach (var entry in jEmojis)
                                                                   {
-                                                                      var keyword = VARIABLE.Value<string>("keyword");
-                                                                      var values = VARIABLE.Value<JArray>("emoji")
+                                                                      var keyword = entry.Value<string>("keyword");
+                                                                      var values = entry.Value<JArray>("emoji")
                                                                                            .ToObject<List<string>>();
                                                                       // The emoji for one keyword are stored as a single
                                                                       // comma-joined string. For example, ["😀","😃"]
@@ -158,7 +158,7 @@ namespace Zaldato.DataCore.Tasks
                                                               }
                                                           }
                                                       };
-                          NetMarket.Instance.Work(NetActionTypes.GetEmojis, new ActionParamer() { Str0 = "en" }, locked);
+                          NetMarket.Instance.Work(NetActionTypes.GetEmojis, new ActionParamer() { Str0 = "en" }, onResponse);
                       });
         }
         
@@ -174,7 +174,7 @@ namespace Zaldato.DataCore.Tasks
             GetEnEmojis(para);
             Async(() =>
                   {
-                      Action<JToken> locked = jToken =>
+                      Action<JToken> onResponse = jToken =>
                                                   {
                                                       var jResult = jToken.Value<JObject>("result");
                                                       if (jResult != null)
@@ -184,10 +184,10 @@ namespace Zaldato.DataCore.Tasks
                                                           var datas = new List<EmojiKeyWordModel>();
                                                           if (jEmojis != null)
                                                           {
-                                                              foreach (var VARIABLE in jEmojis)
+                                                              foreach (var entry in jEmojis)
                                                               {
-                                                                  var keyword = VARIABLE.Value<string>("keyword");
-                                                                  var values = VARIABLE.Value<JArray>("emoji").ToObject<List<string>>();
+                                                                  var keyword = entry.Value<string>("keyword");
+                                                                  var values = entry.Value<JArray>("emoji").ToObject<List<string>>();
                                                                   var valueStr = string.Join(",", values);
                                                                   datas.Add(new EmojiKeyWordModel
                                                                             {
@@ -210,7 +210,7 @@ namespace Zaldato.DataCore.Tasks
                                                           }
                                                       }
                                                   };
-                      NetMarket.Instance.Work(NetActionTypes.GetEmojis, new ActionParamer{Str0 = para.Str0}, locked);
+                      NetMarket.Instance.Work(NetActionTypes.GetEmojis, new ActionParamer{Str0 = para.Str0}, onResponse);
                   });
             return null;
         }
