@@ -272,10 +272,10 @@ namespace Zaldato.DataCore.Tasks
         private List<Story> GetPublicStories(JArray objects)
         {
             List<Story> storys = new List<Story>();
-            foreach (var mode in objects)
+            foreach (var entry in objects)
             {
-                var objs = mode.Value<JArray>("objects");
-                var info = mode.Value<JObject>("info");
+                var objs = entry.Value<JArray>("objects");
+                var info = entry.Value<JObject>("info");
                 // A group with no "objects" array makes objs null, and the foreach then throws.
                 foreach (var item in objs)
                 {
@@ -306,17 +306,17 @@ namespace Zaldato.DataCore.Tasks
             });
             var arg = stb.ToString().TrimEnd(',');
 
-            var dbActParam0 = new ActionParamer()
+            var dbActParam = new ActionParamer()
             {
                 Str0 = typeof(Story).ToString(),
                 Str1 = arg,
             };
 
-            var dbResult0 = DBMarket.Instance.Execute(DBActionTypes.GetByKeyIDs, dbActParam0);
+            var dbResult = DBMarket.Instance.Execute(DBActionTypes.GetByKeyIDs, dbActParam);
 
-            if (dbResult0.ResultType == TaskResultTypes.Success)
+            if (dbResult.ResultType == TaskResultTypes.Success)
             {
-                if (dbResult0.Data is List<object> result)
+                if (dbResult.Data is List<object> result)
                 {
                     foreach (var item in result)
                     {
