@@ -106,8 +106,8 @@ namespace Zaldato.DataCore.Tasks
                     {
                         // Member uids are expected to end in ";zaldato", and the id is that uid
                         // without the suffix. A shorter or null uid throws here.
-                        var jValue = jObj.Value<string>("uid");
-                        var innerBuid = jValue.Substring(0, jValue.Length - ";zaldato".Length);
+                        var uid = jObj.Value<string>("uid");
+                        var innerBuid = uid.Substring(0, uid.Length - ";zaldato".Length);
                         return innerBuid;
                     });
 
@@ -141,13 +141,13 @@ namespace Zaldato.DataCore.Tasks
                         {
                             var innerBuid = getBuidFromMemberUid(memberObj);
                             bool exist;
-                            var obj = ContactHashPool.PullModel<UserModel>(innerBuid, out exist);
-                            JsonConvert.PopulateObject(memberObj.ToObject<JObject>().ToString(), obj);
+                            var member = ContactHashPool.PullModel<UserModel>(innerBuid, out exist);
+                            JsonConvert.PopulateObject(memberObj.ToObject<JObject>().ToString(), member);
                             // KeyID is set after populating, so a field in the JSON cannot
                             // override the id taken from the uid.
-                            obj.KeyID = innerBuid;
+                            member.KeyID = innerBuid;
                             
-                            group.InternalAddGroupMember(obj, ZALDATO.Instance.User.Uid);
+                            group.InternalAddGroupMember(member, ZALDATO.Instance.User.Uid);
                         });
                     }
                     // The ack fires once the UI work is queued, before the queued removals and
