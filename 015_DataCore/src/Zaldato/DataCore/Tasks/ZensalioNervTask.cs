@@ -376,7 +376,7 @@ namespace Zaldato.DataCore.Tasks
                     }
                 };
 
-                Action<ProgressCallbackArgs> progressCallbackArgs = (ProgressCallbackArgs progress) =>
+                Action<ProgressCallbackArgs> newProgressCallback = (ProgressCallbackArgs progress) =>
                 {
                     progressCallback?.Invoke(progress);
                     if (NervTaskProgressCallbackDic.TryGetValue(keyName, out List<Action<ProgressCallbackArgs>> actions))
@@ -388,7 +388,7 @@ namespace Zaldato.DataCore.Tasks
                     }
                 };
 
-                var task = ZensalioNervServices.Instance.DownloadFile(fileUrl, fileName, downType, newCompletedCallback, progressCallbackArgs);
+                var task = ZensalioNervServices.Instance.DownloadFile(fileUrl, fileName, downType, newCompletedCallback, newProgressCallback);
                 // If the service returns no task, nothing is registered, so callbacks added later
                 // for this key would start a new download.
                 if (task != null)
