@@ -265,8 +265,7 @@ namespace Zaldato.DataCore
         #region 开发者消息监控
         private void DevIncommingMessage(JObject mObj)
         {
-            var mObjD = new TimestampedObject<JObject>(mObj);
-            DevMessageManager.Instance.HandlerDevMessage(DevDataType.Incoming, mObjD);
+            DevMessageManager.Instance.HandlerDevMessage(DevDataType.Incoming, new TimestampedObject<JObject>(mObj));
         }
 
         private void DevMessage(object sender, EventArg<DevDataType, TimestampedObject<JObject>> e)

@@ -64,9 +64,8 @@ namespace Zaldato.DataCore.Downloader
 
                 WebClient client = new WebClient();
                 client.DownloadDataCompleted += WebClient_DownloadDataCompleted;
-                string fullNameUrl = nextItemData.Path;
                 // The item travels as UserState so the completion handler can find its callbacks.
-                client.DownloadDataAsync(new Uri(fullNameUrl), nextItemData);
+                client.DownloadDataAsync(new Uri(nextItemData.Path), nextItemData);
 
                 if (nextItemData.ProgressCallback != null)
                 {

@@ -75,8 +75,7 @@ namespace Zaldato.DataCore.Tasks
             {
                 // A missing DB assembly is the only failure reported to error tracking; any other
                 // exception is dropped silently.
-                bool exist = File.Exists(Path.Combine(Utils.GetAppStartUpPath(), "Zaldato.DB.dll"));
-                if (!exist)
+                if (!File.Exists(Path.Combine(Utils.GetAppStartUpPath(), "Zaldato.DB.dll")))
                 {
                     BasicServiceBase<AppCenterHelper>.Instance.TrackError(new Exception("DB error:can not find Zaldato.DB.dll"), null);
                 }

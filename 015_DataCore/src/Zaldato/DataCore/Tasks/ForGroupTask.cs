@@ -107,8 +107,7 @@ namespace Zaldato.DataCore.Tasks
                         // Member uids are expected to end in ";zaldato", and the id is that uid
                         // without the suffix. A shorter or null uid throws here.
                         var uid = jObj.Value<string>("uid");
-                        var innerBuid = uid.Substring(0, uid.Length - ";zaldato".Length);
-                        return innerBuid;
+                        return uid.Substring(0, uid.Length - ";zaldato".Length);
                     });
 
                     var responseString = response.ToString();
