@@ -55,12 +55,12 @@ namespace cppcli_titancpp {
         }
         internal static unsafe cppcli_titancpp.MediaAddress FromCpp(bp_titancpp.MediaAddress* cpp) {
             // The port is read as a signed 16-bit value, so ports above 32767 come out negative.
-            System.Int16 p1 = *(System.Int16*)((byte*)cpp + (ulong)24);
+            System.Int16 port = *(System.Int16*)((byte*)cpp + (ulong)24);
             // Offsets follow the native MediaAddress layout: the IP string at 0, the port at 24,
             // the ticket at 28 and the key at 40. If the native struct changes, every offset here
             // must change with it. Each byte array is copied into a new managed array, so the
             // result does not point into native memory.
-            return new global::cppcli_titancpp.MediaAddress(global::Module1.ToManagedString((global::std.NativeString*)((byte*)cpp)), p1, global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)28)), global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)40)));
+            return new global::cppcli_titancpp.MediaAddress(global::Module1.ToManagedString((global::std.NativeString*)((byte*)cpp)), port, global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)28)), global::Module1.CopyToByteArray((global::std.NativeByteArray*)((byte*)cpp + (ulong)40)));
         }
     }
 }
@@ -216,12 +216,12 @@ internal class MediaEventListenerRefHandle : IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.ListenerBaseHolder* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.ListenerBaseHolder* holder = this._ptr;
+            if (null != holder) {
                 // Destroy the holder's contents before freeing its 16 bytes. Reversing the two
                 // calls would run the destructor on freed memory.
-                Module1.DestroyListenerBaseHolder(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyListenerBaseHolder(@holder);
+                Module1.delete((void*)@holder, 16u);
             }
         }
         // Clearing the pointer makes a second Dispose, or the finalizer after Dispose, a no-op. It
@@ -393,7 +393,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.MediaProtoX FromCppOpt(global::std.NativeMediaProtoX* cpp) {
             // The first int of the native handle acts as a presence flag. Zero gives null instead
             // of a wrapper, so callers must check for null.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapMediaProtoX((global::std.NativeMediaProtoX*)((byte*)@cpp)):(cppcli_titancpp.MediaProtoX)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapMediaProtoX((global::std.NativeMediaProtoX*)((byte*)@cpp)):(cppcli_titancpp.MediaProtoX)null);
         }
 
         internal static unsafe cppcli_titancpp.MediaProtoX FromCpp(global::std.NativeMediaProtoX* cpp) {
@@ -417,12 +417,12 @@ internal class MediaProtoXRefHandle : System.IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeMediaProtoXRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeMediaProtoXRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the reference first, then free its 16-byte allocation. The order matters
                 // for the same reason as in the other handles.
-                Module1.DestroyNativeMediaProtoXRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeMediaProtoXRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Zeroing makes repeated disposal harmless and turns later access into
@@ -596,7 +596,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.NervRequest FromCppOpt(global::std.NativeNervRequestHandle* cpp) {
             // A zero first int means an empty handle, and null is returned in that case. Otherwise
             // a managed wrapper is built around the native request.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervRequest((global::std.NativeNervRequestHandle*)((byte*)@cpp)):(cppcli_titancpp.NervRequest)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervRequest((global::std.NativeNervRequestHandle*)((byte*)@cpp)):(cppcli_titancpp.NervRequest)null);
         }
 
         internal static unsafe cppcli_titancpp.NervRequest FromCpp(global::std.NativeNervRequestHandle* cpp) {
@@ -623,7 +623,7 @@ namespace cppcli_titancpp {
         internal static unsafe cppcli_titancpp.NervResponse FromCppOpt(global::std.NativeNervResponse* cpp) {
             // A zero first int gives null. A response may be absent, for example before a task has
             // produced one.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervResponse((global::std.NativeNervResponse*)((byte*)@cpp)):(cppcli_titancpp.NervResponse)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervResponse((global::std.NativeNervResponse*)((byte*)@cpp)):(cppcli_titancpp.NervResponse)null);
         }
 
         internal static unsafe cppcli_titancpp.NervResponse FromCpp(global::std.NativeNervResponse* cpp) {
@@ -653,7 +653,7 @@ namespace cppcli_titancpp {
         public abstract global::cppcli_titancpp.NervResponse GetResponse();
         internal static unsafe cppcli_titancpp.NervTask FromCppOpt(global::std.NativeNervTask* cpp) {
             // A zero first int gives null instead of a NervTask wrapper.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervTask((global::std.NativeNervTask*)((byte*)@cpp)):(cppcli_titancpp.NervTask)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNervTask((global::std.NativeNervTask*)((byte*)@cpp)):(cppcli_titancpp.NervTask)null);
         }
 
         internal static unsafe cppcli_titancpp.NervTask FromCpp(global::std.NativeNervTask* cpp) {
@@ -678,7 +678,7 @@ namespace cppcli_titancpp {
         public abstract void FetchM3u8Url(global::System.String url, global::cppcli_titancpp.NervM3u8UrlFetchCallback listener, long cacheExpireTs, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isPreLoad);
         internal static unsafe cppcli_titancpp.Nerv FromCppOpt(global::std.NativeNerv* cpp) {
             // A zero first int gives null instead of a Nerv wrapper.
-            return( (bool)((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNerv((global::std.NativeNerv*)((byte*)@cpp)):(cppcli_titancpp.Nerv)null);
+            return( ((*(int*)((System.Byte*)cpp + (ulong)0))!=0)?global::Module1.WrapNerv((global::std.NativeNerv*)((byte*)@cpp)):(cppcli_titancpp.Nerv)null);
         }
 
         internal static unsafe cppcli_titancpp.Nerv FromCpp(global::std.NativeNerv* cpp) {
@@ -702,11 +702,11 @@ internal class NervRefHandle : IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeNervRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeNervRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the reference, then free its 16-byte block.
-                Module1.DestroyNativeNervRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeNervRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Later Dispose calls and the finalizer then see null and do nothing.
@@ -940,11 +940,11 @@ internal class MediaStateListenerRefHandle : System.IDisposable {
     }
     private unsafe void JustInvokeDispose() {
         {
-            djinni.fp.NativeMediaStateListenerRef* p1 = this._ptr;
-            if (null != p1) {
+            djinni.fp.NativeMediaStateListenerRef* nativeRef = this._ptr;
+            if (null != nativeRef) {
                 // Destroy the listener reference, then free its 16-byte block.
-                Module1.DestroyNativeMediaStateListenerRef(@p1);
-                Module1.delete((void*)@p1, 16u);
+                Module1.DestroyNativeMediaStateListenerRef(@nativeRef);
+                Module1.delete((void*)@nativeRef, 16u);
             }
         }
         // Reset so that disposing twice never frees the block twice.

@@ -180,7 +180,7 @@ namespace Zaldato.DataCore.Tasks
 
             // The module starts with the original dimensions and size. With no resize known here,
             // the target values are set equal to the originals.
-            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId) as PhotoMessage;
+            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId);
             zensalioModule.OriginWidth = zensalioModule.TargetWidth = msg.Width.ToString();
             zensalioModule.OriginHeight = zensalioModule.TargetHeight = msg.Height.ToString();
             zensalioModule.OriginalSize = zensalioModule.Size =  para.SendModel.FileInfo.FileSize.ToString();
@@ -207,13 +207,13 @@ namespace Zaldato.DataCore.Tasks
                             // The response is expected to be a JArray whose first element carries
                             // the message fields. An empty array or a different shape throws into
                             // the catch below.
-                            JObject erroredPhotoJson = ((JArray)result)[0] as JObject;
+                            JObject photoJson = ((JArray)result)[0] as JObject;
 
-                            msg.SetPreTs(erroredPhotoJson.Value<long>("prev_im_ts"));
+                            msg.SetPreTs(photoJson.Value<long>("prev_im_ts"));
 
-                            msg.SetPhotoId(erroredPhotoJson.Value<string>("object_id"), erroredPhotoJson.Value<JObject>("type_specific_params"));
+                            msg.SetPhotoId(photoJson.Value<string>("object_id"), photoJson.Value<JObject>("type_specific_params"));
 
-                            var nanoTimestamp = erroredPhotoJson.Value<long>("timestamp_nano");
+                            var nanoTimestamp = photoJson.Value<long>("timestamp_nano");
                             msg.TimestampNano = nanoTimestamp;
                             // The row is written once the server fields are applied.
                             DBMarket.Instance.Execute(DBActionTypes.Update, new ActionParamer { Target = msg });
@@ -295,7 +295,7 @@ namespace Zaldato.DataCore.Tasks
 
 
 
-            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId, isNerv: true) as PhotoMessage;
+            var msg = MessageConvert.MakePhotoMessage(para.SendModel, traceId: zensalioModule.TraceId, isNerv: true);
             zensalioModule.OriginWidth = zensalioModule.TargetWidth = msg.Width.ToString();
             zensalioModule.OriginHeight = zensalioModule.TargetHeight = msg.Height.ToString();
             zensalioModule.OriginalSize = zensalioModule.Size = para.SendModel.FileInfo.FileSize.ToString();

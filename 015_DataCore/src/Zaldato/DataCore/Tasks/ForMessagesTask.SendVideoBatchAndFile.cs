@@ -213,12 +213,12 @@ namespace Zaldato.DataCore.Tasks
             {
                 // Percent is on a 0 to 100 scale; dividing by 100.0 gives a fraction, for example
                 // 45 becomes 0.45, both for the message and for the caller's progress callback.
-                msg.SendProgress = (double)(result.Percent / 100.0);
-                para.ActionByDouble?.Invoke((double)(result.Percent / 100.0));
+                msg.SendProgress = result.Percent / 100.0;
+                para.ActionByDouble?.Invoke(result.Percent / 100.0);
             };
             // The Edata of the message must be a JObject; its imdata object is sent along with the
             // video and thumbnail in one batch upload.
-            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, ((JObject)msg.Edata).Value<JObject>("imdata"), FileType.Video, successCallback, progress);
+            ZensalioNervTask.Instance.UploadFileBatch(msg.KeyID, msg.LocalFilePath, msg.LocalThumbUrl, para.SendModel.Buid, msg.Edata.Value<JObject>("imdata"), FileType.Video, successCallback, progress);
             return null;
         }
         #endregion
@@ -271,16 +271,15 @@ namespace Zaldato.DataCore.Tasks
             StepRpc(zensalioModule, true);
 
             var callback = para.onDispatcherAckCallback;
-            // ActionByObject must hold an Action<object>; the cast throws if it holds any other
-            // delegate type. Null passes the cast and is skipped by the ?. call below.
-            Action<CompletedCallbackArgs> callback1 = (Action<object>)para.ActionByObject;
-            var callback2 = para.ActionByDouble;
+            // A null ActionByObject is skipped by the ?. call below.
+            Action<CompletedCallbackArgs> completedCallback = para.ActionByObject;
+            var progressCallback = para.ActionByDouble;
             //上传文件
             Action<CompletedCallbackArgs> successCallback = (result) =>
             {
                 // The caller is told the raw upload result before the message state is changed,
                 // including on failure.
-                callback1?.Invoke(result);
+                completedCallback?.Invoke(result);
                 msg.FileStatus = result.IsError ? FileStatusEnum.UploadFailed : FileStatusEnum.UploadSuccessed;
                 msg.FileUrl = result.FileUrl;
                 msg.SendFailed = result.IsError;
@@ -372,7 +371,7 @@ namespace Zaldato.DataCore.Tasks
                 // The outgoing push carries the message text and the imdata part of Edata after
                 // UpdateFileEdata has refreshed it with the upload result.
                 para.SendModel.Content = msg.Msg;
-                para.SendModel.Imdata = ((JObject)msg.Edata).Value<JObject>("imdata");
+                para.SendModel.Imdata = msg.Edata.Value<JObject>("imdata");
                 ActionParamer ackarg = new ActionParamer { SendModel = para.SendModel, TimeStamp0 = msg.SentTimestamp, SuccessCallback = messageOnRespond, onDispatcherAckCallback = messageOnAck };
                 //文件小助手
                 if (IsFileHelper(para.SendModel.Buid))
@@ -390,7 +389,7 @@ namespace Zaldato.DataCore.Tasks
                 // Unlike the video path, file progress is kept as the raw 0 to 100 percent, for
                 // example 45 stays 45, and is passed to the caller unscaled.
                 msg.ProgressPercent = result.Percent;
-                callback2?.Invoke((double)result.Percent);
+                progressCallback?.Invoke((double)result.Percent);
             };
             // Unlike the video path, the file is uploaded first and the message is pushed to the
             // server only from the completion callback.

@@ -159,12 +159,12 @@ namespace Zaldato.DataCore.Tasks
                 try
                 {
                     // When BoolValue0 is false, a PullValid answer is sent first. If PullValid is
-                    // true, the network fetch is skipped. It is true when the user state is not 1
+                    // true, the network fetch is skipped. It is true when the user is not Online
                     // or when BoolValue1 is set.
                     if (!para.BoolValue0)
                     {
                         var pullValid = false;
-                        if (ZALDATO.Instance.User.State != 1)
+                        if (ZALDATO.Instance.User.State != (int)UserState.Online)
                         {
                             pullValid = true;
                         }
@@ -272,10 +272,10 @@ namespace Zaldato.DataCore.Tasks
         private List<Story> GetPublicStories(JArray objects)
         {
             List<Story> storys = new List<Story>();
-            foreach (var mode in objects)
+            foreach (var entry in objects)
             {
-                var objs = mode.Value<JArray>("objects");
-                var info = mode.Value<JObject>("info");
+                var objs = entry.Value<JArray>("objects");
+                var info = entry.Value<JObject>("info");
                 // A group with no "objects" array makes objs null, and the foreach then throws.
                 foreach (var item in objs)
                 {
@@ -306,17 +306,17 @@ namespace Zaldato.DataCore.Tasks
             });
             var arg = stb.ToString().TrimEnd(',');
 
-            var dbActParam0 = new ActionParamer()
+            var dbActParam = new ActionParamer()
             {
                 Str0 = typeof(Story).ToString(),
                 Str1 = arg,
             };
 
-            var dbResult0 = DBMarket.Instance.Execute(DBActionTypes.GetByKeyIDs, dbActParam0);
+            var dbResult = DBMarket.Instance.Execute(DBActionTypes.GetByKeyIDs, dbActParam);
 
-            if (dbResult0.ResultType == TaskResultTypes.Success)
+            if (dbResult.ResultType == TaskResultTypes.Success)
             {
-                if (dbResult0.Data is List<object> result)
+                if (dbResult.Data is List<object> result)
                 {
                     foreach (var item in result)
                     {
