@@ -88,25 +88,25 @@ namespace Zaldato.ZalteLio.Modules
             /// <summary>
             /// 保存修改
             /// </summary>
-            [ZensalioDataStatistic(param_value = "0")]
+            [ZensalioDataStatistic(param_value = "1")]
             Add = 0,
 
             /// <summary>
             /// 保存新建
             /// </summary>
-            [ZensalioDataStatistic(param_value = "1")]
+            [ZensalioDataStatistic(param_value = "2")]
             Change = 1,
 
             /// <summary>
             /// 删除
             /// </summary>
-            [ZensalioDataStatistic(param_value = "2")]
+            [ZensalioDataStatistic(param_value = "3")]
             Delete = 2,
 
             /// <summary>
             /// 未修改,直接点叉等退出
             /// </summary>
-            [ZensalioDataStatistic(param_value = "3")]
+            [ZensalioDataStatistic(param_value = "4")]
             Nothing = 3
         }
 
