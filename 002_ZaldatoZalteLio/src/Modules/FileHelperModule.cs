@@ -31,8 +31,10 @@ namespace Zaldato.ZalteLio.Modules
         /// <summary>
         /// The defaults are a show event in the chat scene.
         /// </summary>
-        private SceneEnum scene = SceneEnum.Chat;
-        private ActionEnum action = ActionEnum.Show;
+        [ZensalioDataStatistic(field: "scene")]
+        public SceneEnum Scene { get; set; } = SceneEnum.Chat;
+        [ZensalioDataStatistic(field: "action")]
+        public ActionEnum Action { get; set; } = ActionEnum.Show;
         #endregion
     }
 }

@@ -92,8 +92,11 @@ namespace Zaldato.Tests.ZalteLio
                 {
                     Buid = mark,
                     Action = RemarkModule.ActionEnum.Result,
-                    Page = RemarkModule.PageEnum.Profile
+                    Page = RemarkModule.PageEnum.Profile,
+                    Modify = RemarkModule.ModifyEnum.Add
                 }, true);
+                // field: on properties with name: labels
+                Manager.ReadyReport(new FileHelperModule { Scene = FileHelperModule.SceneEnum.Contact, Action = FileHelperModule.ActionEnum.Click }, true);
 
                 var at = WaitForEvent(server, "01000077", "groupid", mark);
                 Assert.NotNull(at);
@@ -126,6 +129,12 @@ namespace Zaldato.Tests.ZalteLio
                 Assert.Equal("205", (string)remark["fields"]["action"]);
                 Assert.Equal("profile", (string)remark["fields"]["page"]);
                 Assert.Null(remark["fields"]["source"]);
+                // a saved modify is 1; 0 is the editor's opened state
+                Assert.Equal("1", (string)remark["fields"]["modify_type"]);
+
+                var fileHelper = WaitForEvent(server, "01000161", "scene", "contact");
+                Assert.NotNull(fileHelper);
+                Assert.Equal("102", (string)fileHelper["fields"]["action"]);
             }
         }
 
