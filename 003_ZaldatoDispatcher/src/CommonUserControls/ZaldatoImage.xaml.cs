@@ -71,7 +71,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
         }
 
         /// <summary>
-        /// Clears both the GIF stream and the static Source, so neither path keeps its last frame.
+        /// Clears both the GIF stream and the static Source, so neither path keeps its last frame,
+        /// and marks the image not loaded, so a later Loaded loads it again.
         /// Runs on Unloaded only when NeedDispose is true.
         /// </summary>
         internal void Dispose()
@@ -79,6 +80,7 @@ namespace Zaldato.Dispatcher.CommonUserControls
             AnimationBehavior.SetRepeatBehavior(image, default(RepeatBehavior));
             AnimationBehavior.SetSourceStream(image, null);
             image.Source = null;
+            IsImageLoaded = false;
         }
 
         #endregion
@@ -339,7 +341,8 @@ namespace Zaldato.Dispatcher.CommonUserControls
         /// <summary>
         /// Loads from Url, or from HttpUrl when Url is empty. Every outcome ends in
         /// OnImageLoadOver, and resultCallback receives null on empty input or failure.
-        /// successCallback runs only on success.
+        /// successCallback runs only on success. A reply that arrives after the source changed
+        /// is dropped, callbacks included; the newer load reports instead.
         /// </summary>
         public void ReloadImage(Action successCallback = null, Action<ZaldatoBitmap, string> resultCallback = null)
         {
@@ -393,16 +396,19 @@ namespace Zaldato.Dispatcher.CommonUserControls
 
                 isStickerPackThumbnail = pathToUse.StartsWith(Constants.STICKER_PACK_THUMBNAIL_PREFIX);
 
-                // Captured for the error log so the message names the path this request used.
+                // Captured so a reply can be matched to the source it was asked for, and so the
+                // error log names the path this request used.
                 string currentValue = pathToUse;
                 Action<ZaldatoBitmap, string> callback = (zaldatoBitmap, key) =>
                 {
                     // Loader callbacks may arrive off the UI thread. Every UI and
-                    // dependency-property touch below runs through the dispatcher. There is no
-                    // check that the source is still the same, so a late reply for an old path can
-                    // overwrite a newer one.
+                    // dependency-property touch below runs through the dispatcher. A late reply
+                    // for a path that is no longer the source is dropped, so it cannot overwrite
+                    // a newer one.
                     Utils.BeginInvokeOnUI(() =>
                     {
+                        if (currentValue != (string.IsNullOrEmpty(Url) ? HttpUrl : Url))
+                            return;
                         if (zaldatoBitmap == null)
                         {
                             image.Source = null;
