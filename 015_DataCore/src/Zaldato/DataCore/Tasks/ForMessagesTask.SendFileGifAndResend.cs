@@ -334,9 +334,12 @@ namespace Zaldato.DataCore.Tasks
                      //是否没有超时 && net没有断线
                      if (nervData.RetCode == NervRetCode.NERV_RET_OK)
                      {
-                         // After a successful upload the same parameters go through the normal
-                         // file send, so the message is shown, stored as pending and sent again
-                         // under the trace entry registered above, with the url just uploaded to.
+                         // After a successful upload the failed copy is removed from the store
+                         // and the chat, as ReSendUnackedMessages does, and the same parameters go
+                         // through the normal file send, so the message is shown, stored as
+                         // pending and sent again with the url just uploaded to.
+                         DB.DBMarket.Instance.Execute(DB.Common.DBActionTypes.Delete, new ActionParamer { Target = msg });
+                         Market.Instance.OnReceivedData(ActionTypes.ActionType_SendMessage, new TaskResult { Data = msg });
                          var fileInfo = para.SendModel.FileInfo;
                          fileInfo.FileUrl = result.FileUrl;
                          para.SendModel.FileInfo = fileInfo;
