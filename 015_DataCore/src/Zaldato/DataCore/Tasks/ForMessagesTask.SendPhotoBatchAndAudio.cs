@@ -258,8 +258,9 @@ namespace Zaldato.DataCore.Tasks
             return MediaUploaderTask.Instance.UploadAudio(para.SendModel.FileInfo.FullPath, ZALDATO.Instance.User.Uid,
                 audioId =>
                 {
-                    // A null or empty audioId means the upload failed. In that case both the rpc
-                    // step and the upload step are closed as failed, and no network send happens.
+                    // A null or empty audioId means the upload failed. In that case the message
+                    // is marked failed and stored with -2, both the rpc step and the upload step
+                    // are closed as failed and reported, and no network send happens.
                     if (!string.IsNullOrEmpty(audioId))
                     {
                         StepUploadResult(zensalioModule, true);
@@ -333,8 +334,13 @@ namespace Zaldato.DataCore.Tasks
                     }
                     else
                     {
+                        msg.SendFailed = true;
+                        msg.TimestampNano = -2;
+                        ForDBTask.Instance.DBUpdateByModel(new ActionParamer { Target = msg });
                         StepRpcResult(zensalioModule, false);
                         StepUploadResult(zensalioModule, false);
+                        zensalioModules.TryRemove(zensalioModule.TraceId, out var _);
+                        ZalteLioManager.Instance.ReadyReport(zensalioModule);
                     }
                     // This runs on both paths, so the caller receives the audioId on success and
                     // null or empty on failure.

@@ -151,14 +151,20 @@ namespace Zaldato.DataCore.Tasks
                 }
                 else
                 {
-                    // On upload failure the message is never sent, so both the RPC step and the
-                    // upload step are recorded as failed.
+                    // On upload failure the message is never sent: it is marked failed and stored
+                    // with -2, as the Nerv path does, both steps are recorded as failed and the
+                    // trace is reported.
+                    msg.SendFailed = true;
+                    msg.TimestampNano = -2;
+                    ForDBTask.Instance.DBUpdateByModel(new ActionParamer { Target = msg });
                     StepRpcResult(zensalioModule, false);
                     StepUploadResult(zensalioModule, false);
+                    zensalioModules.TryRemove(zensalioModule.TraceId, out var _);
+                    ZalteLio.ZalteLioManager.Instance.ReadyReport(zensalioModule);
                 }
                 // Runs on both upload success and failure, so the caller's string callback can
                 // receive a null or empty videoId, and SendProgress is set to 1 even when the
-                // upload failed.
+                // upload failed; SendFailed tells the two apart.
                 messageSuccessCallback?.Invoke(videoId);
             }, progressCallback);
         }
