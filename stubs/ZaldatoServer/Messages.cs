@@ -237,7 +237,8 @@ namespace ZaldatoServer
             var info = record?.Type == JTokenType.String ? JObject.Parse((string)record) : record as JObject;
             string uid = info?.Value<string>("uid"), stream = info?.Value<string>("stream_id");
             if (uid == null || stream == null) return;
-            string to = stream.Split('_').FirstOrDefault(p => p != uid) ?? uid;
+            // A group's stream id is its gid; a one-to-one stream joins the two uids with '_'.
+            string to = !stream.Contains('_') ? stream + ";" : stream.Split('_').FirstOrDefault(p => p != uid) ?? uid;
             var imdata = info["imdata"] as JObject ?? new JObject();
             string url = batch["files"]?.Value<string>("object_url");
             imdata["zensalio_url"] = url;

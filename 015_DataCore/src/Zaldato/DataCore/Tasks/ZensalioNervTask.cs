@@ -177,8 +177,7 @@ namespace Zaldato.DataCore.Tasks
                     // A 10-character random string, because MAX_TRY_COUNT is reused here as the
                     // length.
                     var taskId = Utils.GetRandomString(MAX_TRY_COUNT);
-                    // isGroup is true when buid equals the current user's own uid.
-                    bool isGroup = ZALDATO.Instance.User.Uid.Equals(buid);
+                    bool isGroup = Utils.IsGroupBuid(buid);
                     var streamId = Utils.GenerateStreamId(ZALDATO.Instance.User.Uid, buid, isGroup);
 
                     Dictionary<string, object> recordData = new Dictionary<string, object>()
