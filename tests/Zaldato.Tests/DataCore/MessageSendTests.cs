@@ -132,6 +132,15 @@ namespace Zaldato.Tests.DataCore
             var edata = Chat.Push(peer, "recv_im");
             Assert.Equal("audio_uploaded", edata["imdata"].Value<string>("type"));
             Assert.Equal(msg.ObjectId, edata["imdata"]["objects"][0].Value<string>("object_id"));
+
+            // a voice whose upload fails is marked failed and stored so
+            var other = Core.NewPeer();
+            var gone = Media(other.Uid, MessageContentType.Audio, NewFile("gone.aac"), 3);
+            File.Delete(gone.FileInfo.FullPath);
+            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
+            var failed = (AudioMessage)Core.WaitFor(ActionTypes.MessageSending, r => r.Data is AudioMessage a && a.ConvBuid == other.Uid).Data;
+            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
+            Assert.True(failed.SendFailed);
         }
 
         [Fact]
@@ -145,6 +154,15 @@ namespace Zaldato.Tests.DataCore
             var edata = Chat.Push(peer, "recv_im");
             Assert.Equal("video_uploaded", edata["imdata"].Value<string>("type"));
             Assert.Equal(msg.ObjectId, edata["imdata"]["objects"][0].Value<string>("object_id"));
+
+            // a video whose upload fails is marked failed and stored so
+            var other = Core.NewPeer();
+            var gone = Media(other.Uid, MessageContentType.Video, NewFile("gone.mp4"), 2);
+            File.Delete(gone.FileInfo.FullPath);
+            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
+            var failed = (VideoMessage)Core.WaitFor(ActionTypes.RefreshUI, r => r.Data is VideoMessage v && v.ConvBuid == other.Uid).Data;
+            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
+            Assert.True(failed.SendFailed);
         }
 
         [Fact]
@@ -253,6 +271,8 @@ namespace Zaldato.Tests.DataCore
             });
             var edata = Chat.Push(peer, "recv_im", e => e["imdata"].Value<string>("file_name") == "failed.txt", 10000);
             Assert.Equal(data, Chat.Download(edata["imdata"].Value<string>("url")));
+            // the resent file is a new message; the failed copy is gone from the store
+            Assert.Null(Chat.Stored(failed.KeyID));
         }
     }
 
