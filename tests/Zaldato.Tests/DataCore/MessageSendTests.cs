@@ -79,6 +79,15 @@ namespace Zaldato.Tests.DataCore
             string objectId = edata["imdata"]["objects"][0].Value<string>("object_id");
             Assert.Equal(sent.ObjectId, objectId);
             Assert.Equal(Chat.Png, Chat.Download("nerv/file?id=" + objectId));
+
+            // a photo whose upload fails is marked failed and stored so
+            var other = Core.NewPeer();
+            var gone = Media(other.Uid, MessageContentType.Photo, NewFile("gone.png", Chat.Png));
+            File.Delete(gone.FileInfo.FullPath);
+            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
+            var failed = (PhotoMessage)Core.WaitFor(ActionTypes.ImData, r => r.Data is PhotoMessage p && p.ConvBuid == other.Uid).Data;
+            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
+            Assert.True(failed.SendFailed);
         }
 
         [Fact]

@@ -257,8 +257,15 @@ namespace Zaldato.DataCore.Tasks
                 }
                 else
                 {
+                    // A failed upload marks the message failed and stores it with -2, as the Nerv
+                    // path does, and reports the trace.
+                    msg.SendFailed = true;
+                    msg.TimestampNano = -2;
+                    ForDBTask.Instance.DBUpdateByModel(new ActionParamer { Target = msg });
                     StepUploadResult(zensalioModule, false);
                     StepRpcResult(zensalioModule, false);
+                    zensalioModules.TryRemove(zensalioModule.TraceId, out _);
+                    ZalteLioManager.Instance.ReadyReport(zensalioModule);
                 }
 
                 // The caller is notified with the photoId on success and on failure alike, where
