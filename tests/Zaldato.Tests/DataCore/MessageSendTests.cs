@@ -41,6 +41,21 @@ namespace Zaldato.Tests.DataCore
             return path;
         }
 
+        /// <summary>
+        /// Sends a file to a fresh peer that is gone before its upload; gives the message, shown
+        /// through the action named, once it is stored as failed (-2).
+        /// </summary>
+        private T SendGone<T>(MessageContentType type, string name, ActionTypes shown, double duration = 0) where T : MessageModel
+        {
+            var other = Core.NewPeer();
+            var gone = Media(other.Uid, type, NewFile(name, Chat.Png), duration);
+            File.Delete(gone.FileInfo.FullPath);
+            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
+            var failed = (T)Core.WaitFor(shown, r => r.Data is T m && m.ConvBuid == other.Uid).Data;
+            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
+            return failed;
+        }
+
         private static MsgSendModel Media(string buid, MessageContentType type, string path, double duration = 0)
         {
             return new MsgSendModel
@@ -81,13 +96,7 @@ namespace Zaldato.Tests.DataCore
             Assert.Equal(Chat.Png, Chat.Download("nerv/file?id=" + objectId));
 
             // a photo whose upload fails is marked failed and stored so
-            var other = Core.NewPeer();
-            var gone = Media(other.Uid, MessageContentType.Photo, NewFile("gone.png", Chat.Png));
-            File.Delete(gone.FileInfo.FullPath);
-            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
-            var failed = (PhotoMessage)Core.WaitFor(ActionTypes.ImData, r => r.Data is PhotoMessage p && p.ConvBuid == other.Uid).Data;
-            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
-            Assert.True(failed.SendFailed);
+            Assert.True(SendGone<PhotoMessage>(MessageContentType.Photo, "gone.png", ActionTypes.ImData).SendFailed);
         }
 
         [Fact]
@@ -143,13 +152,7 @@ namespace Zaldato.Tests.DataCore
             Assert.Equal(msg.ObjectId, edata["imdata"]["objects"][0].Value<string>("object_id"));
 
             // a voice whose upload fails is marked failed and stored so
-            var other = Core.NewPeer();
-            var gone = Media(other.Uid, MessageContentType.Audio, NewFile("gone.aac"), 3);
-            File.Delete(gone.FileInfo.FullPath);
-            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
-            var failed = (AudioMessage)Core.WaitFor(ActionTypes.MessageSending, r => r.Data is AudioMessage a && a.ConvBuid == other.Uid).Data;
-            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
-            Assert.True(failed.SendFailed);
+            Assert.True(SendGone<AudioMessage>(MessageContentType.Audio, "gone.aac", ActionTypes.MessageSending, 3).SendFailed);
         }
 
         [Fact]
@@ -165,13 +168,7 @@ namespace Zaldato.Tests.DataCore
             Assert.Equal(msg.ObjectId, edata["imdata"]["objects"][0].Value<string>("object_id"));
 
             // a video whose upload fails is marked failed and stored so
-            var other = Core.NewPeer();
-            var gone = Media(other.Uid, MessageContentType.Video, NewFile("gone.mp4"), 2);
-            File.Delete(gone.FileInfo.FullPath);
-            Market.Instance.RunTask(ActionTypes.MessageReceived, new ActionParamer { SendModel = gone });
-            var failed = (VideoMessage)Core.WaitFor(ActionTypes.RefreshUI, r => r.Data is VideoMessage v && v.ConvBuid == other.Uid).Data;
-            Assert.True(Core.WaitUntil(() => Chat.Stored(failed.KeyID)?.TimestampNano == -2));
-            Assert.True(failed.SendFailed);
+            Assert.True(SendGone<VideoMessage>(MessageContentType.Video, "gone.mp4", ActionTypes.RefreshUI, 2).SendFailed);
         }
 
         [Fact]
