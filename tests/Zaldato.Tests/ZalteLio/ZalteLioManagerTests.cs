@@ -95,7 +95,7 @@ namespace Zaldato.Tests.ZalteLio
                     Page = RemarkModule.PageEnum.Profile,
                     Modify = RemarkModule.ModifyEnum.Add
                 }, true);
-                // field: on properties with name: labels
+                // the file helper report carries its scene and action
                 Manager.ReadyReport(new FileHelperModule { Scene = FileHelperModule.SceneEnum.Contact, Action = FileHelperModule.ActionEnum.Click }, true);
 
                 var at = WaitForEvent(server, "01000077", "groupid", mark);
